@@ -1,0 +1,18 @@
+namespace AssistantBiblioCCAMLib.ViewModel
+{
+    /// <summary>
+    /// Indefini is -1, so a default value of 0 is not a defined member.
+    /// </summary>
+    public enum SchemaType
+    {
+        Indefini = -1,
+
+        Initial = 1,
+
+        Actuel = 2,
+
+        Plan2Traitement = 3,
+
+        Devis = 4
+    }
+}

@@ -1,0 +1,18 @@
+using BeldaZo.Model.GroupeB2;
+using System.Collections.Generic;
+
+namespace BeldaZo.Model.EntitySV
+{
+    /// <summary>
+    /// Praticien pour les tarifications par SADIR V (Tm)
+    /// </summary>
+    public class PraticienSSV
+    {
+        /// <summary>
+        /// Holder plus the list of practice situations.
+        /// </summary>
+        public G0001_TitulairePS Titulaire { get; set; }
+
+        public List<G0002_SituationPS> Situations { get; set; }
+    }
+}

@@ -1,0 +1,3 @@
+namespace BeldaZo.Model.GroupeB2
+{
+}

@@ -1,0 +1,11 @@
+namespace BeldaZo.Model.GroupeB2
+{
+    /// <summary>
+    /// Group 3531 lists a prestation that was not processed.
+    /// </summary>
+    public class G3531_Traitement_Non_Effectue : GroupeBase
+    {
+        [DataInGroupSV(0)]
+        public int NumeroPrestation { get; set; }
+    }
+}

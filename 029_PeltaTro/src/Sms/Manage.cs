@@ -1,0 +1,9 @@
+using PeltaTro.Extensions;
+using PeltaTro.OblaDor;
+
+namespace PeltaTro.Sms
+{
+    public class Manage
+    {
+    }
+}

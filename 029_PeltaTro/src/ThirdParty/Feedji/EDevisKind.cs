@@ -1,0 +1,11 @@
+namespace PeltaTro.ThirdParty.Feedji
+{
+    /// <summary>
+    /// The kinds of quote exchanged with FEEDJI.
+    /// </summary>
+    public enum EDevisKind
+    {
+        DPEC,
+        ESTIMATION
+    }
+}

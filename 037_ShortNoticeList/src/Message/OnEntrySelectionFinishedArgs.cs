@@ -1,0 +1,9 @@
+namespace ShortNoticeList.Message
+{
+    /// <summary>
+    /// Class OnEntrySelectionFinishedArgs.
+    /// </summary>
+    public class OnEntrySelectionFinishedArgs
+    {
+    }
+}

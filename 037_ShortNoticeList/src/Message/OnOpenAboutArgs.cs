@@ -1,0 +1,9 @@
+namespace ShortNoticeList.Message
+{
+    /// <summary>
+    /// Class OnOpenAboutArgs.
+    /// </summary>
+    public class OnOpenAboutArgs : MessageBoxArgs
+    {
+    }
+}

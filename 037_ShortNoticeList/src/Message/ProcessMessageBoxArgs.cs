@@ -1,0 +1,9 @@
+namespace ShortNoticeList.Message
+{
+    /// <summary>
+    /// Class ProcessMessageBoxArgs.
+    /// </summary>
+    public class ProcessMessageBoxArgs : MessageBoxArgs
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace ShortNoticeList.Styles
+{
+    public partial class ProcessHistoryStyle : ResourceDictionary
+    {
+    }
+}

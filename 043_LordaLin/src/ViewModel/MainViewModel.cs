@@ -1,0 +1,15 @@
+using GalaSoft.MvvmLight;
+
+namespace LordaLin.ViewModel
+{
+    /// <summary>
+    /// MainViewModel.
+    /// </summary>
+    public class MainViewModel : ViewModelBase
+    {
+        public MainViewModel()
+        {
+
+        }
+    }
+}
