@@ -1,0 +1,30 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media;
+
+namespace JCFrameworkUILib.Validations
+{
+    /// <summary>
+    /// Base of the edit controls whose bindings validate: HasErrors tells whether any element
+    /// inside currently holds a validation error.
+    /// </summary>
+    public class ValidationUserControl : UserControl
+    {
+        public bool HasErrors
+        {
+            get { return HasError(this); }
+        }
+
+        private static bool HasError(DependencyObject element)
+        {
+            if (Validation.GetHasError(element))
+                return true;
+            for (int i = 0; i < VisualTreeHelper.GetChildrenCount(element); i++)
+            {
+                if (HasError(VisualTreeHelper.GetChild(element, i)))
+                    return true;
+            }
+            return false;
+        }
+    }
+}
