@@ -23,15 +23,15 @@ namespace JCFrameworkUILib.Web
         }
 
         /// <summary>
-        /// The server's message when the body is an ErrorServerResponse, else the raw body, else
-        /// the status.
+        /// The server's message when the body is an ErrorServerResponse (with a model state or a
+        /// message), else the raw body, else the status.
         /// </summary>
         public string GetErrorMessage()
         {
             try
             {
                 ErrorServerResponse error = JsonConvert.DeserializeObject<ErrorServerResponse>(ErrorResponse ?? string.Empty);
-                if (error != null)
+                if (error != null && (error.ModelState != null || !string.IsNullOrWhiteSpace(error.Message)))
                     return error.GetErrorMessage();
             }
             catch (JsonException)
