@@ -19,7 +19,7 @@ namespace CalbeVo.Extensions
                 throw new ArgumentException("Part length has to be positive.", "partLength");
 
             for (int i = 0; i < s.Length; i += partLength)
-                yield return s.Substring(i, Math.Min(partLength, s.Length - i));
+                yield return s.Substring(i, System.Math.Min(partLength, s.Length - i));
         }
 
         public static string Truncate(this string value, int maxLength)
@@ -307,7 +307,7 @@ namespace CalbeVo.Extensions
                 for (int j = 1; j <= len_diff; j++)
                 {
                     int cost = b[j - 1] == a[i - 1] ? 0 : 1;
-                    matrix[i, j] = Math.Min(Math.Min(matrix[i - 1, j] + 1, matrix[i, j - 1] + 1), matrix[i - 1, j - 1] + cost);
+                    matrix[i, j] = System.Math.Min(System.Math.Min(matrix[i - 1, j] + 1, matrix[i, j - 1] + 1), matrix[i - 1, j - 1] + cost);
                 }
             }
 

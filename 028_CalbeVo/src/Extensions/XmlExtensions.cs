@@ -357,7 +357,7 @@ namespace CalbeVo.Extensions
         public static XDocument XmlFileToDocument(string SrcFilename, ILogManager logger)
         {
             XDocument _Result = null;
-            if (SrcFilename != null && File.Exists(SrcFilename))
+            if (SrcFilename != null && System.IO.File.Exists(SrcFilename))
             {
                 try
                 {

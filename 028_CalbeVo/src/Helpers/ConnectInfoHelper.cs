@@ -47,7 +47,7 @@ namespace CalbeVo.Helpers
                 strDataPath = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "\\Cyvelix Software\\CyvelixSyncService\\Data\\DF.dat";
             }
 
-            if (!File.Exists(strDataPath))
+            if (!System.IO.File.Exists(strDataPath))
             {
                 return false;
             }

@@ -183,7 +183,7 @@ namespace CalbeVo.Net
         {
             // The first retry keeps the 100 ms start value. Later ones compute 1000 * 2^(previous
             // seconds): 100 ms gives about 1072 ms, then about 2102 ms, then about 4293 ms.
-            return _currentInterval_ms = this.CurrentIteration <= 1 ? _currentInterval_ms : (int)Math.Round(1000 * Math.Pow(2, _currentInterval_ms / 1000d));
+            return _currentInterval_ms = this.CurrentIteration <= 1 ? _currentInterval_ms : (int)System.Math.Round(1000 * System.Math.Pow(2, _currentInterval_ms / 1000d));
         }
 
         #endregion Overriden methods

@@ -9,7 +9,7 @@ namespace CalbeVo.Security
 	{
 		public static void EncryptAndSerialize<T>( T inf, string filename, ICryptoTransform key )
 		{
-			using (var fs = File.Open( filename, FileMode.Create ))
+			using (var fs = System.IO.File.Open( filename, FileMode.Create ))
 			using (var cs = new CryptoStream( fs, key, CryptoStreamMode.Write ))
 			{
 				var xs = new XmlSerializer( typeof( T ) );
@@ -19,7 +19,7 @@ namespace CalbeVo.Security
 
 		public static T DecryptAndDeserialize<T>( string filename, ICryptoTransform key )
 		{
-			using (var fs = File.Open( filename, FileMode.Open ))
+			using (var fs = System.IO.File.Open( filename, FileMode.Open ))
 			using (var cs = new CryptoStream( fs, key, CryptoStreamMode.Read ))
 			{
 				var xs = new XmlSerializer( typeof( T ) );
