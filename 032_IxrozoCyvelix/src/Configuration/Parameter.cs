@@ -213,7 +213,7 @@ namespace Ixrozo.Cyvelix.Configuration
                     case RangeParameter.UserMachine:
                         return SetParamDb(value);
                     default:
-                        LogManage.WriteLog(LogManage.LogLevel.LevelError, "@@241:La classe de paramétre demandée n'est pas gérée ("
+                        LogManage.WriteLog(LogManage.LogLevel.Error, "@@241:La classe de paramétre demandée n'est pas gérée ("
                             + Range.ToString() + ")");
                         return false;
                 }
@@ -321,7 +321,7 @@ namespace Ixrozo.Cyvelix.Configuration
                     case RangeParameter.UserMachine:
                         return AddParamDb();
                     default:
-                        LogManage.WriteLog(LogManage.LogLevel.LevelError, "@@241:La classe de paramétre demandée n'est pas gérée ("
+                        LogManage.WriteLog(LogManage.LogLevel.Error, "@@241:La classe de paramétre demandée n'est pas gérée ("
                             + Range.ToString() + ")");
                         return false;
                 }
@@ -343,7 +343,7 @@ namespace Ixrozo.Cyvelix.Configuration
                 // duplicate it.
                 if (IDParam != null)
                 {
-                    LogManage.WriteLog(LogManage.LogLevel.LevelError, "@@242:Création de paramétre impossible : ce paramétre existe déjà");
+                    LogManage.WriteLog(LogManage.LogLevel.Error, "@@242:Création de paramétre impossible : ce paramétre existe déjà");
                     return false;
                 }
                 if (string.IsNullOrEmpty(Version))

@@ -152,7 +152,7 @@ namespace Ixrozo.Cyvelix.Configuration
                     file = System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData) + Parameter.XMLParameterPartialFile;
                     break;
                 default:
-                    LogManage.WriteLog(LogManage.LogLevel.LevelError, "@@241:La classe de paramétre demandée n'est pas gérée ("
+                    LogManage.WriteLog(LogManage.LogLevel.Error, "@@241:La classe de paramétre demandée n'est pas gérée ("
                         + range.ToString() + ")");
                     break;
             }
@@ -170,14 +170,14 @@ namespace Ixrozo.Cyvelix.Configuration
                         System.IO.File.WriteAllText(file, "<Parametres></Parametres>");
                         if (!File.Exists(file))
                         {
-                            LogManage.WriteLog(LogManage.LogLevel.LevelError, "Impossible to create XML parameter file : "
+                            LogManage.WriteLog(LogManage.LogLevel.Error, "Impossible to create XML parameter file : "
                                         + file);
                             file = null;
                         }
                     }
                     else
                     {
-                        LogManage.WriteLog(LogManage.LogLevel.LevelError, "Impossible to create XML parameter file directory : "
+                        LogManage.WriteLog(LogManage.LogLevel.Error, "Impossible to create XML parameter file directory : "
                             + file);
                         file = null;
                     }
@@ -381,7 +381,7 @@ namespace Ixrozo.Cyvelix.Configuration
                         param = SearchParamDb(range, category, code, version, dateValidite, searchWithDefault, idUtilisateur);
                         break;
                     default:
-                        LogManage.WriteLog(LogManage.LogLevel.LevelError, "@@241:La classe de paramétre demandée n'est pas gérée ("
+                        LogManage.WriteLog(LogManage.LogLevel.Error, "@@241:La classe de paramétre demandée n'est pas gérée ("
                             + range.ToString() + ")");
                         break;
                 }

@@ -164,7 +164,7 @@ namespace Ixrozo.Cyvelix.Format
                 // the enum still casts, and InitCodeTable then logs it as incorrect.
                 DentNumerotationSystem = (DentNumerotationSystems)Convert.ToUInt32(param);
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 // The fallback goes through the setter so that the tables stay consistent with the
                 // chosen system.
@@ -325,15 +325,15 @@ namespace Ixrozo.Cyvelix.Format
                     // methods still treat None as identity.
                     case DentNumerotationSystems.None:
                     default:
-                        Ixrozo.Cyvelix.Diagnostic.Log.LogManage.WriteLog(Ixrozo.Cyvelix.Diagnostic.Log.LogManage.LogLevel.Warning, "Tooth classification system is incorrect");
+                        Ixrozo.Cyvelix.Diagnostic.Log.LogManage.WriteLog(Ixrozo.Cyvelix.Diagnostic.Log.LogManage.LogLevel.Warn, "Tooth classification system is incorrect");
                         bRetour = false;
                         break;
                 }
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 Ixrozo.Cyvelix.Exception.ExceptionManager.CatchException(ex);
-                Diagnostic.Log.LogManage.WriteLog(Ixrozo.Cyvelix.Diagnostic.Log.LogManage.LogLevel.Warning, "Tooth classification system is incorrect");
+                Diagnostic.Log.LogManage.WriteLog(Ixrozo.Cyvelix.Diagnostic.Log.LogManage.LogLevel.Warn, "Tooth classification system is incorrect");
                 bRetour = false;
             }
 
@@ -391,7 +391,7 @@ namespace Ixrozo.Cyvelix.Format
                         return codeDentFDI;
                 }
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 Ixrozo.Cyvelix.Exception.ExceptionManager.CatchException(ex);
                 return codeDentFDI;
@@ -462,7 +462,7 @@ namespace Ixrozo.Cyvelix.Format
                         return codeDentUsuel;
                 }
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 Ixrozo.Cyvelix.Exception.ExceptionManager.CatchException(ex);
                 return codeDentUsuel;
@@ -535,7 +535,7 @@ namespace Ixrozo.Cyvelix.Format
                     return res;
                 }
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 Ixrozo.Cyvelix.Exception.ExceptionManager.CatchException(ex);
                 return codeDentFDI;
@@ -596,7 +596,7 @@ namespace Ixrozo.Cyvelix.Format
                 }
                 return res;
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 Ixrozo.Cyvelix.Exception.ExceptionManager.CatchException(ex);
                 return codeDentUsuel;
