@@ -1,7 +1,7 @@
 using System.Runtime.Remoting;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Tcp;
-using Ixrozo.Cyvelix.Configuration.Parameter;
+using static Ixrozo.Cyvelix.Configuration.Parameter;
 using Ixrozo.Cyvelix.Configuration;
 
 namespace Ixrozo.Cyvelix.Business.Communication
@@ -29,7 +29,7 @@ namespace Ixrozo.Cyvelix.Business.Communication
                 return;
 
             string strAPIRemotePort = ParameterAccess.GetParamValue(
-                RangeParameter.Workstation,
+                RangeParameter.Machine,
                 "Communication",
                 "APIRemotePort",
                 "37012");

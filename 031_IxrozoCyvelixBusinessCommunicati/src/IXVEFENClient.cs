@@ -7,7 +7,7 @@ using System.Net.Sockets;
 
 using System.Runtime.Remoting;
 using Ixrozo.Cyvelix.Configuration;
-using Ixrozo.Cyvelix.Configuration.Parameter;
+using static Ixrozo.Cyvelix.Configuration.Parameter;
 using Ixrozo.Cyvelix.Exception;
 
 namespace Ixrozo.Cyvelix.Business.Communication
@@ -104,7 +104,7 @@ namespace Ixrozo.Cyvelix.Business.Communication
             ChannelServices.RegisterChannel(channel, false);
             // The port comes from the "Communication/APIRemotePort" parameter and falls back to
             // 37012 when it is not set; the client and the application must agree on this value.
-            string port = ParameterAccess.GetParamValue(RangeParameter.IsActiveOrNot, "Communication", "APIRemotePort", "37012");
+            string port = ParameterAccess.GetParamValue(RangeParameter.Machine, "Communication", "APIRemotePort", "37012");
             // Activator.GetObject only builds a transparent proxy and does not contact the server,
             // so an unreachable application surfaces later as a SocketException from CallService,
             // not as a null here.
