@@ -106,7 +106,7 @@ namespace Ixrozo.Cyvelix.Business.Communication
             // 37012 when it is not set; the client and the application must agree on this value.
             string port = ParameterAccess.GetParamValue(RangeParameter.Machine, "Communication", "APIRemotePort", "37012");
             // Activator.GetObject only builds a transparent proxy and does not contact the server,
-            // so an unreachable application surfaces later as a SocketException from CallService,
+            // so an unreachable application surfaces later as a SocketException (a RemotingException under Mono) from CallService,
             // not as a null here.
             remoteObj = (RemotingObject)Activator.GetObject(typeof(RemotingObject), "tcp://localhost:" + port + @"/RemoteAccess");
             // When the proxy is null the channel is forgotten but stays registered with
@@ -161,7 +161,7 @@ namespace Ixrozo.Cyvelix.Business.Communication
                     return (string)parameters["ErrorMsg"];
                 }
             }
-            catch (SocketException)
+            catch (System.Exception ex) when (ex is SocketException || ex is RemotingException)
             {
                 // Unlike the other methods, a connection failure here returns a readable text
                 // rather than a code, and the exception is not logged.
@@ -228,7 +228,7 @@ namespace Ixrozo.Cyvelix.Business.Communication
                 // logs and turns into -1.
                 return (int)parameters["ReturnValue"];
             }
-            catch (SocketException ex)
+            catch (System.Exception ex) when (ex is SocketException || ex is RemotingException)
             {
                 ExceptionManager.CatchException(ex);
                 return -200;
@@ -276,7 +276,7 @@ namespace Ixrozo.Cyvelix.Business.Communication
                 parameters = remoteObj.CallService("AppDisplay", parameters);
                 return (int)parameters["ReturnValue"];
             }
-            catch (SocketException ex)
+            catch (System.Exception ex) when (ex is SocketException || ex is RemotingException)
             {
                 ExceptionManager.CatchException(ex);
                 return -200;
@@ -320,7 +320,7 @@ namespace Ixrozo.Cyvelix.Business.Communication
                 parameters = remoteObj.CallService("AppSettings", parameters);
                 return (int)parameters["ReturnValue"];
             }
-            catch (SocketException ex)
+            catch (System.Exception ex) when (ex is SocketException || ex is RemotingException)
             {
                 ExceptionManager.CatchException(ex);
                 return -200;
@@ -418,7 +418,7 @@ namespace Ixrozo.Cyvelix.Business.Communication
                 parameters = remoteObj.CallService("PatientUpdate", parameters);
                 return (int)parameters["ReturnValue"];
             }
-            catch (SocketException ex)
+            catch (System.Exception ex) when (ex is SocketException || ex is RemotingException)
             {
                 ExceptionManager.CatchException(ex);
                 return -200;
@@ -461,7 +461,7 @@ namespace Ixrozo.Cyvelix.Business.Communication
                 parameters = remoteObj.CallService("PatientArchive", parameters);
                 return (int)parameters["ReturnValue"];
             }
-            catch (SocketException ex)
+            catch (System.Exception ex) when (ex is SocketException || ex is RemotingException)
             {
                 ExceptionManager.CatchException(ex);
                 return -200;
@@ -503,7 +503,7 @@ namespace Ixrozo.Cyvelix.Business.Communication
                 parameters = remoteObj.CallService("PatientUnarchive", parameters);
                 return (int)parameters["ReturnValue"];
             }
-            catch (SocketException ex)
+            catch (System.Exception ex) when (ex is SocketException || ex is RemotingException)
             {
                 ExceptionManager.CatchException(ex);
                 return -200;
@@ -545,7 +545,7 @@ namespace Ixrozo.Cyvelix.Business.Communication
                 parameters = remoteObj.CallService("PatientSelect", parameters);
                 return (int)parameters["ReturnValue"];
             }
-            catch (SocketException ex)
+            catch (System.Exception ex) when (ex is SocketException || ex is RemotingException)
             {
                 ExceptionManager.CatchException(ex);
                 return -200;
@@ -592,7 +592,7 @@ namespace Ixrozo.Cyvelix.Business.Communication
                 parameters = remoteObj.CallService("PatientSelect", parameters);
                 return (int)parameters["ReturnValue"];
             }
-            catch (SocketException ex)
+            catch (System.Exception ex) when (ex is SocketException || ex is RemotingException)
             {
                 ExceptionManager.CatchException(ex);
                 return -200;
@@ -652,7 +652,7 @@ namespace Ixrozo.Cyvelix.Business.Communication
                     return ret;
                 }
             }
-            catch (SocketException ex)
+            catch (System.Exception ex) when (ex is SocketException || ex is RemotingException)
             {
                 ExceptionManager.CatchException(ex);
                 return -200;
@@ -713,7 +713,7 @@ namespace Ixrozo.Cyvelix.Business.Communication
                     return ret;
                 }
             }
-            catch (SocketException ex)
+            catch (System.Exception ex) when (ex is SocketException || ex is RemotingException)
             {
                 ExceptionManager.CatchException(ex);
                 return -200;
@@ -777,7 +777,7 @@ namespace Ixrozo.Cyvelix.Business.Communication
                 parameters = remoteObj.CallService("ImageOpen", parameters);
                 return (int)parameters["ReturnValue"];
             }
-            catch (SocketException ex)
+            catch (System.Exception ex) when (ex is SocketException || ex is RemotingException)
             {
                 ExceptionManager.CatchException(ex);
                 return -200;
@@ -835,7 +835,7 @@ namespace Ixrozo.Cyvelix.Business.Communication
                 parameters = remoteObj.CallService("AppointmentAdd", parameters);
                 return (int)parameters["ReturnValue"];
             }
-            catch (SocketException ex)
+            catch (System.Exception ex) when (ex is SocketException || ex is RemotingException)
             {
                 ExceptionManager.CatchException(ex);
                 return -200;
@@ -896,7 +896,7 @@ namespace Ixrozo.Cyvelix.Business.Communication
                 parameters = remoteObj.CallService("AppointmentMove", parameters);
                 return (int)parameters["ReturnValue"];
             }
-            catch (SocketException ex)
+            catch (System.Exception ex) when (ex is SocketException || ex is RemotingException)
             {
                 ExceptionManager.CatchException(ex);
                 return -200;
@@ -932,7 +932,7 @@ namespace Ixrozo.Cyvelix.Business.Communication
                 parameters = remoteObj.CallService("AppointmentDelete", parameters);
                 return (int)parameters["ReturnValue"];
             }
-            catch (SocketException ex)
+            catch (System.Exception ex) when (ex is SocketException || ex is RemotingException)
             {
                 ExceptionManager.CatchException(ex);
                 return -200;
@@ -969,7 +969,7 @@ namespace Ixrozo.Cyvelix.Business.Communication
                 parameters = remoteObj.CallService("AppointmentStatus", parameters);
                 return (int)parameters["ReturnValue"];
             }
-            catch (SocketException ex)
+            catch (System.Exception ex) when (ex is SocketException || ex is RemotingException)
             {
                 ExceptionManager.CatchException(ex);
                 return -200;

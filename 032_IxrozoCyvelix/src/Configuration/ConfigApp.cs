@@ -51,6 +51,7 @@ namespace Ixrozo.Cyvelix.Configuration
         /// </summary>
         public static void InitAppConfiguration()
         {
+            configGlobal = InitAppConfig();
         }
 
         /// <summary>
