@@ -3,16 +3,17 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Security;
 using Ixrozo.Cyvelix.Business.Communication;
+using static Ixrozo.Cyvelix.Business.Communication.IXVEFENClient;
 
 internal class Module1
 {
-	[DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport("msvcrt.dll", EntryPoint = "malloc", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public unsafe static extern void* @new(uint size);
 
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport("msvcrt.dll", EntryPoint = "free", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public unsafe static extern void delete(void* pointer);
 
@@ -162,14 +163,14 @@ internal class Module1
 	}
 
 	/// <summary>
-	/// PatientSex.None maps to a null sex so the client receives "not given"; any other value is
+	/// PatientSex.Undefined maps to a null sex so the client receives "not given"; any other value is
 	/// passed as its integer.
 	/// </summary>
 	internal unsafe static int OWPatientUpdate(char* IdPatientExternal, char* Name, char* FirstName, char* BirthDate, char* SecuNumber, PatientSex Sex, char* Civility, char* MaidenName, char* RecordNumber, char* Profession, char* Address1, char* Address2, char* Address3, char* ZipCode, char* City, char* Country, char* Tel1, char* Tel2, char* FaxNumber, char* Email)
 	{
 		IXVEFENClient owapiclient = new IXVEFENClient();
 		int? sex = null;
-		if (Sex != PatientSex.None)
+		if (Sex != PatientSex.Undefined)
 		{
 			sex = new int?((int)Sex);
 		}

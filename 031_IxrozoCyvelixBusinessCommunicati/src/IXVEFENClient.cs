@@ -66,7 +66,7 @@ namespace Ixrozo.Cyvelix.Business.Communication
         /// <summary>
         /// Sexe du patient
         /// </summary>
-        private enum PatientSex
+        public enum PatientSex
         {
             Undefined   = 0,
             Male        = 1,
