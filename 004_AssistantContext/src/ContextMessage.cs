@@ -11,6 +11,11 @@ namespace AssistantContext
         /// Sauvagarde de préférence effectué par l'utilisateur
         /// </summary>
         UserPrefChanged,
+        // The contexts send this notification and their listeners read it under these names.
+        UserPreferencesChanged = UserPrefChanged,
+        ChangeUserPrefs = UserPrefChanged,
+        CurentUserChanged = UserPrefChanged,
+        ASSISTANT_STATUS = UserPrefChanged,
     }
 
     /// <summary>

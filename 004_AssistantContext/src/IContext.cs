@@ -22,6 +22,21 @@ namespace AssistantContext
         BridgeToolContext,
         SchemaDentaireVectorielContext,
         SchemaDTestContext,
+        XAssistantContext,
+        AssistantBiblioCCAMLight,
+        Internal,
+        Lib,
+        Light,
+        HISTORIQUEMEDICAL,
+        OblaDorRefund,
+        identification,
+        biblio,
+        Transition,
+        Services,
+        MainWindow,
+        SchemaD,
+        ContextSchemaD,
+        CONTEXT_DB01,
     }
 
     /// <summary>
@@ -36,6 +51,9 @@ namespace AssistantContext
         Standard = 0,
         CSS = 10,
         ACS = 20,
+        Inconnu = 30,
+        Affilie = 40,
+        AYD = 50,
     }
 
     /// <summary>
