@@ -11,6 +11,8 @@ namespace SchemaDentaireVectoriel.Model
         Actuel,
         Plan2Traitement,
         Devis,
-        Tampon
+        Tampon,
+        OCIldap,
+        IPMldap
     }
 }

@@ -27,6 +27,18 @@ namespace SchemaDentaireVectoriel.UserControls
         DENTAPIVOT2,
         SCREWPOST,
         MARKTAQUET,
+        LAMBOEUF,
+        FACETTE,
+        COURONNE,
+        ONLAY,
+        INLAY,
+        TRAIT_FRANC,
+        CROIX,
+        CERCLE,
+        PLAQUE,
+        HIDDEN,
+        EXCLUDED,
+        MILIEUECLRRACINE,
         UNDEFINED = 100
     }
 }

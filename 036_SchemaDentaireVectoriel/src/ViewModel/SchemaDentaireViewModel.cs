@@ -785,7 +785,7 @@ namespace SchemaDentaireVectoriel.ViewModel
                 }
 
                 ZoneSelectionInfo zSelInfo = new ZoneSelectionInfo();
-                zSelInfo.fullZoneSelection = SchemaDBase.GetZonesFromSelection(dents, out zSelInfo.zonesSelectionnees);
+                zSelInfo.fullZoneSelection = SchemaDBase.GetZonesFromSelection(dents, ref zSelInfo.zonesSelectionnees);
                 // Zone info is kept per mode, keyed by the mode's byte value (1 or 2).
                 ZonesSelectionsInfos[(byte)selectionMode] = zSelInfo;
 
@@ -946,7 +946,7 @@ namespace SchemaDentaireVectoriel.ViewModel
                         dents = l.Select(d => d.Numero).ToList();
 
                         List<zones> LzoneSelection = new List<zones>();
-                        bool fullZoneSelection = SchemaDBase.GetZonesFromSelection(dents, out LzoneSelection);
+                        bool fullZoneSelection = SchemaDBase.GetZonesFromSelection(dents, ref LzoneSelection);
 
                         SchemaDMessageArgs msg = new SchemaDMessageArgs(SchemaDMessengerAction.NewSelection) 
                         { DentsNumeros = dents
