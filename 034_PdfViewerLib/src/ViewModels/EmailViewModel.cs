@@ -5,7 +5,6 @@ namespace PdfViewerLib.ViewModels
     using GalaSoft.MvvmLight.Messaging;
     using JCFrameworkUILib.MessageBox;
     using CalbeVo.Net;
-    using PdfViewerLib.Annotations;
     using PdfViewerLib.Logging;
 
     /// <summary>

@@ -27,7 +27,8 @@ namespace CyvelixTabServer
             public Dictionary<string, JObject> Contents = new Dictionary<string, JObject>();
         }
 
-        private readonly HttpListener _listener = new HttpListener();
+        private HttpListener _listener;
+        private readonly bool _fixedPort;
         private readonly Dictionary<uint, Session> _sessions = new Dictionary<uint, Session>();
         private readonly object _lock = new object();
         private uint _lastId;
@@ -43,8 +44,8 @@ namespace CyvelixTabServer
         public TabletServer(string root, int port = 0)
         {
             Root = root;
-            Port = port > 0 ? port : FreePort();
-            _listener.Prefixes.Add(string.Format("http://127.0.0.1:{0}/{1}/", Port, root));
+            _fixedPort = port > 0;
+            Port = _fixedPort ? port : FreePort();
         }
 
         public Guid AddDevice(string name, bool available)
@@ -54,9 +55,26 @@ namespace CyvelixTabServer
             return id;
         }
 
+        /// <summary>
+        /// Without a port given, a port taken meanwhile by another program is replaced by a free one.
+        /// </summary>
         public void Start()
         {
-            _listener.Start();
+            for (int attempt = 0; ; attempt++)
+            {
+                _listener = new HttpListener();
+                _listener.Prefixes.Add(string.Format("http://127.0.0.1:{0}/{1}/", Port, Root));
+                try
+                {
+                    _listener.Start();
+                    break;
+                }
+                catch (Exception ex) when ((ex is SocketException || ex is HttpListenerException) && !_fixedPort && attempt < 5)
+                {
+                    _listener.Close();
+                    Port = FreePort();
+                }
+            }
             new Thread(Listen) { IsBackground = true }.Start();
         }
 
