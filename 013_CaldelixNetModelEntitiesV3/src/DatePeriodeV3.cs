@@ -1,6 +1,6 @@
 using System;
 
-namespace CaldelixNetModel.EntitiesV3
+namespace PeltaTro.EntitiesV3
 {
    /// <summary>
    /// Bare start/end pair with no code attached.
@@ -12,5 +12,11 @@ namespace CaldelixNetModel.EntitiesV3
 
       [CaldelixConversion("DateFin")]
       public DateTime DateFin { get; set; }
+
+      public DatePeriodeV3 DeepCopy()
+      {
+         // Both members are DateTime values, so the member-wise clone is a full copy.
+         return (DatePeriodeV3)this.MemberwiseClone();
+      }
    }
 }

@@ -1,6 +1,6 @@
 using System.ComponentModel.DataAnnotations;
 
-namespace CaldelixNetModel.EntitiesV3
+namespace PeltaTro.EntitiesV3
 {
    // LSTCLIENTS3
    public class IdentPraticienV3
@@ -25,5 +25,11 @@ namespace CaldelixNetModel.EntitiesV3
 
       [MaxLength(27), CaldelixConversion("Prenom")]
       public string Prenom { get; set; }
+
+      public override string ToString()
+      {
+         // For example "(123.4) DR NOM PRENOM".
+         return $"({NumeroIdent}.{Cle}) {Civil} {Nom} {Prenom}";
+      }
    }
 }

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 
-namespace CaldelixNetModel.EntitiesV3
+namespace PeltaTro.EntitiesV3
 {
     public class GroupeVitale101
     {
@@ -33,6 +33,12 @@ namespace CaldelixNetModel.EntitiesV3
         [MaxLength(56)]
         [CaldelixConversion("RUF_Famille")]
         public string RUF_Famille { get; set; }
+
+        public GroupeVitale101 DeepCopy()
+        {
+            // Every member is a string, so the member-wise clone is a full copy.
+            return (GroupeVitale101)this.MemberwiseClone();
+        }
     }
 
     public class GroupeVitale102
@@ -48,6 +54,12 @@ namespace CaldelixNetModel.EntitiesV3
         [MaxLength(13)]
         [CaldelixConversion("FinService")]
         public string FinService { get; set; }
+
+        public GroupeVitale102 DeepCopy()
+        {
+            // Every member is a string, so the member-wise clone is a full copy.
+            return (GroupeVitale102)this.MemberwiseClone();
+        }
     }
 
     public class GroupeVitale103
@@ -91,6 +103,12 @@ namespace CaldelixNetModel.EntitiesV3
         [MaxLength(10)]
         [CaldelixConversion("IdentAT_2")]
         public string IdentAT_2 { get; set; }
+
+        public GroupeVitale103 DeepCopy()
+        {
+            // Every member is a string, so the member-wise clone is a full copy.
+            return (GroupeVitale103)this.MemberwiseClone();
+        }
     }
 
     public class GroupeVitale104
@@ -125,6 +143,12 @@ namespace CaldelixNetModel.EntitiesV3
         [MaxLength(56)]
         [CaldelixConversion("RUF_AMO")]
         public string RUF_AMO { get; set; }
+
+        public GroupeVitale104 DeepCopy()
+        {
+            // Every member is a string, so the member-wise clone is a full copy.
+            return (GroupeVitale104)this.MemberwiseClone();
+        }
     }
 
     public class GroupeVitale106
@@ -144,6 +168,12 @@ namespace CaldelixNetModel.EntitiesV3
         [MaxLength(5)]
         [CaldelixConversion("CodeSituation")]
         public string CodeSituation { get; set; }
+
+        public GroupeVitale106 DeepCopy()
+        {
+            // Every member is a string, so the member-wise clone is a full copy.
+            return (GroupeVitale106)this.MemberwiseClone();
+        }
     }
 
     public class GroupeVitale107
@@ -163,6 +193,12 @@ namespace CaldelixNetModel.EntitiesV3
         [MaxLength(2)]
         [CaldelixConversion("CodeSTS")]
         public string CodeSTS { get; set; }
+
+        public GroupeVitale107 DeepCopy()
+        {
+            // Every member is a string, so the member-wise clone is a full copy.
+            return (GroupeVitale107)this.MemberwiseClone();
+        }
     }
 
     public class GroupeVitale109
@@ -225,6 +261,12 @@ namespace CaldelixNetModel.EntitiesV3
         [MaxLength(18)]
         [CaldelixConversion("_Services")]
         public string Services { get; set; }
+
+        public GroupeVitale109 DeepCopy()
+        {
+            // Every member is a string, so the member-wise clone is a full copy.
+            return (GroupeVitale109)this.MemberwiseClone();
+        }
     }
 
     public class GroupeVitale111
@@ -232,6 +274,12 @@ namespace CaldelixNetModel.EntitiesV3
         [MaxLength(116)]
         [CaldelixConversion("RUF")]
         public string RUF { get; set; }
+
+        public GroupeVitale111 DeepCopy()
+        {
+            // Every member is a string, so the member-wise clone is a full copy.
+            return (GroupeVitale111)this.MemberwiseClone();
+        }
     }
 
     public class MaternitePeriodesSV
@@ -242,6 +290,16 @@ namespace CaldelixNetModel.EntitiesV3
         [MaxLength(7)]
         [CaldelixConversion("PeriodeDef")]
         public List<DatePeriodeV3> PeriodeDef { get; set; }
+
+        public MaternitePeriodesSV DeepCopy()
+        {
+            // The list is rebuilt (empty when the source has none) so the copy shares no period.
+            MaternitePeriodesSV mpV3 = (MaternitePeriodesSV)this.MemberwiseClone();
+            mpV3.PeriodeDef = new List<DatePeriodeV3>();
+            if (this.PeriodeDef != null)
+                this.PeriodeDef.ForEach(p => mpV3.PeriodeDef.Add(p.DeepCopy()));
+            return mpV3;
+        }
     }
 
     public class ImageCarteSV
@@ -256,6 +314,9 @@ namespace CaldelixNetModel.EntitiesV3
         [MaxLength(1)]
         [CaldelixConversion("dataImgCarte")]
         public string dataImgCarte { get; set; }
+
+        [CaldelixConversion("ptrDataImgCarte")]
+        public int ptrDataImgCarte { get; set; }
     }
 
     /// <summary>

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace CaldelixNetModel
+namespace PeltaTro
 {
     /// <summary>
     /// parametre 1 représente b1

@@ -1,6 +1,6 @@
 using System;
 
-namespace CaldelixNetModel
+namespace PeltaTro
 {
     /// <summary>
     /// Gives the legacy values written back when converting a bool property.

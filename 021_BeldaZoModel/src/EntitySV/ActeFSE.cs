@@ -1,8 +1,8 @@
-using BeldaZo.Model.GroupeB2;
+using PeltaTro.GroupeB2;
 using System;
 using System.Linq;
 
-namespace BeldaZo.Model.EntitySV
+namespace PeltaTro.EntitySV
 {
     public class ActeFSE
     {

@@ -1,4 +1,4 @@
-namespace BeldaZo.Model.EntitySV
+namespace PeltaTro.EntitySV
 {
     /// <summary>
     /// Each SV entity serializes itself to its binary form.

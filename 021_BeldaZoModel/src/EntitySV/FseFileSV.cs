@@ -1,9 +1,9 @@
-using BeldaZo.Model.GroupeB2;
+using PeltaTro.GroupeB2;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace BeldaZo.Model.EntitySV
+namespace PeltaTro.EntitySV
 {
     /// <summary>
     /// Care-sheet file parsed from a raw buffer; most properties read a group on each access

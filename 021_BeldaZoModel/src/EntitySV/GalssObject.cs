@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace BeldaZo.Model.EntitySV
+namespace PeltaTro.EntitySV
 {
     /// <summary>
     /// Card-reader configuration, channels containing pads containing lads.

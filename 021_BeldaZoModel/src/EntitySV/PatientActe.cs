@@ -1,6 +1,6 @@
 using System;
 
-namespace BeldaZo.Model.EntitySV
+namespace PeltaTro.EntitySV
 {
     /// <summary>
     /// Classe utilisée pour adapter les données de l'application Cyvelix au format SIS-V

@@ -1,10 +1,10 @@
 using System.Collections.Generic;
 
-namespace BeldaZo.Model.EntitySV
+namespace PeltaTro.EntitySV
 {
     using System.Collections.Generic;
-    using BeldaZo.Model.GroupeB2;
-    using BeldaZo.Model.Noemie;
+    using PeltaTro.GroupeB2;
+    using PeltaTro.Noemie;
 
     /// <summary>
     /// Patient pour les tarifications par SADIR V (Tm)

@@ -1,7 +1,7 @@
-using BeldaZo.Model.GroupeB2;
+using PeltaTro.GroupeB2;
 using System.Collections.Generic;
 
-namespace BeldaZo.Model.EntitySV
+namespace PeltaTro.EntitySV
 {
     /// <summary>
     /// Praticien pour les tarifications par SADIR V (Tm)

@@ -1,4 +1,4 @@
-namespace BeldaZo.Model.EntitySV
+namespace PeltaTro.EntitySV
 {
     /// <summary>
     /// Reference lists share the code/label shape and add no members of their own.

@@ -1,4 +1,4 @@
-namespace BeldaZo.Model.EntitySV
+namespace PeltaTro.EntitySV
 {
     #region Interfaces
 

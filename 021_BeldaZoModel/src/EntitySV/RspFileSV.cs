@@ -1,7 +1,7 @@
-using BeldaZo.Model.Noemie;
+using PeltaTro.Noemie;
 using System.Collections.Generic;
 using System.Linq;
-namespace BeldaZo.Model.EntitySV
+namespace PeltaTro.EntitySV
 {
     /// <summary>
     /// Name can only be set inside this assembly; Header and EndOfFile stay null until assigned.

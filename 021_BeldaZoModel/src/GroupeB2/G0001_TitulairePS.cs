@@ -1,6 +1,6 @@
 using System;
 
-namespace BeldaZo.Model.GroupeB2
+namespace PeltaTro.GroupeB2
 {
     /// <summary>
     /// Marks a property with its zero-based position in a data group so generic code can map group

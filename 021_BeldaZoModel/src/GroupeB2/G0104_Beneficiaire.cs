@@ -1,7 +1,7 @@
 using System;
 using System.Globalization;
 
-namespace BeldaZo.Model.GroupeB2
+namespace PeltaTro.GroupeB2
 {
     /// <summary>
     /// Données bénéficiaires

@@ -1,6 +1,6 @@
 using System;
 
-namespace BeldaZo.Model.GroupeB2
+namespace PeltaTro.GroupeB2
 {
     /// <summary>
     /// Détails des périodes de couverture du bénéficiaire
@@ -21,12 +21,12 @@ namespace BeldaZo.Model.GroupeB2
         /// Code couverture ALD
         /// </summary>
         [DataInGroupSV(2)]
-        protected string CodeALD { get; set; }
+        public string CodeALD { get; set; }
         /// <summary>
         /// Code couverture situation
         /// </summary>
         [DataInGroupSV(3)]
-        protected string CodeSituation { get; set; }
+        public string CodeSituation { get; set; }
 
     }
 }

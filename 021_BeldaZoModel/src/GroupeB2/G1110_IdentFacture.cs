@@ -1,6 +1,6 @@
 using System;
 
-namespace BeldaZo.Model.GroupeB2
+namespace PeltaTro.GroupeB2
 {
     /// <summary>
     /// Identification de la facture

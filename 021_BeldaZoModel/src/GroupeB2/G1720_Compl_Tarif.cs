@@ -1,3 +1,3 @@
-namespace BeldaZo.Model.GroupeB2
+namespace PeltaTro.GroupeB2
 {
 }

@@ -1,4 +1,4 @@
-namespace BeldaZo.Model.GroupeB2
+namespace PeltaTro.GroupeB2
 {
     /// <summary>
     /// Positions start at 1 here; this class declares nothing at index 0.

@@ -1,6 +1,6 @@
 using System;
 
-namespace BeldaZo.Model.GroupeB2
+namespace PeltaTro.GroupeB2
 {
     /// <summary>
     /// These properties are protected, so callers outside the class hierarchy cannot read or set

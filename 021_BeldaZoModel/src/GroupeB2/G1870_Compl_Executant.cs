@@ -1,4 +1,4 @@
-namespace BeldaZo.Model.GroupeB2
+namespace PeltaTro.GroupeB2
 {
     /// <summary>
     /// Executing practitioner details at positions 1 to 9. Every value is kept as a string, so keys

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace BeldaZo.Model.GroupeB2
+namespace PeltaTro.GroupeB2
 {
     /// <summary>
     /// Mapping du groupe B2200 en List<ClasseListeDentsCCAM>

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace BeldaZo.Model.GroupeB2
+namespace PeltaTro.GroupeB2
 {
     /// <summary>
     /// Mapping du groupe B3000 en List<ClasseListeCodeCCAM>.

@@ -1,4 +1,4 @@
-namespace BeldaZo.Model.GroupeB2
+namespace PeltaTro.GroupeB2
 {
     /// <summary>
     /// Group 3111 carries a single numeric value at position 0.

@@ -1,6 +1,6 @@
 using System;
 
-namespace BeldaZo.Model.GroupeB2
+namespace PeltaTro.GroupeB2
 {
     /// <summary>
     /// Group 3250: birth date, act, activity and phase at positions 0 to 3.

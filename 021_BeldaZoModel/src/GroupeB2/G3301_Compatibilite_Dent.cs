@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace BeldaZo.Model.GroupeB2
+namespace PeltaTro.GroupeB2
 {
     /// <summary>
     /// Mapping du groupe B3301 en List<bool>

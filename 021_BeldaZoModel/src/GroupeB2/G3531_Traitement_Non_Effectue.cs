@@ -1,4 +1,4 @@
-namespace BeldaZo.Model.GroupeB2
+namespace PeltaTro.GroupeB2
 {
     /// <summary>
     /// Group 3531 lists a prestation that was not processed.

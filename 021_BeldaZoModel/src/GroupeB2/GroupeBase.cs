@@ -1,4 +1,4 @@
-namespace BeldaZo.Model.GroupeB2
+namespace PeltaTro.GroupeB2
 {
     public class GroupeBase : IGroupeSV
     {

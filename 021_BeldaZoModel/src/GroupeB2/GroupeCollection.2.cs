@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace BeldaZo.Model.GroupeB2
+namespace PeltaTro.GroupeB2
 {
     /// <summary>
     /// Ordered collection of parsed groups, indexable by position.
@@ -32,6 +32,11 @@ namespace BeldaZo.Model.GroupeB2
         /// </summary>
         /// <returns></returns>
         byte[] ToByteArray();
+
+        /// <summary>
+        /// Adds the groups of another collection and returns this collection.
+        /// </summary>
+        IGroupeCollection Merge(IGroupeCollection grp);
     }
 
     public interface IGroupeSV

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 
-namespace BeldaZo.Model.GroupeB2
+namespace PeltaTro.GroupeB2
 {
     /// <summary>
     /// Ordered list of decoded groups; InitFromBuffer replaces it, and a failed parse leaves it
@@ -170,6 +170,19 @@ namespace BeldaZo.Model.GroupeB2
                 lstRet.Add((T) grp);
             }
             return lstRet;
+        }
+
+        /// <summary>
+        /// Merge un groupeCollection dans le groupe collecton courant
+        /// </summary>
+        public IGroupeCollection Merge(IGroupeCollection grp)
+        {
+            foreach (IGroupeSV gdSV in grp)
+            {
+                groupes.Add(gdSV);
+            }
+
+            return this;
         }
 
         /// <summary>

@@ -1,7 +1,7 @@
 using System;
 
 
-namespace BeldaZo.Model.Noemie
+namespace PeltaTro.Noemie
 {
     /// <summary>
     /// Classe représentant l'entête d'un fichier RSP

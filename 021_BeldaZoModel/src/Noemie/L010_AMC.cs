@@ -1,4 +1,4 @@
-namespace BeldaZo.Model.Noemie
+namespace PeltaTro.Noemie
 {
     /// <summary>
     /// Classe représentant l'entête d'un lot d'une liasse 801

@@ -1,6 +1,6 @@
 using System;
 
-namespace BeldaZo.Model.Noemie
+namespace PeltaTro.Noemie
 {
     /// <summary>
     /// Classe représentant l'entête d'un lot d'une liasse 801

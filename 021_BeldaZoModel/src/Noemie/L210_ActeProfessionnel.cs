@@ -1,4 +1,4 @@
-namespace BeldaZo.Model.Noemie
+namespace PeltaTro.Noemie
 {
     /// <summary>
     /// Line of a billed professional act. Fields are parsed from the raw text on first access to

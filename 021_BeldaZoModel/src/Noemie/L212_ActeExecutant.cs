@@ -1,4 +1,4 @@
-namespace BeldaZo.Model.Noemie
+namespace PeltaTro.Noemie
 {
     /// <summary>
     /// Act line that adds the executing practitioner after all the L210 fields.

@@ -1,6 +1,6 @@
 using System;
 
-namespace BeldaZo.Model.Noemie
+namespace PeltaTro.Noemie
 {
     /// <summary>
     /// Hospital fee line. Its layout matches L210 except that it has no prescription date and adds

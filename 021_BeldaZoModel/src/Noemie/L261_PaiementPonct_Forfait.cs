@@ -1,4 +1,4 @@
-namespace BeldaZo.Model.Noemie
+namespace PeltaTro.Noemie
 {
     /// <summary>
     /// One-off or flat-rate payment line: a code and an amount.

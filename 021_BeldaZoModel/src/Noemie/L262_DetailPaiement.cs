@@ -1,6 +1,6 @@
 using System;
 
-namespace BeldaZo.Model.Noemie
+namespace PeltaTro.Noemie
 {
     /// <summary>
     /// Payment detail line, with insured-person and period data.

@@ -1,6 +1,6 @@
 using System;
 
-namespace BeldaZo.Model.Noemie
+namespace PeltaTro.Noemie
 {
     /// <summary>
     /// Rejection line. Everything is kept as trimmed text except the care date.

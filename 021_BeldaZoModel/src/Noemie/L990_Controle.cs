@@ -1,4 +1,4 @@
-namespace BeldaZo.Model.Noemie
+namespace PeltaTro.Noemie
 {
     /// <summary>
     /// Control line carrying the count and total of the lower level it closes.

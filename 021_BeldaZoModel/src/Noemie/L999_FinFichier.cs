@@ -1,6 +1,6 @@
 using System;
 
-namespace BeldaZo.Model.Noemie
+namespace PeltaTro.Noemie
 {
     /// <summary>
     /// End-of-file summary. The base sets its level to 0 without reading offsets 3 and 4.

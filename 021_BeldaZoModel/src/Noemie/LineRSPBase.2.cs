@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace BeldaZo.Model.Noemie
+namespace PeltaTro.Noemie
 {
     /// <summary>
     /// Line types of a payment-return file; each value equals the numeric code after "L", e.g. L210

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 
-namespace BeldaZo.Model.Noemie
+namespace PeltaTro.Noemie
 {    
     /// <summary>
     /// Base of every line type. It reads the 3-digit type and the 2-digit level, and gives
@@ -43,7 +43,7 @@ namespace BeldaZo.Model.Noemie
         /// <summary>
         /// On a la possibilité de renseigner le parent
         /// </summary>
-        public BeldaZo.Model.EntitySV.RspFileSV Rsp { get; set; }
+        public PeltaTro.EntitySV.RspFileSV Rsp { get; set; }
         /// <summary>
         /// Liste des enfants
         /// </summary>

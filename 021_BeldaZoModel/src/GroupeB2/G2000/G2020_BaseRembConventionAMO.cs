@@ -1,4 +1,4 @@
-namespace BeldaZo.Model.GroupeB2.G2000
+namespace PeltaTro.GroupeB2.G2000
 {
     /// <summary>
     /// Single-field group holding the reimbursement base as text.
