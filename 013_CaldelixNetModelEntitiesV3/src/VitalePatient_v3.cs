@@ -354,6 +354,21 @@ namespace PeltaTro.EntitiesV3
 
         [CaldelixConversion("RUF_AMC")]
         public GroupeVitale111 RUF_AMC { get; set; }
+
+        public VitalePatientV3 DeepCopy()
+        {
+            // Each group is copied in turn; a missing group stays null.
+            VitalePatientV3 ret = (VitalePatientV3)this.MemberwiseClone();
+            ret.Assure = Assure?.DeepCopy();
+            ret.AMOFamille = AMOFamille?.DeepCopy();
+            ret.AT = AT?.DeepCopy();
+            ret.Beneficiaire = Beneficiaire?.DeepCopy();
+            ret.PeriodeCouv = PeriodeCouv?.ConvertAll(p => p?.DeepCopy());
+            ret.Mutuelle = Mutuelle?.DeepCopy();
+            ret.AMC = AMC?.DeepCopy();
+            ret.RUF_AMC = RUF_AMC?.DeepCopy();
+            return ret;
+        }
     }
 
     public class AssuranceV3

@@ -142,10 +142,10 @@ namespace PeltaTro.DMP
 		public string BirthName { get; set; }
 
 		[JsonProperty("s_given")]
-		public string FirstName { get; set; }
+		public virtual string FirstName { get; set; }
 
 		[JsonProperty("s_birthDay")]
-		public string BirthDay { get; set; }
+		public virtual string BirthDay { get; set; }
 
 		#endregion
 

@@ -1,3 +1,5 @@
+using Entity = PeltaTro;
+
 namespace PeltaTro.Extensions
 {
     public static class DataContractExtensions

@@ -10,9 +10,9 @@ namespace PeltaTro.Helpers
     {
         public virtual string SyncSourcePrefix { get; set; }
 
-        public RestSyncSourceRouteAttribute(string prefixRoute)
+        public RestSyncSourceRouteAttribute(string uri)
         {
-            SyncSourcePrefix = prefixRoute;
+            SyncSourcePrefix = uri;
         }
     }
 }

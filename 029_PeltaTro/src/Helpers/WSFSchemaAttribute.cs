@@ -9,10 +9,10 @@ namespace PeltaTro.Helpers
         public virtual uint[] KeyFields { get; set; } = { 1 };
 
         /// <summary>
-        /// Only keys and fieldCount are stored; id, type and size are accepted but ignored. Key
-        /// fields default to field 1.
+        /// Only keys and fieldCount are stored; index, uri, prefix, the sizes and the required
+        /// replica version are accepted but ignored. Key fields default to field 1.
         /// </summary>
-        public WSFSchemaAttribute(uint id = 0, Type type = null, uint[] keys = null, uint fieldCount = 0, uint size = 0)
+        public WSFSchemaAttribute(uint index = 0, Type uri = null, string prefix = null, uint usize = 0, uint tsize = 0, uint[] keys = null, uint fieldCount = 0, uint RequiredReplicaMajor = 0)
         {
             if (keys != null)
                 KeyFields = keys;

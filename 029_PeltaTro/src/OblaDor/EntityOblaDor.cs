@@ -18,7 +18,10 @@ namespace PeltaTro.OblaDor
         ENDED,//due to area process execution, all waves has been sent normally
         EXPIRATED,//area process has been stopped due to rdv date reach
         ERROR,//due to client action or sms action the area process encountered an important error, need to check what append. but not really critic or fatal error.
-        FATAL_ERROR //due to client or sms action the area process encountered a critic or fatal error and will not be continued.
+        FATAL_ERROR, //due to client or sms action the area process encountered a critic or fatal error and will not be continued.
+        NEW_CAMPAGNE, //campaign just created, still alive
+        WAIT_FOR_RESPONSE, //waiting for the answers of the entries
+        WAIT_FOR_RESPONSE_ACCEPTED //an entry accepted, the campaign goes on
     }
 
     public enum EAreaProcessEntryStatus
@@ -35,7 +38,10 @@ namespace PeltaTro.OblaDor
         WAIT_FOR_RESPONSE_DENIED,//response and patient confirm rdv, this step considered as not lost.
         WAIT_FOR_RESPONSE_ACCEPTED,//response and patient annul rdv, this step considered as win.
         LOST,//all recipients are denied or lost
-        WIN//one recipient win. (note: the others cancelled)
+        WIN,//one recipient win. (note: the others cancelled)
+        WaitingForProcess,//state of every new entry, until the process takes it
+        NEW_ENTRY,//entry just added to a running process
+        STARTED//entry taken by the process
     }
 
     /// <summary>

@@ -29,7 +29,11 @@ namespace PeltaTro.Sms
         /// <summary>
         /// Hypnoz, pour les relances
         /// </summary>
-        RECALL
+        RECALL,
+        /// <summary>
+        /// Type not known to this version; it starts a conversation.
+        /// </summary>
+        UNKNOWN
     }
 
     /// <summary>
@@ -54,7 +58,12 @@ namespace PeltaTro.Sms
         WAITING = 2,
         INSUFFICIENT_FUNDS = 3,
         CANCELED = 4,
-        OUT_OF_DATE = 5
+        OUT_OF_DATE = 5,
+        // States of the message after sending, that need no further tracking.
+        HANDLED = 6,
+        CONFIRMED = 7,
+        DELIVERED = 8,
+        SENDING_FAILED = 9
     }
     #region WcfSmsRestService
 
