@@ -535,7 +535,7 @@ namespace PeltaTro.GroupeB2
                 int longueur = lstBytes.Count();
                 // Lengths of 128 or more take the long form so the high bit is never mistaken for
                 // a short length. Example: 300 becomes 0x82 0x01 0x2C.
-                if ((longueur & 0x80) == 0)
+                if (longueur < 0x80)
                 {
                     lstBytes.Insert(0, (byte)longueur);
                 }

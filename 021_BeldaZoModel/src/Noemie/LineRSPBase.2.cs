@@ -43,7 +43,45 @@ namespace PeltaTro.Noemie
         L262_DetailPaiement = 262,        //Détail paiement ponctuel Forfait Hospitalier Acte LPP de Serie (ou non) (optionnel)
         L250_Retenue = 250,        //Enregistrement SV2 optionnel
         L990_Controle = 990,        //Total fichier
-        L999_FinFichier = 999       // Fin fichier
+        L999_FinFichier = 999,       // Fin fichier
+
+        // The same types under the names the RSP reader (identifier and content) and the invoice
+        // view (code only) use.
+        Entete000 = L000_EnteteFichier,
+        AMC010 = L010_AMC,
+        Mandataire020 = L020_Mandataire,
+        Destinataire040 = L040_Destinataire,
+        DateComptable070 = L070_DateComptable,
+        DateCompta_Ref071 = L071_DateCompta_RefVirement,
+        Lot080 = L080_Lot,
+        TypeArchivage081 = L081_TypeRetour_LieuExec,
+        Facture100 = L100_Facture_576,
+        Facture102 = L102_Facture,
+        Beneficiaire103 = L103_Assure_Beneficiaire,
+        Assure110 = L110_Assure,
+        Malade120 = L120_Malade,
+        Assurance150 = L150_Assurance,
+        Archivage160 = L160_Archivage,
+        PartAMO198 = L198_PartAMO,
+        PartAMC199 = L199_PartAMC,
+        Acte210 = L210_ActeProfessionnel,
+        Executant212 = L212_ActeExecutant,
+        FraisHospitalier220 = L220_FraisHospitalier,
+        Retenue250 = L250_Retenue,
+        PaiementPonct261 = L261_PaiementPonct_Forfait,
+        DetailPaiement262 = L262_DetailPaiement,
+        Rejet294 = L294_Rejet,
+        Commentaire295 = L295_Commentaire,
+        Controle990 = L990_Controle,
+        FinTransfert999 = L999_FinFichier,
+        L103 = L103_Assure_Beneficiaire,
+        L198 = L198_PartAMO,
+        L199 = L199_PartAMC,
+        L250 = L250_Retenue,
+        L261 = L261_PaiementPonct_Forfait,
+        L262 = L262_DetailPaiement,
+        L294 = L294_Rejet,
+        L295 = L295_Commentaire
     }
 
     /// <summary>

@@ -26,9 +26,9 @@ namespace PeltaTro.Noemie
             // The type must be numeric. int.Parse throws otherwise.
             _typeLine = (EnumTypeLine)int.Parse(Datas.Substring(pos, 3));
             pos += 3;
-            // L999 and None carry no level. Every other type must have two digits at offsets 3 and
-            // 4.
-            if (_typeLine != EnumTypeLine.None && _typeLine != EnumTypeLine.L999_FinFichier)
+            // The file header, L999 and None carry no level (the header has its emitter type at
+            // offsets 3 and 4). Every other type must have two digits there.
+            if (_typeLine != EnumTypeLine.None && _typeLine != EnumTypeLine.L000_EnteteFichier && _typeLine != EnumTypeLine.L999_FinFichier)
                 _level = int.Parse(Datas.Substring(pos, 2));
             else
                 _level = 0;
