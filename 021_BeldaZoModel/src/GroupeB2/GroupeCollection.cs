@@ -4,7 +4,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 
-namespace BeldaZo.Model.GroupeB2
+namespace PeltaTro.GroupeB2
 {
     /// <summary>
     /// Ordered list of decoded groups; InitFromBuffer replaces it, and a failed parse leaves it
@@ -170,6 +170,19 @@ namespace BeldaZo.Model.GroupeB2
                 lstRet.Add((T) grp);
             }
             return lstRet;
+        }
+
+        /// <summary>
+        /// Merge un groupeCollection dans le groupe collecton courant
+        /// </summary>
+        public IGroupeCollection Merge(IGroupeCollection grp)
+        {
+            foreach (IGroupeSV gdSV in grp)
+            {
+                groupes.Add(gdSV);
+            }
+
+            return this;
         }
 
         /// <summary>
@@ -522,7 +535,7 @@ namespace BeldaZo.Model.GroupeB2
                 int longueur = lstBytes.Count();
                 // Lengths of 128 or more take the long form so the high bit is never mistaken for
                 // a short length. Example: 300 becomes 0x82 0x01 0x2C.
-                if ((longueur & 0x80) == 0)
+                if (longueur < 0x80)
                 {
                     lstBytes.Insert(0, (byte)longueur);
                 }
