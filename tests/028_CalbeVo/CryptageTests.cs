@@ -1,0 +1,21 @@
+using CalbeVo.Security;
+using Xunit;
+
+namespace Tests.CalbeVoTests
+{
+    public class CryptageTests
+    {
+        [Fact]
+        public void A_stored_password_decodes_back_and_is_never_stored_twice_the_same()
+        {
+            byte[] first = null, second = null;
+
+            Assert.True(CryptageAESRijndael.CryptePsw("Mot de passé 2024", ref first));
+            Assert.True(CryptageAESRijndael.CryptePsw("Mot de passé 2024", ref second));
+
+            Assert.Equal("Mot de passé 2024", CryptageAESRijndael.Décode(first));
+            Assert.Equal("Mot de passé 2024", CryptageAESRijndael.Décode(second));
+            Assert.NotEqual(first, second); // a new key each time
+        }
+    }
+}
