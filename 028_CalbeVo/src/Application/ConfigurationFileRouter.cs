@@ -35,17 +35,25 @@ namespace CalbeVo.Application
 
         /// <summary>
         /// ConfigurationManager keeps the file it read first: its cached state is cleared so that
-        /// the next read opens the routed file.
+        /// the next read opens the routed file. The .NET Framework takes the file from the domain
+        /// data, Mono from the domain's own setup.
         /// </summary>
         private static void Route(string configurationFile)
         {
             AppDomain.CurrentDomain.SetData(AppConfigFile, configurationFile);
 
             const BindingFlags staticField = BindingFlags.NonPublic | BindingFlags.Static;
+            const BindingFlags instanceMember = BindingFlags.NonPublic | BindingFlags.Instance;
             typeof(ConfigurationManager).GetField("s_initState", staticField)?.SetValue(null, 0);
             typeof(ConfigurationManager).GetField("s_configSystem", staticField)?.SetValue(null, null);
             typeof(ConfigurationManager).Assembly.GetType("System.Configuration.ClientConfigPaths")
                 ?.GetField("s_current", staticField)?.SetValue(null, null);
+
+            var monoSetup = typeof(AppDomain).GetProperty("SetupInformationNoCopy", instanceMember)?.GetValue(AppDomain.CurrentDomain) as AppDomainSetup;
+            if (monoSetup != null)
+                monoSetup.ConfigurationFile = configurationFile;
+            var monoConfigSystem = typeof(ConfigurationManager).GetField("configSystem", staticField)?.GetValue(null);
+            monoConfigSystem?.GetType().GetField("cfg", instanceMember)?.SetValue(monoConfigSystem, null);
         }
     }
 }
