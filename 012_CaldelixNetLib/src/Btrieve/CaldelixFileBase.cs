@@ -141,7 +141,7 @@ namespace CaldelixNetLib.Btrieve
         /// </summary>
         /// <param name="cle"></param>
         /// <returns></returns>
-        public int Open(int cle) {
+        public int Open(int cle = 0) {
             // Negative key numbers are clamped to 0 here.
             if (cle < 0) cle = 0;
 

@@ -9,7 +9,7 @@ namespace CaldelixNetLib.Btrieve
     public interface ICaldelixFileBase
     {
 
-        int Open(int cle);
+        int Open(int cle = 0);
 
         int Close();
         /// <summary>
