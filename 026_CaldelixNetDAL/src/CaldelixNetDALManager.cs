@@ -436,6 +436,12 @@ namespace CaldelixNetDAL
         /// </summary>
         public static bool Initialize(ILogManager logger = null)
         {
+            // A data folder named in the program's settings (appSettings "CyvelixDatas", with
+            // environment variables expanded) stands before the registry's.
+            string dataFolder = Environment.ExpandEnvironmentVariables(System.Configuration.ConfigurationManager.AppSettings["CyvelixDatas"] ?? "");
+            if (!String.IsNullOrEmpty(dataFolder) && !dataFolder.Contains("%"))
+                return Initialize(dataFolder, logger);
+
             // The logger is replaced even when initialization then fails, so a null argument
             // clears any previous logger.
             Logger = logger;

@@ -3,6 +3,7 @@ using CaldelixNetLib;
 using CaldelixNetLib.Btrieve;
 using CaldelixNetLib.Converter;
 using CaldelixNetLib.Interop;
+using static CaldelixNetLib.Interop.InteropBtrieve;
 using CalbeVo.Diagnostic;
 using System;
 using System.Collections.Generic;
@@ -32,10 +33,10 @@ namespace ExportSoins
             CaldelixFileBase<caldelixSoins2Data> fileSoins2 = new CaldelixFileBase<caldelixSoins2Data>(CaldelixNetDALManager.FILE_SOINS2_DAT);
             CaldelixFileBase<caldelixClientsData> fileClient = new CaldelixFileBase<caldelixClientsData>(CaldelixNetDALManager.FILE_CLIENTS_DAT);
             // Ouverture fichiers
-            CaldelixErrorEnum err = fileSoins.Open(1);
+            CaldelixErrorEnum err = (CaldelixErrorEnum)fileSoins.Open(1);
             if (err == CaldelixErrorEnum.CaldelixErrNone)
             {
-                err = fileSoins2.Open();
+                err = (CaldelixErrorEnum)fileSoins2.Open();
                 fileClient.Open();
                 if (err == CaldelixErrorEnum.CaldelixErrNone)
                 {
@@ -48,7 +49,7 @@ namespace ExportSoins
                     int loopCount = 0, okCount = 0;
                     err = CaldelixErrorEnum.CaldelixErrNone;
                     soinKey = new caldelixSoinsData();
-                    soinKey.date = dateDebut;
+                    soinKey.date = (int)dateDebut;
                     soinKey.numSoin = 0;
                     Console.Write(".");
                     // The date-range test sits at the bottom, so one record past dateFin is still
@@ -116,7 +117,7 @@ namespace ExportSoins
             CaldelixFileBase<caldelixParamActe> fileActeParam = new CaldelixFileBase<caldelixParamActe>(CaldelixNetDALManager.FILE_ACTESPARAM_DAT);
             caldelixParamActe actePrmData = new caldelixParamActe();
             short cabinet = 1;
-            err = fileActeParam.Open();
+            err = (CaldelixErrorEnum)fileActeParam.Open();
             if (err == CaldelixErrorEnum.CaldelixErrNone)
             {
                 // Starts at the first setting of cabinet 1, but the loop then follows key order
@@ -134,7 +135,7 @@ namespace ExportSoins
 
                     // Continues from the current record's key, so an update that changed no key
                     // field leaves the walk order intact.
-                    err = fileActeParam.Index(CaldelixOperationEnum.CaldelixPrvGetGreater, 0, ref actePrmData, actePrmData.cabinet, actePrmData.code);
+                    err = fileActeParam.Index(CaldelixOperationEnum.CaldelixPrvGetGreater, 0, ref actePrmData, actePrmData.cabinet, new string(actePrmData.code));
                 }
                 fileActeParam.Close();
             }

@@ -9,7 +9,8 @@
  * duplicates or not, null keys, and ascending order with duplicates in insertion order.
  * It answers the operations CaldelixFileBase uses with the engine status codes the code
  * tests (0 ok, 3 not open, 4 key not found, 5 duplicate, 8 no position, 9 end of file,
- * 12 file not found, 22 data buffer too short, 30 not an engine file, 59 file exists...).
+ * 12 file not found, 22 data buffer too short, 30 not an engine file, 59 file exists,
+ * 1016 engine already started).
  * Own code written from the callers in 012_CaldelixNetLib; not the vendor's engine.
  */
 #include <stdio.h>
@@ -42,7 +43,7 @@ enum { ST_OK = 0, ST_BADOP = 1, ST_IO = 2, ST_NOTOPEN = 3, ST_NOTFOUND = 4, ST_D
        ST_BADKEYNUM = 6, ST_NOPOS = 8, ST_EOF = 9, ST_MODKEY = 10, ST_BADNAME = 11,
        ST_FILENOTFOUND = 12, ST_RECMGR = 20, ST_KEYBUF = 21, ST_DATALEN = 22, ST_CREATEIO = 25,
        ST_NUMKEYS = 26, ST_KEYPOS = 27, ST_RECLEN = 28, ST_KEYLEN = 29, ST_NOTBTR = 30,
-       ST_EXISTS = 59 };
+       ST_EXISTS = 59, ST_ALREADY_INIT = 1016 };
 
 typedef struct { uint16_t pos, len, flags; uint8_t type, nullv; int keyno; uint8_t raw[16]; } Seg;
 typedef struct { int first, nsegs, len; uint16_t flags; int *order; int norder; } Key;
@@ -628,6 +629,7 @@ static int op_create_index(Handle *h, unsigned char *data, int32_t *datalen)
 short caldelixInit(const char *options)
 {
     (void)options;
+    if (started) return ST_ALREADY_INIT;
     started = 1;
     return ST_OK;
 }

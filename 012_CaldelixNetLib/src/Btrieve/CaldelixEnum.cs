@@ -193,7 +193,18 @@ namespace CaldelixNetLib.Btrieve
         CHUNK_INCOMPATIBLE_FILE = 107,         /* A data chunk with the key&apos;s value was not found. The key&apos;s value is 
                                                 * 10011&apos;b.*/
         NEXT_DATA_NOT_FOUND = 1001,
-        ALREADY_INITIALIZE = 1016
+        ALREADY_INITIALIZE = 1016,
+        /// <summary>
+        /// Names under which the DAL versions test the same statuses.
+        /// </summary>
+        NoError = NO_ERROR, Success = NO_ERROR, SUCCESS = NO_ERROR, OP_OK = NO_ERROR, Ok = NO_ERROR, OK = NO_ERROR,
+        NONE = NO_ERROR, CaldelixErrNone = NO_ERROR, B_OPERATION_SUCCEEDED = NO_ERROR,
+        INVALID_BUFFER_INIT = ERROR_BUFFER_INIT, IO_ERROR = ERROR_IO,
+        KeyNotFound = KEY_NOT_FOUND, KeyValueNotFound = KEY_NOT_FOUND, RecordNotFound = KEY_NOT_FOUND, NOT_FOUND = KEY_NOT_FOUND,
+        KeyNotFoundForExtended = KEY_NOT_FOUND, AbsentKeyNumber = KEY_NOT_FOUND, KeyOrPositionIsInvalid = KEY_NOT_FOUND,
+        INVALID_POSITION = INVALID_POSITIONING, EndOfFile = END_OF_FILE, EOF = END_OF_FILE, MODIFIABLE_KEY = MODIF_KEY_VALUE_ERROR,
+        INVALID_POSITION_BLOCK = POSITIONBLOCK_LENGTH,
+        FILE_ALREADY_OPEN = ALREADY_INITIALIZE, ServiceAlreadyInitialized = ALREADY_INITIALIZE
     }
     /// <summary>
     /// Constant of lock for BTRIEVE operations
@@ -294,6 +305,32 @@ namespace CaldelixNetLib.Btrieve
         BSTEPLAST = 34,
         BSTEPPREV = 35,
         BKEY50 = 50,
+        /// <summary>
+        /// Names under which the DAL versions call the same operations.
+        /// </summary>
+        Insert = BINSERT, INSERT = BINSERT, CaldelixOpInsert = BINSERT,
+        Update = BUPDATE, CaldelixOpUpdate = BUPDATE, CaldelixPrvUpdCrnt = BUPDATE,
+        Delete = BDELETE, delete = BDELETE, CaldelixOpDelete = BDELETE, B_DELETE = BDELETE,
+        GetEqual = BGETEQ, Get = BGETEQ, getEqual = BGETEQ, GET_EQUAL = BGETEQ, B_GET_EQUAL = BGETEQ, CaldelixOpGetEqual = BGETEQ,
+        CaldelixPrvGetEqual = BGETEQ, CaldelixOpGetFirstEqual = BGETEQ,
+        GetNext = BGETNXT, GET_NEXT = BGETNXT, B_GET_NEXT = BGETNXT, CaldelixOpGetNext = BGETNXT,
+        GetPrevious = BGETPREV,
+        GetGreater = BGETGRT, getGreater = BGETGRT, OpGetGreater = BGETGRT, B_GET_GT = BGETGRT, CaldelixPrvGetGreater = BGETGRT,
+        GetGreaterOrEqual = BGETGREQ, GetGreaterEqual = BGETGREQ, getGreaterOrEqual = BGETGREQ, OpGetGreaterOrEqual = BGETGREQ,
+        GET_GREATER_OR_EQUAL = BGETGREQ, B_GET_GE = BGETGREQ, CaldelixOpGetGreaterOrEqual = BGETGREQ, CaldelixPrvGetGreaterOrEqual = BGETGREQ,
+        getLess = BGETLES, GetLessEqual = BGETLESE,
+        GetFirst = BGETLW, GetLast = BGETHI, OpGetLast = BGETHI, CaldelixOpGetLast = BGETHI,
+        GetFileInfo = BSTAT, GetFileSpec = BSTAT,
+        StepFirst = BSTEPFIRST, OpStepFirst = BSTEPFIRST, StepNext = BSTEPNEXT, OpStepNext = BSTEPNEXT,
+        /// <summary>
+        /// Reads the physical position of the current record (for SetKeySegment).
+        /// </summary>
+        ClearAllKeySegment = BGETPOS,
+        /// <summary>
+        /// Rereads the record at the position taken by ClearAllKeySegment on another key path.
+        /// </summary>
+        SetKeySegment = BGETDRC,
+        CaldelixOpReleaseRecord = BUNLOCK,
     }
     /// <summary>
     /// List of open mode
@@ -326,6 +363,7 @@ namespace CaldelixNetLib.Btrieve
         /// </summary>
         BTRMODE_CREE = 0x1,     /* 1 = Creation de fichier. */
         BTRMODE_AFFICH = 0x2,   /* 2 = Affichage seul cad, pas verouillage en ecriture.*/
+        Normal = CALDELIX_OPEN_NORM,
     }
 
 }

@@ -50,7 +50,7 @@ namespace CaldelixNetLib.Converter
         /// <typeparam name="W">Classe net</typeparam>
         /// <param name="caldelixData">Struct btrieve</param>
         /// <returns>Classe net</returns>
-        public static W? ConversionCaldelixToNet<T, W>(T caldelixData) where T : struct where W : class, new()
+        public static W? ConversionCaldelixToNet<T, W>(this T caldelixData) where T : struct where W : class, new()
         {
             CaldelixConversion<T, W> cvt = new CaldelixConversion<T, W>();
             return cvt.ConversionCaldelixToNet(caldelixData);
@@ -64,7 +64,7 @@ namespace CaldelixNetLib.Converter
         /// <param name="cancellationToken">Token d'annulation</param>
         /// <param name="progress">Progression en cours</param>
         /// <returns>liste de classe net</returns>
-        public static List<W> ListeConversionCaldelixToNet<T, W>(List<T> caldelixData, CancellationToken cancellationToken = default, IProgress<int>? progress = null) where T : struct where W : class, new()
+        public static List<W> ListeConversionCaldelixToNet<T, W>(this List<T> caldelixData, CancellationToken cancellationToken = default, IProgress<int>? progress = null) where T : struct where W : class, new()
         {
             // Blocks on the async conversion. Running it on the thread pool keeps the awaits
             // inside from needing the caller's synchronization context, which avoids that
@@ -107,7 +107,7 @@ namespace CaldelixNetLib.Converter
         /// <typeparam name="W">Struct Btrieve</typeparam>
         /// <param name="netData">Classe net</param>
         /// <returns>Struct btrieve</returns>
-        public static W ConversionNetToCaldelix<T, W>(T netData) where T : class, new() where W : struct
+        public static W ConversionNetToCaldelix<T, W>(this T netData) where T : class, new() where W : struct
         {
             var cvt = new CaldelixConversionReverse<T, W>();
             return cvt.ConversionNetToCaldelix(netData);
@@ -119,7 +119,7 @@ namespace CaldelixNetLib.Converter
         /// </summary>
         /// <param name="dt">DateTime</param>
         /// <returns>int</returns>
-        public static int GetDateLongueV3(DateTime dt)
+        public static int GetDateLongueV3(this DateTime dt)
         {
             // Long date is the number (year-1900)*10000 + month*100 + day. For example 2023-07-14
             // gives 1230714. Years before 1900 give 0.
@@ -128,11 +128,20 @@ namespace CaldelixNetLib.Converter
             return Ret;
         }
         /// <summary>
+        /// Convertit une date écrite jj/mm/aaaa en type Caldelix Long
+        /// </summary>
+        /// <param name="date">date jj/mm/aaaa</param>
+        /// <returns>int</returns>
+        public static int GetDateLongueFromString(string date)
+        {
+            return GetDateLongueV3(DateTime.ParseExact(date, "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture));
+        }
+        /// <summary>
         /// Convertit une DateTime en type btrieve Short
         /// </summary>
         /// <param name="dt">DateTime</param>
         /// <returns>ushort</returns>
-        public static ushort GetDateCourteV3(DateTime dt)
+        public static ushort GetDateCourteV3(this DateTime dt)
         {
             // Short date is the count of days since 1980-01-01. For example 1980-01-31 gives 30.
             // Earlier dates give 0, and more than 65535 days wraps in the ushort cast.
@@ -146,7 +155,7 @@ namespace CaldelixNetLib.Converter
         /// </summary>
         /// <param name="dt">DateTime</param>
         /// <returns>ushort</returns>
-        public static ushort GetHeureCourteV3(DateTime dt)
+        public static ushort GetHeureCourteV3(this DateTime dt)
         {
             // Time is packed as four BCD nibbles H H M M. For example 14:35 gives 0x1435 and 09:05
             // gives 0x0905. Seconds are dropped.
@@ -184,7 +193,7 @@ namespace CaldelixNetLib.Converter
         /// <param name="date">Date à affecter</param>
         /// <param name="val">Heure HHMM en Ushort</param>
         /// <returns>DateTime</returns>
-        public static DateTime AddHeureCourte(DateTime date, ushort val)
+        public static DateTime AddHeureCourte(this DateTime date, ushort val)
         {
             // Reverses the BCD HHMM packing. 0 is read as no time, so midnight adds nothing, which
             // gives the same result.

@@ -11,7 +11,7 @@ namespace CaldelixNetLib.Converter
 {
     public static class MulticritereZoneVariable
     { 
-        public static void GetDataZoneVariable(MultiCriteriaSearch criteriaSearch)
+        public static void GetDataZoneVariable(this MultiCriteriaSearch criteriaSearch)
         {
             var linescriterias = new List<LineCriteria>();
             var h = GCHandle.Alloc(criteriaSearch.ArrayData, GCHandleType.Pinned);
@@ -60,7 +60,7 @@ namespace CaldelixNetLib.Converter
             criteriaSearch.LinesCriterias = linescriterias;
         }
 
-        public static void SetDataZoneVariable(MultiCriteriaSearch criteriaSearch)
+        public static void SetDataZoneVariable(this MultiCriteriaSearch criteriaSearch)
         {
             criteriaSearch.Lines = (short)criteriaSearch.LinesCriterias.Count;
             int s = 0;

@@ -13,5 +13,7 @@ namespace CaldelixNetLib.Interop
         /// Find key of rdv agenda (date of rdv)
         /// </summary>
         JourRDV,
+        AGENDALOG_JOUR = JourLog,
+        AGENDALOG_JOURRDV = JourRDV,
     }
 }

@@ -1,7 +1,7 @@
 using CaldelixNetLib;
 using CaldelixNetLib.Btrieve;
 using CaldelixNetLib.Converter;
-using CaldelixNetLib.Interop.InteropBtrieve;
+using static CaldelixNetLib.Interop.InteropBtrieve;
 using CalbeVo.Diagnostic;
 using PeltaTro.EntitiesV3;
 using System;

@@ -351,7 +351,7 @@ namespace CaldelixNetDAL.Repository
 				// stored; zero means none.
 				log.RDVold.DateRdv = CaldelixHelper.GetDateFromDateCourte(log.JourDEP).AddTicks(log.RDVold.DateRdv.Ticks);
 			}
-			else if (log.TypeLog == AgendaActionType.DEPLACEMENT)
+			else if (log.TypeLog == AgendaActionType.Deplacement)
 			{
 				//Si classic ==> il y a une erreur dans le stoque la valeur de l'ancien rdv !
 				log.RDVold.DateRdv = log.RDV.DateRdv;

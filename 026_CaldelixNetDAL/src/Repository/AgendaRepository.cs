@@ -2,13 +2,11 @@ using CaldelixNetDAL.CaldelixNetException;
 using CaldelixNetDAL.Helpers;
 using CaldelixNetLib.Btrieve;
 using CaldelixNetLib.Converter;
-using CaldelixNetLib.Crypto;
-using CaldelixNetLib.Interop.InteropBtrieve;
+using static CaldelixNetLib.Interop.InteropBtrieve;
 using CalbeVo.Diagnostic;
 using CalbeVo.File;
 using PeltaTro.EntitiesV3;
 using PeltaTro.Extensions;
-using PeltaTro.Generic;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -226,7 +224,7 @@ namespace CaldelixNetDAL.Repository
                 throw new Exception("Le paramétrage des horaires est invalide ou incomplet");
             }
 
-            var fileIni = new FileINI(CaldelixNetDALManager.FILE_CABINET_INI((int)cabinet));
+            var fileIni = new CalbeVo.File.IniFile(CaldelixNetDALManager.FILE_CABINET_INI((int)cabinet));
 
             //Monday
             fileIni.IniWriteValue("Agenda", "Lundi", WorkTimeConverter.ToString(workTime.Monday));
@@ -348,7 +346,7 @@ namespace CaldelixNetDAL.Repository
             var serializeDictionnary = WorkTimeConverter.ToString(newSd);
 
             //Envoi dans le fichier de configuration du cabinet
-            var fileIni = new FileINI(CaldelixNetDALManager.FILE_CABINET_INI((int)cabinet));
+            var fileIni = new CalbeVo.File.IniFile(CaldelixNetDALManager.FILE_CABINET_INI((int)cabinet));
             foreach (var obj in serializeDictionnary)
             {
                 fileIni.IniWriteValue("Agenda", AgendaSpecialDays.ToString(newSd.Kind) + " " + obj.Key, obj.Value);
@@ -560,7 +558,7 @@ namespace CaldelixNetDAL.Repository
             CaldelixErrorEnum caldelixErrorEnum = CaldelixErrorEnum.Success;
             caldelixAgendaDay dataGet = default(caldelixAgendaDay);
             CaldelixFileBase<caldelixAgendaDay> caldelixFileBase = new CaldelixFileBase<caldelixAgendaDay>(string.Format(CaldelixNetDALManager.FILE_AGENDA_DAT, numCab), _logger);
-            short num = caldelixFileBase.Open();
+            short num = (short)caldelixFileBase.Open();
             if (num != 0)
                 throw CaldelixNetDALManager.GetCaldelixNetException((CaldelixErrorEnum)num, "Erreur getAgendaDay: Open file " + string.Format(CaldelixNetDALManager.FILE_AGENDA_DAT, numCab));
             ushort dateCourteV = date.GetDateCourteV3();
@@ -619,7 +617,7 @@ namespace CaldelixNetDAL.Repository
             CaldelixErrorEnum caldelixErrorEnum = CaldelixErrorEnum.Success;
             caldelixAgendaDay dataGet = default(caldelixAgendaDay);
             CaldelixFileBase<caldelixAgendaDay> caldelixAgenda = new CaldelixFileBase<caldelixAgendaDay>(string.Format(CaldelixNetDALManager.FILE_AGENDA_DAT, item.NumeroCabinet), _logger);
-            short num = caldelixAgenda.Open();
+            short num = (short)caldelixAgenda.Open();
             if (num != 0)
                 throw CaldelixNetDALManager.GetCaldelixNetException((CaldelixErrorEnum)num, "Erreur getAgendaDay: Open file " + string.Format(CaldelixNetDALManager.FILE_AGENDA_DAT, item.NumeroCabinet));
             ushort dateCourteV = item.DateRdv.GetDateCourteV3();
@@ -750,7 +748,7 @@ namespace CaldelixNetDAL.Repository
             CaldelixErrorEnum caldelixErrorEnum = CaldelixErrorEnum.Success;
             caldelixAgendaDay dataGet = default(caldelixAgendaDay);
             CaldelixFileBase<caldelixAgendaDay> caldelixAgenda = new CaldelixFileBase<caldelixAgendaDay>(string.Format(CaldelixNetDALManager.FILE_AGENDA_DAT, item.NumeroCabinet));
-            short num = caldelixAgenda.Open();
+            short num = (short)caldelixAgenda.Open();
             if (num != 0)
                 throw CaldelixNetDALManager.GetCaldelixNetException((CaldelixErrorEnum)num, "Erreur removeRdv: Open file " + string.Format(CaldelixNetDALManager.FILE_AGENDA_DAT, item.NumeroCabinet));
             ushort dateCourteV = item.DateRdv.GetDateCourteV3();
@@ -832,7 +830,7 @@ namespace CaldelixNetDAL.Repository
             CaldelixErrorEnum caldelixErrorEnum = CaldelixErrorEnum.Success;
             caldelixAgendaDay dataGet = default(caldelixAgendaDay);
             CaldelixFileBase<caldelixAgendaDay> caldelixAgenda = new CaldelixFileBase<caldelixAgendaDay>(string.Format(CaldelixNetDALManager.FILE_AGENDA_DAT, item.NumeroCabinet), _logger);
-            short num = caldelixAgenda.Open();
+            short num = (short)caldelixAgenda.Open();
             if (num != 0)
                 throw CaldelixNetDALManager.GetCaldelixNetException((CaldelixErrorEnum)num, "Erreur removeRdv: Open file " + string.Format(CaldelixNetDALManager.FILE_AGENDA_DAT, item.NumeroCabinet));
             ushort dateCourteV = item.DateRdv.GetDateCourteV3();
@@ -950,7 +948,7 @@ namespace CaldelixNetDAL.Repository
             CaldelixErrorEnum caldelixErrorEnum = CaldelixErrorEnum.Success;
             caldelixAgendaObs dataGet = default(caldelixAgendaObs);
             CaldelixFileBase<caldelixAgendaObs> caldelixObs = new CaldelixFileBase<caldelixAgendaObs>(CaldelixNetDALManager.FILE_AGENDAOBS_DAT, _logger);
-            short num = caldelixObs.Open();
+            short num = (short)caldelixObs.Open();
             if (num != 0)
                 throw CaldelixNetDALManager.GetCaldelixNetException((CaldelixErrorEnum)num, "Erreur addObservation: Open file " + CaldelixNetDALManager.FILE_AGENDAOBS_DAT);
             // 32768 is the buffer length passed for this read.
@@ -990,7 +988,7 @@ namespace CaldelixNetDAL.Repository
             CaldelixErrorEnum caldelixErrorEnum = CaldelixErrorEnum.Success;
             caldelixAgendaObs dataGet = default(caldelixAgendaObs);
             CaldelixFileBase<caldelixAgendaObs> caldelixObs = new CaldelixFileBase<caldelixAgendaObs>(CaldelixNetDALManager.FILE_AGENDAOBS_DAT, _logger);
-            short num = caldelixObs.Open();
+            short num = (short)caldelixObs.Open();
             if (num != 0)
                 throw CaldelixNetDALManager.GetCaldelixNetException((CaldelixErrorEnum)num, "Erreur removeObservation: Open file " + CaldelixNetDALManager.FILE_AGENDAOBS_DAT);
             caldelixErrorEnum = caldelixObs.Index(CaldelixOperationEnum.CaldelixOpGetEqual, 0, ref dataGet, numObs);
@@ -1023,7 +1021,7 @@ namespace CaldelixNetDAL.Repository
             CaldelixErrorEnum caldelixErrorEnum = CaldelixErrorEnum.Success;
             caldelixAgendaObs dataGet = default(caldelixAgendaObs);
             CaldelixFileBase<caldelixAgendaObs> caldelixObs = new CaldelixFileBase<caldelixAgendaObs>(CaldelixNetDALManager.FILE_AGENDAOBS_DAT, _logger);
-            short num = caldelixObs.Open();
+            short num = (short)caldelixObs.Open();
             if (num != 0)
                 throw CaldelixNetDALManager.GetCaldelixNetException((CaldelixErrorEnum)num, "Erreur updateObservation: Open file " + CaldelixNetDALManager.FILE_AGENDAOBS_DAT);
             // KeyNotFound falls through to addObservation, so an appointment whose observation was

@@ -7,7 +7,6 @@ namespace CaldelixNetDAL.Repository
     using CaldelixNetLib;
     using CaldelixNetLib.Btrieve;
     using CaldelixNetLib.Converter;
-    using CaldelixNetLib.Interop.InteropHelper;
 
     using CalbeVo.Diagnostic;
     using PeltaTro.EntitiesV3;
@@ -503,7 +502,7 @@ namespace CaldelixNetDAL.Repository
                                                  Position = 1,
                                                  Length = 4,
                                                  IndexFlag = (short)FileIndexFlag.NumberedAccessFileSpecificationKeysUserKeyNumberOfDuplicatesAllowedSegmentKey,
-                                                 Type = (short)FileIndexType.Unsigned,
+                                                 Type = (byte)FileIndexType.Unsigned,
                                                  Total = 0,
                                                  NumKey = 0
                                              },
@@ -512,7 +511,7 @@ namespace CaldelixNetDAL.Repository
                                                  Position = 5,
                                                  Length = 2,
                                                  IndexFlag = (short)FileIndexFlag.NumberedAccessFileSpecificationKeysUserKeyNumberOfDuplicatesAllowedSegmentKey,
-                                                 Type = (short)FileIndexType.Unsigned,
+                                                 Type = (byte)FileIndexType.Unsigned,
                                                  Total = 0,
                                                  NumKey = 0
                                              },
@@ -521,7 +520,7 @@ namespace CaldelixNetDAL.Repository
                                                  Position = 7,
                                                  Length = 2,
                                                  IndexFlag = (short)FileIndexFlag.NumberedAccessFileSpecificationKeysNullKey,
-                                                 Type = (short)FileIndexType.Unsigned,
+                                                 Type = (byte)FileIndexType.Unsigned,
                                                  Total = 0,
                                                  NumKey = 0
                                              },
@@ -798,7 +797,7 @@ namespace CaldelixNetDAL.Repository
                                                  Position = 1,
                                                  Length = 4,
                                                  IndexFlag = (short)FileIndexFlag.NumberedAccessFileSpecificationKeysUserKeyNumberOfDuplicatesAllowedSegmentKey,
-                                                 Type = (short)FileIndexType.Unsigned,
+                                                 Type = (byte)FileIndexType.Unsigned,
                                                  Total = 0,
                                                  NumKey = 0
                                              },
@@ -807,7 +806,7 @@ namespace CaldelixNetDAL.Repository
                                                  Position = 5,
                                                  Length = 2,
                                                  IndexFlag = (short)FileIndexFlag.NumberedAccessFileSpecificationKeysUserKeyNumberOfDuplicatesAllowedSegmentKey,
-                                                 Type = (short)FileIndexType.Unsigned,
+                                                 Type = (byte)FileIndexType.Unsigned,
                                                  Total = 0,
                                                  NumKey = 0
                                              },
@@ -816,7 +815,7 @@ namespace CaldelixNetDAL.Repository
                                                  Position = 7,
                                                  Length = 2,
                                                  IndexFlag = (short)FileIndexFlag.NumberedAccessFileSpecificationKeysUserKeyNumberOfDuplicatesAllowedSegmentKey,
-                                                 Type = (short)FileIndexType.Unsigned,
+                                                 Type = (byte)FileIndexType.Unsigned,
                                                  Total = 0,
                                                  NumKey = 0
                                              },
@@ -825,7 +824,7 @@ namespace CaldelixNetDAL.Repository
                                                  Position = 9,
                                                  Length = 2,
                                                  IndexFlag = (short)FileIndexFlag.NumberedAccessFileSpecificationKeysNullKey,
-                                                 Type = (short)FileIndexType.Unsigned,
+                                                 Type = (byte)FileIndexType.Unsigned,
                                                  Total = 0,
                                                  NumKey = 0
                                              },

@@ -58,7 +58,7 @@ namespace CaldelixNetDAL.Repository
             string fspPath = string.Format(CaldelixNetDALManager.FILE_FICHIER_FSP_DAT, numCab);
 
             CaldelixFileBase<InteropBtrieve.caldelixFsp> objFile = new CaldelixFileBase<InteropBtrieve.caldelixFsp>(fspPath, _logger);
-            short open = objFile.Open();
+            short open = (short)objFile.Open();
             if (open != (int)CaldelixErrorEnum.OP_OK)
             {
                 this._logger?.Error("Erreur GetFsp: Open file " + fspPath);
@@ -110,7 +110,7 @@ namespace CaldelixNetDAL.Repository
             // Ouvrir le fichier fsp
             string fspPath = string.Format(CaldelixNetDALManager.FILE_FICHIER_FSP_DAT, fsp.Cabinet);
             CaldelixFileBase<InteropBtrieve.caldelixFsp> objFile = new CaldelixFileBase<InteropBtrieve.caldelixFsp>(fspPath, _logger);
-            short open = objFile.Open();
+            short open = (short)objFile.Open();
             if (open != (int)CaldelixErrorEnum.OP_OK)
             {
                 this._logger?.Error("Erreur UpdateFsp: Open file " + fspPath);

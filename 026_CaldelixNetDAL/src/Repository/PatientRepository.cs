@@ -1,3 +1,4 @@
+using CaldelixNetDAL.CaldelixNetException;
 namespace CaldelixNetDAL.Repository
 {
     using System;
@@ -6,11 +7,10 @@ namespace CaldelixNetDAL.Repository
     using System.Runtime.InteropServices;
     using System.Threading;
     using System.Threading.Tasks;
-    using CaldelixNetDAL.CaldelixNetException;
     using CaldelixNetLib;
     using CaldelixNetLib.Btrieve;
     using CaldelixNetLib.Converter;
-    using CaldelixNetLib.Interop.InteropBtrieve;
+    using static CaldelixNetLib.Interop.InteropBtrieve;
     using CalbeVo.Diagnostic;
 
     using PeltaTro;

@@ -93,7 +93,7 @@ namespace CaldelixNetDAL.Repository
             try
             {
                 // Ouverture du fichier
-                short openFile = caldelixSmsClient.Open();
+                short openFile = (short)caldelixSmsClient.Open();
                 // btrieveIsOpen is set only after a successful open, so the finally block never
                 // closes a file that did not open.
                 if (openFile != (short)CaldelixErrorEnum.OP_OK)
@@ -147,7 +147,7 @@ namespace CaldelixNetDAL.Repository
             try
             {
                 // Ouverture du fichier
-                short openFile = caldelixSmsClient.Open();
+                short openFile = (short)caldelixSmsClient.Open();
                 if (openFile != (short)CaldelixErrorEnum.OP_OK)
                 {
                     throw CaldelixNetDALManager.GetCaldelixNetException((CaldelixErrorEnum)openFile, "Le fichier " + CaldelixNetDALManager.FILE_SMSCLIEN_DAT + " n'a pas pu être ouvert");
@@ -206,7 +206,7 @@ namespace CaldelixNetDAL.Repository
             try
             {
                 // Ouverture du fichier
-                short openFile = caldelixSmsClient.Open();
+                short openFile = (short)caldelixSmsClient.Open();
                 if (openFile != (short)CaldelixErrorEnum.OP_OK)
                 {
                     throw CaldelixNetDALManager.GetCaldelixNetException((CaldelixErrorEnum)openFile, "Le fichier " + CaldelixNetDALManager.FILE_SMSCLIEN_DAT + " n'a pas pu être ouvert");
@@ -250,7 +250,7 @@ namespace CaldelixNetDAL.Repository
             bool btrieveIsOpen = false;
             try
             {
-                short openFile = caldelixSmsClient.Open();
+                short openFile = (short)caldelixSmsClient.Open();
                 if(openFile != (short)CaldelixErrorEnum.OP_OK)
                 {
                     throw CaldelixNetDALManager.GetCaldelixNetException((CaldelixErrorEnum)openFile, "Le fichier " + CaldelixNetDALManager.FILE_SMSCLIEN_DAT+" n'a pas pu être ouvert");
@@ -302,7 +302,7 @@ namespace CaldelixNetDAL.Repository
             bool btrieveIsOpen = false;
             try
             {
-                short openFile = caldelixSmsClient.Open();
+                short openFile = (short)caldelixSmsClient.Open();
                 if (openFile != (short)CaldelixErrorEnum.OP_OK)
                 {
                     throw CaldelixNetDALManager.GetCaldelixNetException((CaldelixErrorEnum)openFile, "Le fichier " + CaldelixNetDALManager.FILE_SMSCLIEN_DAT + " n'a pas pu être ouvert");
@@ -366,7 +366,7 @@ namespace CaldelixNetDAL.Repository
             bool btrieveIsOpen = false;
             try
             {
-                short openFile = caldelixSmsClient.Open();
+                short openFile = (short)caldelixSmsClient.Open();
                 if (openFile != (short)CaldelixErrorEnum.OP_OK)
                 {
                     throw CaldelixNetDALManager.GetCaldelixNetException((CaldelixErrorEnum)openFile, "Le fichier " + CaldelixNetDALManager.FILE_SMSCLIEN_DAT + " n'a pas pu être ouvert");

@@ -1,7 +1,7 @@
 using CaldelixNetDAL.Services.Abstract;
 using CaldelixNetLib.Btrieve;
 using CaldelixNetLib.Converter;
-using CaldelixNetLib.Diagnostic;
+using CaldelixNetLib;
 using CaldelixNetLib.Interop;
 using CalbeVo.Diagnostic;
 using PeltaTro.EntitiesV3;

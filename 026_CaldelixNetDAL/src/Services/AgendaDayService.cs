@@ -13,7 +13,7 @@ namespace CaldelixNetDAL.Services
     using CaldelixNetLib;
     using CaldelixNetLib.Btrieve;
     using CaldelixNetLib.Converter;
-    using CaldelixNetLib.Interop.InteropBtrieve;
+    using static CaldelixNetLib.Interop.InteropBtrieve;
 
     using CalbeVo.Diagnostic;
     using PeltaTro.EntitiesV3;

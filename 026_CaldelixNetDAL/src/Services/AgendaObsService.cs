@@ -7,7 +7,7 @@ namespace CaldelixNetDAL.Services
     using CaldelixNetDAL.Services.Abstract;
 
     using CaldelixNetLib.Btrieve;
-    using CaldelixNetLib.Interop.InteropBtrieve;
+    using static CaldelixNetLib.Interop.InteropBtrieve;
 
     using CalbeVo.Diagnostic;
     using PeltaTro.EntitiesV3;

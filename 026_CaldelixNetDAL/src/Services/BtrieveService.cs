@@ -1,5 +1,4 @@
 using CaldelixNetLib.Btrieve;
-using CaldelixNetLib.Helpers;
 using CalbeVo.Diagnostic;
 using PeltaTro.EntitiesV3;
 using System;

@@ -1,13 +1,12 @@
 using CaldelixNetDAL.Services.Abstract;
 using CaldelixNetDAL.Helpers;
-using CaldelixNetDAL.Helpers.Abstract;
 using CalbeVo.Diagnostic;
 using PeltaTro.EntitiesV3;
 using System;
 using System.IO;
 using System.Runtime.InteropServices;
 using CaldelixNetLib.Converter;
-using CaldelixNetLib.Interop.InteropBtrieve;
+using static CaldelixNetLib.Interop.InteropBtrieve;
 using System.Collections.Generic;
 using System.Linq;
 

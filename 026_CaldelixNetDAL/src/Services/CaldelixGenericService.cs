@@ -505,7 +505,7 @@ namespace CaldelixNetDAL.Services
             int pos = 0;
             infos.ForEach(x =>
             {
-                if (x.TypeData == TypeDataBtrieve.STRING && replaceEndStringBySpace)
+                if (x.TypeData == TypeDataBtrieve.String && replaceEndStringBySpace)
                 {
                     var keys = new byte[x.Length];
 

@@ -1,4 +1,3 @@
-using CaldelixNetDAL.Converter.Abstract;
 using CaldelixNetLib.Btrieve;
 using CaldelixNetLib.Converter;
 using CalbeVo.Diagnostic;

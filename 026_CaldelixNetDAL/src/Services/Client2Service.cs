@@ -1,6 +1,6 @@
 using CaldelixNetDAL.Services.Abstract;
 using CaldelixNetLib.Btrieve;
-using CaldelixNetLib.Interop.InteropBtrieve;
+using static CaldelixNetLib.Interop.InteropBtrieve;
 using CalbeVo.Diagnostic;
 using PeltaTro.EntitiesV3;
 using System;

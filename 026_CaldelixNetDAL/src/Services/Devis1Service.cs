@@ -3,11 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using CalbeVo.Diagnostic;
 using PeltaTro.EntitiesV3;
-using CaldelixNetLib.Interop.InteropBtrieve;
+using static CaldelixNetLib.Interop.InteropBtrieve;
 using CaldelixNetLib.Btrieve;
 using CaldelixNetDAL.Services.Abstract;
 using CaldelixNetLib.Converter;
-using CaldelixNetDAL.Btrieve;
 
 namespace CaldelixNetDAL.Services
 {

@@ -1,5 +1,5 @@
 using CaldelixNetDAL.Services.Abstract;
-using CaldelixNetLib.Interop.InteropBtrieve;
+using static CaldelixNetLib.Interop.InteropBtrieve;
 using CalbeVo.Diagnostic;
 using PeltaTro.EntitiesV3;
 using System;

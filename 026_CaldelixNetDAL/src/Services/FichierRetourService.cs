@@ -2,7 +2,7 @@ using System;
 using CaldelixNetDAL.Services.Abstract;
 using CalbeVo.Diagnostic;
 using PeltaTro.EntitiesV3;
-using CaldelixNetLib.Interop.InteropBtrieve;
+using static CaldelixNetLib.Interop.InteropBtrieve;
 
 namespace CaldelixNetDAL.Services
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using CalbeVo.Diagnostic;
 using PeltaTro.EntitiesV3;
-using CaldelixNetLib.Interop.InteropBtrieve;
+using static CaldelixNetLib.Interop.InteropBtrieve;
 using CaldelixNetLib.Btrieve;
 using CaldelixNetDAL.Services.Abstract;
 using CaldelixNetLib.Converter;

@@ -1,7 +1,7 @@
 using CaldelixNetDAL.Services.Abstract;
 using CaldelixNetLib;
 using CaldelixNetLib.Btrieve;
-using CaldelixNetLib.Interop.InteropBtrieve;
+using static CaldelixNetLib.Interop.InteropBtrieve;
 using CalbeVo.Diagnostic;
 using PeltaTro.CaldelixNetModel.EntitiesV3.Acte;
 using System;

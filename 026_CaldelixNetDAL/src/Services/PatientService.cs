@@ -1,7 +1,7 @@
 using CaldelixNetDAL.CaldelixNetException;
 using CaldelixNetDAL.Services.Abstract;
 using CaldelixNetLib.Converter;
-using CaldelixNetLib.Interop.InteropBtrieve;
+using static CaldelixNetLib.Interop.InteropBtrieve;
 using CalbeVo.Diagnostic;
 using PeltaTro.EntitiesV3;
 using PeltaTro.Sms;
