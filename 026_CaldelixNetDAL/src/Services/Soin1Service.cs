@@ -65,7 +65,7 @@ namespace CaldelixNetDAL.Services
                 // getLess from the start of the next day returns the last entry of that client on
                 // or before the item's day. Its number plus one becomes the new care number; with
                 // no earlier entry the read returns a blank record, so the number becomes 1.
-                dbSoin = CaldelixOperation<Soin1V3>(caldelixFile, CaldelixOperationEnum.getLess, (int)CaldelixKeyEnum.s_CIEC, dbSoin, item.NumeroClient, item.DateDuSoin.AddDays(1).Date, 0);
+                dbSoin = CaldelixOperation(caldelixFile, CaldelixOperationEnum.getLess, (int)CaldelixKeyEnum.s_CIEC, dbSoin, item.NumeroClient, item.DateDuSoin.AddDays(1).Date, 0);
 
                 // Numbering relies on this read and the following Add being in sequence; two adds
                 // at the same time could get the same number.
