@@ -10,11 +10,11 @@ namespace Cyvelix.WebApi.Client.Design
 {
     public class DesignIndicatorService : IIndicatorService
     {
-        public async Task<AppointementStatistics> GetAppointementStatisticsByPractitionerAsync(int practitionerPosition, DateTime? from, DateTime? to, ESearchPeriodKind periodKind = ESearchPeriodKind.Monthly)
+        public async Task<AppointementStatistics> GetAppointementStatisticsByPractitionerAsync(int practitionerPosition, DateTime? from, DateTime? to, ESearchPeriodKind periodKind = ESearchPeriodKind.MONTHLY)
         {
             // Only monthly grouping has fake data here; any other period kind throws before the
             // delay.
-            if (periodKind != ESearchPeriodKind.Monthly)
+            if (periodKind != ESearchPeriodKind.MONTHLY)
                 throw new NotImplementedException("Pas de Moke pour un tri par semaine");
 
             // The delay lets screens show their loading state as they would against a real server.
@@ -29,7 +29,7 @@ namespace Cyvelix.WebApi.Client.Design
             };
         }
 
-        public async Task<List<AppointementsByMonth>> GetAppointementsOnPeriodByPractitionerAsync(int practitionerPosition, DateTime from, DateTime to, ESearchPeriodKind periodKind = ESearchPeriodKind.Monthly)
+        public async Task<List<AppointementsByMonth>> GetAppointementsOnPeriodByPractitionerAsync(int practitionerPosition, DateTime from, DateTime to, ESearchPeriodKind periodKind = ESearchPeriodKind.MONTHLY)
         {
             await Task.Delay(1000);
 
@@ -91,7 +91,7 @@ namespace Cyvelix.WebApi.Client.Design
             }
         }
 
-        private IEnumerable<AppointementsByMonth> FakeAppointementsByPeriod(int practitionerPosition, DateTime from, DateTime to, ESearchPeriodKind kind = ESearchPeriodKind.Monthly)
+        private IEnumerable<AppointementsByMonth> FakeAppointementsByPeriod(int practitionerPosition, DateTime from, DateTime to, ESearchPeriodKind kind = ESearchPeriodKind.MONTHLY)
         {
             var startDate = new DateTime(from.Year, from.Month, 1);
             // The first day of the start month is moved to the start of its week, so the first row
@@ -142,7 +142,7 @@ namespace Cyvelix.WebApi.Client.Design
 
                 // Monthly steps are made from the week-aligned start, so after the first row the
                 // month rows keep that day of the month and are not snapped to weeks again.
-                startDate = kind == ESearchPeriodKind.Monthly ? startDate.AddMonths(1) : startDate.AddDays(7);
+                startDate = kind == ESearchPeriodKind.MONTHLY ? startDate.AddMonths(1) : startDate.AddDays(7);
             }
         }
 
@@ -178,9 +178,9 @@ namespace Cyvelix.WebApi.Client.Design
             }
         }
 
-        public async Task<PracticeStatistics> GetPracticeStatisticsByPractitionerAsync(int practitionerPosition, DateTime? from, DateTime? to, ESearchPeriodKind periodKind = ESearchPeriodKind.Monthly)
+        public async Task<PracticeStatistics> GetPracticeStatisticsByPractitionerAsync(int practitionerPosition, DateTime? from, DateTime? to, ESearchPeriodKind periodKind = ESearchPeriodKind.MONTHLY)
         {
-            if (periodKind != ESearchPeriodKind.Monthly)
+            if (periodKind != ESearchPeriodKind.MONTHLY)
                 throw new NotImplementedException("Pas de Moke pour un tri par semaine");
 
             await Task.Delay(1000);
@@ -273,9 +273,9 @@ namespace Cyvelix.WebApi.Client.Design
         /// <summary>
         /// The period arguments are not used; the colour list is the same fixed set each time.
         /// </summary>
-        public async Task<ActeStatistics> GetActeStatisticsByPractitionerOnPeriodAsync(int practitionerPosition, DateTime from, DateTime to, ESearchPeriodKind periodKind = ESearchPeriodKind.Monthly)
+        public async Task<ActeStatistics> GetActeStatisticsByPractitionerOnPeriodAsync(int practitionerPosition, DateTime from, DateTime to, ESearchPeriodKind periodKind = ESearchPeriodKind.MONTHLY)
         {
-            if (periodKind != ESearchPeriodKind.Monthly)
+            if (periodKind != ESearchPeriodKind.MONTHLY)
                 throw new NotImplementedException("Pas de Moke pour un tri par semaine");
 
             await Task.Delay(1000);
@@ -286,7 +286,7 @@ namespace Cyvelix.WebApi.Client.Design
             };
         }
 
-        public async Task<List<OpenTimeByMonth>> GetOpenTimeOnPeriodByPractitionerAsync(int practitionerPosition, DateTime from, DateTime to, ESearchPeriodKind periodKind = ESearchPeriodKind.Monthly)
+        public async Task<List<OpenTimeByMonth>> GetOpenTimeOnPeriodByPractitionerAsync(int practitionerPosition, DateTime from, DateTime to, ESearchPeriodKind periodKind = ESearchPeriodKind.MONTHLY)
         {
             var result = new List<OpenTimeByMonth>();
 
@@ -301,10 +301,10 @@ namespace Cyvelix.WebApi.Client.Design
                 {
                     Months = startDate,
                     PractitionerPosition = practitionerPosition,
-                    Total_minutes = periodKind == ESearchPeriodKind.Monthly ? r.Next(9000, 11000) : r.Next(2250, 2750),
+                    Total_minutes = periodKind == ESearchPeriodKind.MONTHLY ? r.Next(9000, 11000) : r.Next(2250, 2750),
                 });
                 // Weekly rows step by 7 days; any other period kind steps by one month.
-                startDate = periodKind == ESearchPeriodKind.Monthly ? startDate.AddMonths(1) : startDate.AddDays(7);
+                startDate = periodKind == ESearchPeriodKind.MONTHLY ? startDate.AddMonths(1) : startDate.AddDays(7);
             }
 
             return result;

@@ -393,7 +393,7 @@ namespace Cyvelix.WebApi.Client.Design
             };
         }
 
-        public Task<List<AgendaLogV3>> GetLogsInPeriodAsync(DateTime from, DateTime? to = null, int? practitionerPosition = null, EAgendaLogSearchKind kind = EAgendaLogSearchKind.EAgendaLogSearchKind_AppointementTime)
+        public Task<List<AgendaLogV3>> GetLogsInPeriodAsync(DateTime from, DateTime? to = null, int? practitionerPosition = null, EAgendaLogSearchKind kind = EAgendaLogSearchKind.ByRdvDate)
         {
             throw new NotImplementedException();
         }

@@ -88,7 +88,7 @@ namespace Cyvelix.WebApi.Client.Services
         /// <param name="dateReference">Date des informations à récupérer (une date dans le passé ou le future)</param>
         /// <param name="ctxPatient">Context du patient - Value 'AVR', 'VML', 'VMLCEX' ou 'SR'</param>
         /// <returns>Acte CCAM activité phase courante</returns>
-        public async Task<ActeCcamSRT> GetActeCCAMAsync(int practitionerPosition, string codeCcam, int? activite = null, int? phase = null, DateTime? dateReference = null, EnumContextPatient ctxPatient = EnumContextPatient.SR)
+        public async Task<ActeCcamSRT> GetActeCCAMAsync(int practitionerPosition, string codeCcam, int? activite = null, int? phase = null, DateTime? dateReference = null, EnumContextPatient ctxPatient = EnumContextPatient.Standard)
         {
             try
             {
@@ -409,7 +409,7 @@ namespace Cyvelix.WebApi.Client.Services
         /// element names exist only at compile time, so a body with Creation and Fin properties
         /// would leave both values null.
         /// </summary>
-        public async Task<IDictionary<string, (DateTime? Creation, DateTime? Fin)>> GetDateCreationFinActesAsync(DateTime? dateReference, params string[] codesCcam)
+        public async Task<IDictionary<string, (DateTime? debutDate, DateTime? finDate)>> GetDateCreationFinActesAsync(DateTime? dateReference, params string[] codesCcam)
         {
             try
             {
@@ -778,7 +778,7 @@ namespace Cyvelix.WebApi.Client.Services
         /// The tuple is deserialized positionally from Item1 and Item2. The element names
         /// EstSousProthese and NbDentMaxDev carry no weight in the JSON.
         /// </summary>
-        public async Task<IDictionary<string, (bool EstSousProthese, int NbDentMaxDev)>> EstActeDentaireNbDentMinimumActesAsync(DateTime? dateReference, params string[] codesCcam)
+        public async Task<IDictionary<string, (bool EstActeDentaire, int NbDentsMinimum)>> EstActeDentaireNbDentMinimumActesAsync(DateTime? dateReference, params string[] codesCcam)
         {
             try
             {
@@ -833,7 +833,7 @@ namespace Cyvelix.WebApi.Client.Services
         /// The ages are decimals, so fractional ages such as 0.5 are kept. The tuple is read from
         /// Item1 and Item2.
         /// </summary>
-        public async Task<IDictionary<string, (decimal AgeMini, decimal AgeMax)>> GetAgeMiniMaxiActesAsync(DateTime? dateReference, params string[] codesCcam)
+        public async Task<IDictionary<string, (decimal AgeMinimum, decimal AgeMaximum)>> GetAgeMiniMaxiActesAsync(DateTime? dateReference, params string[] codesCcam)
         {
             try
             {

@@ -1,6 +1,5 @@
 using CalbeVo.Helpers;
-using CalbeVo.Juliew;
-using CyvelixConstants = Cyvelix.JConstants;
+using static CalbeVo.Juliew;
 using CalbeVo.Diagnostic;
 using System;
 using System.Diagnostics;

@@ -3,7 +3,7 @@ namespace Cyvelix.WebApi.Client.Services
     using System;
     using System.Collections.Generic;
 	using System.Threading.Tasks;
-    using Entity.Agreement;
+    using PeltaTro.Agreement;
 
     /// <summary>
     /// Tracks care agreement progress for each practitioner.

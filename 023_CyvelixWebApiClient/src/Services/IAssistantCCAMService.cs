@@ -2,7 +2,7 @@ namespace Cyvelix.WebApi.Client.Services
 {
     using System.Collections.Generic;
     using System.Threading.Tasks;
-    using Entity.AssistantCCAM.Favoris;
+    using PeltaTro.AssistantCCAM.Favoris;
 
     /// <summary>
     /// Favourites are grouped per practitioner; lonely favourites have no group.

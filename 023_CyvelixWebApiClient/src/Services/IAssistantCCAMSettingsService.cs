@@ -2,7 +2,7 @@ namespace Cyvelix.WebApi.Client.Services
 {
     using System;
     using System.Threading.Tasks;
-    using Entity.AssistantCCAM.Settings;
+    using PeltaTro.AssistantCCAM.Settings;
 
     /// <summary>
     /// General settings are keyed per machine; practitioner settings are keyed by praticienId.

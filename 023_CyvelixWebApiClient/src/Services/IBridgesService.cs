@@ -2,7 +2,7 @@ namespace Cyvelix.WebApi.Client.Services
 {
     using System.Collections.Generic;
     using System.Threading.Tasks;
-    using Entity.Link;
+    using PeltaTro.Link;
 
     public interface IBridgesService
     {

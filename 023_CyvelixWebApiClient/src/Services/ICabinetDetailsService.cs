@@ -1,7 +1,7 @@
 namespace Cyvelix.WebApi.Client.Services
 {
     using System.Threading.Tasks;
-    using Entity.EntitiesV3;
+    using PeltaTro.EntitiesV3;
 
     /// <summary>
     /// Account details for the practice.

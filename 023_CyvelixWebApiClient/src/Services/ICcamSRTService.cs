@@ -14,7 +14,7 @@ namespace Cyvelix.WebApi.Client.Services
 		/// <summary>
 		/// activite, phase and dateReference are optional; ctxPatient defaults to Assure.
 		/// </summary>
-		Task<ActeCcamSRT> GetActeCCAMAsync(int practitionerPosition, string codeCcam, int? activite = null, int? phase = null, DateTime? dateReference = null, EnumContextPatient ctxPatient = EnumContextPatient.Assure);
+		Task<ActeCcamSRT> GetActeCCAMAsync(int practitionerPosition, string codeCcam, int? activite = null, int? phase = null, DateTime? dateReference = null, EnumContextPatient ctxPatient = EnumContextPatient.Standard);
 		/// <summary>
 		/// dateReference is nullable; null leaves the reference date unset.
 		/// </summary>

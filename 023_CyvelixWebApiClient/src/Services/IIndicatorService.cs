@@ -9,19 +9,19 @@ namespace Cyvelix.WebApi.Client.Services
     {
         /// <summary>
         /// Results are grouped by month over the from-to range; periodKind picks which kind of
-        /// period the range is searched on, defaulting to agenda days.
+        /// period the range is searched on, defaulting to months.
         /// </summary>
-        Task<List<AppointementsByMonth>> GetAppointementsOnPeriodByPractitionerAsync(int practitionerPosition, DateTime from, DateTime to, ESearchPeriodKind periodKind = ESearchPeriodKind.AGENDA_DAY);
+        Task<List<AppointementsByMonth>> GetAppointementsOnPeriodByPractitionerAsync(int practitionerPosition, DateTime from, DateTime to, ESearchPeriodKind periodKind = ESearchPeriodKind.MONTHLY);
 
-        Task<List<OpenTimeByMonth>> GetOpenTimeOnPeriodByPractitionerAsync(int practitionerPosition, DateTime from, DateTime to, ESearchPeriodKind periodKind = ESearchPeriodKind.AGENDA_DAY);
+        Task<List<OpenTimeByMonth>> GetOpenTimeOnPeriodByPractitionerAsync(int practitionerPosition, DateTime from, DateTime to, ESearchPeriodKind periodKind = ESearchPeriodKind.MONTHLY);
 
         /// <summary>
         /// From and to are optional here, unlike the per-month queries, which require both bounds.
         /// </summary>
-        Task<AppointementStatistics> GetAppointementStatisticsByPractitionerAsync(int practitionerPosition, DateTime? from = null, DateTime? to = null, ESearchPeriodKind periodKind = ESearchPeriodKind.AGENDA_DAY);
+        Task<AppointementStatistics> GetAppointementStatisticsByPractitionerAsync(int practitionerPosition, DateTime? from = null, DateTime? to = null, ESearchPeriodKind periodKind = ESearchPeriodKind.MONTHLY);
 
-        Task<PracticeStatistics> GetPracticeStatisticsByPractitionerAsync(int practitionerPosition, DateTime? from = null, DateTime? to = null, ESearchPeriodKind periodKind = ESearchPeriodKind.AGENDA_DAY);
-        Task<ActeStatistics> GetActeStatisticsByPractitionerOnPeriodAsync(int practitionerPosition, DateTime from, DateTime to, ESearchPeriodKind periodKind = ESearchPeriodKind.AGENDA_DAY);
+        Task<PracticeStatistics> GetPracticeStatisticsByPractitionerAsync(int practitionerPosition, DateTime? from = null, DateTime? to = null, ESearchPeriodKind periodKind = ESearchPeriodKind.MONTHLY);
+        Task<ActeStatistics> GetActeStatisticsByPractitionerOnPeriodAsync(int practitionerPosition, DateTime from, DateTime to, ESearchPeriodKind periodKind = ESearchPeriodKind.MONTHLY);
         /// <summary>
         /// Unlike the other period queries, this one takes no period kind.
         /// </summary>

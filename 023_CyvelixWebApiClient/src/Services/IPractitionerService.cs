@@ -1,5 +1,4 @@
 using PeltaTro;
-using PeltaTro.Audit;
 using PeltaTro.CaldelixNetModel.ComposedModel;
 using PeltaTro.EntitiesV3;
 using PeltaTro.Extensions;
@@ -26,7 +25,7 @@ namespace Cyvelix.WebApi.Client.Services
         /// <summary>
         /// When to is null the search covers from only; kind defaults to a single day.
         /// </summary>
-        Task<List<AgendaLogV3>> GetLogsInPeriodAsync(DateTime from, DateTime? to = null, int? practitionerPosition = null, EAgendaLogSearchKind kind = EAgendaLogSearchKind.Day);
+        Task<List<AgendaLogV3>> GetLogsInPeriodAsync(DateTime from, DateTime? to = null, int? practitionerPosition = null, EAgendaLogSearchKind kind = EAgendaLogSearchKind.ByLogCreationDate);
         /// <summary>
         /// Pages are zero-based with up to 1000 appointments each; to may be null.
         /// </summary>

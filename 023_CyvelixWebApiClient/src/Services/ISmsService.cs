@@ -46,7 +46,7 @@ namespace Cyvelix.WebApi.Client.Services
         /// <summary>
         /// Duration is in minutes; author defaults to the agenda.
         /// </summary>
-        Task<bool> CreateRemindersAsync(int practitionerPosition, DateTime appointmentDate, int fauteuilIndex, int duration_minute, PersonBaseModel person, Author author = Author.CYVELIX_AGENDA);
+        Task<bool> CreateRemindersAsync(int practitionerPosition, DateTime appointmentDate, int fauteuilIndex, int duration_minute, PersonBaseModel person, Author author = Author.Cyvelix);
         Task<List<SmsOrigin>> CancelRemindersAsync(int practitionerPosition, DateTime appointmentDate, int fauteuilIndex, PersonBaseModel person);
         Task<List<Model>> GetSmsModelsAsync(int practitionerPosition, ESmsType[] types = null);
         Task AddRecipientsAsync(Recipient[] recipients);

@@ -2,12 +2,10 @@ using CalbeVo.Diagnostic;
 using CalbeVo.Extensions;
 using CalbeVo.Net;
 using PeltaTro.Indicators;
-using CyvelixConstant;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using CyvelixConstants = Cyvelix.JConstants;
 
 namespace Cyvelix.WebApi.Client.Services
 {
@@ -29,7 +27,7 @@ namespace Cyvelix.WebApi.Client.Services
         /// Dates go in the query string as yyyy-MM-dd and are left out when null; kind is always
         /// sent, defaulting to Month.
         /// </summary>
-        public async Task<AppointementStatistics> GetAppointementStatisticsByPractitionerAsync(int practitionerPosition, DateTime? from, DateTime? to, ESearchPeriodKind periodKind = ESearchPeriodKind.Month)
+        public async Task<AppointementStatistics> GetAppointementStatisticsByPractitionerAsync(int practitionerPosition, DateTime? from, DateTime? to, ESearchPeriodKind periodKind = ESearchPeriodKind.MONTHLY)
         {
             try
             {
@@ -81,7 +79,7 @@ namespace Cyvelix.WebApi.Client.Services
         /// from and to are truncated to the first of their month, so 2023-03-17 to 2023-05-02 is
         /// sent as 2023-03-01 and 2023-05-01 in the path.
         /// </summary>
-        public async Task<List<AppointementsByMonth>> GetAppointementsOnPeriodByPractitionerAsync(int practitionerPosition, DateTime from, DateTime to, ESearchPeriodKind periodKind = ESearchPeriodKind.Month)
+        public async Task<List<AppointementsByMonth>> GetAppointementsOnPeriodByPractitionerAsync(int practitionerPosition, DateTime from, DateTime to, ESearchPeriodKind periodKind = ESearchPeriodKind.MONTHLY)
         {
             try
             {
@@ -115,7 +113,7 @@ namespace Cyvelix.WebApi.Client.Services
         /// <summary>
         /// Same month truncation as the appointment period call, under the "open" segment.
         /// </summary>
-        public async Task<List<OpenTimeByMonth>> GetOpenTimeOnPeriodByPractitionerAsync(int practitionerPosition, DateTime from, DateTime to, ESearchPeriodKind periodKind = ESearchPeriodKind.Month)
+        public async Task<List<OpenTimeByMonth>> GetOpenTimeOnPeriodByPractitionerAsync(int practitionerPosition, DateTime from, DateTime to, ESearchPeriodKind periodKind = ESearchPeriodKind.MONTHLY)
         {
             try
             {
@@ -148,7 +146,7 @@ namespace Cyvelix.WebApi.Client.Services
         /// from and to default to null, so calling with only the position asks the server for its
         /// own default range.
         /// </summary>
-        public async Task<PracticeStatistics> GetPracticeStatisticsByPractitionerAsync(int practitionerPosition, DateTime? from = null, DateTime? to = null, ESearchPeriodKind periodKind = ESearchPeriodKind.Month)
+        public async Task<PracticeStatistics> GetPracticeStatisticsByPractitionerAsync(int practitionerPosition, DateTime? from = null, DateTime? to = null, ESearchPeriodKind periodKind = ESearchPeriodKind.MONTHLY)
         {
             try
             {
@@ -195,7 +193,7 @@ namespace Cyvelix.WebApi.Client.Services
         /// Unlike the monthly calls, dates keep their day here, so the exact range is sent under
         /// the "colors" segment.
         /// </summary>
-        public async Task<ActeStatistics> GetActeStatisticsByPractitionerOnPeriodAsync(int practitionerPosition, DateTime from, DateTime to, ESearchPeriodKind periodKind = ESearchPeriodKind.Month)
+        public async Task<ActeStatistics> GetActeStatisticsByPractitionerOnPeriodAsync(int practitionerPosition, DateTime from, DateTime to, ESearchPeriodKind periodKind = ESearchPeriodKind.MONTHLY)
         {
             try
             {

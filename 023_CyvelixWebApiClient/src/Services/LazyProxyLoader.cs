@@ -1,6 +1,6 @@
 using CalbeVo;
 using CalbeVo.Diagnostic;
-using CalbeVo.Juliew;
+using static CalbeVo.Juliew;
 using CalbeVo.Net;
 
 using System.Threading;

@@ -182,13 +182,13 @@ namespace Cyvelix.WebApi.Client.Services
         /// </summary>
         /// <param name="upgradeId"></param>
         /// <returns></returns>
-        public async Task<Entity.Link.Upgrade> GetUpgradeByIdAsync(int upgradeId)
+        public async Task<PeltaTro.Link.Upgrade> GetUpgradeByIdAsync(int upgradeId)
         {
             try
             {
                 string result = await this._restClient.GET($"{this._configuration.Uri.Combine(API_UPGRADE_SERVICE_BASE, upgradeId.ToString())}");
 
-                return JsonConvert.DeserializeObject<Entity.Link.Upgrade>(result);
+                return JsonConvert.DeserializeObject<PeltaTro.Link.Upgrade>(result);
             }
             catch (Exception ex)
             {

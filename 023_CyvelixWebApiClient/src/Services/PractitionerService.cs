@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using CalbeVo.Settings;
 using Newtonsoft.Json;
-using Cyvelix.WebApi.Client.WebApiClient;
 using CalbeVo.Extensions;
 using System.Linq;
 using System.Net.Http;
@@ -298,7 +297,7 @@ namespace Cyvelix.WebApi.Client.Services
             return await LocalGetLogAsync(null, dayOfLogs);
         }
 
-        public async System.Threading.Tasks.Task<List<AgendaLogV3>> GetLogsInPeriodAsync(DateTime from, DateTime? to = null, int? practitionerPosition = null, EAgendaLogSearchKind kind = EAgendaLogSearchKind.UnknowChanges)
+        public async System.Threading.Tasks.Task<List<AgendaLogV3>> GetLogsInPeriodAsync(DateTime from, DateTime? to = null, int? practitionerPosition = null, EAgendaLogSearchKind kind = EAgendaLogSearchKind.ByLogCreationDate)
         {
             try
             {

@@ -4,6 +4,4 @@ namespace Cyvelix.WebApi.Client.Services
     /// The invitation hands its proxy settings over as an IProxyConfiguration.
     /// </summary>
     public delegate void DelegateOnInvitationReceivedEventHandle(object sender, IProxyConfiguration proxyInvitationContext);
-
-    public delegate void DelegateOnRestartServiceProgressionChangedEventHandler(object sender, RestartServiceProgressionEventArgs e);
 }

@@ -63,7 +63,7 @@ namespace Cyvelix.WebApi.Client.Services.DMP
 				{
 					Err       = new ErrorResultIC()
 					{
-						Status          = Entity.DMP.Status.NOK,
+						Status          = PeltaTro.DMP.Status.NOK,
 						Context         = "Service client Cyvelix/DmpConnect",
 						Description     = "Impossible de selectionner le lecteur de carte CPS.",
 						Details         = "La lecture de la configuration des lecteurs dans Cyvelix a échouée.",
@@ -138,7 +138,7 @@ namespace Cyvelix.WebApi.Client.Services.DMP
 			{
 				Err = new ErrorResultIC()
 				{
-					Status          = Entity.DMP.Status.NOK,
+					Status          = PeltaTro.DMP.Status.NOK,
 					Context         = "Service client Cyvelix/DmpConnect",
 					Description     = "Impossible de selectionner le lecteur de carte CPS.",
 					Details         = "Impossible de trouver/selcetionner le lecteur de carte.",
@@ -171,7 +171,7 @@ namespace Cyvelix.WebApi.Client.Services.DMP
 				{
 					Err = new ErrorResultIC()
 					{
-						Status = Entity.DMP.Status.NOK,
+						Status = PeltaTro.DMP.Status.NOK,
 						Context = "Service client Cyvelix/DmpConnect",
 						Description = "Impossible de créer le connecteur DMP",
 						Details = "Impossible d'accéder aux information praticien de Cyvelix",
@@ -234,7 +234,7 @@ namespace Cyvelix.WebApi.Client.Services.DMP
 
 			string sDMPServerTarget = global::CalbeVo.Juliew.DMP.Cyvelix.AbsoluteUri;
 
-			ResultIC<Entity.DMP.DMPCreateConnectorResultIC> result = await CreateDMPConnector(new DMPCreateConnectorCmdIC()
+			ResultIC<PeltaTro.DMP.DMPCreateConnectorResultIC> result = await CreateDMPConnector(new DMPCreateConnectorCmdIC()
 			{
 				Session = sessionID,
 				DMPServerURL = sDMPServerTarget,

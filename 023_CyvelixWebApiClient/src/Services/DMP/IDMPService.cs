@@ -18,11 +18,11 @@ namespace Cyvelix.WebApi.Client.Services.DMP
         /// <summary>
         /// Aks a DMP creation for a given patient
         /// </summary>
-        Task<ResultIC<bool>> CreateDMP(string pin, Entity.DMP.DMPAdministrativeData administrativeData, Entity.DMP.VitaleData vData, int nCab = 0);
+        Task<ResultIC<bool>> CreateDMP(string pin, PeltaTro.DMP.DMPAdministrativeData administrativeData, PeltaTro.DMP.VitaleData vData, int nCab = 0);
         /// <summary>
         /// Updates user access regarding treatment or not treatemnt
         /// </summary>
-        Task<ResultIC<bool>> UpdateDMPAccess(string insc, Entity.DMP.AuthAction action, bool IsTreatingPrat, string pin, int nCab = 0);
+        Task<ResultIC<bool>> UpdateDMPAccess(string insc, PeltaTro.DMP.AuthAction action, bool IsTreatingPrat, string pin, int nCab = 0);
         /// <summary>
         /// Reset patient and practitioner secrets
         /// </summary>

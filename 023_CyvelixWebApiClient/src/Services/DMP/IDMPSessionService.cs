@@ -35,11 +35,11 @@ namespace Cyvelix.WebApi.Client.Services.DMP
         /// <summary>
         /// Aks a DMP creation for a given patient
         /// </summary>
-        Task<ResultIC<bool>> CreateDMP(Entity.DMP.DMPAdministrativeData administrativeData, VitaleData vData);
+        Task<ResultIC<bool>> CreateDMP(PeltaTro.DMP.DMPAdministrativeData administrativeData, VitaleData vData);
         /// <summary>
         /// Updates user access regarding treatment or not treatemnt
         /// </summary>
-        Task<ResultIC<bool>> UpdateDMPAccess(string insc, Entity.DMP.AuthAction action, bool IsTreatingPrat);
+        Task<ResultIC<bool>> UpdateDMPAccess(string insc, PeltaTro.DMP.AuthAction action, bool IsTreatingPrat);
         /// <summary>
         /// Reset patient and practitioner secrets
         /// </summary>

@@ -728,7 +728,7 @@ namespace OblaDor.RecallManager.Design
             return true;
         }
 
-        private SmsBody FakeSmsBody(uint practitionerPosition, DateTime rdv, long? idSms = null, PeltaTro.Sms.ESmsType type = PeltaTro.Sms.ESmsType.OblaDorCampagneRappel)
+        private SmsBody FakeSmsBody(uint practitionerPosition, DateTime rdv, long? idSms = null, PeltaTro.Sms.ESmsType type = PeltaTro.Sms.ESmsType.RECALL)
         {
             Random r = new Random();
 
@@ -771,7 +771,7 @@ namespace OblaDor.RecallManager.Design
                     Duration_minutes = r.Next(1, 20) * 5,
 
                     DateEnvoiProgrammé = rdv,
-                    DateRendezVous = type == PeltaTro.Sms.ESmsType.OblaDorCampagneRappel ? rdv : rdv.AddDays(1),
+                    DateRendezVous = type == PeltaTro.Sms.ESmsType.RECALL ? rdv : rdv.AddDays(1),
 
                     Type = type,
                     Sid = r.Next(0, 2) > 0 ? null : (r.Next(500000, 600000)).ToString(),
