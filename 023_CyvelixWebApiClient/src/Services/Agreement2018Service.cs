@@ -42,7 +42,7 @@ namespace Cyvelix.WebApi.Client.Services
                     await this.RestClient.GET(
                         $"{this.Configuration.Uri.Combine(this.API_SERVICE_BASE, "progressions", practitionerPosition.ToString())}",
                         headers,
-                        timeout: 10
+                        timeoutSeconds: 10
                         )
                     );
             }
@@ -66,7 +66,7 @@ namespace Cyvelix.WebApi.Client.Services
                     await this.RestClient.GET(
                         $"{this.Configuration.Uri.Combine(this.API_SERVICE_BASE, "progressions")}",
                         headers,
-                        timeout: 10)
+                        timeoutSeconds: 10)
                     );
             }
             catch (Exception e)
@@ -97,7 +97,7 @@ namespace Cyvelix.WebApi.Client.Services
                     {
                         NullValueHandling = NullValueHandling.Ignore
                     }),
-                    timeout: 10
+                    timeoutSeconds: 10
                     );
                 return true;
             }
@@ -116,7 +116,7 @@ namespace Cyvelix.WebApi.Client.Services
                 // rebuilt as shared instances.
                 return JsonConvert.DeserializeObject<List<Agreement2018Code>>
                     (
-                        await this.RestClient.GET($"{this.Configuration.Uri.Combine(this.API_SERVICE_BASE, practitionerPosition.ToString())}", timeout: 10)
+                        await this.RestClient.GET($"{this.Configuration.Uri.Combine(this.API_SERVICE_BASE, practitionerPosition.ToString())}", timeoutSeconds: 10, arguments: string.Empty)
                         , new JsonSerializerSettings()
                         {
                             PreserveReferencesHandling = PreserveReferencesHandling.All
@@ -139,7 +139,7 @@ namespace Cyvelix.WebApi.Client.Services
                 return JsonConvert.DeserializeObject<bool>(
                         await this.RestClient.POST($"{this.Configuration.Uri.Combine(this.API_SERVICE_BASE)}"
                         , JsonConvert.SerializeObject(codes)
-                        , timeout: 10
+                        , timeoutSeconds: 10
                         )
                     );
             }
@@ -162,7 +162,7 @@ namespace Cyvelix.WebApi.Client.Services
 					JsonConvert.DeserializeObject<List<Agreement2018FormerCode>>
 					(
 						await this.RestClient.GET($"{this.Configuration.Uri.Combine(this.API_SERVICE_BASE, "former",AtDate.ToString("yyyy-MM-dd"))}",
-                        timeout: 10)
+                        timeoutSeconds: 10, arguments: string.Empty)
 					);
                 
 			}

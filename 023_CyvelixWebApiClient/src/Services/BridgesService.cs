@@ -114,7 +114,7 @@ namespace Cyvelix.WebApi.Client.Services
 
 
                 return JsonConvert.DeserializeObject<List<BridgeInfo>>(
-                    await _restClient.GET($"{_configuration.Uri.Combine(API_BRIDGE_SERVICE_BASE)}", ""));
+                    await _restClient.GET($"{_configuration.Uri.Combine(API_BRIDGE_SERVICE_BASE)}", "", 10));
             }
             catch (Exception e)
             {

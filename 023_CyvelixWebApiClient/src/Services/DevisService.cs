@@ -48,7 +48,7 @@ namespace Cyvelix.WebApi.Client.Services
                 // 10 (in the client's own timeout unit) and sends a Bearer authorization header.
                 var response = JsonConvert.DeserializeObject<List<DevisV3>>(
                     await this.RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, practitionerPosition.ToString(), patientId.ToString())}",
-                         parameters: "", timeout: 10, authorization: $"Bearer"));
+                         arguments: "", timeoutSeconds: 10, tokenScheme: $"Bearer"));
                 // A null result covers a response body that deserializes to nothing; an empty JSON
                 // array is not null, so it is returned as an empty list and logged as found.
                 if (response == null)
@@ -82,7 +82,7 @@ namespace Cyvelix.WebApi.Client.Services
                 this.Logger?.Info($"GetDevisWithExtraInfoPatientAsync - Lecture des devis d'un patient {patientId} pour un cabinet {practitionerPosition}");
                 var raw = JsonConvert.DeserializeObject<List<DevisV3>>(
                     await this.RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, practitionerPosition.ToString(), patientId.ToString())}",
-                        parameters: "", timeout: 10, authorization: $"Bearer"));
+                        arguments: "", timeoutSeconds: 10, tokenScheme: $"Bearer"));
                 if (raw == null)
                 {
                     this.Logger?.Info($"GetDevisWithExtraInfoPatientAsync - Aucun devis trouvé pour le patient.");
@@ -127,7 +127,7 @@ namespace Cyvelix.WebApi.Client.Services
                 // "api/cyvelix/devis/2/15/3" for quote 3.
                 var response = JsonConvert.DeserializeObject<DevisV3>(
                     await this.RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, practitionerPosition.ToString(), patientId.ToString(), numDevis.ToString())}",
-                         parameters: "", timeout: 10, authorization: $"Bearer"));
+                         arguments: "", timeoutSeconds: 10, tokenScheme: $"Bearer"));
                 if (response is null)
                 {
                     this.Logger?.Info($"GetDevisPatientByKeyAsync - Le devis {numDevis} n'a pas été trouvé pour le patient.");
@@ -157,7 +157,7 @@ namespace Cyvelix.WebApi.Client.Services
                 this.Logger?.Info($"GetDevisPatientByKeyWithExtraInfoAsync - Lecture du devis {numDevis} d'un patient {patientId} pour un cabinet {practitionerPosition}");
                 var raw = JsonConvert.DeserializeObject<DevisV3>(
                     await this.RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, practitionerPosition.ToString(), patientId.ToString(), numDevis.ToString())}",
-                         parameters: "", timeout: 10, authorization: $"Bearer"));
+                         arguments: "", timeoutSeconds: 10, tokenScheme: $"Bearer"));
                 if (raw is null)
                 {
                     this.Logger?.Info($"GetDevisPatientByKeyWithExtraInfoAsync - Le devis {numDevis} n'a pas été trouvé pour le patient.");

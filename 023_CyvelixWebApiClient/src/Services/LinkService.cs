@@ -47,7 +47,7 @@ namespace Cyvelix.WebApi.Client.Services
             {
                 // Every method in this service catches all exceptions, logs them and returns null,
                 // so callers must handle a null result instead of an exception.
-                string result = await this._restClient.GET($"{this._configuration.Uri.Combine(API_HOST_SERVICE_BASE)}");
+                string result = await this._restClient.GET($"{this._configuration.Uri.Combine(API_HOST_SERVICE_BASE)}", string.Empty, 10);
 
                 return JsonConvert.DeserializeObject<List<HostNode>>(result);
             }
@@ -67,7 +67,7 @@ namespace Cyvelix.WebApi.Client.Services
         {
             try
             {
-                string json = await this._restClient.GET($"{this._configuration.Uri.Combine(API_HOST_SERVICE_BASE, machineId.ToString())}");
+                string json = await this._restClient.GET($"{this._configuration.Uri.Combine(API_HOST_SERVICE_BASE, machineId.ToString())}", string.Empty, 10);
                 return JsonConvert.DeserializeObject<HostNode>(json);
             }
             catch (Exception ex)
@@ -113,7 +113,7 @@ namespace Cyvelix.WebApi.Client.Services
         {
             try
             {
-                string result = await this._restClient.GET($"{this._configuration.Uri.Combine(API_PROGRAM_SERVICE_BASE, programId.ToString())}");
+                string result = await this._restClient.GET($"{this._configuration.Uri.Combine(API_PROGRAM_SERVICE_BASE, programId.ToString())}", string.Empty, 10);
 
                 return JsonConvert.DeserializeObject<Program>(result);
             }
@@ -137,7 +137,7 @@ namespace Cyvelix.WebApi.Client.Services
                 // placed in the dictionary.
                 Dictionary<string, string> query = new Dictionary<string, string>() { { "programName", name } };
 
-                string result = await this._restClient.GET($"{this._configuration.Uri.Combine(API_PROGRAM_SERVICE_BASE)}", query);
+                string result = await this._restClient.GET($"{this._configuration.Uri.Combine(API_PROGRAM_SERVICE_BASE)}", query, 10);
                 return JsonConvert.DeserializeObject<List<Program>>(result);
             }
             catch (Exception ex)
@@ -186,7 +186,7 @@ namespace Cyvelix.WebApi.Client.Services
         {
             try
             {
-                string result = await this._restClient.GET($"{this._configuration.Uri.Combine(API_UPGRADE_SERVICE_BASE, upgradeId.ToString())}");
+                string result = await this._restClient.GET($"{this._configuration.Uri.Combine(API_UPGRADE_SERVICE_BASE, upgradeId.ToString())}", string.Empty, 10);
 
                 return JsonConvert.DeserializeObject<PeltaTro.Link.Upgrade>(result);
             }
@@ -230,7 +230,7 @@ namespace Cyvelix.WebApi.Client.Services
 
                 // The filters are joined into one query string; with no filters set, an empty
                 // string is passed and the whole list is requested.
-                string result = await this._restClient.GET($"{this._configuration.Uri.Combine(API_UPGRADE_SERVICE_BASE)}", String.Join("&", filtersUri));
+                string result = await this._restClient.GET($"{this._configuration.Uri.Combine(API_UPGRADE_SERVICE_BASE)}", String.Join("&", filtersUri), 10);
 
                 return JsonConvert.DeserializeObject<List<Upgrade>>(result);
             }
@@ -272,7 +272,7 @@ namespace Cyvelix.WebApi.Client.Services
                     filtersUri.Add(String.Join("&", machineIds.Select(x => $"machineIds={x}")));
                 }
 
-                string result = await this._restClient.GET($"{this._configuration.Uri.Combine(API_UPGRADE_SERVICE_BASE)}", String.Join("&", filtersUri));
+                string result = await this._restClient.GET($"{this._configuration.Uri.Combine(API_UPGRADE_SERVICE_BASE)}", String.Join("&", filtersUri), 10);
                 return JsonConvert.DeserializeObject<List<Upgrade>>(result);
             }
             catch (Exception ex)
@@ -291,7 +291,7 @@ namespace Cyvelix.WebApi.Client.Services
             try
             {                
                 // "runnings" is a fixed sub-route of the upgrade base.
-                string result = await this._restClient.GET($"{this._configuration.Uri.Combine(API_UPGRADE_SERVICE_BASE,"runnings")}");
+                string result = await this._restClient.GET($"{this._configuration.Uri.Combine(API_UPGRADE_SERVICE_BASE,"runnings")}", string.Empty, 10);
 
                 return JsonConvert.DeserializeObject<List<Upgrade>>(result);
             }
@@ -366,7 +366,7 @@ namespace Cyvelix.WebApi.Client.Services
         {
             try
             {                
-                string json = await this._restClient.GET($"{this._configuration.Uri.Combine(this.API_LINK_SERVICE_BASE, machineId.ToString())}");
+                string json = await this._restClient.GET($"{this._configuration.Uri.Combine(this.API_LINK_SERVICE_BASE, machineId.ToString())}", string.Empty, 10);
 
                 // The converter list lets Version members of the diagnostic be read by
                 // VersionConverter, and unknown JSON members are ignored, so extra fields sent by

@@ -53,11 +53,11 @@ namespace Cyvelix.WebApi.Client.Services
                     {"pageSize", $"{pageSize}" }
                 };
                 var json = await RestClient.GET(
-                    url: $"{Configuration.Uri.Combine(API_SERVICE_BASE)}",
-                    args: args,
-                    timeOut: 10,
-                    bearerToken: await base.TokenService.GetWebApiFullAccessTokenAsync(),
-                    bearerScheme: "Bearer"
+                    uri: $"{Configuration.Uri.Combine(API_SERVICE_BASE)}",
+                    dicoParams: args,
+                    timeoutSeconds: 10,
+                    token: await base.TokenService.GetWebApiFullAccessTokenAsync(),
+                    tokenScheme: "Bearer"
                                           );
 
 
@@ -90,11 +90,11 @@ namespace Cyvelix.WebApi.Client.Services
             {
                 Logger.Info("Lecture des données patients");
                 var json = await RestClient.GET(
-                    url: $"{Configuration.Uri.Combine(API_SERVICE_BASE, "hasChanged", lastPatientChange_ticks.ToString())}",
+                    uri: $"{Configuration.Uri.Combine(API_SERVICE_BASE, "hasChanged", lastPatientChange_ticks.ToString())}",
                     "",
-                    timeOut: 10,
-                    bearerToken: await base.TokenService.GetWebApiFullAccessTokenAsync(),
-                    bearerScheme: "Bearer"
+                    timeoutSeconds: 10,
+                    token: await base.TokenService.GetWebApiFullAccessTokenAsync(),
+                    tokenScheme: "Bearer"
                                           );
                 var res = JsonConvert.DeserializeObject<ChangeEntity>(json);
                 // The stored ticks move only when the server reports a change. A "no change" reply
@@ -155,11 +155,11 @@ namespace Cyvelix.WebApi.Client.Services
             {
                 Logger?.Info("GetFirstAsync - Lecture de la données patient");
                 var json = await RestClient.GET(
-                    url: $"{Configuration.Uri.Combine(API_SERVICE_BASE, "first")}",
+                    uri: $"{Configuration.Uri.Combine(API_SERVICE_BASE, "first")}",
                     "",
-                    timeOut: 10,
-                    bearerToken: await base.TokenService.GetWebApiFullAccessTokenAsync(),
-                    bearerScheme: "Bearer"
+                    timeoutSeconds: 10,
+                    token: await base.TokenService.GetWebApiFullAccessTokenAsync(),
+                    tokenScheme: "Bearer"
                                          );
 
                 var myResult = JsonConvert.DeserializeObject<PatientV3>(json);
@@ -196,11 +196,11 @@ namespace Cyvelix.WebApi.Client.Services
                     argz.Add($"to={to.Value.ToString("yyyy-MM-dd")}");
                 // Timeout is 20 instead of the usual 10.
                 var json = await RestClient.GET(
-                    url: $"{Configuration.Uri.Combine(API_SERVICE_BASE, $"{patientId}/rdv")}",
+                    uri: $"{Configuration.Uri.Combine(API_SERVICE_BASE, $"{patientId}/rdv")}",
                     string.Join("&", argz),
-                    timeOut: 20,
-                    bearerToken: await base.TokenService.GetWebApiFullAccessTokenAsync(),
-                    bearerScheme: "Bearer"
+                    timeoutSeconds: 20,
+                    token: await base.TokenService.GetWebApiFullAccessTokenAsync(),
+                    tokenScheme: "Bearer"
                                          );
 
                 // A "null" body is returned as null as it is, unlike GetAllAsync, which turns it
@@ -221,11 +221,11 @@ namespace Cyvelix.WebApi.Client.Services
             {
                 Logger?.Info($"GetFullAsync - Lecture de la données patient pour l'INDEX {patientId}");
                 var json = await RestClient.GET(
-                    url: $"{Configuration.Uri.Combine(API_SERVICE_BASE, $"{patientId}")}",
+                    uri: $"{Configuration.Uri.Combine(API_SERVICE_BASE, $"{patientId}")}",
                     "",
-                    timeOut: 10,
-                    bearerToken: await base.TokenService.GetWebApiFullAccessTokenAsync(),
-                    bearerScheme: "Bearer"
+                    timeoutSeconds: 10,
+                    token: await base.TokenService.GetWebApiFullAccessTokenAsync(),
+                    tokenScheme: "Bearer"
                                          );
 
                 var myResult = JsonConvert.DeserializeObject<PatientV3>(json);
@@ -260,11 +260,11 @@ namespace Cyvelix.WebApi.Client.Services
                 argz += $"In?withSoin={withSoin}&withRdv={withApp}&indexInList={indexInList}&pageSize={pageSize}";
 
                 var json = await RestClient.POST(
-                    url: $"{Configuration.Uri.Combine(API_SERVICE_BASE, argz)}",
+                    uri: $"{Configuration.Uri.Combine(API_SERVICE_BASE, argz)}",
                     JsonConvert.SerializeObject(patientsId, new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore }),
-                    timeOut: 30,
-                    bearerToken: await base.TokenService.GetWebApiFullAccessTokenAsync(),
-                    bearerScheme: "Bearer"
+                    timeoutSeconds: 30,
+                    token: await base.TokenService.GetWebApiFullAccessTokenAsync(),
+                    tokenScheme: "Bearer"
                                          );
 
                 var myResult = JsonConvert.DeserializeObject<List<PatientV3>>(json);
@@ -335,11 +335,11 @@ namespace Cyvelix.WebApi.Client.Services
 
                 // The POST body is empty, since all data travels in the query string.
                 var json = await RestClient.POST(
-                    url: $"{url}",
+                    uri: $"{url}",
                     string.Empty,
-                    timeOut: 10,
-                    bearerToken: await base.TokenService.GetWebApiFullAccessTokenAsync(),
-                    bearerScheme: "Bearer"
+                    timeoutSeconds: 10,
+                    token: await base.TokenService.GetWebApiFullAccessTokenAsync(),
+                    tokenScheme: "Bearer"
                                          );
 
                 myResult = JsonConvert.DeserializeObject<bool?>(json);
@@ -396,11 +396,11 @@ namespace Cyvelix.WebApi.Client.Services
                 url = url.Combine(argz);
 
                 var json = await RestClient.PUT(
-                    url: $"{url}",
+                    uri: $"{url}",
                     string.Empty,
-                    timeOut: 10,
-                    bearerToken: await base.TokenService.GetWebApiFullAccessTokenAsync(),
-                    bearerScheme: "Bearer"
+                    timeoutSeconds: 10,
+                    token: await base.TokenService.GetWebApiFullAccessTokenAsync(),
+                    tokenScheme: "Bearer"
                                          );
 
                 var myResult = JsonConvert.DeserializeObject<PatientV3>(json);
@@ -431,11 +431,11 @@ namespace Cyvelix.WebApi.Client.Services
             {
                 Logger?.Info($"GetMutuelleFilesAsync - Recherche des fichiers mutuelle pour le patient ID {patientId}");
                 var json = await RestClient.GET(
-                    url: $"{Configuration.Uri.Combine(API_SERVICE_BASE, patientId.ToString(), "Mutuelles")}",
+                    uri: $"{Configuration.Uri.Combine(API_SERVICE_BASE, patientId.ToString(), "Mutuelles")}",
                     "",
-                    timeOut: 10,
-                    bearerToken: await base.TokenService.GetWebApiFullAccessTokenAsync(),
-                    bearerScheme: "Bearer"
+                    timeoutSeconds: 10,
+                    token: await base.TokenService.GetWebApiFullAccessTokenAsync(),
+                    tokenScheme: "Bearer"
                                          );
                 return JsonConvert.DeserializeObject<string[]>(json);
             }
@@ -454,11 +454,11 @@ namespace Cyvelix.WebApi.Client.Services
         {
             List<string> argz = new List<string>(new string[] { $"pageIndex={pageIndex}", $"pageSize={pageSize}" });
             var json = await RestClient.GET(
-                url: $"{Configuration.Uri.Combine(API_SERVICE_BASE, "activPatient")}",
+                uri: $"{Configuration.Uri.Combine(API_SERVICE_BASE, "activPatient")}",
                 string.Join("&", argz),
-                timeOut: 30,
-                bearerToken: await base.TokenService.GetWebApiFullAccessTokenAsync(),
-                bearerScheme: "Bearer"
+                timeoutSeconds: 30,
+                token: await base.TokenService.GetWebApiFullAccessTokenAsync(),
+                tokenScheme: "Bearer"
                                      );
 
             return JsonConvert.DeserializeObject<List<ActivPatient>>(json);
@@ -472,11 +472,11 @@ namespace Cyvelix.WebApi.Client.Services
         public async Task<Guid> ActivPatientsAsync(params ActivPatient[] patients)
         {
             var json = await RestClient.POST(
-                url: $"{Configuration.Uri.Combine(API_SERVICE_BASE, "activPatient")}",
+                uri: $"{Configuration.Uri.Combine(API_SERVICE_BASE, "activPatient")}",
                 JsonConvert.SerializeObject(patients, new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore }),
-                timeOut: 10,
-                bearerToken: await base.TokenService.GetWebApiFullAccessTokenAsync(),
-                bearerScheme: "Bearer"
+                timeoutSeconds: 10,
+                token: await base.TokenService.GetWebApiFullAccessTokenAsync(),
+                tokenScheme: "Bearer"
                                      );
 
             return JsonConvert.DeserializeObject<Guid>(json);
@@ -485,11 +485,11 @@ namespace Cyvelix.WebApi.Client.Services
         public async Task<ActivPatientProgression> GetPatientActivationProgressionAsync(Guid activationProcessId)
         {
             var json = await RestClient.GET(
-                url: $"{Configuration.Uri.Combine(API_SERVICE_BASE, "activationPatientProgression", $"{activationProcessId}")}",
+                uri: $"{Configuration.Uri.Combine(API_SERVICE_BASE, "activationPatientProgression", $"{activationProcessId}")}",
                 "",
-                timeOut: 10,
-                bearerToken: await base.TokenService.GetWebApiFullAccessTokenAsync(),
-                bearerScheme: "Bearer"
+                timeoutSeconds: 10,
+                token: await base.TokenService.GetWebApiFullAccessTokenAsync(),
+                tokenScheme: "Bearer"
                                      );
 
             return JsonConvert.DeserializeObject<ActivPatientProgression>(json);

@@ -61,7 +61,7 @@ namespace Cyvelix.WebApi.Client.Services
             {
                 Logger.Info("Lecture des données praticien");
                 var praticiensV3 = JsonConvert.DeserializeObject<List<PeltaTro.EntitiesV3.PraticienV3>>(
-                    await RestClient.GET($"{CalbeVo.Extensions.UriExtensions.Combine(Configuration.Uri, API_SERVICE_BASE)}", bearerToken: await TokenService.GetWebApiFullAccessTokenAsync(), authorization: "Bearer"));
+                    await RestClient.GET($"{CalbeVo.Extensions.UriExtensions.Combine(Configuration.Uri, API_SERVICE_BASE)}", token: await TokenService.GetWebApiFullAccessTokenAsync(), tokenScheme: "Bearer", arguments: string.Empty, timeoutSeconds: 10));
 
                 if (praticiensV3 == null)
                 {
@@ -94,7 +94,7 @@ namespace Cyvelix.WebApi.Client.Services
                 Logger.Info($"Lecture de la données praticien pour l'INDEX {praticienPosition}");
 
                 var praticienV3 = JsonConvert.DeserializeObject<PeltaTro.EntitiesV3.PraticienV3>(
-                    await RestClient.GET($"{CalbeVo.Extensions.UriExtensions.Combine(Configuration.Uri, API_SERVICE_BASE, $"{praticienPosition}")}", bearerToken: await TokenService.GetWebApiFullAccessTokenAsync(), authorization: "Bearer"));
+                    await RestClient.GET($"{CalbeVo.Extensions.UriExtensions.Combine(Configuration.Uri, API_SERVICE_BASE, $"{praticienPosition}")}", token: await TokenService.GetWebApiFullAccessTokenAsync(), tokenScheme: "Bearer", arguments: string.Empty, timeoutSeconds: 10));
 
                 if (praticienV3 == null)
                 {
@@ -133,7 +133,7 @@ namespace Cyvelix.WebApi.Client.Services
                                     .ToString() + $"?pageIndex={pageIndex}&pageSize={pageSize}";
 
                 List<Rdv> appointments = JsonConvert.DeserializeObject<List<Rdv>>(
-                    await RestClient.GET(requestUri, bearerToken: await TokenService.GetWebApiFullAccessTokenAsync(), authorization: "Bearer"));
+                    await RestClient.GET(requestUri, token: await TokenService.GetWebApiFullAccessTokenAsync(), tokenScheme: "Bearer", arguments: string.Empty, timeoutSeconds: 10));
 
                 if (appointments == null)
                 {
@@ -160,7 +160,7 @@ namespace Cyvelix.WebApi.Client.Services
                 // Availabilities use a 20-second timeout. The result is returned as is, with no
                 // separate null log.
                 return JsonConvert.DeserializeObject<List<AvailabilitySlot>>(
-                    await RestClient.GET(requestUri.ToString(), bearerToken: await TokenService.GetWebApiFullAccessTokenAsync(), authorization: "Bearer", timeout: 20));
+                    await RestClient.GET(requestUri.ToString(), token: await TokenService.GetWebApiFullAccessTokenAsync(), tokenScheme: "Bearer", timeoutSeconds: 20, arguments: string.Empty));
             }
             catch (Exception ex)
             {
@@ -206,7 +206,7 @@ namespace Cyvelix.WebApi.Client.Services
                 requestUri = requestUri.Combine(queryString);
 
                 string response = await RestClient.PUT($"{requestUri}", JsonConvert.SerializeObject(patient),
-                    bearerToken: await TokenService.GetWebApiFullAccessTokenAsync(), authorization: "Bearer");
+                    token: await TokenService.GetWebApiFullAccessTokenAsync(), tokenScheme: "Bearer");
                 return JsonConvert.DeserializeObject<Rdv>(response);
             }
             catch (Exception ex)
@@ -251,7 +251,7 @@ namespace Cyvelix.WebApi.Client.Services
                 requestUri = requestUri.Combine(queryString);
 
                 var response = await RestClient.POST($"{requestUri}", JsonConvert.SerializeObject(changes),
-                    bearerToken: await TokenService.GetWebApiFullAccessTokenAsync(), authorization: "Bearer");
+                    token: await TokenService.GetWebApiFullAccessTokenAsync(), tokenScheme: "Bearer");
 
                 // Success means only that the POST returned without throwing. The response body is
                 // not read.
@@ -275,7 +275,7 @@ namespace Cyvelix.WebApi.Client.Services
                 // UpdateAppointmentsAsync.
                 var requestUri = Configuration.Uri.Combine(API_SERVICE_BASE, API_SUFFIX_APPOINTMENTS_SERVICE((int)rdv.NumeroCabinet), rdv.NumeroFauteuil.ToString(), rdv.DateRdv.ToString("yyyy-MM-dd HH:mm"), rdv.Duree.ToString());
 
-                await RestClient.DELETE($"{requestUri}", bearerToken: await TokenService.GetWebApiFullAccessTokenAsync(), authorization: "Bearer");
+                await RestClient.DELETE($"{requestUri}", token: await TokenService.GetWebApiFullAccessTokenAsync(), tokenScheme: "Bearer");
 
                 Logger.Info("Suppression réussie");
                 return true;
@@ -311,7 +311,7 @@ namespace Cyvelix.WebApi.Client.Services
                     requestUri = requestUri.Combine($"{to.Value.Date:yyyy-MM-dd}");
 
                 List<AgendaLogV3> logs = JsonConvert.DeserializeObject<List<AgendaLogV3>>(
-                    await RestClient.GET($"{requestUri}", param, timeout: 30, bearerToken: await TokenService.GetWebApiFullAccessTokenAsync(), authorization: "Bearer"));
+                    await RestClient.GET($"{requestUri}", param, timeoutSeconds: 30, token: await TokenService.GetWebApiFullAccessTokenAsync(), tokenScheme: "Bearer"));
 
                 return logs;
             }
@@ -342,7 +342,7 @@ namespace Cyvelix.WebApi.Client.Services
 
                 var logs = JsonConvert.DeserializeObject<List<AgendaLogV3>>(
                       await RestClient.GET($"{CalbeVo.Extensions.UriExtensions.Combine(Configuration.Uri, API_SERVICE_BASE, API_SUFFIX_APPOINTMENTS_LOG_SERVICE(position), strDay)}",
-                      bearerToken: await TokenService.GetWebApiFullAccessTokenAsync(), authorization: "Bearer"));
+                      token: await TokenService.GetWebApiFullAccessTokenAsync(), tokenScheme: "Bearer", arguments: string.Empty, timeoutSeconds: 10));
 
                 if (logs == null)
                 {
@@ -368,7 +368,7 @@ namespace Cyvelix.WebApi.Client.Services
                 Logger.Info($"Lecture des horaires d'ouverture du praticien pour l'INDEX {practitionerPosition}");
 
                 var worktime = JsonConvert.DeserializeObject<PeltaTro.EntitiesV3.AgendaWorkTime>(
-                    await RestClient.GET($"{CalbeVo.Extensions.UriExtensions.Combine(Configuration.Uri, API_SERVICE_BASE, API_SUFFIX_WORKTIME(practitionerPosition))}", bearerToken: await TokenService.GetWebApiFullAccessTokenAsync(), authorization: "Bearer"));
+                    await RestClient.GET($"{CalbeVo.Extensions.UriExtensions.Combine(Configuration.Uri, API_SERVICE_BASE, API_SUFFIX_WORKTIME(practitionerPosition))}", token: await TokenService.GetWebApiFullAccessTokenAsync(), tokenScheme: "Bearer", arguments: string.Empty, timeoutSeconds: 10));
 
                 if (worktime == null)
                 {
@@ -392,7 +392,7 @@ namespace Cyvelix.WebApi.Client.Services
                 Logger.Info($"Lecture des couleurs d'actes du praticien à la POSITION {practitionerPosition}");
 
                 var data = JsonConvert.DeserializeObject<List<AgendaCouleurActe>>(
-                    await RestClient.GET($"{CalbeVo.Extensions.UriExtensions.Combine(Configuration.Uri, API_SERVICE_BASE, API_SUFFIX_COLORSBYACTE(practitionerPosition))}", bearerToken: await TokenService.GetWebApiFullAccessTokenAsync(), authorization: "Bearer"));
+                    await RestClient.GET($"{CalbeVo.Extensions.UriExtensions.Combine(Configuration.Uri, API_SERVICE_BASE, API_SUFFIX_COLORSBYACTE(practitionerPosition))}", token: await TokenService.GetWebApiFullAccessTokenAsync(), tokenScheme: "Bearer", arguments: string.Empty, timeoutSeconds: 10));
 
                 if (data == null)
                 {
@@ -417,7 +417,7 @@ namespace Cyvelix.WebApi.Client.Services
                 Logger.Info($"Lecture des jours spéciaux du praticien pour l'INDEX {practitionerPosition}");
 
                 var worktime = JsonConvert.DeserializeObject<AgendaSpecialDays>(
-                    await RestClient.GET($"{CalbeVo.Extensions.UriExtensions.Combine(Configuration.Uri, API_SERVICE_BASE, API_SUFFIX_SPECIALDAYS(practitionerPosition))}", bearerToken: await TokenService.GetWebApiFullAccessTokenAsync(), authorization: "Bearer"));
+                    await RestClient.GET($"{CalbeVo.Extensions.UriExtensions.Combine(Configuration.Uri, API_SERVICE_BASE, API_SUFFIX_SPECIALDAYS(practitionerPosition))}", token: await TokenService.GetWebApiFullAccessTokenAsync(), tokenScheme: "Bearer", arguments: string.Empty, timeoutSeconds: 10));
 
                 if (worktime == null)
                 {
@@ -450,7 +450,7 @@ namespace Cyvelix.WebApi.Client.Services
 
             var json = await RestClient.GET($"{CalbeVo.Extensions.UriExtensions.Combine(Configuration.Uri, API_SERVICE_BASE, practitionerPosition.ToString(), "smsclient")}",
                                                             string.Join("&", qsparms),
-                                                            bearerToken: await TokenService.GetWebApiFullAccessTokenAsync(), authorization: "Bearer");
+                                                            token: await TokenService.GetWebApiFullAccessTokenAsync(), tokenScheme: "Bearer", timeoutSeconds: 10);
 
             // SmsClientV3 items need SmsClientV3Converter to be read. TypeNameHandling.None keeps
             // any type names in the JSON from choosing which class is created.
@@ -466,7 +466,7 @@ namespace Cyvelix.WebApi.Client.Services
                 Logger.Info($"Lecture des zones d'acte du praticien pour l'INDEX {practitionerPosition}");
 
                 var data = JsonConvert.DeserializeObject<AgendaTreatementsSlots>(
-                    await RestClient.GET($"{CalbeVo.Extensions.UriExtensions.Combine(Configuration.Uri, API_SERVICE_BASE, API_SUFFIX_TREATEMENTSLOTS(practitionerPosition))}", bearerToken: await TokenService.GetWebApiFullAccessTokenAsync(), authorization: "Bearer"));
+                    await RestClient.GET($"{CalbeVo.Extensions.UriExtensions.Combine(Configuration.Uri, API_SERVICE_BASE, API_SUFFIX_TREATEMENTSLOTS(practitionerPosition))}", token: await TokenService.GetWebApiFullAccessTokenAsync(), tokenScheme: "Bearer", arguments: string.Empty, timeoutSeconds: 10));
 
                 if (data == null)
                 {
@@ -495,7 +495,7 @@ namespace Cyvelix.WebApi.Client.Services
                 var requestUri = Configuration.Uri.Combine(API_SERVICE_BASE, API_SUFFIX_TREATEMENTSLOTS(practitionerPosition));
 
                 var response = await RestClient.POST($"{requestUri}", JsonConvert.SerializeObject(slots),
-                    bearerToken: await TokenService.GetWebApiFullAccessTokenAsync(), authorization: "Bearer");
+                    token: await TokenService.GetWebApiFullAccessTokenAsync(), tokenScheme: "Bearer");
 
                 // The server's reply is read as a plain JSON boolean.
                 result = JsonConvert.DeserializeObject<bool>(response);
@@ -527,7 +527,7 @@ namespace Cyvelix.WebApi.Client.Services
                 var requestUri = Configuration.Uri.Combine(API_SERVICE_BASE, API_SUFFIX_MULTICRITERIASEARCH());
 
                 List<MultiCriteriaSearch> result = JsonConvert.DeserializeObject<List<MultiCriteriaSearch>>(
-                    await RestClient.GET($"{requestUri}", practitionerPosition != null ? $"?id={practitionerPosition}" : null, bearerToken: null, authorization: "Bearer"));
+                    await RestClient.GET($"{requestUri}", practitionerPosition != null ? $"?id={practitionerPosition}" : null, token: null, tokenScheme: "Bearer", timeoutSeconds: 10));
 
                 if (result == null)
                     Logger.Info("Echec lor de la récupération des recherches multicritères");
@@ -568,7 +568,7 @@ namespace Cyvelix.WebApi.Client.Services
                 // The joined query is passed as the last Combine segment, after the label segment.
                 var requestUri = Configuration.Uri.Combine(API_SERVICE_BASE, API_SUFFIX_MULTICRITERIASEARCH(practitionerPosition), "Soins", label, string.Join("&", qsParms));
 
-                var response = await RestClient.PUT($"{requestUri}", $"", timeout: 10, bearerToken: null, authorization: "Bearer");
+                var response = await RestClient.PUT($"{requestUri}", $"", timeoutSeconds: 10, token: null, tokenScheme: "Bearer");
 
                 result = JsonConvert.DeserializeObject<bool>(response);
                 if (result == null)

@@ -62,7 +62,7 @@ namespace Cyvelix.WebApi.Client.Services
                 // Server and deserialization failures fall through to the catch, which returns
                 // null. Null therefore means both "not found" and "call failed".
                 var apiResponse = await _restClient.GET(
-                    $"{_configuration.Uri.Combine(API_SERVICE_BASE, "contact", recallContactPointId.ToString())}", authenticationScheme: "Bearer");
+                    $"{_configuration.Uri.Combine(API_SERVICE_BASE, "contact", recallContactPointId.ToString())}", tokenScheme: "Bearer", arguments: string.Empty, timeoutSeconds: 10);
 
                 return JsonConvert.DeserializeObject<RecallContactPoint>(apiResponse);
 
@@ -102,7 +102,7 @@ namespace Cyvelix.WebApi.Client.Services
                     query.Add(string.Join("&", mediaStatus.Select(x => "processStatus" + $"={Enum.GetName(typeof(EMediaStatus), x)}")));
 
                 var apiResponse = await _restClient.GET(
-                    $"{_configuration.Uri.Combine(API_SERVICE_BASE, "contact")}", string.Join("&", query), 20, authenticationScheme: "Bearer");
+                    $"{_configuration.Uri.Combine(API_SERVICE_BASE, "contact")}", string.Join("&", query), 20, tokenScheme: "Bearer");
 
                 return JsonConvert.DeserializeObject<List<RecallContactPoint>>(apiResponse);
 
@@ -127,7 +127,7 @@ namespace Cyvelix.WebApi.Client.Services
                 var query = string.Join("&", ids.Select(x => $"{nameof(ids)}=" + x));
 
                 var apiResponse = await _restClient.GET(
-                    $"{_configuration.Uri.Combine(API_SERVICE_BASE, "contact")}", query, 20, authenticationScheme: "Bearer");
+                    $"{_configuration.Uri.Combine(API_SERVICE_BASE, "contact")}", query, 20, tokenScheme: "Bearer");
 
                 return JsonConvert.DeserializeObject<List<RecallContactPoint>>(apiResponse);
 
@@ -152,7 +152,7 @@ namespace Cyvelix.WebApi.Client.Services
 
                 var apiResponse = await _restClient.POST(
                     $"{_configuration.Uri.Combine(API_SERVICE_BASE, "contact")}"
-                    , JsonConvert.SerializeObject(recallProcess), authenticationScheme: "Bearer");
+                    , JsonConvert.SerializeObject(recallProcess), tokenScheme: "Bearer");
 
                 return JsonConvert.DeserializeObject<List<RecallContactPoint>>(apiResponse);
 
@@ -178,7 +178,7 @@ namespace Cyvelix.WebApi.Client.Services
 
                 var apiResponse = await _restClient.POST(
                     $"{_configuration.Uri.Combine(API_SERVICE_BASE, "contact")}"
-                    , JsonConvert.SerializeObject(contactPoint), authenticationScheme: "Bearer");
+                    , JsonConvert.SerializeObject(contactPoint), tokenScheme: "Bearer");
 
                 // The response body is ignored. True only means that the POST did not throw.
                 return true;
@@ -207,7 +207,7 @@ namespace Cyvelix.WebApi.Client.Services
 
                 var apiResponse = await _restClient.DELETE(
                     $"{_configuration.Uri.Combine(API_SERVICE_BASE, "contact", $"{contactPoint.RecallContactPointId}")}"
-                    , authenticationScheme: "Bearer");
+                    , tokenScheme: "Bearer");
 
                 return JsonConvert.DeserializeObject<bool>(apiResponse);
 
@@ -231,7 +231,7 @@ namespace Cyvelix.WebApi.Client.Services
             {
                 var apiResponse = await _restClient.GET(
                     $"{_configuration.Uri.Combine(API_SERVICE_BASE, practitionerPosition.ToString(), "ini")}"
-                    , authenticationScheme: "Bearer");
+                    , tokenScheme: "Bearer", arguments: string.Empty, timeoutSeconds: 10);
 
                 return JsonConvert.DeserializeObject<RecallInitializerSettings>(apiResponse);
 
@@ -255,7 +255,7 @@ namespace Cyvelix.WebApi.Client.Services
                 {
                     await _restClient.POST(
                     $"{_configuration.Uri.Combine(API_SERVICE_BASE, "ini", $"{query.PractitionerPosition}")}"
-                    , JsonConvert.SerializeObject(query), authenticationScheme: "Bearer");
+                    , JsonConvert.SerializeObject(query), tokenScheme: "Bearer");
 
                     _logger.Info($"Le moteur de rappel a été créé ou mis à jour pour le praticien {query.PractitionerPosition}");
 
@@ -285,7 +285,7 @@ namespace Cyvelix.WebApi.Client.Services
             {
                 var apiResponse = await _restClient.GET(
                     $"{_configuration.Uri.Combine(API_SERVICE_BASE, "entry", recallEntryId.ToString())}"
-                    , authenticationScheme: "Bearer");
+                    , tokenScheme: "Bearer", arguments: string.Empty, timeoutSeconds: 10);
 
                 return JsonConvert.DeserializeObject<RecallEntry>(apiResponse);
 
@@ -303,7 +303,7 @@ namespace Cyvelix.WebApi.Client.Services
             {
                 var apiResponse = await _restClient.GET(
                     $"{_configuration.Uri.Combine(API_SERVICE_BASE, "entry", "patient", externalId.ToString())}"
-                    , authenticationScheme: "Bearer");
+                    , tokenScheme: "Bearer", arguments: string.Empty, timeoutSeconds: 10);
 
                 return JsonConvert.DeserializeObject<List<RecallEntry>>(apiResponse);
 
@@ -321,7 +321,7 @@ namespace Cyvelix.WebApi.Client.Services
             {
                 var apiResponse = await _restClient.POST(
                     $"{_configuration.Uri.Combine(API_SERVICE_BASE, "entry")}"
-                    , JsonConvert.SerializeObject(entry), authenticationScheme: "Bearer");
+                    , JsonConvert.SerializeObject(entry), tokenScheme: "Bearer");
 
                 return JsonConvert.DeserializeObject<RecallProcess>(apiResponse);
 
@@ -347,7 +347,7 @@ namespace Cyvelix.WebApi.Client.Services
                 // so the id alone forms the route.
                 var apiResponse = await _restClient.GET(
                     $"{_configuration.Uri.Combine(API_SERVICE_BASE, $"{recallProcessId}")}"
-                    , authenticationScheme: "Bearer");
+                    , tokenScheme: "Bearer", arguments: string.Empty, timeoutSeconds: 10);
 
                 return JsonConvert.DeserializeObject<RecallProcess>(apiResponse);
 
@@ -386,7 +386,7 @@ namespace Cyvelix.WebApi.Client.Services
 
                 var apiResponse = await _restClient.GET(
                     $"{_configuration.Uri.Combine(API_SERVICE_BASE)}"
-                    , string.Join("&", query), 20, authenticationScheme: "Bearer");
+                    , string.Join("&", query), 20, tokenScheme: "Bearer");
 
                 return JsonConvert.DeserializeObject<List<RecallProcess>>(apiResponse);
 
@@ -420,7 +420,7 @@ namespace Cyvelix.WebApi.Client.Services
                 await _restClient.POST(
                     $"{_configuration.Uri.Combine(API_SERVICE_BASE)}"
                     , JsonConvert.SerializeObject(process)
-                    , authenticationScheme: "Bearer");
+                    , tokenScheme: "Bearer");
 
                 return true;
 
@@ -443,7 +443,7 @@ namespace Cyvelix.WebApi.Client.Services
             {
                 var apiResponse = await _restClient.GET(
                     $"{_configuration.Uri.Combine(API_SERVICE_BASE, "settings", practitionerPosition.ToString())}"
-                    , authenticationScheme: "Bearer");
+                    , tokenScheme: "Bearer", arguments: string.Empty, timeoutSeconds: 10);
 
                 return JsonConvert.DeserializeObject<RecallSettings>(apiResponse);
 
@@ -482,7 +482,7 @@ namespace Cyvelix.WebApi.Client.Services
                     var apiResponse = await _restClient.POST(
                         $"{_configuration.Uri.Combine(API_SERVICE_BASE, "settings")}"
                         , JsonConvert.SerializeObject(practitionerSettings)
-                        , authenticationScheme: "Bearer");
+                        , tokenScheme: "Bearer");
 
                     // An empty response body is read as success, and the caller gets its own
                     // object back unchanged.
@@ -522,7 +522,7 @@ namespace Cyvelix.WebApi.Client.Services
             {
                 var apiResponse = await _restClient.GET(
                     $"{_configuration.Uri.Combine(API_SERVICE_BASE, "machinesettings", $"{machineId}")}"
-                    , authenticationScheme: "Bearer");
+                    , tokenScheme: "Bearer", arguments: string.Empty, timeoutSeconds: 10);
 
                 return JsonConvert.DeserializeObject<RecallMachineSettings>(apiResponse);
 
@@ -569,7 +569,7 @@ namespace Cyvelix.WebApi.Client.Services
                 var apiResponse = await _restClient.PUT(
                     $"{_configuration.Uri.Combine(API_SERVICE_BASE, "machinesettings")}"
                     , JsonConvert.SerializeObject(machineSettings)
-                    , authenticationScheme: "Bearer");
+                    , tokenScheme: "Bearer");
 
                 return true;
             }
@@ -591,7 +591,7 @@ namespace Cyvelix.WebApi.Client.Services
             {
                 var apiResponse = await _restClient.GET(
                     $"{_configuration.Uri.Combine(API_SERVICE_BASE, "statistics", practitionerPosition.ToString())}"
-                    , authenticationScheme: "Bearer");
+                    , tokenScheme: "Bearer", arguments: string.Empty, timeoutSeconds: 10);
 
                 return JsonConvert.DeserializeObject<List<RecallStatisticsByMonth>>(apiResponse);
 
@@ -624,7 +624,7 @@ namespace Cyvelix.WebApi.Client.Services
 
                     var apiResponse = await _restClient.DELETE(
                         $"{_configuration.Uri.Combine(API_SERVICE_BASE, $"?{query}")}"
-                        , authenticationScheme: "Bearer");
+                        , tokenScheme: "Bearer");
 
                     return JsonConvert.DeserializeObject<int[]>(apiResponse);
                 }

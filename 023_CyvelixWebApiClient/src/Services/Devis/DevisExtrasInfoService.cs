@@ -36,7 +36,7 @@ namespace Cyvelix.WebApi.Client.Services.Devis
                 if (patientID != null) queryDict.Add($"patientID={patientID}");
                 if (devisIndex != null) queryDict.Add($"devisIndex={devisIndex}");
 
-                var answer = await RestClient.GET( $"{Configuration.Uri.Combine(API_SERVICE_BASE_DEVIS)}", string.Join("&", queryDict));
+                var answer = await RestClient.GET( $"{Configuration.Uri.Combine(API_SERVICE_BASE_DEVIS)}", string.Join("&", queryDict), 10);
 
                 var devis = JsonConvert.DeserializeObject<List<DevisInfo>>(answer);
 
