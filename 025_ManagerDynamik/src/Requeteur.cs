@@ -15,7 +15,6 @@ using System.Net.Http;
 using System.Runtime.Serialization.Json;
 using System.Text;
 using System.Threading.Tasks;
-using PeltaTro.AppelEntrant;
 using System.Diagnostics;
 
 namespace Manager_Dynamik

@@ -95,6 +95,33 @@ app.MapPost($"{Patients}/In", async (HttpRequest request, int? indexInList, int?
     return Results.Json(found.ToList());
 });
 
+// --- Workstations and news (Manager_Dynamik's Requeteur) -------------------------------------------
+
+// The news are written by the editors of the news server, not by the client: the stand-in reads
+// them from the JSON file named by --Dynamik:News, if any.
+var newsFile = app.Configuration["Dynamik:News"];
+var news = string.IsNullOrEmpty(newsFile) ? new JsonArray() : JsonNode.Parse(File.ReadAllText(newsFile)).AsArray();
+
+app.MapGet("/api/DynamikActusApi", (int IdPoste, Store store) =>
+    store.GetPoste(IdPoste) is null ? Results.NotFound() : Results.Json(news));
+
+// The client sends unquoted keys and single-quoted values: kept as sent.
+app.MapPost("/api/DynamikActuPostsApi", async (HttpRequest request, Store store) =>
+{
+    store.AddRead(await new StreamReader(request.Body).ReadToEndAsync());
+    return Results.Ok();
+});
+
+app.MapPost("/api/PosteInfo", async (HttpRequest request, Store store) =>
+    Results.Json(store.AddPoste(JsonNode.Parse(await new StreamReader(request.Body).ReadToEndAsync()).AsObject())));
+
+app.MapPut("/api/PosteInfo/{id:int}", async (int id, HttpRequest request, Store store) =>
+    store.ReplacePoste(id, JsonNode.Parse(await new StreamReader(request.Body).ReadToEndAsync()).AsObject()) is JsonObject poste
+        ? Results.Json(poste) : Results.NotFound());
+
+// The licence is not handed out by the stand-in.
+app.MapGet("/api/Cyvelix/Cabinet", () => Results.NotFound());
+
 // --- Hubs ----------------------------------------------------------------------------------------
 
 app.MapHub<CyvelixHub>("/CyvelixHub");
@@ -138,6 +165,31 @@ class Store
     public JsonObject GetPatient(int id) => _patients.TryGetValue(id, out var patient) ? patient : null;
 
     public IEnumerable<JsonObject> AllPatients() => _patients.OrderBy(p => p.Key).Select(p => p.Value);
+
+    private readonly ConcurrentDictionary<int, JsonObject> _postes = new();
+    private int _lastPosteId;
+    private readonly ConcurrentQueue<string> _reads = new();
+
+    public JsonObject AddPoste(JsonObject poste)
+    {
+        var id = Interlocked.Increment(ref _lastPosteId);
+        poste["id"] = id;
+        _postes[id] = poste;
+        return poste;
+    }
+
+    public JsonObject ReplacePoste(int id, JsonObject poste)
+    {
+        if (!_postes.ContainsKey(id))
+            return null;
+        poste["id"] = id;
+        _postes[id] = poste;
+        return poste;
+    }
+
+    public JsonObject GetPoste(int id) => _postes.TryGetValue(id, out var poste) ? poste : null;
+
+    public void AddRead(string read) => _reads.Enqueue(read);
 }
 
 /// <summary>
