@@ -116,7 +116,7 @@ namespace Cyvelix.WebApi.Client.Design
 
                 // Weekly rows carry a quarter of the monthly scale, so a 3-month span uses about
                 // 0.12.
-                if (kind == ESearchPeriodKind.Weekly)
+                if (kind == ESearchPeriodKind.WEEKLY)
                     ratio = ratio / 4;
 
                 yield return new AppointementsByMonth

@@ -200,43 +200,43 @@ namespace Cyvelix.WebApi.Client.Design
                 new PeltaTro.EntitiesV3.AgendaCouleurActe
                 {
                     Acte = "Chirurgie",
-                    Color = PeltaTro.EntitiesV3.EAgendaColor.BLUE,
+                    Color = PeltaTro.EntitiesV3.EAgendaColor.Bleu,
                     Duration_minute = 15,
                 },
                 new PeltaTro.EntitiesV3.AgendaCouleurActe
                 {
                     Acte = "Détartrage",
-                    Color = PeltaTro.EntitiesV3.EAgendaColor.GREEN,
+                    Color = PeltaTro.EntitiesV3.EAgendaColor.Vert,
                     Duration_minute = 15,
                 },
                 new PeltaTro.EntitiesV3.AgendaCouleurActe
                 {
                     Acte = "Nouveau patient",
-                    Color = PeltaTro.EntitiesV3.EAgendaColor.PURPURE_HEART,
+                    Color = PeltaTro.EntitiesV3.EAgendaColor.Magenta,
                     Duration_minute = 15,
                 },
                 new PeltaTro.EntitiesV3.AgendaCouleurActe
                 {
                     Acte = "Impl.",
-                    Color = PeltaTro.EntitiesV3.EAgendaColor.RED,
+                    Color = PeltaTro.EntitiesV3.EAgendaColor.Rouge,
                     Duration_minute = 15,
                 },
                 new PeltaTro.EntitiesV3.AgendaCouleurActe
                 {
                     Acte = "Bloc",
-                    Color = PeltaTro.EntitiesV3.EAgendaColor.GREY,
+                    Color = PeltaTro.EntitiesV3.EAgendaColor.Gris,
                     Duration_minute = 15,
                 },
                 new PeltaTro.EntitiesV3.AgendaCouleurActe
                 {
                     Acte = "HV",
-                    Color = PeltaTro.EntitiesV3.EAgendaColor.ORANGE,
+                    Color = PeltaTro.EntitiesV3.EAgendaColor.Jaune,
                     Duration_minute = 15,
                 },
                 new PeltaTro.EntitiesV3.AgendaCouleurActe
                 {
                     Acte = "Entretien",
-                    Color = PeltaTro.EntitiesV3.EAgendaColor.HEART,
+                    Color = PeltaTro.EntitiesV3.EAgendaColor.Rouge_clair,
                     Duration_minute = 15,
                 }
             };

@@ -55,6 +55,12 @@ namespace Cyvelix.WebApi.Client.Resources
 
 		public event PropertyChangedEventHandler PropertyChanged;
 
+		protected void Set<T>(ref T property, T value, string propertyName)
+		{
+			property = value;
+			PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+		}
+
 		protected void Set<T>(ref T property, T value)
 		{
 			property = value;

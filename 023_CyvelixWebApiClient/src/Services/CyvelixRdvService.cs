@@ -6,6 +6,7 @@ using PeltaTro.CyvelixRdv;
 using PeltaTro.Link;
 using Cyvelix.WebApi.Client.Converters;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -37,7 +37,7 @@ namespace Cyvelix.WebApi.Client.Services
                 // returns; the practice method below hits the same URL with a different matter.
                 var queryString = new Dictionary<string, string>()
                 {
-                    { "matter", $"{EStatisticsMatter.Appointements}" }
+                    { "matter", $"{EStatisticsMatter.APPOINTEMENT}" }
                 };
 
                 if (from != null)
@@ -53,7 +53,7 @@ namespace Cyvelix.WebApi.Client.Services
                 queryString["kind"] = $"{periodKind}";
 
                 // The third argument is passed as 120 by every call in this class.
-                var data = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, practitionerPosition)}", queryString, 120, default, "Bearer");
+                var data = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, $"{practitionerPosition}")}", queryString, 120, default, "Bearer");
                 // A body of "null" or an empty string deserializes to null and lands in the branch
                 // below; malformed JSON throws and is caught.
                 var result = JsonConvert.DeserializeObject<AppointementStatistics>(data);
@@ -90,7 +90,7 @@ namespace Cyvelix.WebApi.Client.Services
 
                 // Both dates are path segments after "rdv", not query parameters, so they are
                 // always required here.
-                var data = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, practitionerPosition, "rdv", from.ToString("yyyy-MM-01"), to.ToString("yyyy-MM-01"))}", queryString, 120, default, "Bearer");
+                var data = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, $"{practitionerPosition}", "rdv", from.ToString("yyyy-MM-01"), to.ToString("yyyy-MM-01"))}", queryString, 120, default, "Bearer");
                 var result = JsonConvert.DeserializeObject<List<AppointementsByMonth>>(data);
 
                 if (result == null)
@@ -122,7 +122,7 @@ namespace Cyvelix.WebApi.Client.Services
                 var queryString = new Dictionary<string, string>();
                 queryString["kind"] = $"{periodKind}";
 
-                var data = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, practitionerPosition, "open", from.ToString("yyyy-MM-01"), to.ToString("yyyy-MM-01"))}", queryString, 120, default, "Bearer");
+                var data = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, $"{practitionerPosition}", "open", from.ToString("yyyy-MM-01"), to.ToString("yyyy-MM-01"))}", queryString, 120, default, "Bearer");
                 var result = JsonConvert.DeserializeObject<List<OpenTimeByMonth>>(data);
 
                 if (result == null)
@@ -154,7 +154,7 @@ namespace Cyvelix.WebApi.Client.Services
 
                 var queryString = new Dictionary<string, string>()
                 {
-                    { "matter", $"{EStatisticsMatter.Practice}" }
+                    { "matter", $"{EStatisticsMatter.PRACTICE}" }
                 };
 
                 if (from != null)
@@ -169,7 +169,7 @@ namespace Cyvelix.WebApi.Client.Services
 
                 queryString["kind"] = $"{periodKind}";
 
-                var data = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, practitionerPosition)}", queryString, 120, default, "Bearer");
+                var data = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, $"{practitionerPosition}")}", queryString, 120, default, "Bearer");
                 var result = JsonConvert.DeserializeObject<PracticeStatistics>(data);
 
                 if (result == null)
@@ -202,7 +202,7 @@ namespace Cyvelix.WebApi.Client.Services
                 var queryString = new Dictionary<string, string>();
                 queryString["kind"] = $"{periodKind}";
 
-                var data = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, practitionerPosition, "colors", from.ToString("yyyy-MM-dd"), to.ToString("yyyy-MM-dd"))}", queryString, 120, default, "Bearer");
+                var data = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, $"{practitionerPosition}", "colors", from.ToString("yyyy-MM-dd"), to.ToString("yyyy-MM-dd"))}", queryString, 120, default, "Bearer");
                 var result = JsonConvert.DeserializeObject<ActeStatistics>(data);
 
                 if (result == null)
@@ -232,7 +232,7 @@ namespace Cyvelix.WebApi.Client.Services
             {
                 Logger.Info($"Lecture des statistiques des devis sur une période pour le praticien POSITION {practitionerPosition}");
 
-                var data = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, practitionerPosition, "devis", from.ToString("yyyy-MM-01"), to.ToString("yyyy-MM-01"))}", "", 120, default, "Bearer");
+                var data = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, $"{practitionerPosition}", "devis", from.ToString("yyyy-MM-01"), to.ToString("yyyy-MM-01"))}", "", 120, default, "Bearer");
                 var result = JsonConvert.DeserializeObject<List<DevisByMonth>>(data);
 
                 if (result == null)
@@ -262,7 +262,7 @@ namespace Cyvelix.WebApi.Client.Services
             {
                 Logger.Info($"Lecture des statistiques générales des devis et soins pour le praticien POSITION {practitionerPosition}");
 
-                var data = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, practitionerPosition, "devis")}", "", 120, default, "Bearer");
+                var data = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, $"{practitionerPosition}", "devis")}", "", 120, default, "Bearer");
                 var result = JsonConvert.DeserializeObject<DevisSoinsStatistics>(data);
 
                 if (result == null)
@@ -291,7 +291,7 @@ namespace Cyvelix.WebApi.Client.Services
             {
                 Logger.Info($"Lecture des statistiques des soins pour le praticien POSITION {practitionerPosition}");
 
-                var data = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, practitionerPosition, "soins", from.ToString("yyyy-MM-dd"), to.ToString("yyyy-MM-dd"))}", "", 120, default, "Bearer");
+                var data = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, $"{practitionerPosition}", "soins", from.ToString("yyyy-MM-dd"), to.ToString("yyyy-MM-dd"))}", "", 120, default, "Bearer");
 
                 var result = JsonConvert.DeserializeObject<List<SoinStatistics>>(data);
 

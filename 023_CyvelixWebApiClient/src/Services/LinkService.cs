@@ -4,6 +4,7 @@ using CalbeVo.Net;
 using PeltaTro.Link;
 using Cyvelix.WebApi.Client.Converters;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -61,7 +61,7 @@ namespace Cyvelix.WebApi.Client.Services
                                 {
                                     Context = "WebSocketClientService",
                                     Description = "Unable to connect!",
-                                    Status = Status.KO,
+                                    Status = Status.ERROR,
                                     Details = $"State : {_ws.State} - On : {_conf.Uri}",
                                     TypeDescription = "Web socket client Error"
                                 }
@@ -143,7 +143,7 @@ namespace Cyvelix.WebApi.Client.Services
                                             {
                                                 Context = "WebSocketClientService",
                                                 Description = "Timeout!",
-                                                Status = Status.KO,
+                                                Status = Status.ERROR,
                                                 Details = "error sending " + data,
                                                 TypeDescription = "Web socket client Error"
                                             };
@@ -161,7 +161,7 @@ namespace Cyvelix.WebApi.Client.Services
                                                 {
                                                     Context = "WebSocketClientService",
                                                     Description = "Unexpected Exception!",
-                                                    Status = Status.KO,
+                                                    Status = Status.ERROR,
                                                     Details = sMessage ?? "",
                                                     TypeDescription = "Web socket client Error"
                                                 };
@@ -174,7 +174,7 @@ namespace Cyvelix.WebApi.Client.Services
                                             {
                                                 Context = "WebSocketClientService",
                                                 Description = "Unexpected Exception!",
-                                                Status = Status.KO,
+                                                Status = Status.ERROR,
                                                 Details = e.Message ?? "",
                                                 TypeDescription = "Web socket client Error"
                                             };

@@ -161,7 +161,7 @@ namespace Cyvelix.WebApi.Client.Services
                             {
                                 Context = "WebSocketWatcher",
                                 Description = "Timeout!",
-                                Status = Status.KO,
+                                Status = Status.ERROR,
                                 Details = $"Time out exceed {timeoutInMs}",
                                 TypeDescription = "Web socket client Error"
                             }
@@ -182,7 +182,7 @@ namespace Cyvelix.WebApi.Client.Services
                             {
                                 Context = "WebSocketWatcher",
                                 Description = "Unexpected Exception!",
-                                Status = Status.KO,
+                                Status = Status.ERROR,
                                 Details = sMessage ?? "",
                                 TypeDescription = "Web socket client Error"
                             }
@@ -198,7 +198,7 @@ namespace Cyvelix.WebApi.Client.Services
                             {
                                 Context = "WebSocketWatcher",
                                 Description = "Unexpected Exception!",
-                                Status = Status.KO,
+                                Status = Status.ERROR,
                                 Details = e.Message ?? "",
                                 TypeDescription = "Web socket client Error"
                             }
@@ -216,7 +216,7 @@ namespace Cyvelix.WebApi.Client.Services
                 {
                     Context = "WebSocketClientService",
                     Description = "Unable to connect!",
-                    Status = Status.KO,
+                    Status = Status.ERROR,
                     Details = $"State : {_ws.State} - On : {_conf.Uri}",
                     TypeDescription = "Web socket client Error"
                 }
@@ -290,7 +290,7 @@ namespace Cyvelix.WebApi.Client.Services
                                     {
                                         Context = "WebSocketWatcher",
                                         Description = "Timeout!",
-                                        Status = Status.KO,
+                                        Status = Status.ERROR,
                                         Details = $"Time out exceed {timeout}",
                                         TypeDescription = "Web socket client Error"
                                     };
@@ -308,7 +308,7 @@ namespace Cyvelix.WebApi.Client.Services
                                             {
                                                 Context = "WebSocketWatcher",
                                                 Description = "Unexpected Exception!",
-                                                Status = Status.KO,
+                                                Status = Status.ERROR,
                                                 Details = sMessage ?? "",
                                                 TypeDescription = "Web socket client Error"
                                             };
@@ -321,7 +321,7 @@ namespace Cyvelix.WebApi.Client.Services
                                         {
                                             Context = "WebSocketWatcher",
                                             Description = "Unexpected Exception!",
-                                            Status = Status.KO,
+                                            Status = Status.ERROR,
                                             Details = e.Message ?? "",
                                             TypeDescription = "Web socket client Error"
                                         };

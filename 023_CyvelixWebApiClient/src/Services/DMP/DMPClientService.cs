@@ -63,7 +63,7 @@ namespace Cyvelix.WebApi.Client.Services.DMP
 				{
 					Err       = new ErrorResultIC()
 					{
-						Status          = PeltaTro.DMP.Status.NOK,
+						Status          = PeltaTro.DMP.Status.ERROR,
 						Context         = "Service client Cyvelix/DmpConnect",
 						Description     = "Impossible de selectionner le lecteur de carte CPS.",
 						Details         = "La lecture de la configuration des lecteurs dans Cyvelix a échouée.",
@@ -138,7 +138,7 @@ namespace Cyvelix.WebApi.Client.Services.DMP
 			{
 				Err = new ErrorResultIC()
 				{
-					Status          = PeltaTro.DMP.Status.NOK,
+					Status          = PeltaTro.DMP.Status.ERROR,
 					Context         = "Service client Cyvelix/DmpConnect",
 					Description     = "Impossible de selectionner le lecteur de carte CPS.",
 					Details         = "Impossible de trouver/selcetionner le lecteur de carte.",
@@ -171,7 +171,7 @@ namespace Cyvelix.WebApi.Client.Services.DMP
 				{
 					Err = new ErrorResultIC()
 					{
-						Status = PeltaTro.DMP.Status.NOK,
+						Status = PeltaTro.DMP.Status.ERROR,
 						Context = "Service client Cyvelix/DmpConnect",
 						Description = "Impossible de créer le connecteur DMP",
 						Details = "Impossible d'accéder aux information praticien de Cyvelix",
@@ -222,7 +222,7 @@ namespace Cyvelix.WebApi.Client.Services.DMP
 			// The index of the practitioner's current situation is also sent as
 			// PracticeLocationIndex, so the two must refer to the same ordering.
 			int nIdxCourante = prat.PratW2V3.IdxCouranteSituation;
-			SituationPraticienV3 situation = prat.PratW2V3.ListeSituation[nIdxCourante];
+			SituationPSV3 situation = prat.PratW2V3.ListeSituation[nIdxCourante];
 
 			// Health centres are declared as "ETABLISSEMENT". Every other practice is
 			// "AMBULATOIRE".
@@ -389,7 +389,7 @@ namespace Cyvelix.WebApi.Client.Services.DMP
 				{
 					Err = new ErrorResultIC()
 					{
-						Status			= Status.NOK,
+						Status			= Status.ERROR,
 						Context			= "Service client Cyvelix/DmpConnect",
 						Description		= "Impossible de créer le DMP ",
 						Details			= string.Format("Erreur innatendu pour {0} : {1} - {2}", sessionID, administrativeData.PatientData.INSC, TaEx.Message),
@@ -470,7 +470,7 @@ namespace Cyvelix.WebApi.Client.Services.DMP
                 {
                     Err = new ErrorResultIC()
                     {
-                        Status = Status.NOK,
+                        Status = Status.ERROR,
                         Context = "Service client Cyvelix/DmpConnect",
                         Description = "Impossible de mettre à jour les autorisations",
                         Details = string.Format("Erreur innatendu pour {0} : {1}", sessionID, TaEx.Message),
@@ -547,7 +547,7 @@ namespace Cyvelix.WebApi.Client.Services.DMP
                 {
                     Err = new ErrorResultIC()
                     {
-                        Status          = Status.NOK,
+                        Status          = Status.ERROR,
                         Context         = "Service client Cyvelix/DmpConnect",
                         Description     = "Impossible de réinitialiser les identifiants patient.",
                         Details         = string.Format("Erreur innatendu pour {0} : {1}", sessionID, TaEx.Message),

@@ -65,7 +65,7 @@ namespace Cyvelix.WebApi.Client.Services.DMP
                 var inf = await this.FindCardReaders(sessionID);
                 // Card reader discovery must succeed before any configuration is read. Failure
                 // returns the middleware error unchanged.
-                if (inf == null || inf.Value == null || inf.Value.Status != Status.success)
+                if (inf == null || inf.Value == null || inf.Value.Status != Status.OK)
                 {
                     this._log.Error("DMPClientService - Unable to get card readers.");
                     return new ResultIC<bool> { Err = inf.Err };
@@ -81,7 +81,7 @@ namespace Cyvelix.WebApi.Client.Services.DMP
                     {
                         Err = new ErrorResultIC
                         {
-                            Status = Status.fail,
+                            Status = Status.ERROR,
                             Context = "Service client Cyvelix/DmpConnect",
                             Description = "Impossible de selectionner le lecteur de carte CPS.",
                             Details = "La lecture de la configuration des lecteurs dans Cyvelix a échouée.",
@@ -143,7 +143,7 @@ namespace Cyvelix.WebApi.Client.Services.DMP
 
                     // Value is true only when the middleware reports success. Its error, if any,
                     // is passed through as is.
-                    return new ResultIC<bool> { Err = inf2.Err, Value = inf2.Value?.Status == Status.success };
+                    return new ResultIC<bool> { Err = inf2.Err, Value = inf2.Value?.Status == Status.OK };
                 }
 
 
@@ -153,7 +153,7 @@ namespace Cyvelix.WebApi.Client.Services.DMP
                 {
                     Err = new ErrorResultIC
                     {
-                        Status = Status.fail,
+                        Status = Status.ERROR,
                         Context = "Service client Cyvelix/DmpConnect",
                         Description = "Impossible de selectionner le lecteur de carte CPS.",
                         Details = "Impossible de trouver/selcetionner le lecteur de carte.",
@@ -172,7 +172,7 @@ namespace Cyvelix.WebApi.Client.Services.DMP
                 {
                     Err = new ErrorResultIC
                     {
-                        Status = Status.fail,
+                        Status = Status.ERROR,
                         Context = "Icanopee/Services/DMPService",
                         Description = "Impossible de séléctionner le lecteur.",
                         Details = ex.Message,
@@ -212,7 +212,7 @@ namespace Cyvelix.WebApi.Client.Services.DMP
                 {
                     Err = new ErrorResultIC
                     {
-                        Status = Status.fail,
+                        Status = Status.ERROR,
                         Context = "Service client Cyvelix/DmpConnect",
                         Description = "Impossible de créer le connecteur DMP",
                         Details = "Impossible d'accéder aux information praticien de Cyvelix",
@@ -233,7 +233,7 @@ namespace Cyvelix.WebApi.Client.Services.DMP
 
             // The PIN is sent here to read the CPS card and again below to create the connector.
             var cpsCmdResult = await this.ReadCPS(readCPSCmd);
-            if (cpsCmdResult == null || cpsCmdResult.Value == null || cpsCmdResult.Value.Status != Status.success)
+            if (cpsCmdResult == null || cpsCmdResult.Value == null || cpsCmdResult.Value.Status != Status.OK)
             {
                 // A failed card read clears the ability flag, so GetAbilityToBeTreatingPrat never
                 // reports a value from an earlier card.
@@ -297,7 +297,7 @@ namespace Cyvelix.WebApi.Client.Services.DMP
             };
 
             var inf2 = await this.CreateDMPConnector(dmpCmd);
-            if (inf2 == null || inf2.Value == null || inf2.Value.Status != Status.success)
+            if (inf2 == null || inf2.Value == null || inf2.Value.Status != Status.OK)
             {
                 this._log.Error($"DMPClientService.CreateDmpConnector - Unable to create DMP connector for prat{nCab} with Icanopee");
 
@@ -335,7 +335,7 @@ namespace Cyvelix.WebApi.Client.Services.DMP
                 // The session id is cleared before the result is checked, so a failed open never
                 // leaves a stale id that Release or the re-create checks would act on.
                 this._sessionId = null;
-                if (inf == null || inf.Value == null || inf.Value.Status != Status.success)
+                if (inf == null || inf.Value == null || inf.Value.Status != Status.OK)
                 {
                     this._log.Error("DMPSessionClientService.Create - Unable to Open Icanopee session! " + inf?.Err?.TypeDescription + ":" + inf?.Err?.Details);
                     return new ResultIC<bool> { Err = inf?.Err, Value = false };
@@ -366,7 +366,7 @@ namespace Cyvelix.WebApi.Client.Services.DMP
 
                         // The watcher polls every 30 000 ms (30 s) with a read frame length of 2.
                         // Handlers are attached only after StartWatcher returns.
-                        await this._wsCPSCardWatcher.StartWatcher(new WatcherCpsCmdIC { Session = this._sessionId }, loopInterval: 1000 * 30, readFrameLength: 2);
+                        await this._wsCPSCardWatcher.StartWatcher(new WatcherCpsCmdIC { Session = this._sessionId }, 1000 * 30, 2);
                         this._wsCPSCardWatcher.StatusChanged += this._wsCPSCardWatcher_StatusChanged;
                         this._wsCPSCardWatcher.WatcherAborted += this._wsCPSCardWatcher_WatcherAborted;
 
@@ -381,7 +381,7 @@ namespace Cyvelix.WebApi.Client.Services.DMP
                     Thread.ResetAbort();
 
                     var inf2 = await this.CloseSession(this._sessionId).ConfigureAwait(false);
-                    if (inf2 == null || inf2.Value == null || inf2.Value.Status != Status.success)
+                    if (inf2 == null || inf2.Value == null || inf2.Value.Status != Status.OK)
                     {
                         this._log.Error($"DMPSessionClientService.Create - Unable to close session {this._sessionId}", ex, false);
                     }
@@ -394,7 +394,7 @@ namespace Cyvelix.WebApi.Client.Services.DMP
                     {
                         Err = new ErrorResultIC
                         {
-                            Status = Status.fail,
+                            Status = Status.ERROR,
                             Context = "Service client Cyvelix/DmpConnect",
                             Description = "Impossible de créer le connecteur DMP",
                             Details = "Tache fermée prématurément " + ex.Message,
@@ -408,7 +408,7 @@ namespace Cyvelix.WebApi.Client.Services.DMP
                 catch (Exception ex)
                 {
                     var inf2 = await this.CloseSession(this._sessionId).ConfigureAwait(false);
-                    if (inf2 == null || inf2.Value == null || inf2.Value.Status != Status.success)
+                    if (inf2 == null || inf2.Value == null || inf2.Value.Status != Status.OK)
                     {
                         this._log.Error($"DMPSessionClientService.Create - Unable to close session {this._sessionId}", ex, false);
                     }
@@ -420,7 +420,7 @@ namespace Cyvelix.WebApi.Client.Services.DMP
                     {
                         Err = new ErrorResultIC
                         {
-                            Status = Status.fail,
+                            Status = Status.ERROR,
                             Context = "Service client Cyvelix/DmpConnect",
                             Description = "Impossible de créer le connecteur DMP",
                             Details = "Erreur innatendu " + ex.Message,
@@ -465,7 +465,7 @@ namespace Cyvelix.WebApi.Client.Services.DMP
             this._wsCPSCardWatcher = new WebSocketWatcher<WatcherCpsStateResultIC>(this._conf, this._log);
             // The replacement watches whatever _sessionId holds at this moment. It uses the same
             // 30 s interval and frame length as the one started in Create.
-            await this._wsCPSCardWatcher.StartWatcher(new WatcherCpsCmdIC { Session = this._sessionId }, loopInterval: 30000, readFrameLength: 2);
+            await this._wsCPSCardWatcher.StartWatcher(new WatcherCpsCmdIC { Session = this._sessionId }, 30000, 2);
             this._wsCPSCardWatcher.StatusChanged += this._wsCPSCardWatcher_StatusChanged;
             this._wsCPSCardWatcher.WatcherAborted += this._wsCPSCardWatcher_WatcherAborted;
 
@@ -481,7 +481,7 @@ namespace Cyvelix.WebApi.Client.Services.DMP
             // Any successful watcher status other than INSERTION releases the whole session.
             // Subscribers are notified first, so they still see the status that caused the
             // release.
-            if (e.Status == Status.success && e.CardStatusCode != CPSCardStatus.INSERTION)
+            if (e.Status == Status.OK && e.CardStatusCode != CPSCardStatus.Valid)
             {
                 await this.Release();
             }
@@ -502,7 +502,7 @@ namespace Cyvelix.WebApi.Client.Services.DMP
             {
                 // Check session status
                 var checkInf = await this.GetSessionState(this._sessionId).ConfigureAwait(false);
-                if (checkInf != null && checkInf.Value != null && checkInf.Value.Status == Status.success)
+                if (checkInf != null && checkInf.Value != null && checkInf.Value.Status == Status.OK)
                 {
 
                     if (this._wsCPSCardWatcher != null)
@@ -518,7 +518,7 @@ namespace Cyvelix.WebApi.Client.Services.DMP
                     var inf = await this.CloseSession(this._sessionId).ConfigureAwait(false);
                     // Cached id, PIN, index and ability flag are cleared only when the close
                     // succeeds. After a failed close they stay set, so a later Release can retry.
-                    if (inf != null && inf.Value != null && (inf.Value.Status == Status.success))
+                    if (inf != null && inf.Value != null && (inf.Value.Status == Status.OK))
                     {
                         this._sessionId = null;
 
@@ -587,7 +587,7 @@ namespace Cyvelix.WebApi.Client.Services.DMP
 
                 // Get the session status : a new card could be insert and this session is different from the other one
                 var inf = await this.GetSessionState(this._sessionId).ConfigureAwait(false);
-                if (inf == null || inf.Value == null || inf.Value.Status == Status.fail)
+                if (inf == null || inf.Value == null || inf.Value.Status == Status.ERROR)
                 {
                     // This re-opens the session with the PIN and practitioner index cached by the
                     // last successful Create. Those values exist only after Create succeeded once.
@@ -632,7 +632,7 @@ namespace Cyvelix.WebApi.Client.Services.DMP
                 {
                     Err = new ErrorResultIC
                     {
-                        Status = Status.fail,
+                        Status = Status.ERROR,
                         Context = "Service client Cyvelix/DmpConnect",
                         Description = "Impossible de créer le DMP ",
                         Details = "Il faut créer l'objet DMP en premier lieu",
@@ -646,7 +646,7 @@ namespace Cyvelix.WebApi.Client.Services.DMP
             {
                 // Get the session status : a new card could be insert and this session is different from the other one
                 var inf = await this.GetSessionState(this._sessionId).ConfigureAwait(false);
-                if (inf == null || inf.Value == null || inf.Value.Status == Status.fail)
+                if (inf == null || inf.Value == null || inf.Value.Status == Status.ERROR)
                 {
                     ResultIC<bool> bCreate = await this.Create(this._pin, this._pratIndex).ConfigureAwait(false);
                     if (bCreate == null || !bCreate.Value)
@@ -669,11 +669,11 @@ namespace Cyvelix.WebApi.Client.Services.DMP
                     PatientVitaleData = vData
                 });
 
-                // Success requires a non-null result with Status.success. The middleware error, if
+                // Success requires a non-null result with Status.OK. The middleware error, if
                 // any, is passed through.
                 return new ResultIC<bool>
                 {
-                    Value = (dmpInf != null && dmpInf.Value != null && dmpInf.Value.Status == Status.success),
+                    Value = (dmpInf != null && dmpInf.Value != null && dmpInf.Value.Status == Status.OK),
                     Err = dmpInf?.Err
                 };
 
@@ -686,7 +686,7 @@ namespace Cyvelix.WebApi.Client.Services.DMP
                 {
                     Err = new ErrorResultIC
                     {
-                        Status = Status.fail,
+                        Status = Status.ERROR,
                         Context = "Service client Cyvelix/DmpConnect",
                         Description = "Impossible de créer le DMP ",
                         Details = "Erreur innatendu pour " + this._sessionId + " : " + administrativeData.PatientData.INSC + " - " + ex.Message,
@@ -710,7 +710,7 @@ namespace Cyvelix.WebApi.Client.Services.DMP
                 {
                     Err = new ErrorResultIC
                     {
-                        Status = Status.fail,
+                        Status = Status.ERROR,
                         Context = "Service client Cyvelix/DmpConnect",
                         Description = "Impossible de mettre à jour les accès DMP",
                         Details = "Il faut créer l'objet DMP en premier lieu",
@@ -724,7 +724,7 @@ namespace Cyvelix.WebApi.Client.Services.DMP
             {
                 // Get the session status : a new card could be insert and this session is different from the other one
                 var inf = await this.GetSessionState(this._sessionId).ConfigureAwait(false);
-                if (inf == null || inf.Value == null || inf.Value.Status == Status.fail)
+                if (inf == null || inf.Value == null || inf.Value.Status == Status.ERROR)
                 {
                     ResultIC<bool> bCreate = await this.Create(this._pin, this._pratIndex).ConfigureAwait(false);
                     if (bCreate == null || !bCreate.Value)
@@ -752,7 +752,7 @@ namespace Cyvelix.WebApi.Client.Services.DMP
 
                 return new ResultIC<bool>
                 {
-                    Value = (dmpInf != null && dmpInf.Value != null && dmpInf.Value.Status == Status.success),
+                    Value = (dmpInf != null && dmpInf.Value != null && dmpInf.Value.Status == Status.OK),
                     Err = dmpInf?.Err
                 };
 
@@ -764,7 +764,7 @@ namespace Cyvelix.WebApi.Client.Services.DMP
                 {
                     Err = new ErrorResultIC
                     {
-                        Status = Status.fail,
+                        Status = Status.ERROR,
                         Context = "Service client Cyvelix/DmpConnect",
                         Description = "Impossible de mettre à jour les accès DMP",
                         Details = "Erreur innatendu pour " + this._sessionId + " - " + ex.Message,
@@ -787,7 +787,7 @@ namespace Cyvelix.WebApi.Client.Services.DMP
                 {
                     Err = new ErrorResultIC
                     {
-                        Status = Status.fail,
+                        Status = Status.ERROR,
                         Context = "Service client Cyvelix/DmpConnect",
                         Description = "Impossible de réinitialiser l'accès patient",
                         Details = "Il faut créer l'objet DMP en premier lieu",
@@ -801,7 +801,7 @@ namespace Cyvelix.WebApi.Client.Services.DMP
             {
                 // Get the session status : a new card could be insert and this session is different from the other one
                 var inf = await this.GetSessionState(this._sessionId).ConfigureAwait(false);
-                if (inf == null || inf.Value == null || inf.Value.Status == Status.fail)
+                if (inf == null || inf.Value == null || inf.Value.Status == Status.ERROR)
                 {
                     ResultIC<bool> bCreate = await this.Create(this._pin, this._pratIndex).ConfigureAwait(false);
                     if (bCreate == null || !bCreate.Value)
@@ -838,7 +838,7 @@ namespace Cyvelix.WebApi.Client.Services.DMP
                 {
                     Err = new ErrorResultIC
                     {
-                        Status = Status.fail,
+                        Status = Status.ERROR,
                         Context = "Service client Cyvelix/DmpConnect",
                         Description = "Impossible de réinitialiser l'accès patient",
                         Details = "Erreur innatendu pour " + this._sessionId + " - " + ex.Message,

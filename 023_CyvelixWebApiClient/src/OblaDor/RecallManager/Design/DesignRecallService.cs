@@ -180,7 +180,7 @@ namespace OblaDor.RecallManager.Design
                             new RecallContactPoint()
                             {
                                 CabinetId = 1,
-                                Media = EMedia.Call,
+                                Media = EMedia.Sms,
                                 SendAt_locale = startDate.AddDays(-30),
                                 CreatedAt = startDate.AddMonths(-r.Next(6, 12)),
                                 RecallContactPointId = r.Next(1, 8000),
@@ -232,7 +232,7 @@ namespace OblaDor.RecallManager.Design
                         CabinetId = 1,
                         ContactPointId = r.Next(1, 1000),
                         IsDeleted = false,
-                        Media = EMedia.Call,
+                        Media = EMedia.Sms,
                         MediaTemplateId = 1,
                         NbOfDaysFromDueDay = -30
                     }
@@ -570,7 +570,7 @@ namespace OblaDor.RecallManager.Design
                     new RecallContactPoint()
                     {
                         CabinetId = 1,
-                        Media = EMedia.Call,
+                        Media = EMedia.Sms,
                         SendAt_locale = entry.RecallDate_locale.AddMonths(-1),
                         CreatedAt = now,
                         RecallContactPointId = 666666,
@@ -639,11 +639,11 @@ namespace OblaDor.RecallManager.Design
                     CabinetId = 1,
                     ContactPointId = cabinetContactPointId,
                     IsDeleted = false,
-                    Media = EMedia.Call,
+                    Media = EMedia.Sms,
                     MediaTemplateId = 1,
                     NbOfDaysFromDueDay = -30
                 },
-                Media = EMedia.Call,
+                Media = EMedia.Sms,
                 SendAt_locale = DateTime.Now,
                 MediaTemplateId = r.Next(1, 2000),
                 MessageId = (long)r.Next(1, 10000),
