@@ -37,7 +37,7 @@ namespace Tests.CyvelixWebApiClient
             Assert.True(await service.Update((int)created.Id, null, null, "2 rue Basse", null, "69002", null));
 
             var read = await service.GetFullAsync((int)created.Id);
-            Assert.Equal("Martin", read.Nom);
+            Assert.Equal("MARTIN", read.Nom);  // PatientV3 keeps names in capitals
             Assert.Equal("Jean", read.Prenom);
             Assert.Equal("2 rue Basse", read.Adresse1);
             Assert.Equal("69002", read.CodePostal);
