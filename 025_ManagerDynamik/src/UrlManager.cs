@@ -1,3 +1,4 @@
+using CalbeVo;
 using CalbeVo.Diagnostic;
 using CalbeVo.Net;
 using System;
@@ -87,11 +88,18 @@ namespace Manager_Dynamik
         }
      
         /// <summary>
-        /// The check is made on every call, relative to the process's current directory, so
-        /// creating or removing "test.txt" switches hosts at runtime.
+        /// The registry entry "DynamikHote" of the Cyvelix settings names the host when set.
+        /// Otherwise the check is made on every call, relative to the process's current directory,
+        /// so creating or removing "test.txt" switches hosts at runtime.
         /// </summary>
         public static string HoteDef()
         {
+            // The server named in the Cyvelix settings (registry entry "DynamikHote") comes first.
+            string hote = Juliew.Configuration.ReadCyvelixRegistryEntry("DynamikHote");
+            if (!string.IsNullOrWhiteSpace(hote))
+            {
+                return hote.TrimEnd('/');
+            }
             if (System.IO.File.Exists("test.txt"))
             {
                 return HoteTest;

@@ -38,7 +38,9 @@ namespace Tests.CyvelixWebApiClient
                 build.WaitForExit();
             }
             var dll = Path.Combine(folder, "bin", "Debug", "net10.0", "CyvelixWebApi.dll");
-            _server = Process.Start(Dotnet($"\"{dll}\" --urls {Uri.AbsoluteUri.TrimEnd('/')}"));
+            // The news the editors of the news server would have written (read by 025's tests).
+            var news = Path.Combine(RepositoryRoot(), "tests", "025_ManagerDynamik", "news.json");
+            _server = Process.Start(Dotnet($"\"{dll}\" --urls {Uri.AbsoluteUri.TrimEnd('/')} --Dynamik:News=\"{news}\""));
             _server.OutputDataReceived += (s, e) => { };
             _server.ErrorDataReceived += (s, e) => { };
             _server.BeginOutputReadLine();
