@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 
-namespace BeldaZo.Model.Noemie
+namespace PeltaTro.Noemie
 {    
     /// <summary>
     /// Base of every line type. It reads the 3-digit type and the 2-digit level, and gives
@@ -26,9 +26,9 @@ namespace BeldaZo.Model.Noemie
             // The type must be numeric. int.Parse throws otherwise.
             _typeLine = (EnumTypeLine)int.Parse(Datas.Substring(pos, 3));
             pos += 3;
-            // L999 and None carry no level. Every other type must have two digits at offsets 3 and
-            // 4.
-            if (_typeLine != EnumTypeLine.None && _typeLine != EnumTypeLine.L999_FinFichier)
+            // The file header, L999 and None carry no level (the header has its emitter type at
+            // offsets 3 and 4). Every other type must have two digits there.
+            if (_typeLine != EnumTypeLine.None && _typeLine != EnumTypeLine.L000_EnteteFichier && _typeLine != EnumTypeLine.L999_FinFichier)
                 _level = int.Parse(Datas.Substring(pos, 2));
             else
                 _level = 0;
@@ -43,7 +43,7 @@ namespace BeldaZo.Model.Noemie
         /// <summary>
         /// On a la possibilité de renseigner le parent
         /// </summary>
-        public BeldaZo.Model.EntitySV.RspFileSV Rsp { get; set; }
+        public PeltaTro.EntitySV.RspFileSV Rsp { get; set; }
         /// <summary>
         /// Liste des enfants
         /// </summary>
