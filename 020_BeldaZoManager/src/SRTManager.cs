@@ -466,7 +466,7 @@ namespace BeldaZo.Manager
 
             if (InitLibSRT())
             {
-                var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.CodeCCAMExit);
+                var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.CCAM_1);
                 try
                 {
                     var groupeCollection = SRT_ConsulterDonnee(command.Code, dateReference, CreateGroupeIn3100(codeActeCCAM));
@@ -507,7 +507,7 @@ namespace BeldaZo.Manager
             {
                 try
                 {
-                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.GetListeActiviteActe);
+                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.CCAM_2);
 
                     var groupeCollection = SRT_ConsulterDonnee(command.Code, dateReference, CreateGroupeIn3100(codeActeCCAM));
 
@@ -552,7 +552,7 @@ namespace BeldaZo.Manager
             {
                 try
                 {
-                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.GetListeExtensionDocumentaire);
+                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.CCAM_3);
 
                     var groupeCollection = SRT_ConsulterDonnee(command.Code, dateReference, CreateGroupeIn3101(codeActeCCAM, typeActivite));
 
@@ -599,7 +599,7 @@ namespace BeldaZo.Manager
             {
                 try
                 {
-                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.GetMaximumPhases);
+                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.CCAM_4a);
 
                     var groupeCollection = SRT_ConsulterDonnee(command.Code, dateReference, CreateGroupeIn3101(codeActeCCAM, typeActivite));
 
@@ -642,7 +642,7 @@ namespace BeldaZo.Manager
             {
                 try
                 {
-                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.GetCodeStructureActe);
+                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.CCAM_5);
 
                     var groupeCollection = SRT_ConsulterDonnee(command.Code, dateReference, CreateGroupeIn3100(codeActeCCAM));
 
@@ -686,7 +686,7 @@ namespace BeldaZo.Manager
             {
                 try
                 {
-                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.GetListeModificateur);
+                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.CCAM_6);
 
                     var groupeCollection = SRT_ConsulterDonnee(command.Code, dateReference, CreateGroupeIn3101(codeActeCCAM, typeActivite));
 
@@ -731,7 +731,7 @@ namespace BeldaZo.Manager
             {
                 try
                 {
-                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.GetLibelleCourt);
+                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.CCAM_7);
 
                     var groupeCollection = SRT_ConsulterDonnee(command.Code, dateReference, CreateGroupeIn3100(codeActeCCAM));
 
@@ -773,7 +773,7 @@ namespace BeldaZo.Manager
             {
                 try
                 {
-                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.GetLibelleLong);
+                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.CCAM_8);
 
                     var groupeCollection = SRT_ConsulterDonnee(command.Code, dateReference, CreateGroupeIn3100(codeActeCCAM));
 
@@ -815,7 +815,7 @@ namespace BeldaZo.Manager
             {
                 try
                 {
-                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.GetTypeActe);
+                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.CCAM_9);
 
                     var groupeCollection = SRT_ConsulterDonnee(command.Code, dateReference, CreateGroupeIn3100(codeActeCCAM));
 
@@ -857,7 +857,7 @@ namespace BeldaZo.Manager
             {
                 try
                 {
-                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.GetListeProcedureContenantActe);
+                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.CCAM_9_1);
 
                     var groupeCollection = SRT_ConsulterDonnee(command.Code, dateReference, CreateGroupeIn3100(codeActeCCAM));
 
@@ -901,7 +901,7 @@ namespace BeldaZo.Manager
             {
                 try
                 {
-                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.GetConditionsGenerales);
+                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.CCAM_10);
 
                     var groupeCollection = SRT_ConsulterDonnee(command.Code, dateReference, CreateGroupeIn3100(codeActeCCAM));
 
@@ -943,7 +943,7 @@ namespace BeldaZo.Manager
             {
                 try
                 {
-                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.GetNotes);
+                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.CCAM_11);
 
                     var groupeCollection = SRT_ConsulterDonnee(command.Code, dateReference, CreateGroupeIn3100(codeActeCCAM));
 
@@ -987,7 +987,7 @@ namespace BeldaZo.Manager
             {
                 try
                 {
-                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.GetCategorieMedicale);
+                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.CCAM_12);
 
                     var groupeCollection = SRT_ConsulterDonnee(command.Code, dateReference, CreateGroupeIn3101(codeActeCCAM, typeActivite));
 
@@ -1032,7 +1032,7 @@ namespace BeldaZo.Manager
             {
                 try
                 {
-                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.GetListeActeAssocie);
+                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.CCAM_13);
 
                     var groupeCollection = SRT_ConsulterDonnee(command.Code, dateReference, CreateGroupeIn3101(codeActeCCAM, typeActivite));
 
@@ -1077,7 +1077,7 @@ namespace BeldaZo.Manager
             {
                 try
                 {
-                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.GetListeActeIncompatible);
+                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.CCAM_14);
 
                     var groupeCollection = SRT_ConsulterDonnee(command.Code, dateReference, CreateGroupeIn3100(codeActeCCAM));
 
@@ -1121,7 +1121,7 @@ namespace BeldaZo.Manager
             {
                 try
                 {
-                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.GetSexeCompatible);
+                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.CCAM_15);
 
                     var groupeCollection = SRT_ConsulterDonnee(command.Code, dateReference, CreateGroupeIn3100(codeActeCCAM));
 
@@ -1163,7 +1163,7 @@ namespace BeldaZo.Manager
             {
                 try
                 {
-                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.GetArborescence);
+                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.CCAM_16a);
 
                     var groupeCollection = SRT_ConsulterDonnee(command.Code, dateReference, CreateGroupeIn3100(codeActeCCAM));
 
@@ -1207,7 +1207,7 @@ namespace BeldaZo.Manager
             {
                 try
                 {
-                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.GetDateCreation);
+                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.CCAM_18);
 
                     var groupeCollection = SRT_ConsulterDonnee(command.Code, dateReference, CreateGroupeIn3100(codeActeCCAM));
 
@@ -1251,7 +1251,7 @@ namespace BeldaZo.Manager
             {
                 try
                 {
-                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.GetDateFin);
+                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.CCAM_19);
 
                     var groupeCollection = SRT_ConsulterDonnee(command.Code, dateReference, CreateGroupeIn3100(codeActeCCAM));
 
@@ -1293,7 +1293,7 @@ namespace BeldaZo.Manager
             {
                 try
                 {
-                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.GetListeNumeroRecommendationMedicale);
+                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.CCAM_20);
 
                     var groupeCollection = SRT_ConsulterDonnee(command.Code, dateReference, CreateGroupeIn3101(codeActeCCAM, typeActivite));
 
@@ -1337,7 +1337,7 @@ namespace BeldaZo.Manager
             {
                 try
                 {
-                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.GetCodeRemboursement);
+                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.CCAM_22);
 
                     var groupeCollection = SRT_ConsulterDonnee(command.Code, dateReference, CreateGroupeIn3100(codeActeCCAM));
 
@@ -1377,7 +1377,7 @@ namespace BeldaZo.Manager
 
             if (InitLibSRT())
             {
-                var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.EstSousmisEntentePrealable);
+                var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.CCAM_24);
 
                 try
                 {
@@ -1420,7 +1420,7 @@ namespace BeldaZo.Manager
             {
                 try
                 {
-                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.GetListeCodesExonerationTM);
+                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.CCAM_25);
 
                     var groupeCollection = SRT_ConsulterDonnee(command.Code, dateReference, CreateGroupeIn3100(codeActeCCAM));
 
@@ -1465,7 +1465,7 @@ namespace BeldaZo.Manager
             {
                 try
                 {
-                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.GetListeNatureAssurance);
+                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.CCAM_30_1);
 
                     var groupeCollection = SRT_ConsulterDonnee(command.Code, dateReference, CreateGroupeIn3100(codeActeCCAM));
 
@@ -1510,7 +1510,7 @@ namespace BeldaZo.Manager
             {
                 try
                 {
-                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.GetListeSpecialiteAutorisee);
+                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.CCAM_32a);
 
                     var groupeCollection = SRT_ConsulterDonnee(command.Code, dateReference, CreateGroupeIn3101(codeActeCCAM, typeActivite));
 
@@ -1554,7 +1554,7 @@ namespace BeldaZo.Manager
             {
                 try
                 {
-                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.GetPrixUnitaireBase);
+                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.CCAM_37);
 
                     var groups = CreateGroupeIn3102(codeActeCCAM, typeActivite, phase);
                     var groups2 = CreateGroupeIn3103(contextPS, contextPatient);
@@ -1603,7 +1603,7 @@ namespace BeldaZo.Manager
             {
                 try
                 {
-                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.GetSupplementChargeCabinet);
+                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.CCAM_39);
 
                     var groupeCollection = SRT_ConsulterDonnee(command.Code, dateReference, CreateGroupeIn3102(codeActeCCAM, typeActivite, phase));
 
@@ -1644,7 +1644,7 @@ namespace BeldaZo.Manager
 
             if (InitLibSRT())
             {
-                var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.NecessiteAgrementRadio);
+                var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.CCAM_40a);
 
                 try
                 {
@@ -1687,7 +1687,7 @@ namespace BeldaZo.Manager
             {
                 try
                 {
-                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.GetCompatibiliteFraisDeplacement);
+                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.CCAM_41);
 
                     var groupeCollection = SRT_ConsulterDonnee(command.Code, dateReference, CreateGroupeIn3100(codeActeCCAM));
 
@@ -1729,7 +1729,7 @@ namespace BeldaZo.Manager
             {
                 try
                 {
-                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.GetCodeRegroupement);
+                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.CCAM_42);
 
                     var groupeCollection = SRT_ConsulterDonnee(command.Code, dateReference, CreateGroupeIn3101(codeActeCCAM, typeActivite));
 
@@ -1771,7 +1771,7 @@ namespace BeldaZo.Manager
             {
                 try
                 {
-                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.GetActeDentaireNbDentMinimum);
+                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.CCAM_43a);
 
                     var groupeCollection = SRT_ConsulterDonnee(command.Code, dateReference, CreateGroupeIn3102(codeActeCCAM, typeActivite, phase));
 
@@ -1815,7 +1815,7 @@ namespace BeldaZo.Manager
             {
                 try
                 {
-                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.GetListeDentIncompatible);
+                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.CCAM_44);
 
                     var groupeCollection = SRT_ConsulterDonnee(command.Code, dateReference, CreateGroupeIn3102(codeActeCCAM, typeActivite, phase));
 
@@ -1859,7 +1859,7 @@ namespace BeldaZo.Manager
             {
                 try
                 {
-                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.GetAgeMinimum);
+                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.CCAM_45);
 
                     var groupeCollection = SRT_ConsulterDonnee(command.Code, dateReference, CreateGroupeIn3102(codeActeCCAM, typeActivite, phase));
 
@@ -1899,7 +1899,7 @@ namespace BeldaZo.Manager
             {
                 try
                 {
-                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.GetAgeMaximum);
+                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.CCAM_46);
 
                     var groupeCollection = SRT_ConsulterDonnee(command.Code, dateReference, CreateGroupeIn3102(codeActeCCAM, typeActivite, phase));
 
@@ -1938,7 +1938,7 @@ namespace BeldaZo.Manager
             {
                 try
                 {
-                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.GetMajorationDOM);
+                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.CCAM_47a);
 
                     // The fund group and the phase group are merged so that the increase is
                     // computed for this fund's territory.
@@ -1985,7 +1985,7 @@ namespace BeldaZo.Manager
             {
                 try
                 {
-                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.GetListeCodeForfaitCMUCompatible);
+                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.CCAM_52a);
 
                     var groupeCollection = SRT_ConsulterDonnee(command.Code, dateReference, CreateGroupeIn3100(codeActeCCAM));
 
@@ -2029,7 +2029,7 @@ namespace BeldaZo.Manager
             {
                 try
                 {
-                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.GetCoefficentAssociationNonPrevue);
+                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.TB02_1);
 
                     var groups = CreateGroupeIn3122(codeAssociation);
                     var groups2 = CreateGroupeIn3103(contextPS, contextPatient);
@@ -2072,7 +2072,7 @@ namespace BeldaZo.Manager
             {
                 try
                 {
-                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.GetListeCodeAssociationNonPrevue);
+                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.TB02_2);
                     
                     var groupeCollection = SRT_ConsulterDonnee(command.Code, dateReference, CreateGroupeIn3103(contextPS, contextPatient));
 
@@ -2117,7 +2117,7 @@ namespace BeldaZo.Manager
             {
                 try
                 {
-                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.GetAgeMinimumCodeModificateur);
+                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.TB06_1);
 
                     var groupeCollection = SRT_ConsulterDonnee(command.Code, dateReference, CreateGroupeIn3121(codeModificateur));
 
@@ -2157,7 +2157,7 @@ namespace BeldaZo.Manager
             {
                 try
                 {
-                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.GetAgeMaximumCodeModificateur);
+                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.TB06_2);
 
                     var groupeCollection = SRT_ConsulterDonnee(command.Code, dateReference, CreateGroupeIn3121(codeModificateur));
 
@@ -2196,7 +2196,7 @@ namespace BeldaZo.Manager
             {
                 try
                 {
-                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.GetSeuilMinimumExonerationTM);
+                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.TB07_1);
 
                     var groupeCollection = SRT_ConsulterDonnee(command.Code, dateReference, CreateGroupeIn3120(codeCaisse));
                     if (groupeCollection != null)
@@ -2233,7 +2233,7 @@ namespace BeldaZo.Manager
 
             if (InitLibSRT())
             {
-                var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.EstJourFerie);
+                var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.TB08_1);
 
                 try
                 {
@@ -2274,7 +2274,7 @@ namespace BeldaZo.Manager
 
             if (InitLibSRT())
             {
-                var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.SontModificateursCompatibles);
+                var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.TB09_1);
 
                 try
                 {
@@ -2317,7 +2317,7 @@ namespace BeldaZo.Manager
 
             if (InitLibSRT())
             {
-                var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.EstCoeherenceModificateur);
+                var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.TB10_1);
 
                 try
                 {
@@ -2358,7 +2358,7 @@ namespace BeldaZo.Manager
 
             if (InitLibSRT())
             {
-                var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.IsModificateurMultiple);
+                var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.TB10_2);
 
                 try
                 {
@@ -2401,7 +2401,7 @@ namespace BeldaZo.Manager
             {
                 try
                 {
-                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.GetForfaitModificateur);
+                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.TB11_1);
 
                     var groups = CreateGroupeIn3121(codeModificateur);
                     var groups2 = CreateGroupeIn3103(contextPS, contextPatient);
@@ -2444,7 +2444,7 @@ namespace BeldaZo.Manager
             {
                 try
                 {
-                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.GetTauxModificateur);
+                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.TB11_2);
 
                     var groups = CreateGroupeIn3121(codeModificateur);
                     var groups2 = CreateGroupeIn3103(contextPS, contextPatient);
@@ -2487,7 +2487,7 @@ namespace BeldaZo.Manager
             {
                 try
                 {
-                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.GetListeCodeModificateurAutorise);
+                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.TB11_3);
 
                     var groupeCollection = SRT_ConsulterDonnee(command.Code, dateReference, CreateGroupeIn3103(contextPS, contextPatient));
 
@@ -2532,7 +2532,7 @@ namespace BeldaZo.Manager
             {
                 try
                 {
-                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.GetForfaitPSNonConventionne);
+                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.TB12_1);
                     
                     // These queries take no input. An empty collection is still passed because
                     // SRT_ConsulterDonnee rejects a null one.
@@ -2574,7 +2574,7 @@ namespace BeldaZo.Manager
             {
                 try
                 {
-                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.GetTauxPSNonConventionne);
+                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.TB12_2);
 
                     var groupeCollection = SRT_ConsulterDonnee(command.Code, dateReference, new GroupeCollection());
 
@@ -2615,7 +2615,7 @@ namespace BeldaZo.Manager
             {
                 try
                 {
-                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.GetListeCodeRegroupement);
+                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.TB13_1);
 
                     var groupeCollection = SRT_ConsulterDonnee(command.Code, dateReference, new GroupeCollection());
 
@@ -2658,7 +2658,7 @@ namespace BeldaZo.Manager
 
             if (InitLibSRT())
             {
-                var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.GetModificateurAMC);
+                var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.TB15_1);
 
                 try
                 {
@@ -2703,7 +2703,7 @@ namespace BeldaZo.Manager
             {
                 try
                 {
-                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.GetNombreModificateurAMC);
+                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.TB15_2);
 
                     var groupeCollection = SRT_ConsulterDonnee(command.Code, dateReference, new GroupeCollection());
 
@@ -2742,7 +2742,7 @@ namespace BeldaZo.Manager
             {
                 try
                 {
-                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.GetNombreModificateurTarifant);
+                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.TB19_1);
 
                     var groupeCollection = SRT_ConsulterDonnee(command.Code, dateReference, new GroupeCollection());
 
@@ -2781,7 +2781,7 @@ namespace BeldaZo.Manager
             {
                 try
                 {
-                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.GetListeCodeAssoNonPrevueUtilisableConjointement);
+                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.TB20_1);
 
                     var groupeCollection = SRT_ConsulterDonnee(command.Code, dateReference, new GroupeCollection());
 
@@ -2825,7 +2825,7 @@ namespace BeldaZo.Manager
             {
                 try
                 {
-                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.GetListeMotCle);
+                    var command = ParamSVRepository.GetCommandCcam(EnumSRTCommand.TB21_1);
 
                     var groupeCollection = SRT_ConsulterDonnee(command.Code, dateReference, new GroupeCollection());
 
@@ -2902,10 +2902,8 @@ namespace BeldaZo.Manager
             {
                 new G3102_Niveau_Phase()
                 {
-                    // In this group the activity is passed as text, while the activity-level group
-                    // above takes it as an int.
                     CodeActe = codeActe,
-                    CodeActivite = activite.ToString(),
+                    CodeActivite = activite,
                     CodePhase = phase
                 }
             };

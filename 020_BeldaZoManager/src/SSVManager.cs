@@ -485,7 +485,7 @@ namespace BeldaZo.Manager
                 // windir environment variable.
                 var windowsPath = Environment.GetEnvironmentVariable("windir");
                 var filename = Path.Combine(windowsPath, "gaLss.ini");
-                var fileIni = new CalbeVo.File.FileINI(filename);
+                var fileIni = new CalbeVo.File.IniFile(filename);
 
                 var value = fileIni.IniReadValue("CONFIG", "NbCanaux");
 

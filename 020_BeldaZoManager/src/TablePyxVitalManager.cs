@@ -117,8 +117,8 @@ namespace BeldaZo.Manager
                     x.Codes.ToUpper() == ccamCode.ToUpper()
                     && x.ValidFrom <= date
                     && date <= x.ValidTo
-                    && ((isCMU == false && x.Panier != PanierDeSoinPlafond.CMU)
-                        || (isCMU && x.Panier == PanierDeSoinPlafond.CMU)
+                    && ((isCMU == false && x.Panier != PanierDeSoinPlafond.CSS)
+                        || (isCMU && x.Panier == PanierDeSoinPlafond.CSS)
                 ));
 
             // Falls back to the standard ceiling when no CMU-specific one exists for the code and
@@ -241,7 +241,7 @@ namespace BeldaZo.Manager
                         {
                             var enreg = new CeilingCcamCode { Codes = asplit[0] };
 
-                            enreg.Panier = PanierDeSoinPlafond.undefined;
+                            enreg.Panier = PanierDeSoinPlafond.Aucun;
 
                             if (Enum.TryParse(asplit[1], out PanierDeSoinPlafond panier))
                                 enreg.Panier = panier;

@@ -1,0 +1,4 @@
+namespace BeldaZo.Extensions
+{
+    // The extension methods the managers import with "using BeldaZo.Extensions;".
+}
