@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace PeltaTro.GroupeB2
+namespace PeltaTro.EntitySV
 {
     /// <summary>
     /// One treatment phase of an activity (ActiviteSRT.Phases): its prices, dental rule and age

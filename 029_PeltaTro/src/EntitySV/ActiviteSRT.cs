@@ -1,7 +1,6 @@
 using System.Collections.Generic;
-using PeltaTro.EntitySV;
 
-namespace PeltaTro.GroupeB2
+namespace PeltaTro.EntitySV
 {
     /// <summary>
     /// One activity of a CCAM act (ActeCcamSRT.Activites) and its phases.
