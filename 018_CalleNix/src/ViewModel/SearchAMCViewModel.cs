@@ -2,7 +2,7 @@ using GalaSoft.MvvmLight;
 
 using CalbeVo.Diagnostic;
 using CalbeVo.Helpers;
-using CalbeVo.Juliew;
+using static CalbeVo.Juliew;
 
 using BeldaZo.Manager.Managers.Abstract;
 
@@ -56,6 +56,8 @@ namespace CalleNix.ViewModel
             {
                 _searchText = value;
                 RaisePropertyChanged(() => SearchText);
+
+                GetSearchMutuelle();
             }
         }
 

@@ -3,7 +3,7 @@ using CalbeVo.Diagnostic;
 using BeldaZo.Manager;
 using BeldaZo.Manager.Managers.Abstract;
 
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Ioc;
 

@@ -5,7 +5,7 @@ using System.Windows.Input;
 using CalleNix.ViewModel;
 using CalleNix.Models;
 
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace CalleNix.Windows
 {
