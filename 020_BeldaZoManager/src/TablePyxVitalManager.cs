@@ -91,16 +91,16 @@ namespace BeldaZo.Manager
             _listeOrganisme = new List<OrganismeAMO>();
 
             //Plafond
-            _listePlafondCD2018.AddRange(await ReadTablePlafondPanierDeSoin(Path.Combine(pathTablePyx, TABLE_PLAFOND_CD2018)));
+            _listePlafondCD2018.AddRange(await ReadTablePlafondPanierDeSoin(Path.Combine(pathTablePyx, TABLE_PLAFOND_CD2018)) ?? new List<CeilingCcamCode>());
 
             //regroupement opposable
-            _listeRegroupementOpposable.AddRange(await ReadTableRegroupementOpposable(Path.Combine(pathTablePyx, TABLE_REGROUPEMENT_OPPOSABLE)));
+            _listeRegroupementOpposable.AddRange(await ReadTableRegroupementOpposable(Path.Combine(pathTablePyx, TABLE_REGROUPEMENT_OPPOSABLE)) ?? new List<RegroupementOpposable>());
 
             //Code ccam regroupement
-            _listeCodeCcamRegroupement.AddRange(await ReadTableCodeCcamRegroupement(Path.Combine(pathTablePyx, TABLE_CODE_CCAM_REGROUPEMENT)));
+            _listeCodeCcamRegroupement.AddRange(await ReadTableCodeCcamRegroupement(Path.Combine(pathTablePyx, TABLE_CODE_CCAM_REGROUPEMENT)) ?? new List<CodeCcamRegroupement>());
 
             //Organisme AMO
-            _listeOrganisme.AddRange(await ReadTableOrganismeAsync(Path.Combine(pathTablePyx, TABLE_ORGANISME)));
+            _listeOrganisme.AddRange(await ReadTableOrganismeAsync(Path.Combine(pathTablePyx, TABLE_ORGANISME)) ?? new List<OrganismeAMO>());
         }
 
         /// <summary>
