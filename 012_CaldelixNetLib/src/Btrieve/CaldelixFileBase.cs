@@ -141,7 +141,7 @@ namespace CaldelixNetLib.Btrieve
         /// </summary>
         /// <param name="cle"></param>
         /// <returns></returns>
-        public int Open(int cle) {
+        public int Open(int cle = 0) {
             // Negative key numbers are clamped to 0 here.
             if (cle < 0) cle = 0;
 
@@ -181,6 +181,12 @@ namespace CaldelixNetLib.Btrieve
             }
 
             return ErrorCaldelix;
+        }
+        /// <summary>
+        /// Open btrieve file in the given open mode
+        /// </summary>
+        public CaldelixErrorEnum Open(CaldelixOpenModeEnum mode) {
+            return (CaldelixErrorEnum)Open((int)mode);
         }
         /// <summary>
         /// Close file and release ressources allocated

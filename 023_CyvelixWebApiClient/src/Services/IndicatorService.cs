@@ -2,12 +2,10 @@ using CalbeVo.Diagnostic;
 using CalbeVo.Extensions;
 using CalbeVo.Net;
 using PeltaTro.Indicators;
-using CyvelixConstant;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using CyvelixConstants = Cyvelix.JConstants;
 
 namespace Cyvelix.WebApi.Client.Services
 {
@@ -29,7 +27,7 @@ namespace Cyvelix.WebApi.Client.Services
         /// Dates go in the query string as yyyy-MM-dd and are left out when null; kind is always
         /// sent, defaulting to Month.
         /// </summary>
-        public async Task<AppointementStatistics> GetAppointementStatisticsByPractitionerAsync(int practitionerPosition, DateTime? from, DateTime? to, ESearchPeriodKind periodKind = ESearchPeriodKind.Month)
+        public async Task<AppointementStatistics> GetAppointementStatisticsByPractitionerAsync(int practitionerPosition, DateTime? from, DateTime? to, ESearchPeriodKind periodKind = ESearchPeriodKind.MONTHLY)
         {
             try
             {
@@ -39,7 +37,7 @@ namespace Cyvelix.WebApi.Client.Services
                 // returns; the practice method below hits the same URL with a different matter.
                 var queryString = new Dictionary<string, string>()
                 {
-                    { "matter", $"{EStatisticsMatter.Appointements}" }
+                    { "matter", $"{EStatisticsMatter.APPOINTEMENT}" }
                 };
 
                 if (from != null)
@@ -55,7 +53,7 @@ namespace Cyvelix.WebApi.Client.Services
                 queryString["kind"] = $"{periodKind}";
 
                 // The third argument is passed as 120 by every call in this class.
-                var data = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, practitionerPosition)}", queryString, 120, default, "Bearer");
+                var data = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, $"{practitionerPosition}")}", queryString, 120, default, "Bearer");
                 // A body of "null" or an empty string deserializes to null and lands in the branch
                 // below; malformed JSON throws and is caught.
                 var result = JsonConvert.DeserializeObject<AppointementStatistics>(data);
@@ -81,7 +79,7 @@ namespace Cyvelix.WebApi.Client.Services
         /// from and to are truncated to the first of their month, so 2023-03-17 to 2023-05-02 is
         /// sent as 2023-03-01 and 2023-05-01 in the path.
         /// </summary>
-        public async Task<List<AppointementsByMonth>> GetAppointementsOnPeriodByPractitionerAsync(int practitionerPosition, DateTime from, DateTime to, ESearchPeriodKind periodKind = ESearchPeriodKind.Month)
+        public async Task<List<AppointementsByMonth>> GetAppointementsOnPeriodByPractitionerAsync(int practitionerPosition, DateTime from, DateTime to, ESearchPeriodKind periodKind = ESearchPeriodKind.MONTHLY)
         {
             try
             {
@@ -92,7 +90,7 @@ namespace Cyvelix.WebApi.Client.Services
 
                 // Both dates are path segments after "rdv", not query parameters, so they are
                 // always required here.
-                var data = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, practitionerPosition, "rdv", from.ToString("yyyy-MM-01"), to.ToString("yyyy-MM-01"))}", queryString, 120, default, "Bearer");
+                var data = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, $"{practitionerPosition}", "rdv", from.ToString("yyyy-MM-01"), to.ToString("yyyy-MM-01"))}", queryString, 120, default, "Bearer");
                 var result = JsonConvert.DeserializeObject<List<AppointementsByMonth>>(data);
 
                 if (result == null)
@@ -115,7 +113,7 @@ namespace Cyvelix.WebApi.Client.Services
         /// <summary>
         /// Same month truncation as the appointment period call, under the "open" segment.
         /// </summary>
-        public async Task<List<OpenTimeByMonth>> GetOpenTimeOnPeriodByPractitionerAsync(int practitionerPosition, DateTime from, DateTime to, ESearchPeriodKind periodKind = ESearchPeriodKind.Month)
+        public async Task<List<OpenTimeByMonth>> GetOpenTimeOnPeriodByPractitionerAsync(int practitionerPosition, DateTime from, DateTime to, ESearchPeriodKind periodKind = ESearchPeriodKind.MONTHLY)
         {
             try
             {
@@ -124,7 +122,7 @@ namespace Cyvelix.WebApi.Client.Services
                 var queryString = new Dictionary<string, string>();
                 queryString["kind"] = $"{periodKind}";
 
-                var data = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, practitionerPosition, "open", from.ToString("yyyy-MM-01"), to.ToString("yyyy-MM-01"))}", queryString, 120, default, "Bearer");
+                var data = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, $"{practitionerPosition}", "open", from.ToString("yyyy-MM-01"), to.ToString("yyyy-MM-01"))}", queryString, 120, default, "Bearer");
                 var result = JsonConvert.DeserializeObject<List<OpenTimeByMonth>>(data);
 
                 if (result == null)
@@ -148,7 +146,7 @@ namespace Cyvelix.WebApi.Client.Services
         /// from and to default to null, so calling with only the position asks the server for its
         /// own default range.
         /// </summary>
-        public async Task<PracticeStatistics> GetPracticeStatisticsByPractitionerAsync(int practitionerPosition, DateTime? from = null, DateTime? to = null, ESearchPeriodKind periodKind = ESearchPeriodKind.Month)
+        public async Task<PracticeStatistics> GetPracticeStatisticsByPractitionerAsync(int practitionerPosition, DateTime? from = null, DateTime? to = null, ESearchPeriodKind periodKind = ESearchPeriodKind.MONTHLY)
         {
             try
             {
@@ -156,7 +154,7 @@ namespace Cyvelix.WebApi.Client.Services
 
                 var queryString = new Dictionary<string, string>()
                 {
-                    { "matter", $"{EStatisticsMatter.Practice}" }
+                    { "matter", $"{EStatisticsMatter.PRACTICE}" }
                 };
 
                 if (from != null)
@@ -171,7 +169,7 @@ namespace Cyvelix.WebApi.Client.Services
 
                 queryString["kind"] = $"{periodKind}";
 
-                var data = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, practitionerPosition)}", queryString, 120, default, "Bearer");
+                var data = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, $"{practitionerPosition}")}", queryString, 120, default, "Bearer");
                 var result = JsonConvert.DeserializeObject<PracticeStatistics>(data);
 
                 if (result == null)
@@ -195,7 +193,7 @@ namespace Cyvelix.WebApi.Client.Services
         /// Unlike the monthly calls, dates keep their day here, so the exact range is sent under
         /// the "colors" segment.
         /// </summary>
-        public async Task<ActeStatistics> GetActeStatisticsByPractitionerOnPeriodAsync(int practitionerPosition, DateTime from, DateTime to, ESearchPeriodKind periodKind = ESearchPeriodKind.Month)
+        public async Task<ActeStatistics> GetActeStatisticsByPractitionerOnPeriodAsync(int practitionerPosition, DateTime from, DateTime to, ESearchPeriodKind periodKind = ESearchPeriodKind.MONTHLY)
         {
             try
             {
@@ -204,7 +202,7 @@ namespace Cyvelix.WebApi.Client.Services
                 var queryString = new Dictionary<string, string>();
                 queryString["kind"] = $"{periodKind}";
 
-                var data = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, practitionerPosition, "colors", from.ToString("yyyy-MM-dd"), to.ToString("yyyy-MM-dd"))}", queryString, 120, default, "Bearer");
+                var data = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, $"{practitionerPosition}", "colors", from.ToString("yyyy-MM-dd"), to.ToString("yyyy-MM-dd"))}", queryString, 120, default, "Bearer");
                 var result = JsonConvert.DeserializeObject<ActeStatistics>(data);
 
                 if (result == null)
@@ -234,7 +232,7 @@ namespace Cyvelix.WebApi.Client.Services
             {
                 Logger.Info($"Lecture des statistiques des devis sur une période pour le praticien POSITION {practitionerPosition}");
 
-                var data = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, practitionerPosition, "devis", from.ToString("yyyy-MM-01"), to.ToString("yyyy-MM-01"))}", "", 120, default, "Bearer");
+                var data = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, $"{practitionerPosition}", "devis", from.ToString("yyyy-MM-01"), to.ToString("yyyy-MM-01"))}", "", 120, default, "Bearer");
                 var result = JsonConvert.DeserializeObject<List<DevisByMonth>>(data);
 
                 if (result == null)
@@ -264,7 +262,7 @@ namespace Cyvelix.WebApi.Client.Services
             {
                 Logger.Info($"Lecture des statistiques générales des devis et soins pour le praticien POSITION {practitionerPosition}");
 
-                var data = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, practitionerPosition, "devis")}", "", 120, default, "Bearer");
+                var data = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, $"{practitionerPosition}", "devis")}", "", 120, default, "Bearer");
                 var result = JsonConvert.DeserializeObject<DevisSoinsStatistics>(data);
 
                 if (result == null)
@@ -293,7 +291,7 @@ namespace Cyvelix.WebApi.Client.Services
             {
                 Logger.Info($"Lecture des statistiques des soins pour le praticien POSITION {practitionerPosition}");
 
-                var data = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, practitionerPosition, "soins", from.ToString("yyyy-MM-dd"), to.ToString("yyyy-MM-dd"))}", "", 120, default, "Bearer");
+                var data = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, $"{practitionerPosition}", "soins", from.ToString("yyyy-MM-dd"), to.ToString("yyyy-MM-dd"))}", "", 120, default, "Bearer");
 
                 var result = JsonConvert.DeserializeObject<List<SoinStatistics>>(data);
 
