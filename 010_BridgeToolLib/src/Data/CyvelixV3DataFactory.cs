@@ -10,7 +10,6 @@ using System.Threading.Tasks;
 using System.Windows.Media;
 using BridgeToolLib.Model;
 using System.Drawing;
-using CalbeVo.Domain.Common.Classes;
 
 #endregion
 

@@ -5,7 +5,6 @@ using BridgeToolLib.Model;
 using GalaSoft.MvvmLight.Messaging;
 using CalbeVo.Diagnostic;
 using Cyvelix.WebApi.Client.Services;
-using CalbeVo.Configuration;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -3,10 +3,9 @@ using GalaSoft.MvvmLight.Ioc;
 using CalbeVo;
 using CalbeVo.Diagnostic;
 using CalbeVo.Net;
-using Cyvelix.UI.Presentation;
 using Cyvelix.WebApi.Client;
 using Cyvelix.WebApi.Client.Services;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using BridgeToolLib.Data;
 using SchemaDentaireVectoriel.ViewModel;
 using System;
@@ -100,9 +99,9 @@ namespace BridgeToolLib.ViewModel
         }
 
         /// <summary>
-        /// Copies the tooth state. ElementType is assigned last on purpose: its setter clears NRD
-        /// and SurInlayCore for non-normal types. For example, with Absente true the element
-        /// becomes Pilier and the NRD copied just above ends up false.
+        /// Copies the tooth state. A present tooth is a pillar and a missing one an intermediate.
+        /// ElementType is assigned last on purpose: its setter clears NRD and SurInlayCore for
+        /// non-normal types.
         /// </summary>
         public DentBridgeVM(DentVM d)
         {
@@ -112,7 +111,7 @@ namespace BridgeToolLib.ViewModel
             EstArcadeSup = d.EstArcadeSup;
             Absente = d.Absente;
             Selectionnee = d.Selectionnee;
-            ElementType = d.Absente ? Model.BridgeElementType.Pilier : Model.BridgeElementType.Normal;
+            ElementType = d.Absente ? Model.BridgeElementType.Inter : Model.BridgeElementType.Pilier;
         }
 
         public Model.BridgeElementType ElementType
@@ -351,7 +350,7 @@ namespace BridgeToolLib.ViewModel
                 {
                     ServiceFinder finder = new ServiceFinder();
 
-                    ServiceDescription service = finder.FindFromCyvelixData(ECyvelixServerRegister.CabinetRepository);
+                    ServiceDescription service = finder.FindFromCyvelixData(ECyvelixServerRegister.WebApi);
 
                     return new OblaDorProxyConfiguration() { Uri = service != null ? service.Uri : new Uri("http://localhost:8097") };
                 });
