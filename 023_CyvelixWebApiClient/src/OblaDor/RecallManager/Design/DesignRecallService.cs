@@ -180,7 +180,7 @@ namespace OblaDor.RecallManager.Design
                             new RecallContactPoint()
                             {
                                 CabinetId = 1,
-                                Media = EMedia.Call,
+                                Media = EMedia.Sms,
                                 SendAt_locale = startDate.AddDays(-30),
                                 CreatedAt = startDate.AddMonths(-r.Next(6, 12)),
                                 RecallContactPointId = r.Next(1, 8000),
@@ -232,7 +232,7 @@ namespace OblaDor.RecallManager.Design
                         CabinetId = 1,
                         ContactPointId = r.Next(1, 1000),
                         IsDeleted = false,
-                        Media = EMedia.Call,
+                        Media = EMedia.Sms,
                         MediaTemplateId = 1,
                         NbOfDaysFromDueDay = -30
                     }
@@ -570,7 +570,7 @@ namespace OblaDor.RecallManager.Design
                     new RecallContactPoint()
                     {
                         CabinetId = 1,
-                        Media = EMedia.Call,
+                        Media = EMedia.Sms,
                         SendAt_locale = entry.RecallDate_locale.AddMonths(-1),
                         CreatedAt = now,
                         RecallContactPointId = 666666,
@@ -639,11 +639,11 @@ namespace OblaDor.RecallManager.Design
                     CabinetId = 1,
                     ContactPointId = cabinetContactPointId,
                     IsDeleted = false,
-                    Media = EMedia.Call,
+                    Media = EMedia.Sms,
                     MediaTemplateId = 1,
                     NbOfDaysFromDueDay = -30
                 },
-                Media = EMedia.Call,
+                Media = EMedia.Sms,
                 SendAt_locale = DateTime.Now,
                 MediaTemplateId = r.Next(1, 2000),
                 MessageId = (long)r.Next(1, 10000),
@@ -728,7 +728,7 @@ namespace OblaDor.RecallManager.Design
             return true;
         }
 
-        private SmsBody FakeSmsBody(uint practitionerPosition, DateTime rdv, long? idSms = null, PeltaTro.Sms.ESmsType type = PeltaTro.Sms.ESmsType.OblaDorCampagneRappel)
+        private SmsBody FakeSmsBody(uint practitionerPosition, DateTime rdv, long? idSms = null, PeltaTro.Sms.ESmsType type = PeltaTro.Sms.ESmsType.RECALL)
         {
             Random r = new Random();
 
@@ -771,7 +771,7 @@ namespace OblaDor.RecallManager.Design
                     Duration_minutes = r.Next(1, 20) * 5,
 
                     DateEnvoiProgrammé = rdv,
-                    DateRendezVous = type == PeltaTro.Sms.ESmsType.OblaDorCampagneRappel ? rdv : rdv.AddDays(1),
+                    DateRendezVous = type == PeltaTro.Sms.ESmsType.RECALL ? rdv : rdv.AddDays(1),
 
                     Type = type,
                     Sid = r.Next(0, 2) > 0 ? null : (r.Next(500000, 600000)).ToString(),
