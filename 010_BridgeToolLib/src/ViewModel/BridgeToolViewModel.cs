@@ -13,6 +13,7 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
 using System.Threading.Tasks;
+using System.Windows.Threading;
 
 namespace BridgeToolLib.ViewModel
 {
@@ -44,6 +45,10 @@ namespace BridgeToolLib.ViewModel
         private readonly IContext _context;
         private readonly IDataAccess _dataAccess;
         private readonly ILogManager _logger;
+        /// <summary>
+        /// The screen's thread: the host may lay out the tool from another one.
+        /// </summary>
+        private readonly Dispatcher _dispatcher = Dispatcher.CurrentDispatcher;
 
         private List<ActeElementCCAM> _DataActes = new List<ActeElementCCAM>();
         private ObservableCollection<BridgeVM> _Bridges = new ObservableCollection<BridgeVM>();
@@ -125,7 +130,7 @@ namespace BridgeToolLib.ViewModel
             set
             {
                 if (Set(ref _SelectedBridge, value))
-                    ValidateCommand.RaiseCanExecuteChanged();
+                    RaiseCanValidateChanged();
             }
         }
 
@@ -140,7 +145,7 @@ namespace BridgeToolLib.ViewModel
             set
             {
                 if (Set(ref _ValidationEnCours, value))
-                    ValidateCommand.RaiseCanExecuteChanged();
+                    RaiseCanValidateChanged();
             }
         }
 
@@ -172,6 +177,7 @@ namespace BridgeToolLib.ViewModel
                 if (!await PrepareAsync(bDevisMode, bSurImplant, dateSoin))
                     return -1;
 
+                string refus = null;
                 List<int> absents = ParseDents(absentes);
                 List<DentVM> LDents = ParseDents(dents).Distinct().Select(n => NewDent(n, absents.Contains(n))).Where(d => d.Position >= 0).ToList();
 
@@ -182,11 +188,16 @@ namespace BridgeToolLib.ViewModel
                     {
                         var bridge = new BridgeVM(_context, _dataAccess) { Name = p.Nom, Specificite = p.Specificite };
                         arcade.OrderBy(d => d.Position).ToList().ForEach(d => bridge.Dents.Add(new DentBridgeVM(d) { Materiau = p.Materiau }));
-                        if (CalculeActes(bridge) >= 0)
+                        if (CalculeActes(bridge, out string message) >= 0)
                             propositions.Add(bridge);
+                        else
+                            refus = message;
                     }
                 }
                 SetPropositions(propositions);
+                // No material gives a bridge the rules accept: the selection is refused.
+                if (propositions.Count == 0)
+                    Message = refus ?? "Aucune dent de bridge.";
                 return LDents.Count;
             }
             catch (Exception e)
@@ -276,8 +287,11 @@ namespace BridgeToolLib.ViewModel
         /// Works out the acts of a bridge by the code's rules; a bridge on implants is not certified
         /// reimbursable. Returns GetBridgeActes's code (negative when the bridge is refused).
         /// </summary>
-        private int CalculeActes(BridgeVM bridge)
+        private int CalculeActes(BridgeVM bridge) => CalculeActes(bridge, out _);
+
+        private int CalculeActes(BridgeVM bridge, out string message)
         {
+            message = null;
             if (_Calculating)
                 return 0;
             try
@@ -297,14 +311,15 @@ namespace BridgeToolLib.ViewModel
                 bridge.UpdateDisplayedData();
                 if (res.returnCode < 0)
                     _logger?.Info($"BridgeToolViewModel - {bridge.Name} : {res.message}");
-                if (bridge == SelectedBridge || Bridges.Count == 0)
+                message = res.message;
+                if (bridge == SelectedBridge)
                     Message = res.returnCode < 0 ? res.message : string.Empty;
                 return res.returnCode;
             }
             finally
             {
                 _Calculating = false;
-                ValidateCommand.RaiseCanExecuteChanged();
+                RaiseCanValidateChanged();
             }
         }
 
@@ -319,6 +334,14 @@ namespace BridgeToolLib.ViewModel
                 if (bridge != null)
                     CalculeActes(bridge);
             }
+        }
+
+        private void RaiseCanValidateChanged()
+        {
+            if (_dispatcher.CheckAccess())
+                ValidateCommand.RaiseCanExecuteChanged();
+            else
+                _dispatcher.BeginInvoke(new Action(ValidateCommand.RaiseCanExecuteChanged));
         }
 
         #endregion
