@@ -232,6 +232,14 @@ namespace BeldaZo.Manager
             return result;
         }
 
+        /// <summary>
+        /// Conversion de la liste des fichiers en objets RSPFile, sur le thread appelant
+        /// </summary>
+        public List<RspFileSV> ConvertFiles(List<string> fileNames, CancellationToken cancellationToken)
+        {
+            return ConvertRangeAsync(fileNames, 0, 0, fileNames.Count, null, cancellationToken).GetAwaiter().GetResult();
+        }
+
         private async Task<List<RspFileSV>> ConvertRangeAsync(List<string> fileNames, int i, int deb, int fin, IProgress<int> progress,
             CancellationToken cancellationToken)
         {

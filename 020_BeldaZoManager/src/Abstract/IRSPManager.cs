@@ -13,5 +13,6 @@ namespace BeldaZo.Manager.Abstract
     {
         List<RspFileSV> Convert(string buffer, string name = null);
         Task<List<RspFileSV>> ConvertListFilesAsync(List<string> fileNames, CancellationToken cancellationToken, IProgress<int> progress = null);
+        List<RspFileSV> ConvertFiles(List<string> fileNames, CancellationToken cancellationToken);
     }
 }
