@@ -90,7 +90,8 @@ namespace OblaDor.Sms.XClient
         INCOMPLETE,
         USER_CANCELATION,
         SUCCESSFUL_WITH_AUTH,
-        NO_SETTINGS
+        NO_SETTINGS,
+        BROADCAST_FAILED
     }
     /// <summary>
     /// Sequential layout keeps the order of the fields as COM clients see them.

@@ -1,5 +1,5 @@
 using PeltaTro.Sms;
-using PeltaTro.Sms.Transmitter;
+using static PeltaTro.Sms.Transmitter;
 using Newtonsoft.Json;
 using OblaDor.Sms.Framework;
 using OblaDor.Sms.XClient.Service;

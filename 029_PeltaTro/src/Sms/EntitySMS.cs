@@ -74,7 +74,8 @@ namespace PeltaTro.Sms
     {
         Cyvelix,
         OblaDor,
-        TechnicalSupport
+        TechnicalSupport,
+        Cabinet = Cyvelix, PatientMassive
     }
 
     /// <summary>

@@ -206,6 +206,7 @@ namespace PeltaTro.Sms
 		{
 			GSM = 0,
 			UTF16 = 1,
+			GSM_7BIT = GSM,
         }
 
         [DataMember()]

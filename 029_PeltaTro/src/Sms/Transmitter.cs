@@ -24,7 +24,8 @@ namespace PeltaTro.Sms
         {
             Ajout,
             Modification,
-            Suppression
+            Suppression,
+            ADD = Ajout, EDIT = Modification, DELETE = Suppression, DELETE_REMINDER
         }
 
         #endregion

@@ -199,7 +199,7 @@ namespace PeltaTro.Sms
         public class tbCompteDataTable : TypedTable<tbCompteRow>
         {
             public tbCompteDataTable() : base("tbCompte",
-                ("IdCompte", typeof(int)), ("login", typeof(string)), ("psw", typeof(string)), ("eMail", typeof(string)))
+                ("IdCompte", typeof(int)), ("login", typeof(string)), ("psw", typeof(byte[])), ("eMail", typeof(string)))
             { }
 
             protected override DataRow NewRowFromBuilder(DataRowBuilder builder) => new tbCompteRow(builder);
@@ -210,7 +210,7 @@ namespace PeltaTro.Sms
             internal tbCompteRow(DataRowBuilder rb) : base(rb) { }
 
             public string login { get => Get<string>("login"); set => this["login"] = value; }
-            public string psw { get => Get<string>("psw"); set => this["psw"] = value; }
+            public byte[] psw { get => Get<byte[]>("psw"); set => this["psw"] = value; }
             public string eMail { get => Get<string>("eMail"); set => this["eMail"] = value; }
         }
 

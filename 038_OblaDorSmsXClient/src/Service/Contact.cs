@@ -1,7 +1,5 @@
 namespace OblaDor.Sms.XClient.Service
 {
-    public delegate void DelegateOnContactSelectionChangedHandler(object sender, Contact e);
-
     public class Contact
     {
         public Contact(PeltaTro.Sms.Receiver source)

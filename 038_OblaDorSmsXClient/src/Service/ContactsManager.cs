@@ -124,7 +124,7 @@ namespace OblaDor.Sms.XClient.Service
         {
             try
             {
-                return new Contact(new Receiver()
+                return new Contact(new PeltaTro.Sms.Receiver()
                 {
                     Id = r["IdClient"] != DBNull.Value ? (int)(long)r["IdClient"] : -1,
                     IdCyvelix = r["IdClientCyvelix"] != DBNull.Value ? (int)r["IdClientCyvelix"] : -1,

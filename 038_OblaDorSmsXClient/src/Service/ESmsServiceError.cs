@@ -20,5 +20,10 @@ namespace OblaDor.Sms.XClient.Service
         UNKNOWN_DEST,
 
         UNKNOWN_SOURCE,
+
+        /// <summary>
+        /// The name MessageNetService gives to a server that cannot be reached.
+        /// </summary>
+        REMOTING = SERVICE_BROKEN,
     }
 }

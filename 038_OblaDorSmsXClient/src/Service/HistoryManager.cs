@@ -88,18 +88,18 @@ namespace OblaDor.Sms.XClient.Service
         query += "( ";
         switch (filter.Date.Filter)
         {
-          case OblaDor.Sms.Framework.EDateFilter.After:
+          case OblaDor.Sms.Framework.EDateFilter.AFTER:
             query += filter.Date.FieldName + " >= '" + filter.Date.A.Date.ToString("yyyy-MM-dd") + "'";
             break;
-          case OblaDor.Sms.Framework.EDateFilter.Before:
+          case OblaDor.Sms.Framework.EDateFilter.BEFORE:
             query += filter.Date.FieldName + " <= '" + new DateTime(filter.Date.A.Ticks + TimeSpan.FromDays(1).Ticks).Date.ToString("yyyy-MM-dd") + "'";
             break;
-          case OblaDor.Sms.Framework.EDateFilter.Between:
+          case OblaDor.Sms.Framework.EDateFilter.IN_BETWEEN:
             query += filter.Date.FieldName + " >= '" + filter.Date.A.Date.ToString("yyyy-MM-dd") + "'";
             query += " AND ";
             query += filter.Date.FieldName + " <= '" + new DateTime(filter.Date.B.Ticks + TimeSpan.FromDays(1).Ticks).Date.ToString("yyyy-MM-dd") + "'";
             break;
-          case OblaDor.Sms.Framework.EDateFilter.On:
+          case OblaDor.Sms.Framework.EDateFilter.TODAY:
             query += filter.Date.FieldName + " >= '" + filter.Date.A.Date.ToString("yyyy-MM-dd") + "'";
             query += " AND ";
             query += filter.Date.FieldName + " <= '" + new DateTime(filter.Date.A.Ticks + TimeSpan.FromDays(1).Ticks).Date.ToString("yyyy-MM-dd") + "'";
