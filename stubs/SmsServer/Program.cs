@@ -1,0 +1,19 @@
+// Stand-in for the SMS server: starts SmsServerHost on 127.0.0.1 and serves until Enter is pressed.
+//   SmsServer [port]
+using System;
+
+namespace SmsServer
+{
+    static class Program
+    {
+        static void Main(string[] args)
+        {
+            int port = args.Length > 0 ? int.Parse(args[0]) : 8734;
+            using (var host = SmsServerHost.Start(port, new SmsServer()))
+            {
+                Console.WriteLine("SMS server stand-in listening at " + host.BaseAddress);
+                Console.ReadLine();
+            }
+        }
+    }
+}
