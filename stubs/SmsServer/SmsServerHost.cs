@@ -1,5 +1,6 @@
-// Stand-in for the SMS server: hosts one SmsServer on net.tcp://127.0.0.1:<port>/OnlineService/
-// with the endpoints Admin, EnvoiSMS and NetResponsive the client combines with that address.
+// Stand-in for the SMS server: hosts one SmsServer on net.tcp://127.0.0.1:<port>/ with the
+// endpoints Admin, EnvoiSMS and NetResponsive (the client combines the first two with the address
+// of the servers register and puts the last at the root of that address).
 using System;
 using System.ServiceModel;
 using PeltaTro.Sms;
@@ -25,7 +26,7 @@ namespace SmsServer
 
         public static SmsServerHost Start(int port, SmsServer server)
         {
-            var baseAddress = new Uri("net.tcp://127.0.0.1:" + port + "/OnlineService/");
+            var baseAddress = new Uri("net.tcp://127.0.0.1:" + port + "/");
             var binding = new NetTcpBinding(SecurityMode.None)
             {
                 MaxReceivedMessageSize = int.MaxValue,

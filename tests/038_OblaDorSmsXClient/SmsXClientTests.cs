@@ -79,7 +79,7 @@ namespace Tests.SmsXClientTests
         public void A_server_that_does_not_answer_gives_the_remoting_error()
         {
             // The address comes from the servers register of the data folder, pointed at this machine.
-            File.WriteAllText(Path.Combine(_data.Folder, "servers.register"), "JULIEONLINESERVICE net.tcp://127.0.0.1:" + ClosedPort() + "/OnlineService/\n");
+            File.WriteAllText(Path.Combine(_data.Folder, "servers.register"), "JULIEONLINESERVICE net.tcp://127.0.0.1:" + ClosedPort() + "/\n");
 
             Assert.True(DataAccess.AutoConfigureServices(out string host));
             Assert.Equal("127.0.0.1", host);
