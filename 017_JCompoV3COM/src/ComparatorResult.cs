@@ -1,6 +1,4 @@
 using AssistCcamLib;
-using AssistCcamLib.Helpers;
-using AssistCcamLib.Services;
 using System;
 using System.Diagnostics;
 using System.Runtime.InteropServices;

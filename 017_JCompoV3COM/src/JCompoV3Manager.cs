@@ -16,7 +16,6 @@ using AgendaLib;
 // assistant CCAM Radio
 using AssistCcamLib;
 using AssistCcamLib.Models;
-using AssistCcamLib.IO;
 
 // julietab
 using SelbeRa;
@@ -38,7 +37,6 @@ using System.Windows.Controls;
 using System.Reflection;
 using Microsoft.Win32;
 using System.Text;
-using AssistCcamLib.Services;
 using JCFrameworkUILib.Web;
 using QMedicalLib;
 using QMedicalLib.Windows;
