@@ -795,7 +795,7 @@ namespace JCompoV3COM
                 return;
             ctrl.DeleteSubKey("Control", false);
             RegistryKey k = ctrl.OpenSubKey("InprocServer32", true);
-            k.DeleteSubKey("CodeBase", false);
+            k.DeleteValue("CodeBase", false);
             k.Close();
             ctrl.Close();
         }
