@@ -9,7 +9,7 @@ namespace AssistantBiblioCCAMLib
     using System.Windows.Controls.Primitives;
     using System.Windows.Input;
     using System.Windows.Media.Animation;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
     using System.ComponentModel;
 
     /// <summary>

@@ -2,7 +2,7 @@ using AssistantBiblioCCAMLib.ViewModel;
 using GalaSoft.MvvmLight.Messaging;
 using Cyvelix.Presentation.Controls;
 using Cyvelix.Presentation.Managers;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using Telerik.Windows.Controls;
-using Telerik.Windows.Controls.ColorEditor;
 
 namespace AssistantBiblioCCAMLib.Controls
 {

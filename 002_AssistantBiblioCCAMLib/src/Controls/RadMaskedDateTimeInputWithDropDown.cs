@@ -1,7 +1,6 @@
 using System;
 using Telerik.Windows.Controls;
 using System.Windows;
-using Telerik.Windows.Data;
 using System.Windows.Controls;
 using System.Windows.Media;
 

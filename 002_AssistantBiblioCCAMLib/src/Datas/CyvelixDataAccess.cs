@@ -9,13 +9,10 @@ using PeltaTro.ElviMex.AMCPyx;
 using Newtonsoft.Json;
 using AssistantBiblioCCAMLib.ViewModel;
 using AssistantBiblioCCAMLib.Extensions;
-using PeltaTro.Tarification;
-using PeltaTro.ElviMex.Reglementation2009PyxV3;
-using AssistantBiblioCCAMLib.Dialogs.CCAMPharma;
 using System.Threading;
 using CalbeVo.Diagnostic;
 using CalbeVo.Helpers;
-using CalbeVo.Juliew;
+using static CalbeVo.Juliew;
 using PeltaTro.AssistantCCAM.Favoris;
 using PeltaTro.AssistantCCAM.Settings;
 using PeltaTro.Agreement;
@@ -23,11 +20,8 @@ using PeltaTro.EntitySV;
 using Cyvelix.WebApi.Client.Services;
 using Cyvelix.WebApi.Client.Resources;
 using BeldaZo.Manager.Managers.Abstract;
-using AssistantBiblioCCAMLib.Notifications;
 using GalaSoft.MvvmLight.Messaging;
 using System.IO;
-using PeltaTro.ElviMex.Reglementation2009PyxV3.Reglementation2011V3;
-using PeltaTro.Definitions;
 
 namespace AssistantBiblioCCAMLib.Datas
 {
@@ -723,7 +717,7 @@ namespace AssistantBiblioCCAMLib.Datas
                     var plaf = GetPlafondConventionActe(act.CodeCCAM, _context.PatientStatus, dateSoin);
                     // A missing ceiling gives an amount of 0 and the None basket rather than null.
                     act.MontantPlafond = (decimal)(plaf?.Plafond ?? 0);
-                    act.PyxPanier = plaf?.Panier ?? PanierDeSoinPlafond.None;
+                    act.PyxPanier = plaf?.Panier ?? PanierDeSoinPlafond.Aucun;
                 }
 
                 // Each lookup blocks on an async web call through RunSync, so one acte costs three

@@ -1,4 +1,3 @@
-using CalbeVo.Data.CyvelixRegData;
 using PeltaTro.ElviMex;
 using System.Collections.Generic;
 

@@ -1,6 +1,5 @@
 using PeltaTro.AssistantCCAM.Favoris;
 using PeltaTro.AssistantCCAM.Settings;
-using PeltaTro.Common;
 using PeltaTro.EntitiesV3;
 using PeltaTro.ElviMex.AMCPyx;
 using Cyvelix.WebApi.Client.Resources;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Xml.Linq;
-using CalbeVo.Data.CyvelixRegData;
 using CalbeVo.Diagnostic;
 using PeltaTro.ElviMex;
 using PeltaTro.AssistantCCAM;
@@ -89,7 +88,7 @@ namespace AssistantBiblioCCAMLib.Datas
 			try
 			{
 				_logger?.Info("NomenclatureCCAM => Désérialisation des éléments FAMILLES");
-				XDocument ActesCCAM = XDocument.Parse(Resources.ActesNomenclatureCCAM);
+				XDocument ActesCCAM = XDocument.Parse(Properties.Resources.ActesNomenclatureCCAM);
 				_logger?.Info("NomenclatureCCAM => Création des éléments -Famille-");
 
 				// Every "Famille" element at any depth is taken, in document order.
@@ -118,7 +117,7 @@ namespace AssistantBiblioCCAMLib.Datas
 					_logger?.Info("NomenclatureCCAM => Désérialisation des éléments ACTES");
 
 					_logger?.Info("NomenclatureCCAM => Chargement du fichier ActesNomenclatureCCAM.xml");
-					XDocument ActesCCAM = XDocument.Parse(Resources.ActesNomenclatureCCAM);
+					XDocument ActesCCAM = XDocument.Parse(Properties.Resources.ActesNomenclatureCCAM);
 					_logger?.Info("NomenclatureCCAM => Création des éléments -Acte-");
 
 					// Every "Acte" element at any depth is taken; one element that fails to

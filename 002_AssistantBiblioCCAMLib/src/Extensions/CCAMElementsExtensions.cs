@@ -44,7 +44,7 @@ namespace AssistantBiblioCCAMLib.Extensions
             {
                 // Descendants reaches nested SousFamille elements at any depth, not just direct
                 // children.
-                Fam.SousFamilles = XFamille.Descendants("SousFamille").Select(c => new SousFamille().Deserialize(c)).ToList() as ICollection<SousFamille>;
+                Fam.SousFamilles = XFamille.Descendants("SousFamille").Select(c => new SousFamille().Deserialize(c)).ToList();
             }
             return Fam;
         }
@@ -62,7 +62,7 @@ namespace AssistantBiblioCCAMLib.Extensions
                 // Convert.ToInt32 returns 0 for a missing ActeID attribute and throws on text that
                 // is not a number.
                 SFam.ActesIDs = XSousFamille.Descendants("RelationActe")
-                    .Select(c => Convert.ToInt32((c.AttributNullable("ActeID")))).ToList() as ICollection<Int32>;
+                    .Select(c => Convert.ToInt32((c.AttributNullable("ActeID")))).ToList();
             }
             return SFam;
         }
@@ -100,21 +100,21 @@ namespace AssistantBiblioCCAMLib.Extensions
                 // Descendants also picks up Critere elements nested under child elements, wherever
                 // they sit.
                 Act.Criteres = XActe.Descendants("Critere")
-                    .Select(c => new CritereDecisionnel().Deserialize(c)).ToList() as ICollection<CritereDecisionnel>;
+                    .Select(c => new CritereDecisionnel().Deserialize(c)).ToList();
 
                 Act.Decisions = XActe.Descendants("ValeurDecisionnelle")
-                    .Select(c => new ValeurDecisionnelle().Deserialize(c)).ToList() as ICollection<ValeurDecisionnelle>;
+                    .Select(c => new ValeurDecisionnelle().Deserialize(c)).ToList();
 
                 // Elements, unlike Descendants, takes only direct Relations children here. Each
                 // ValeurDecisionnelle reads its own nested relations separately.
                 Act.ActesComplementaires = XActe.Elements("Relations").Elements("ActeComplementaire")
-                    .Select(c => new RefActeComplementaire().Deserialize(c)).ToList() as ICollection<RefActeComplementaire>;
+                    .Select(c => new RefActeComplementaire().Deserialize(c)).ToList();
 
                 Act.ActesAssocies = XActe.Elements("Relations").Elements("ActeAssocie")
-                    .Select(c => new RefActeAssocie().Deserialize(c)).ToList() as ICollection<RefActeAssocie>;
+                    .Select(c => new RefActeAssocie().Deserialize(c)).ToList();
 
                 Act.ImcompatibilitesCriteres = XActe.Descendants("Incompatibilite")
-                    .Select(c => new Incompatibilite().Deserialize(c)).ToList() as ICollection<Incompatibilite>;
+                    .Select(c => new Incompatibilite().Deserialize(c)).ToList();
 
                 SpecialActionType Res;
                 // SpecialActionText is read only when the action type parses. An unknown or
@@ -228,8 +228,8 @@ namespace AssistantBiblioCCAMLib.Extensions
                 ActeC.ActeID = Result;
                 // A missing CodeCCAM attribute yields whatever Attribut returns for absent
                 // attributes.
-                ActeC.ExclusionCodesCCAM = XActeC.Descendants("Exclusion").Select(c => c.Attribut("CodeCCAM")).ToList() as ICollection<String>;
-                ActeC.PrecisionCodesCCAM = XActeC.Descendants("Precision").Select(c => c.Attribut("CodeCCAM")).ToList() as ICollection<String>;
+                ActeC.ExclusionCodesCCAM = XActeC.Descendants("Exclusion").Select(c => c.Attribut("CodeCCAM")).ToList();
+                ActeC.PrecisionCodesCCAM = XActeC.Descendants("Precision").Select(c => c.Attribut("CodeCCAM")).ToList();
             }
             return ActeC;
         }
@@ -245,8 +245,8 @@ namespace AssistantBiblioCCAMLib.Extensions
                 {
                     ActeC.Type = type;
                 }
-                ActeC.PrecisionCodesCCAM = XActeC.Descendants("Precision").Select(c => c.Attribut("CodeCCAM")).ToList() as ICollection<String>;
-                ActeC.ExclusionCodesCCAM = XActeC.Descendants("Exclusion").Select(c => c.Attribut("CodeCCAM")).ToList() as ICollection<String>;
+                ActeC.PrecisionCodesCCAM = XActeC.Descendants("Precision").Select(c => c.Attribut("CodeCCAM")).ToList();
+                ActeC.ExclusionCodesCCAM = XActeC.Descendants("Exclusion").Select(c => c.Attribut("CodeCCAM")).ToList();
             }
             return ActeC;
         }
@@ -262,7 +262,7 @@ namespace AssistantBiblioCCAMLib.Extensions
                 ICrit.CritereID = CritID;
                 ICrit.RefCritereID = RefCritID;
                 // RefValeur text must be an integer. Convert.ToInt32 throws otherwise.
-                ICrit.RefValeurs = XICrit.Descendants("RefValeur").Select(v => Convert.ToInt32(v.Value)).ToList() as ICollection<int>;
+                ICrit.RefValeurs = XICrit.Descendants("RefValeur").Select(v => Convert.ToInt32(v.Value)).ToList();
             }
             return ICrit;
         }
@@ -290,8 +290,8 @@ namespace AssistantBiblioCCAMLib.Extensions
                 }
                 // Each possible value records the criterion's ID as its parent, and Crit.ID is
                 // already set at this point.
-                Crit.Valeurs = XCritere.Descendants("CriterePossibleValeur").Select(c => new CriterePossibleValeur().Deserialize(c, Crit.ID)).ToList() as ICollection<CriterePossibleValeur>;
-                Crit.RelationsValeurs = XCritere.Descendants("CritereValeursRelation").Select(v => new RelationValeurs().Deserialize(v)).ToList() as ICollection<RelationValeurs>;
+                Crit.Valeurs = XCritere.Descendants("CriterePossibleValeur").Select(c => new CriterePossibleValeur().Deserialize(c, Crit.ID)).ToList();
+                Crit.RelationsValeurs = XCritere.Descendants("CritereValeursRelation").Select(v => new RelationValeurs().Deserialize(v)).ToList();
                 Crit.Defaut = XCritere.ElementIntNullable("ValeurDefaut");
 
             }
@@ -302,7 +302,7 @@ namespace AssistantBiblioCCAMLib.Extensions
         {
             // Unlike the ID-guarded readers, this one reads without a parse check.
             RelationV.IDValeur = XRelV.AttributInt("ValID");
-            RelationV.RefValeurs = XRelV.Descendants("RefValeur").Select(c => Convert.ToInt32(c.Value)).ToList() as ICollection<int>;
+            RelationV.RefValeurs = XRelV.Descendants("RefValeur").Select(c => Convert.ToInt32(c.Value)).ToList();
             return RelationV;
         }
 
@@ -325,13 +325,13 @@ namespace AssistantBiblioCCAMLib.Extensions
         public static CritereRelationDent Deserialize(this CritereRelationDent Relation, XElement XRel)
         {
             Relation.CritereID = XRel.AttributInt("CritereID");
-            Relation.Valeurs = XRel.Descendants("CritereValeurRelationDent").Select(c => new CritereValeurRelationDent().Deserialize(c)).ToList() as ICollection<CritereValeurRelationDent>;
+            Relation.Valeurs = XRel.Descendants("CritereValeurRelationDent").Select(c => new CritereValeurRelationDent().Deserialize(c)).ToList();
             return Relation;
         }
         public static CritereValeurRelationDent Deserialize(this CritereValeurRelationDent RelationV, XElement XRelV)
         {
             RelationV.CritereValeur = XRelV.AttributInt("CritereValeur");
-            RelationV.DentsNumeros = XRelV.Descendants("DentNumero").Select(c => Convert.ToInt32(c.Value)).ToList() as ICollection<int>;
+            RelationV.DentsNumeros = XRelV.Descendants("DentNumero").Select(c => Convert.ToInt32(c.Value)).ToList();
             return RelationV;
         }
 
@@ -341,7 +341,7 @@ namespace AssistantBiblioCCAMLib.Extensions
         public static CritereMultiplicateur Deserialize(this CritereMultiplicateur M, XElement Xm)
         {
             M.CritereID = Xm.AttributInt("CritereID");
-            M.Valeurs = Xm.Descendants("CritereValeurMultiplicateur").Select(c => new CritereValeurMultiplicateur().Deserialize(c)).ToList() as ICollection<CritereValeurMultiplicateur>;
+            M.Valeurs = Xm.Descendants("CritereValeurMultiplicateur").Select(c => new CritereValeurMultiplicateur().Deserialize(c)).ToList();
             return M;
         }
         public static CritereValeurMultiplicateur Deserialize(this CritereValeurMultiplicateur mV, XElement Xm)
@@ -356,7 +356,7 @@ namespace AssistantBiblioCCAMLib.Extensions
             {
                 mV.ValMultiplicateur = val_mV;
             }
-            mV.DentsNumeros = Xm.Descendants("DentNumero").Select(c => Convert.ToInt32(c.Value)).ToList() as ICollection<int>;
+            mV.DentsNumeros = Xm.Descendants("DentNumero").Select(c => Convert.ToInt32(c.Value)).ToList();
             return mV;
         }
 
@@ -366,10 +366,10 @@ namespace AssistantBiblioCCAMLib.Extensions
             // First() throws when a ValeurDecisionnelle has no Decision element, which stops
             // loading of the whole procedure.
             Deserialize(Val.Acte, XVal.Descendants("Decision").First());
-            Val.Conditions = XVal.Descendants("Condition").Select(c => new Condition().Deserialize(c)).ToList() as ICollection<Condition>;
+            Val.Conditions = XVal.Descendants("Condition").Select(c => new Condition().Deserialize(c)).ToList();
             // Descendants here includes relations nested at any depth within this value.
-            Val.ActesComplementaires = XVal.Descendants("ActeComplementaire").Select(c => new RefActeComplementaire().Deserialize(c)).ToList() as ICollection<RefActeComplementaire>;
-            Val.ActesAssocies = XVal.Descendants("ActeAssocie").Select(c => new RefActeAssocie().Deserialize(c)).ToList() as ICollection<RefActeAssocie>;
+            Val.ActesComplementaires = XVal.Descendants("ActeComplementaire").Select(c => new RefActeComplementaire().Deserialize(c)).ToList();
+            Val.ActesAssocies = XVal.Descendants("ActeAssocie").Select(c => new RefActeAssocie().Deserialize(c)).ToList();
             return Val;
         }
 
@@ -379,7 +379,7 @@ namespace AssistantBiblioCCAMLib.Extensions
             if (Int32.TryParse(XCondition.AttributNullable("CritereID"), out CritereID))
             {
                 Cond.CritereID = CritereID;
-                Cond.Valeurs = XCondition.Descendants("Valeur").Select(c => c.Value).ToList() as ICollection<String>;
+                Cond.Valeurs = XCondition.Descendants("Valeur").Select(c => c.Value).ToList();
                 // An empty or missing ValeurMin or ValeurMax means there is no bound. Any other
                 // non-integer text throws.
                 Cond.ValeurMin = String.IsNullOrEmpty(XCondition.ElementStringNullable("ValeurMin")) ? null : (int?)Convert.ToInt32(XCondition.ElementStringNullable("ValeurMin"));

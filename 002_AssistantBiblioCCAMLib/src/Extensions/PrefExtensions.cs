@@ -1,5 +1,5 @@
 using CalbeVo;
-using CalbeVo.Juliew;
+using static CalbeVo.Juliew;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -70,7 +70,7 @@ namespace AssistantBiblioCCAMLib.Extensions
 		/// Overwrites the whole file with every user's preferences; a null list leaves the existing
 		/// file untouched.
 		/// </summary>
-		public static void Serialize(List<PrefUtilisateur> Prefs)
+		public static void Serialize(this List<PrefUtilisateur> Prefs)
 		{
 			if (Prefs == null)
 				return;

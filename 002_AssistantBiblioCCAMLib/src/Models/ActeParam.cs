@@ -57,7 +57,7 @@ namespace AssistantBiblioCCAMLib.Models
         /// Built from a stored fee record; any exception while reading it yields null instead of
         /// propagating, so callers must check the result.
         /// </summary>
-        public static explicit operator ActeParam(ActeParamV3 aV3)
+        public static implicit operator ActeParam(ActeParamV3 aV3)
         {
             try
             {

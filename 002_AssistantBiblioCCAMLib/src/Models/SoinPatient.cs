@@ -4,6 +4,7 @@ using SchemaDentaireZoneSelector;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using Color = System.Drawing.Color;
 using System.Linq;
 
 namespace AssistantBiblioCCAMLib.Models
@@ -18,7 +19,7 @@ namespace AssistantBiblioCCAMLib.Models
         /// </summary>
         /// <param name="sV3">soin in type of tblsoinV3</param>
         /// <returns>fullfilled new SoinPatient</returns>
-        public static explicit operator SoinPatient(SoinV3 sV3)
+        public static implicit operator SoinPatient(SoinV3 sV3)
         {
             // Any exception during the conversion, including a null Soin1, makes the operator
             // return null instead of throwing.
@@ -33,7 +34,7 @@ namespace AssistantBiblioCCAMLib.Models
                     CodeGraph = sV3.Soin1?.CodeGraphique,
                     FlagsFaceIndicateurs = sV3.Soin1?.FlagsFaceIndicateurs,
                     CouleurActe = DecryptColor(sV3.Soin1?.ColorActe),
-                    Soin3Patient = new Soin3Patient(sV3.Soin3?.CouleurSecondaire, sV3.Soin3?.CodeGraphiqueDent)
+                    Soin3Patient = new Soin3Patient(DecryptColor(sV3.Soin3?.CouleurSecondaire), sV3.Soin3?.CodeGraphiqueDent?.ToArray())
                 };
 #pragma warning disable CA1508 // This condition might be true. Analysis indicates its true/false state is already known
                 // Bit 8 of bcodeEff, together with a non-empty CCAM code, selects every tooth and

@@ -5,8 +5,6 @@ using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
 using GalaSoft.MvvmLight.Threading;
-using CalbeVo.ContextExtension;
-using CalbeVo.Helper;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -11,8 +11,7 @@ using PeltaTro.AssistantCCAM.Favoris;
 using PeltaTro.EntitiesV3;
 using PeltaTro.ElviMex.AMCPyx;
 using Cyvelix.Presentation.Controls;
-using Cyvelix.Presentation.Themes;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -1915,9 +1914,9 @@ namespace AssistantBiblioCCAMLib.ViewModel
                         acte.TarifStandard = sActe.Tarif;
                 }
 
-                // A Bronze ceiling shows the line in the CSS basket and moves the bridge element
+                // A CSS ceiling shows the line in the CSS basket and moves the bridge element
                 // to the free basket.
-                if (plafond != null && plafond.Panier == PanierDeSoinPlafond.Bronze)
+                if (plafond != null && plafond.Panier == PanierDeSoinPlafond.CSS)
                 {
                     sActe.PanierCourant = PanierDeSoin.CSS;
                     acte.Panier = BridgeToolLib.Model.PanierDeSoin.PanierLibre;

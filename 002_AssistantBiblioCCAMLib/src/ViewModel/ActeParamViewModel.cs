@@ -1,6 +1,6 @@
 using GalaSoft.MvvmLight;
 using AssistantBiblioCCAMLib.Models;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using AssistantBiblioCCAMLib.Datas;
 using GalaSoft.MvvmLight.Messaging;
 using System.Linq;
@@ -49,7 +49,7 @@ namespace AssistantBiblioCCAMLib.ViewModel
 
 		bool _EstInitialementNR = false;
 
-		PanierDeSoinPlafond _PyxPanier = PanierDeSoinPlafond.Plafond99;
+		PanierDeSoinPlafond _PyxPanier = PanierDeSoinPlafond.Aucun;
 
 		FlagIndicateur _Indicateur = FlagIndicateur.NonRemboursable;
 		#endregion

@@ -5,7 +5,7 @@ using CalbeVo.Diagnostic;
 using CalbeVo.Helpers;
 using CalbeVo.Security;
 using PeltaTro.AssistantCCAM.Settings;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using SchemaDentaireVectoriel.ViewModel;
 using GalaSoft.MvvmLight.Messaging;
 

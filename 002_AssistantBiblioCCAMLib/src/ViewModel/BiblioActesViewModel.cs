@@ -12,7 +12,7 @@ using PeltaTro;
 using PeltaTro.Agreement;
 using PeltaTro.AssistantCCAM.Favoris;
 using PeltaTro.EntitiesV3;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using SchemaDentaireVectoriel.ViewModel;
 using System;
 using System.Collections.Generic;

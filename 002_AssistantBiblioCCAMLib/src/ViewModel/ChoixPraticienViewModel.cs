@@ -16,7 +16,6 @@ using System.Reflection;
 using BridgeToolLib.ViewModel;
 using static AssistantBiblioCCAMLib.Converters.DentsToStringConverter;
 using Acte = AssistantBiblioCCAMLib.Models.Acte;
-using LogLevel = CalbeVo.Diagnostic.LogLevel;
 using SchemaDentaireZoneSelector;
 using System.Threading.Tasks;
 using System.Windows.Controls;
@@ -124,7 +123,7 @@ namespace AssistantBiblioCCAMLib.ViewModel
             // context receive them. Key presses are handled only by the active instance.
             MessengerInstance.Register<KeyPressedNotificationMessage>(this, _context.ContextName, x =>
             {
-                if (x.Notification == MvvmMessengerHelper.KEYPRESSED && x.Destination == MessengersDestinations.AssistantBioCcam)
+                if (x.Notification == MvvmMessengerHelper.KEYPRESSED && x.Destination == KeyPressedNotificationMessage.KeyDestination.ChoixPraticien)
                 {
                     if (EstActif)
                         KeyPressedCommand.Execute(x.key);
@@ -554,9 +553,9 @@ namespace AssistantBiblioCCAMLib.ViewModel
             {
                 if (Set(ref _ActeCyvelixSelection, value) && _ActeCyvelixSelection != null && !_ActeCyvelixSelection.EstNGAP)
                 {
-                    if (_ActeCyvelixSelection.PyxPanier == PanierDeSoinPlafond.ReduitTotalement)
+                    if (_ActeCyvelixSelection.PyxPanier == PanierDeSoinPlafond.Sante100)
                         ActeDetermine.PanierDeSoin = PanierDeSoin.Sante100;
-                    else if (ActeCyvelixSelection.PyxPanier == PanierDeSoinPlafond.ReduitPartiellement || ABCLibMainVM.BridgesPanierModere.Contains(ActeCyvelixSelection.CodeCCAM))
+                    else if (ActeCyvelixSelection.PyxPanier == PanierDeSoinPlafond.Modere || ABCLibMainVM.BridgesPanierModere.Contains(ActeCyvelixSelection.CodeCCAM))
                         ActeDetermine.PanierDeSoin = PanierDeSoin.Modere;
                     else if (ABCLibMainVM.BridgesPanierLibre.Contains(ActeCyvelixSelection.CodeCCAM))
                         ActeDetermine.PanierDeSoin = PanierDeSoin.Libre;
@@ -715,12 +714,12 @@ namespace AssistantBiblioCCAMLib.ViewModel
             {
                 if (ActeDetermine != null)
                 {
-                    if (ActeCyvelixSelection != null && ActeCyvelixSelection.PyxPanier == PanierDeSoinPlafond.Refuse)
+                    if (ActeCyvelixSelection != null && ActeCyvelixSelection.PyxPanier == PanierDeSoinPlafond.CSS)
                         return PanierDeSoin.CSS;
                     else if (ActeCyvelixSelection == null)
                     {
                         CeilingCcamCode plafond = _dataAccess.GetPlafondConventionActe(ActeDetermine.Code, _context.PatientStatus, DateSoin);
-                        if (plafond != null && plafond.Panier == PanierDeSoinPlafond.Refuse)
+                        if (plafond != null && plafond.Panier == PanierDeSoinPlafond.CSS)
                             return PanierDeSoin.CSS;
                     }
 
@@ -2196,7 +2195,7 @@ namespace AssistantBiblioCCAMLib.ViewModel
                 {
                     PanierDeSoin panier = val.Acte.PanierDeSoin;
                     CeilingCcamCode plafond = _dataAccess.GetPlafondConventionActe(val.Acte.Code, _context.PatientStatus, DateSoin);
-                    bool plafonneMax = plafond != null && plafond.Panier == PanierDeSoinPlafond.Refuse;
+                    bool plafonneMax = plafond != null && plafond.Panier == PanierDeSoinPlafond.CSS;
                     foreach (Condition condition in val.Conditions)
                     {
                         CritereViewModel crit = CriteresActeSelection.ToList().Find(critere => critere.ID == condition.CritereID);

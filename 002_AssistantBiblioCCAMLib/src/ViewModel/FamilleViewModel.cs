@@ -92,7 +92,7 @@ namespace AssistantBiblioCCAMLib.ViewModel
 		/// The conversion takes the colour from the family name, and Position from the source, not
 		/// from the static counter.
 		/// </summary>
-		public static explicit operator FamilleViewModel(ActeFamilleV3 famille)
+		public static implicit operator FamilleViewModel(ActeFamilleV3 famille)
 			=> new FamilleViewModel
 			{
 				Libelle1 = famille.NomFamille,

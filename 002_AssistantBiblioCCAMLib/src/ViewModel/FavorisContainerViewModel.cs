@@ -202,7 +202,7 @@ namespace AssistantBiblioCCAMLib.ViewModel
         /// Converts to the entity for saving. Any failure, such as a null Actes, yields null
         /// instead of an exception, so callers must handle a null result.
         /// </summary>
-        public static explicit operator FavoriContainer(FavorisContainerViewModel fcVM)
+        public static implicit operator FavoriContainer(FavorisContainerViewModel fcVM)
         {
             try
             {
@@ -236,7 +236,7 @@ namespace AssistantBiblioCCAMLib.ViewModel
         /// Builds a view model from an entity and returns null on any failure, for example when
         /// fc.Actes is null.
         /// </summary>
-        public static explicit operator FavorisContainerViewModel(FavoriContainer fc)
+        public static implicit operator FavorisContainerViewModel(FavoriContainer fc)
         {
             try
             {

@@ -119,7 +119,7 @@ namespace AssistantBiblioCCAMLib.ViewModel
         /// Converts the group together with all its favourites. If any favourite fails to convert,
         /// null is added to the list rather than the conversion failing.
         /// </summary>
-        public static explicit operator FavoriGroup(FavorisGroupViewModel fgVM)
+        public static implicit operator FavoriGroup(FavorisGroupViewModel fgVM)
         {
             try
             {
@@ -149,7 +149,7 @@ namespace AssistantBiblioCCAMLib.ViewModel
         /// <summary>
         /// Returns null if the entity or its Favoris list is null.
         /// </summary>
-        public static explicit operator FavorisGroupViewModel(FavoriGroup fg)
+        public static implicit operator FavorisGroupViewModel(FavoriGroup fg)
         {
             try
             {

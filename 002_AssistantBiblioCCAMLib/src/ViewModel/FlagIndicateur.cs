@@ -21,6 +21,11 @@ namespace AssistantBiblioCCAMLib.ViewModel
         Plafonne,
 
         /// <summary>
+        /// Same state as Plafonne, under the name the bridge validation gives it
+        /// </summary>
+        Plafond = Plafonne,
+
+        /// <summary>
         /// ‘L’ = Modif manuelle honoraires sur acte L tarif libre
         /// </summary>
         TarifLibre,
@@ -28,6 +33,11 @@ namespace AssistantBiblioCCAMLib.ViewModel
         /// <summary>
         /// ‘R' = Modif manuelle remboursement à 0 pour Non Remboursé
         /// </summary>
-        NonRemboursable
+        NonRemboursable,
+
+        /// <summary>
+        /// Acte de bridge pris en charge dont les honoraires sont fixés par l'outil bridge (remplacement par le praticien)
+        /// </summary>
+        PsReplacement
     }
 }

@@ -1,6 +1,6 @@
 using AssistantBiblioCCAMLib.Datas;
 using PeltaTro.EntitiesV3;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;

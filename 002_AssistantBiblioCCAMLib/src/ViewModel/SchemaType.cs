@@ -13,6 +13,9 @@ namespace AssistantBiblioCCAMLib.ViewModel
 
         Plan2Traitement = 3,
 
-        Devis = 4
+        Devis = 4,
+
+        /// <summary>Simulation d'un devis: mêmes schémas de départ qu'un devis.</summary>
+        Simulation = 5
     }
 }

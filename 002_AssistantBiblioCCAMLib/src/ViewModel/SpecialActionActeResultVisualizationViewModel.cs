@@ -56,7 +56,7 @@ namespace AssistantBiblioCCAMLib.ViewModel
             this.Dents = actebridge.NumerosDents.Replace(';', ' ');
             this.Tarif = actebridge.Tarif;
             this.Remboursement = actebridge.Remboursement;
-            this.PanierCourant = actebridge.Panier;
+            this.PanierCourant = (PanierDeSoin)(int)actebridge.Panier;
             this.Infos = "Code CCAM : " + actebridge.CodeCCAM;
         }
         #endregion

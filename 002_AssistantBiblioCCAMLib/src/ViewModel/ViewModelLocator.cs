@@ -1,12 +1,11 @@
 using CalbeVo.Diagnostic;
 using AssistantContext;
-using AssistantContext.Definitions;
 using AssistantBiblioCCAMLib.Datas;
 using AssistantBiblioCCAMLib.ViewModel;
 using Cyvelix.WebApi.Client;
 using System;
 using GalaSoft.MvvmLight.Ioc;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using SchemaDentaireVectoriel.ViewModel;
 using Cyvelix.WebApi.Client.Services;
 using Cyvelix.WebApi.Client.Services.Devis;

@@ -1,5 +1,4 @@
 using AssistantContext;
-using AssistantContext.Definitions;
 using GalaSoft.MvvmLight;
 using CalbeVo.Diagnostic;
 using System;
