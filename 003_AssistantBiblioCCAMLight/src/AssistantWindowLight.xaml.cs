@@ -11,8 +11,7 @@ using AssistantBiblioCCAMLib.UserControls;
 using AssistantBiblioCCAMLib.ViewModel;
 using AssistantBiblioCCAMLight.ViewModel;
 using GalaSoft.MvvmLight.Messaging;
-using CyvelixWebApiClient;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Point = System.Drawing.Point;
 
 namespace AssistantBiblioCCAMLight

@@ -1,7 +1,5 @@
 using AssistantBiblioCCAMLib;
-using AssistantContext.Extensions;
 using CalbeVo.Diagnostic;
-using Cyvelix.Jsonv4;
 using System;
 using System.Collections.Generic;
 using AssistantBiblioCCAMLight.Extensions;

@@ -1,5 +1,5 @@
 using AssistantBiblioCCAMLight.Properties;
-using CalbeVo.Juliew;
+using static CalbeVo.Juliew;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -25,7 +25,7 @@ namespace AssistantBiblioCCAMLight.Extensions
                 // access.
                 if ( string.IsNullOrEmpty( _CyvelixPath ) )
                 {
-                    Configuration.ReadPrgPath( ref _CyvelixPath );
+                    Configuration.ReadPrgPath( out _CyvelixPath );
                 }
                 return _CyvelixPath;
             }
@@ -80,7 +80,7 @@ namespace AssistantBiblioCCAMLight.Extensions
         /// <summary>
         /// Sérialise les préférences utilisateur dans le fichier de paramétrage
         /// </summary>
-        public static void Serialize(List<PrefUtilisateurLight> Prefs)
+        public static void Serialize(this List<PrefUtilisateurLight> Prefs)
         {
             // A null list writes nothing and leaves the existing file as it is. An empty list
             // writes a file with an empty Préférences element.

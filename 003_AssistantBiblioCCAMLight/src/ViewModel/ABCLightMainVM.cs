@@ -432,7 +432,7 @@ namespace AssistantBiblioCCAMLight.ViewModel
                                     new CritereDecisionnel()
                                     {
                                         ID = 1,
-                                        Type = CritereType.NbDents,
+                                        Type = CritereType.Dents_Nombre,
                                         ValeurMin = RActe.ActeHN.NombreDents,
                                         ValeurMax = RActe.ActeHN.NombreDents
                                     }
@@ -489,9 +489,9 @@ namespace AssistantBiblioCCAMLight.ViewModel
                     {// Les sélections de dents peuvent correspondre à des zones
                         List<int> LDentTmp;
                         string zones = SchemaDBase.GetZonesFromDentsSelection(LDentsSelection, out LDentTmp,
-                                       chx.ActeSelection.RefActe.SurArcade ? SchemaDBase.ZoneType.UNDEFINED_ARCADE :
-                                       (chx.ActeSelection.RefActe.SurSextant ? SchemaDBase.ZoneType.UNDEFINED_SEXTANT :
-                                       SchemaDBase.ZoneType.UNDEFINED));
+                                       chx.ActeSelection.RefActe.SurArcade ? SchemaDBase.ZoneType.Arcade :
+                                       (chx.ActeSelection.RefActe.SurSextant ? SchemaDBase.ZoneType.Sextant :
+                                       SchemaDBase.ZoneType.Quadrant));
                         await chx.ApplyDentSelectionAsync(LDentTmp, zones, true, true);
                         // The original teeth are kept in LDentsSelectionBase so the next add
                         // restores them. Assigning LDentsSelection also rebuilds SelectionStr.

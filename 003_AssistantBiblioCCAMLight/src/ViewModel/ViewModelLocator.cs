@@ -10,7 +10,7 @@ using CalbeVo.Net;
 using Cyvelix.WebApi.Client;
 using Cyvelix.WebApi.Client.Services;
 using SchemaDentaireVectoriel.ViewModel;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace AssistantBiblioCCAMLight.ViewModel
 {
@@ -105,11 +105,16 @@ namespace AssistantBiblioCCAMLight.ViewModel
             var agreementService = ServiceLocator.Current.GetInstance<IAgreement2018Service>();
             var assistantSettingsService = ServiceLocator.Current.GetInstance<IAssistantCCAMSettingsService>();
             var devisService = ServiceLocator.Current.GetInstance<IDevisService>();
+            if ( !SimpleIoc.Default.IsRegistered<ICcamSRTService>() )
+            {
+                SimpleIoc.Default.Register<ICcamSRTService, CcamSRTService>();
+            }
+            var ccamService = ServiceLocator.Current.GetInstance<ICcamSRTService>();
             // If a "DataAccessLib" instance exists, it is reused. Otherwise a new one is built
             // from the services above and kept under the "DataAccessLight" key.
             if ( !SimpleIoc.Default.IsRegistered<IDataAccess>( "DataAccessLib" ) )
             {
-                SimpleIoc.Default.Register<IDataAccess>( () => new CyvelixDataAccess( logger, context, soinService, assistantService, acteParamService, nomenclature, patientService, tablepyxManager, agreementService, assistantSettingsService, devisService
+                SimpleIoc.Default.Register<IDataAccess>( () => new CyvelixDataAccess( logger, context, soinService, assistantService, acteParamService, nomenclature, patientService, tablepyxManager, agreementService, assistantSettingsService, devisService, ccamService
                                                                                   ), "DataAccessLight" );
                 dataAccess = ServiceLocator.Current.GetInstance<IDataAccess>( "DataAccessLight" );
             }
