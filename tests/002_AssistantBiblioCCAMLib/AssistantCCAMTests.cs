@@ -1,0 +1,123 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using AssistantBiblioCCAMLib;
+using AssistantBiblioCCAMLib.Datas;
+using AssistantBiblioCCAMLib.Extensions;
+using AssistantBiblioCCAMLib.Models;
+using AssistantBiblioCCAMLib.ViewModel;
+using CalbeVo.Diagnostic;
+using GalaSoft.MvvmLight.Messaging;
+using Microsoft.Win32;
+using Xunit;
+
+namespace Tests.AssistantBiblioCCAMLibTests
+{
+    /// <summary>The assistant's data as the locator joins it: the context, the CCAM library, the data access.</summary>
+    public class AssistantFixture
+    {
+        public readonly ILogManager Logger = new LogManager(Path.Combine(Path.GetTempPath(), "assistantccam-tests.log"));
+        public readonly ContextLib Context;
+        public readonly CyvelixDataAccess DataAccess;
+
+        public AssistantFixture()
+        {
+            Context = new ContextLib(Logger);
+            // The web services are not reached by these jobs.
+            DataAccess = new CyvelixDataAccess(Logger, Context, null, null, null, new NomenclatureCCAM(Logger), null, null, null, null, null, null);
+        }
+    }
+
+    public class AssistantCCAMTests : IClassFixture<AssistantFixture>
+    {
+        private readonly AssistantFixture _f;
+
+        public AssistantCCAMTests(AssistantFixture f)
+        {
+            _f = f;
+        }
+
+        [Fact]
+        public void LibraryIsReadAndSearchedByCodeTextAndFamily()
+        {
+            List<ElementRechercheActe> elements = _f.DataAccess.GetNomenclatureRElements(new DateTime(2024, 3, 1));
+            Assert.Equal(new[] { 101, 201, 301 }, elements.Select(e => e.ActeID.Value));
+            ElementRechercheActe couronne = elements.Single(e => e.ActeID == 301);
+            Assert.Equal("Prothèse fixe", couronne.FamilleName);
+            Assert.Equal(31, couronne.ParentSFamID);
+
+            // By code: the decision whose code holds the text is the act proposed.
+            Acte acte = _f.DataAccess.GetActeNomenclatureById(301);
+            Assert.True(acte.TestActeRecherche("hbld036", ref couronne));
+            Assert.Equal("HBLD036", couronne.ActeDirect);
+
+            // By text: the words in order, accents ignored.
+            ElementRechercheActe avulsion = elements.Single(e => e.ActeID == 201);
+            Assert.True(_f.DataAccess.GetActeNomenclatureById(201).TestActeRecherche("avulsion dent", ref avulsion));
+            ElementRechercheActe detartrage = elements.Single(e => e.ActeID == 101);
+            Assert.False(_f.DataAccess.GetActeNomenclatureById(101).TestActeRecherche("avulsion dent", ref detartrage));
+
+            Assert.True(_f.DataAccess.GetActeNomenclatureByCode("HBLD038", new DateTime(2024, 3, 1), out Acte byCode));
+            Assert.Equal(301, byCode.ID);
+
+            // The decisions the criterion leads to, as the practitioner's choice reads them.
+            Assert.Equal(CritereType.GenericRadio, acte.Criteres.Single().Type);
+            ValeurDecisionnelle ceramo = acte.Decisions.Single(d => d.Conditions.Single(c => c.CritereID == 1).Valeurs.SequenceEqual(new[] { "2" }));
+            Assert.Equal("HBLD036", ceramo.Acte.Code);
+            Assert.Equal(PanierDeSoin.Modere, ceramo.Acte.PanierDeSoin);
+            // An act with no end date stays open.
+            Assert.Equal(DateTime.MaxValue, acte.DateFin);
+        }
+    }
+
+    /// <summary>The preferences file sits in the program folder the Cyvelix key names, a key the web API tests write too.</summary>
+    [Collection(Tests.CyvelixWebApiClient.WebApiCollection.Name)]
+    public class PrefUtilisateurTests
+    {
+        [Fact]
+        public void UserPreferencesOfBothAssistantsAreSavedOnCloseAndReadBack()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "assistantccam-prefs-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            string key = @"HKEY_LOCAL_MACHINE\" + CalbeVo.Juliew.Registries.KRoot;
+            object savedPrg = Registry.GetValue(key, CalbeVo.Juliew.Registries.VPrg, null);
+            Registry.SetValue(key, CalbeVo.Juliew.Registries.VPrg, folder + Path.DirectorySeparatorChar);
+            try
+            {
+                var logger = new LogManager(Path.Combine(folder, "log.txt"));
+                var context = new ContextLib(logger) { IDUtilisateur = 7 };
+                // A user met for the first time gets the pinned window.
+                Assert.True(context.CurrentUserPrefs.PinWindow);
+                context.CurrentUserPrefs.OriginXPosition = 12.5;
+                context.CurrentUserPrefs.PinWindow = false;
+                context.CurrentUserPrefs.HorizontalGridSplitterPosition = 0;
+
+                Messenger.Default.Send(new NotificationMessage(MvvmMessengerHelper.CLOSE), context.ContextName);
+                Assert.True(File.Exists(Path.Combine(folder, "AssistantBiblioCCAM_UsersPrefs.xml")));
+
+                var next = new ContextLib(logger) { IDUtilisateur = 7 };
+                Assert.Equal(12.5, next.CurrentUserPrefs.OriginXPosition);
+                Assert.False(next.CurrentUserPrefs.PinWindow);
+                // A collapsed splitter comes back at its default size.
+                Assert.Equal(200, next.CurrentUserPrefs.HorizontalGridSplitterPosition);
+
+                // The light assistant keeps its own file: the user who disabled it stays so.
+                var light = new AssistantBiblioCCAMLight.ContextLight(logger) { IDUtilisateur = 7 };
+                light.CurrentUserPrefs.CanDisableAssistant = false;
+                Messenger.Default.Send(new NotificationMessage(MvvmMessengerHelper.CLOSE), light.ContextName);
+                Assert.True(File.Exists(Path.Combine(folder, "AssistantBiblioCCAMLight_UsersPrefs.xml")));
+                var nextLight = new AssistantBiblioCCAMLight.ContextLight(logger) { IDUtilisateur = 7 };
+                Assert.False(nextLight.CurrentUserPrefs.CanDisableAssistant);
+            }
+            finally
+            {
+                if (savedPrg == null)
+                    Registry.LocalMachine.OpenSubKey(CalbeVo.Juliew.Registries.KRoot, true)?.DeleteValue(CalbeVo.Juliew.Registries.VPrg, false);
+                else
+                    Registry.SetValue(key, CalbeVo.Juliew.Registries.VPrg, savedPrg);
+                Directory.Delete(folder, true);
+            }
+        }
+    }
+}
