@@ -53,7 +53,7 @@ namespace ExportSoins
                     soinKey.numSoin = 0;
                     Console.Write(".");
                     // The date-range test sits at the bottom, so one record past dateFin is still
-                    // read and can be exported if it is paid.
+                    // read; the export test below leaves it out.
                     do
                     {
                         loopCount++;
@@ -65,9 +65,9 @@ namespace ExportSoins
                         // previous (date, numSoin) pair; the loop ends on the first read error or
                         // once the date passes dateFin.
                         err = fileSoins.Index(CaldelixOperationEnum.CaldelixPrvGetGreater, 1, ref soinKey, soinKey.date, soinKey.numSoin);
-                        // The 'D' test runs before the error check, so on a failed read it looks
-                        // at whatever soinKey holds from the last successful read.
-                        if (soinKey.paye == 'D')
+                        // Only an act read by this call, paid and inside the range is exported (a
+                        // failed read leaves the last act in soinKey).
+                        if (err == CaldelixErrorEnum.CaldelixErrNone && soinKey.paye == 'D' && soinKey.date <= dateFin)
                         {
                             if (err == CaldelixErrorEnum.CaldelixErrNone)
                             {
