@@ -35,6 +35,7 @@
 #define KF_NULL 0x0008
 #define KF_SEG 0x0010
 #define KF_DESC 0x0040
+#define KF_MANUAL 0x0080 /* the key takes the number given in the segment */
 #define KF_EXT 0x0100
 #define KF_NOCASE 0x0400
 
@@ -108,7 +109,7 @@ static int64_t sval(const unsigned char *p, int len)
 static int cmp_seg(const Seg *s, const unsigned char *a, const unsigned char *b)
 {
     int len = s->len, r = 0;
-    int type = (s->flags & KF_EXT) ? s->type : ((s->flags & KF_BIN) ? 14 : 0);
+    int type = s->type ? s->type : ((s->flags & KF_BIN) ? 14 : 0);
     switch (type) {
     case 1: case 15: /* integer, autoincrement */
         if (len == 1 || len == 2 || len == 4 || len == 8) { int64_t x = sval(a, len), y = sval(b, len); r = x < y ? -1 : x > y; break; }
@@ -611,6 +612,7 @@ static int op_create_index(Handle *h, unsigned char *data, int32_t *datalen)
 {
     DFile *f = h->f;
     if (!data || !datalen || *datalen < 16) return ST_DATALEN;
+    if ((uval(data + 4, 2) & KF_MANUAL) && data[14] < f->nkeys) return ST_BADKEYNUM; /* number in use */
     int used = 0, st = add_key(f, data, *datalen / 16, &used);
     if (st) return st;
     build_indexes(f);

@@ -14,7 +14,7 @@ namespace Tests.CaldelixNetLib
     /// </summary>
     internal static class BtrieveFiles
     {
-        internal const short Unique = 0, Duplicates = (short)CaldelixFlagKey.Duplicate;
+        internal const short Unique = 0, Duplicates = (short)CaldelixFlagKey.Duplicate, ModifiableDuplicates = (short)(CaldelixFlagKey.Duplicate | CaldelixFlagKey.Modifiable);
 
         internal static string NewFolder()
         {
@@ -41,6 +41,12 @@ namespace Tests.CaldelixNetLib
         }
 
         internal static CaldelixErrorEnum Create<T>(string path, params InteropBtrieve.caldelixKey[][] keys) where T : struct
+            => Create<T>(path, 0, keys);
+
+        /// <summary>
+        /// A file whose records end with a variable zone of up to variableZone bytes.
+        /// </summary>
+        internal static CaldelixErrorEnum Create<T>(string path, short variableZone, params InteropBtrieve.caldelixKey[][] keys) where T : struct
         {
             var segments = keys.SelectMany(k => k.Select((s, i) =>
             {
@@ -49,7 +55,8 @@ namespace Tests.CaldelixNetLib
             })).ToArray();
             var spec = new InteropBtrieve.caldelixFileSpec
             {
-                Length = (short)Marshal.SizeOf(typeof(T)),
+                Length = (short)(Marshal.SizeOf(typeof(T)) - variableZone),
+                Flags = (short)(variableZone > 0 ? 1 : 0),
                 PageSize = 4096,
                 NumberIndex = (byte)keys.Length,
                 arKeys = segments,

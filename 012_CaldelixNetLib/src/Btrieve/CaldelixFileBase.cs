@@ -183,12 +183,6 @@ namespace CaldelixNetLib.Btrieve
             return ErrorCaldelix;
         }
         /// <summary>
-        /// Open btrieve file in the given open mode
-        /// </summary>
-        public CaldelixErrorEnum Open(CaldelixOpenModeEnum mode) {
-            return (CaldelixErrorEnum)Open((int)mode);
-        }
-        /// <summary>
         /// Close file and release ressources allocated
         /// </summary>
         /// <returns></returns>

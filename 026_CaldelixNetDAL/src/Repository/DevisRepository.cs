@@ -83,7 +83,7 @@ namespace CaldelixNetDAL.Repository
                 InteropBtrieve.caldelixDevis caldelixDevisQuery = new InteropBtrieve.caldelixDevis();
                 CaldelixFileBase<InteropBtrieve.caldelixDevis> aCaldelixMFile = new CaldelixFileBase<InteropBtrieve.caldelixDevis>(CaldelixNetDALManager.FILE_DEVIS_DAT, _logger);
                 //Ouverture du fichier en mode normal
-                if (aCaldelixMFile.Open(CaldelixOpenModeEnum.Normal) != CaldelixErrorEnum.Success)
+                if ((CaldelixErrorEnum)aCaldelixMFile.Open((int)CaldelixOpenModeEnum.Normal) != CaldelixErrorEnum.Success)
                 {
                     _logger?.Error(@"Erreur Open file:" + CaldelixNetDALManager.FILE_DEVIS_DAT);
                     return null;
@@ -152,7 +152,7 @@ namespace CaldelixNetDAL.Repository
                 InteropBtrieve.caldelixDevis caldelixDevisQuery = new InteropBtrieve.caldelixDevis();
                 CaldelixFileBase<InteropBtrieve.caldelixDevis> aCaldelixMFile = new CaldelixFileBase<InteropBtrieve.caldelixDevis>(CaldelixNetDALManager.FILE_DEVIS_DAT, _logger);
                 //Ouverture du fichier en mode normal
-                if (aCaldelixMFile.Open(CaldelixOpenModeEnum.Normal) != CaldelixErrorEnum.Success)
+                if ((CaldelixErrorEnum)aCaldelixMFile.Open((int)CaldelixOpenModeEnum.Normal) != CaldelixErrorEnum.Success)
                 {
                     _logger?.Error(@"Erreur Open file:" + CaldelixNetDALManager.FILE_DEVIS_DAT);
                     return null;
@@ -240,7 +240,7 @@ namespace CaldelixNetDAL.Repository
                 // whatever is left in the struct.
                 InteropBtrieve.caldelixDevis2 caldelixDevisQuery = new InteropBtrieve.caldelixDevis2();
                 CaldelixFileBase<InteropBtrieve.caldelixDevis2> aCaldelixMFile = new CaldelixFileBase<InteropBtrieve.caldelixDevis2>(CaldelixNetDALManager.FILE_DEVIS2_DAT, _logger);
-                if (aCaldelixMFile.Open(CaldelixOpenModeEnum.Normal) != CaldelixErrorEnum.Success)
+                if ((CaldelixErrorEnum)aCaldelixMFile.Open((int)CaldelixOpenModeEnum.Normal) != CaldelixErrorEnum.Success)
                 {
                     _logger?.Error(@"Erreur Open file:" + CaldelixNetDALManager.FILE_DEVIS2_DAT);
                     return null;
@@ -278,7 +278,7 @@ namespace CaldelixNetDAL.Repository
 
                 InteropBtrieve.caldelixDevisObservation caldelixDevisQuery = new InteropBtrieve.caldelixDevisObservation();
                 CaldelixFileBase<InteropBtrieve.caldelixDevisObservation> aCaldelixMFile = new CaldelixFileBase<InteropBtrieve.caldelixDevisObservation>(CaldelixNetDALManager.FILE_OBSDEVIS_DAT, _logger);
-                if (aCaldelixMFile.Open(CaldelixOpenModeEnum.Normal) != CaldelixErrorEnum.Success)
+                if ((CaldelixErrorEnum)aCaldelixMFile.Open((int)CaldelixOpenModeEnum.Normal) != CaldelixErrorEnum.Success)
                 {
                     _logger?.Error(@"Erreur Open file:" + CaldelixNetDALManager.FILE_OBSDEVIS_DAT);
                     return null;

@@ -1,0 +1,91 @@
+using System;
+using System.IO;
+using System.Linq;
+using CaldelixNetDAL.Services;
+using Tests.CaldelixNetLib;
+using Xunit;
+using static CaldelixNetLib.Interop.InteropBtrieve;
+
+namespace Tests.CaldelixNetDAL
+{
+    /// <summary>
+    /// DAL services as the screens create them (a BtrieveService initialised on a data folder), on
+    /// files made through CaldelixNetLib and kept by the engine stand-in.
+    /// </summary>
+    [Collection("Btrieve")]
+    public class DalServicesTests
+    {
+        private static BtrieveService Dal(string dir)
+        {
+            var btrieve = new BtrieveService(null);
+            Assert.True(btrieve.Initialize(dir));
+            return btrieve;
+        }
+
+        private static string PatientFiles()
+        {
+            var dir = BtrieveFiles.NewFolder();
+            BtrieveFiles.Create<caldelixClientsData>(Path.Combine(dir, "clients.dat"),
+                new[] { BtrieveFiles.Segment<caldelixClientsData>("etCiv.numero", 4, 14, BtrieveFiles.Unique) },
+                new[] { BtrieveFiles.Segment<caldelixClientsData>("etCiv.nom", 20, 0, BtrieveFiles.ModifiableDuplicates) });
+            BtrieveFiles.Create<caldelixClients2Data>(Path.Combine(dir, "Clients2.dat"), 1024,
+                new[] { BtrieveFiles.Segment<caldelixClients2Data>("etCiv.numero", 4, 14, BtrieveFiles.Unique) });
+            BtrieveFiles.Create<caldelixClients3Data>(Path.Combine(dir, "Clieindx.dat"),
+                new[] { BtrieveFiles.Segment<caldelixClients3Data>("Patient.numero", 4, 14, BtrieveFiles.Unique) });
+            BtrieveFiles.Create<caldelixClients4Data>(Path.Combine(dir, "Clients4.dat"),
+                new[] { BtrieveFiles.Segment<caldelixClients4Data>("numero", 4, 14, BtrieveFiles.Unique) });
+            BtrieveFiles.Create<caldelixClientMutuelle>(Path.Combine(dir, "Cliemut.dat"),
+                new[] { BtrieveFiles.Segment<caldelixClientMutuelle>("numero", 4, 14, BtrieveFiles.Unique), BtrieveFiles.Segment<caldelixClientMutuelle>("NumMut", 2, 1, BtrieveFiles.Unique) });
+            BtrieveFiles.Create<caldelixAttestationAMC>(Path.Combine(dir, "amc_att.dat"),
+                new[] { BtrieveFiles.Segment<caldelixAttestationAMC>("NumFiche", 4, 14, BtrieveFiles.Unique) });
+            BtrieveFiles.Insert(Path.Combine(dir, "clients.dat"),
+                new caldelixClientsData { etCiv = new caldelixEtatCivil { numero = 7, nom = BtrieveFiles.Text("DUPONT", 20), prenom = BtrieveFiles.Text("JEAN", 20) } },
+                new caldelixClientsData { etCiv = new caldelixEtatCivil { numero = 9, nom = BtrieveFiles.Text("MARTIN", 20), prenom = BtrieveFiles.Text("ANNE", 20) } });
+            BtrieveFiles.Insert(Path.Combine(dir, "Clients2.dat"),
+                new caldelixClients2Data { etCiv = new caldelixEtatCivil2 { numero = 7 } });
+            return dir;
+        }
+
+        [Fact]
+        public void Patient_is_read_with_its_records_and_updated()
+        {
+            var dir = PatientFiles();
+            var patients = new PatientService(Dal(dir), null);
+
+            var patient = patients.GetPatientById(7);
+            Assert.Equal("DUPONT", patient.Client.EtatCivil.Nom.Trim());
+            Assert.Equal("JEAN", patient.Client.EtatCivil.Prenom.Trim());
+            Assert.Equal(7u, patient.Client2.EtatCivilPatient.Numero);
+            Assert.Null(patient.Client3);
+            Assert.Null(patients.GetPatientById(8));
+
+            patient.Client.EtatCivil.Nom = "DURAND";
+            Assert.True(patients.UpdatePatient(patient));
+            Assert.Equal("DURAND", new PatientService(Dal(dir), null).GetPatientById(7).Client.EtatCivil.Nom.Trim());
+            Assert.Equal("MARTIN", patients.GetPatientById(9).Client.EtatCivil.Nom.Trim());
+        }
+
+        [Fact]
+        public void Acts_of_a_patient_are_numbered_on_add_and_listed_through_the_key_the_service_adds()
+        {
+            var dir = BtrieveFiles.NewFolder();
+            var soins = Path.Combine(dir, "soins.dat");
+            BtrieveFiles.Create<caldelixSoinsData>(soins,
+                new[] { BtrieveFiles.Segment<caldelixSoinsData>("client", 4, 14), BtrieveFiles.Segment<caldelixSoinsData>("date", 4, 1) },
+                new[] { BtrieveFiles.Segment<caldelixSoinsData>("date", 4, 1), BtrieveFiles.Segment<caldelixSoinsData>("numSoin", 4, 14) });
+            BtrieveFiles.Insert(soins,
+                new caldelixSoinsData { client = 7, date = 1151205, numSoin = 1, mntS = 2300 },
+                new caldelixSoinsData { client = 9, date = 1151206, numSoin = 1, mntS = 3000 });
+            var acts = new Soin1Service(Dal(dir), null);
+
+            var added = new global::PeltaTro.EntitiesV3.Soin1V3 { NumeroClient = 7, DateDuSoin = new DateTime(2015, 12, 20), MontantSoin = 12.50m, CodeSecuActe = "C" };
+            Assert.True(acts.Add(added));
+            Assert.Equal(2u, added.NumeroSoin);
+
+            var list = acts.GetAllPatientSoin1s(7);
+            Assert.Equal(new[] { new DateTime(2015, 12, 5), new DateTime(2015, 12, 20) }, list.Select(s => s.DateDuSoin));
+            Assert.Equal(new[] { 23m, 12.50m }, list.Select(s => s.MontantSoin));
+            Assert.Equal("C", list[1].CodeSecuActe.Trim());
+        }
+    }
+}
