@@ -10,7 +10,8 @@
  * It answers the operations CaldelixFileBase uses with the engine status codes the code
  * tests (0 ok, 3 not open, 4 key not found, 5 duplicate, 8 no position, 9 end of file,
  * 12 file not found, 22 data buffer too short, 30 not an engine file, 59 file exists,
- * 1016 engine already started).
+ * 1016 engine already started). Begin, end and abort transaction: an abort puts back the
+ * files changed since the begin.
  * Own code written from the callers in 012_CaldelixNetLib; not the vendor's engine.
  * Built by 012_CaldelixNetLib.csproj before it compiles (gcc -O2 -Wall -fPIC -shared -o
  * libjwbtrdll.so jwbtrdll.c) and copied beside CaldelixNetLib.dll.
@@ -46,7 +47,7 @@ enum { ST_OK = 0, ST_BADOP = 1, ST_IO = 2, ST_NOTOPEN = 3, ST_NOTFOUND = 4, ST_D
        ST_BADKEYNUM = 6, ST_NOPOS = 8, ST_EOF = 9, ST_MODKEY = 10, ST_BADNAME = 11,
        ST_FILENOTFOUND = 12, ST_RECMGR = 20, ST_KEYBUF = 21, ST_DATALEN = 22, ST_CREATEIO = 25,
        ST_NUMKEYS = 26, ST_KEYPOS = 27, ST_RECLEN = 28, ST_KEYLEN = 29, ST_NOTBTR = 30,
-       ST_EXISTS = 59, ST_ALREADY_INIT = 1016 };
+       ST_TXN_ACTIVE = 37, ST_END_TXN = 39, ST_EXISTS = 59, ST_ALREADY_INIT = 1016 };
 
 typedef struct { uint16_t pos, len, flags; uint8_t type, nullv; int keyno; uint8_t raw[16]; } Seg;
 typedef struct { int first, nsegs, len; uint16_t flags; int *order; int norder; } Key;
@@ -404,6 +405,54 @@ static uint32_t stored_len(DFile *f, int32_t datalen)
     return (uint32_t)datalen;
 }
 
+/* ---------- transactions: the files changed keep their content from before, for an abort ---------- */
+typedef struct Undo { char path[1024]; unsigned char *bytes; long len; struct Undo *next; } Undo;
+static int in_txn;
+static Undo *undo;
+
+static void txn_note(DFile *f)
+{
+    if (!in_txn) return;
+    for (Undo *u = undo; u; u = u->next) if (!strcmp(u->path, f->path)) return;
+    Undo *u = calloc(1, sizeof(Undo));
+    snprintf(u->path, sizeof u->path, "%s", f->path);
+    FILE *fp = fopen(f->path, "rb");
+    if (fp) {
+        fseek(fp, 0, SEEK_END); u->len = ftell(fp); fseek(fp, 0, SEEK_SET);
+        u->bytes = malloc((size_t)u->len + 1);
+        if (fread(u->bytes, 1, (size_t)u->len, fp) != (size_t)u->len) u->len = 0;
+        fclose(fp);
+    }
+    u->next = undo; undo = u;
+}
+
+static int txn_end(int abort)
+{
+    if (!in_txn) return ST_END_TXN;
+    while (undo) {
+        Undo *u = undo;
+        undo = u->next;
+        if (abort && u->bytes) {
+            FILE *fp = fopen(u->path, "wb");
+            if (fp) { fwrite(u->bytes, 1, (size_t)u->len, fp); fclose(fp); }
+            for (DFile *p = files; p; p = p->next) {
+                DFile *nf;
+                if (strcmp(p->path, u->path) || load_file(u->path, &nf)) continue;
+                int refs = p->refs; DFile *next = p->next;
+                for (int i = 0; i < p->nrec; i++) free(p->recs[i].data);
+                for (int k = 0; k < p->nkeys; k++) free(p->keys[k].order);
+                free(p->recs);
+                *p = *nf;
+                p->refs = refs; p->next = next;
+                free(nf);
+            }
+        }
+        free(u->bytes); free(u);
+    }
+    in_txn = 0;
+    return ST_OK;
+}
+
 /* ---------- operations ---------- */
 static int op_create(unsigned char *data, int32_t *datalen, const char *name, int keyno)
 {
@@ -537,6 +586,7 @@ static int op_insert(Handle *h, int keyno, unsigned char *data, int32_t *datalen
     int st = check_unique(f, &r, 0);
     if (st) { free(r.data); return st; }
     if (f->nrec == f->caprec) { f->caprec = f->caprec * 2 + 16; f->recs = realloc(f->recs, sizeof(Rec) * (size_t)f->caprec); }
+    txn_note(f);
     f->recs[f->nrec++] = r;
     f->nextid++;
     f->dirty = 1;
@@ -568,6 +618,7 @@ static int op_update(Handle *h, int keyno, unsigned char *data, int32_t *datalen
     }
     int st = check_unique(f, &r, r.id);
     if (st) { free(r.data); return st; }
+    txn_note(f);
     free(f->recs[s].data);
     f->recs[s] = r;
     f->dirty = 1;
@@ -583,6 +634,7 @@ static int op_delete(Handle *h)
     if (!h->valid) return ST_NOPOS;
     int s = find_slot(f, h->id);
     if (s < 0) return ST_NOPOS;
+    txn_note(f);
     free(f->recs[s].data);
     memmove(&f->recs[s], &f->recs[s + 1], sizeof(Rec) * (size_t)(f->nrec - s - 1));
     f->nrec--;
@@ -615,6 +667,7 @@ static int op_create_index(Handle *h, unsigned char *data, int32_t *datalen)
     DFile *f = h->f;
     if (!data || !datalen || *datalen < 16) return ST_DATALEN;
     if ((uval(data + 4, 2) & KF_MANUAL) && data[14] < f->nkeys) return ST_BADKEYNUM; /* number in use */
+    txn_note(f);
     int used = 0, st = add_key(f, data, *datalen / 16, &used);
     if (st) return st;
     build_indexes(f);
@@ -659,7 +712,13 @@ short caldelixCall(short operation, void *posblk, void *databuf, int32_t *datale
         *datalen = 5;
         return ST_OK;
     case 25: return caldelixStop();
-    case 28: case 19: case 20: case 21: case 27: return ST_OK; /* reset, transactions, unlock */
+    case 28: case 27: return ST_OK; /* reset, unlock */
+    case 19: /* begin transaction (the concurrent bias 1000 comes off above) */
+        if (in_txn) return ST_TXN_ACTIVE;
+        in_txn = 1;
+        return ST_OK;
+    case 20: return txn_end(0);
+    case 21: return txn_end(1);
     }
     if (!started) return ST_RECMGR;
     if (op == 14) return op_create(data, datalen, (const char *)key, keyno);

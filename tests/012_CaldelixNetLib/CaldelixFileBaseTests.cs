@@ -87,6 +87,27 @@ namespace Tests.CaldelixNetLib
         }
 
         [Fact]
+        public void Abort_puts_back_what_the_transaction_wrote_and_end_keeps_it()
+        {
+            var path = CreateActs(Act(3, 1151201, 1, 200));
+            using (var file = new CaldelixFileBase<caldelixSoinsData>(path))
+            {
+                Assert.Equal(0, file.Open(0));
+                var act = Act(4, 1151202, 2, 300);
+                Assert.True(global::CaldelixNetLib.CaldelixNetManager.BeginTransaction());
+                Assert.Equal(CaldelixErrorEnum.NO_ERROR, file.Index(CaldelixOperationEnum.BINSERT, ref act));
+                Assert.True(global::CaldelixNetLib.CaldelixNetManager.StopTransaction(true));
+                Assert.Equal(CaldelixErrorEnum.KEY_NOT_FOUND, file.Index(CaldelixOperationEnum.BGETEQ, 1, ref act, 1151202, 2));
+
+                Assert.True(global::CaldelixNetLib.CaldelixNetManager.BeginTransaction());
+                act = Act(4, 1151202, 2, 300);
+                Assert.Equal(CaldelixErrorEnum.NO_ERROR, file.Index(CaldelixOperationEnum.BINSERT, ref act));
+                Assert.True(global::CaldelixNetLib.CaldelixNetManager.StopTransaction());
+            }
+            Assert.Equal(2, global::CaldelixNetLib.CaldelixNetManager.GetNumberRecords(path));
+        }
+
+        [Fact]
         public void Missing_file_is_reported_by_open()
         {
             var file = new CaldelixFileBase<caldelixSoinsData>(Path.Combine(BtrieveFiles.NewFolder(), "Soins.dat"));
