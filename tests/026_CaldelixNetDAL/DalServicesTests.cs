@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using CaldelixNetDAL.Services;
+using CaldelixNetLib.Converter;
 using Tests.CaldelixNetLib;
 using Xunit;
 using static CaldelixNetLib.Interop.InteropBtrieve;
@@ -86,6 +87,30 @@ namespace Tests.CaldelixNetDAL
             Assert.Equal(new[] { new DateTime(2015, 12, 5), new DateTime(2015, 12, 20) }, list.Select(s => s.DateDuSoin));
             Assert.Equal(new[] { 23m, 12.50m }, list.Select(s => s.MontantSoin));
             Assert.Equal("C", list[1].CodeSecuActe.Trim());
+        }
+
+
+        [Fact]
+        public void Practice_settings_are_read_from_the_practice_files()
+        {
+            var dir = BtrieveFiles.NewFolder();
+            var practitioners = new[]
+            {
+                new constWCabinet { titre1 = BtrieveFiles.Text("CHIRURGIEN DENTISTE", 30) },
+                new constWCabinet { titre1 = BtrieveFiles.Text("ORTHODONTISTE", 30) },
+            };
+            File.WriteAllBytes(Path.Combine(dir, "const_w.dat"), new[] { CaldelixHelper.ConvertStructToByteArray(new constWCommun { NbCabs = 2 }) }
+                .Concat(practitioners.Select(CaldelixHelper.ConvertStructToByteArray)).SelectMany(b => b).ToArray());
+            File.WriteAllBytes(Path.Combine(dir, "const_w2.dat"), new[] { CaldelixHelper.ConvertStructToByteArray(new constW2Entete()),
+                CaldelixHelper.ConvertStructToByteArray(new constW2Cabinet()), CaldelixHelper.ConvertStructToByteArray(new constW2Cabinet()) }.SelectMany(b => b).ToArray());
+            Assert.True(global::CaldelixNetDAL.CaldelixNetDALManager.Initialize(dir));
+
+            var cabinet = global::CaldelixNetDAL.CaldelixNetDALManager.CabinetRepo.GetCabinet();
+
+            Assert.Equal((ushort)2, cabinet.CabinetCommun.NombreCabinets);
+            Assert.Equal(new[] { "CHIRURGIEN DENTISTE", "ORTHODONTISTE" }, cabinet.Praticiens.Select(p => p.PratWV3.Titre1.Trim()));
+            Assert.NotNull(cabinet.Praticiens[1].PratW2V3);
+            Assert.Equal(global::PeltaTro.EntitiesV3.PratColorV3.GetDefault(2), cabinet.Praticiens[1].Colors.Single());
         }
     }
 }
