@@ -91,16 +91,16 @@ namespace BeldaZo.Manager
             _listeOrganisme = new List<OrganismeAMO>();
 
             //Plafond
-            _listePlafondCD2018.AddRange(await ReadTablePlafondPanierDeSoin(Path.Combine(pathTablePyx, TABLE_PLAFOND_CD2018)));
+            _listePlafondCD2018.AddRange(await ReadTablePlafondPanierDeSoin(Path.Combine(pathTablePyx, TABLE_PLAFOND_CD2018)) ?? new List<CeilingCcamCode>());
 
             //regroupement opposable
-            _listeRegroupementOpposable.AddRange(await ReadTableRegroupementOpposable(Path.Combine(pathTablePyx, TABLE_REGROUPEMENT_OPPOSABLE)));
+            _listeRegroupementOpposable.AddRange(await ReadTableRegroupementOpposable(Path.Combine(pathTablePyx, TABLE_REGROUPEMENT_OPPOSABLE)) ?? new List<RegroupementOpposable>());
 
             //Code ccam regroupement
-            _listeCodeCcamRegroupement.AddRange(await ReadTableCodeCcamRegroupement(Path.Combine(pathTablePyx, TABLE_CODE_CCAM_REGROUPEMENT)));
+            _listeCodeCcamRegroupement.AddRange(await ReadTableCodeCcamRegroupement(Path.Combine(pathTablePyx, TABLE_CODE_CCAM_REGROUPEMENT)) ?? new List<CodeCcamRegroupement>());
 
             //Organisme AMO
-            _listeOrganisme.AddRange(await ReadTableOrganismeAsync(Path.Combine(pathTablePyx, TABLE_ORGANISME)));
+            _listeOrganisme.AddRange(await ReadTableOrganismeAsync(Path.Combine(pathTablePyx, TABLE_ORGANISME)) ?? new List<OrganismeAMO>());
         }
 
         /// <summary>
@@ -117,8 +117,8 @@ namespace BeldaZo.Manager
                     x.Codes.ToUpper() == ccamCode.ToUpper()
                     && x.ValidFrom <= date
                     && date <= x.ValidTo
-                    && ((isCMU == false && x.Panier != PanierDeSoinPlafond.CMU)
-                        || (isCMU && x.Panier == PanierDeSoinPlafond.CMU)
+                    && ((isCMU == false && x.Panier != PanierDeSoinPlafond.CSS)
+                        || (isCMU && x.Panier == PanierDeSoinPlafond.CSS)
                 ));
 
             // Falls back to the standard ceiling when no CMU-specific one exists for the code and
@@ -241,7 +241,7 @@ namespace BeldaZo.Manager
                         {
                             var enreg = new CeilingCcamCode { Codes = asplit[0] };
 
-                            enreg.Panier = PanierDeSoinPlafond.undefined;
+                            enreg.Panier = PanierDeSoinPlafond.Aucun;
 
                             if (Enum.TryParse(asplit[1], out PanierDeSoinPlafond panier))
                                 enreg.Panier = panier;
