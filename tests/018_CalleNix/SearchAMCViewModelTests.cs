@@ -11,6 +11,7 @@ using Xunit;
 
 namespace Tests.CalleNixTests
 {
+    [Collection("BeldaZo.Manager")]
     public class SearchAMCViewModelTests : IDisposable
     {
         private readonly string _datas;

@@ -11,6 +11,7 @@ using Xunit;
 
 namespace Tests.BeldaZoManagerTests
 {
+    [Collection("BeldaZo.Manager")]
     public class RSPManagerTests
     {
         // A payment-return file: a 128-character header (000) carrying the norm, invoice lines

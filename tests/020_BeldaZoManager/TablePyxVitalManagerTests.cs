@@ -9,6 +9,7 @@ using Xunit;
 
 namespace Tests.BeldaZoManagerTests
 {
+    [Collection("BeldaZo.Manager")]
     public class TablePyxVitalManagerTests
     {
         [Fact]
