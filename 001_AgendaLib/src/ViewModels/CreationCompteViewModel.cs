@@ -13,6 +13,7 @@ using JCFrameworkUILib.Web;
 using JCFrameworkUILib.Helpers;
 using AgendaLib.Helpers;
 using AgendaLib.Models;
+using AgendaLib.Services;
 using JCFrameworkUILib.MessageBox;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

@@ -3,10 +3,16 @@ using GalaSoft.MvvmLight;
 namespace JCFrameworkUILib.Validations
 {
     /// <summary>
-    /// Base of the view models behind a ValidationUserControl; validation itself goes through the
-    /// bound items (IDataErrorInfo), so it adds nothing to ViewModelBase yet.
+    /// Base of the view models behind a ValidationUserControl: it holds the errors that the
+    /// control's validators report, and ErrorCount tells how many are pending.
     /// </summary>
     public abstract class ValidationErrorContainerViewModelBase : ViewModelBase
     {
+        public ValidationErrorContainer ErrorContainer { get; } = new ValidationErrorContainer();
+
+        public int ErrorCount
+        {
+            get { return ErrorContainer.Count; }
+        }
     }
 }

@@ -10,6 +10,14 @@ namespace JCFrameworkUILib.Validations
     /// </summary>
     public class ValidationUserControl : UserControl
     {
+        /// <summary>
+        /// The error container of the view model the control edits, if it has one.
+        /// </summary>
+        public ValidationErrorContainer ErrorContainer
+        {
+            get { return (DataContext as ValidationErrorContainerViewModelBase)?.ErrorContainer; }
+        }
+
         public bool HasErrors
         {
             get { return HasError(this); }

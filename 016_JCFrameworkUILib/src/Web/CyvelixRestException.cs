@@ -15,6 +15,8 @@ namespace JCFrameworkUILib.Web
 
         public string ErrorResponse { get; private set; }
 
+        public int ErrorCode { get { return (int)StatusCode; } }
+
         public CyvelixRestException(HttpStatusCode statusCode, string errorResponse)
             : base(string.Format("{0} ({1})", statusCode, (int)statusCode))
         {
