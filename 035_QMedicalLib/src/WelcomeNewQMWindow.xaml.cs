@@ -163,7 +163,7 @@ namespace QMedicalLib
                                         "Datas").ToString(),
                                         string.Format("CABINET{0}.ini", numeroCabinet));
 
-            FileINI filein = new FileINI(filePath);
+            IniFile filein = new IniFile(filePath);
             // Key AncienQM in section QMEDICAL holds "O" to keep the old questionnaire or "N" to
             // take the new one.
             filein.IniWriteValue("QMEDICAL",

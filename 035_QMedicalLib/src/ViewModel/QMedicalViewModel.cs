@@ -1061,7 +1061,7 @@ namespace QMedicalLib.ViewModel
             {
                 // The obsolete-questionnaire filter goes to julieprf.ini in the Windows folder as
                 // "O" or "N". A failed write is ignored, and the questions are still saved.
-                FileINI initext = new FileINI(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Windows), "julieprf.ini"));
+                IniFile initext = new IniFile(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Windows), "julieprf.ini"));
                 initext.IniWriteValue(QMEDICAL_TOKEN, KEY_OBSOLETE, IsShowObsolete ? "O" : "N");
             }
             catch
@@ -1364,7 +1364,7 @@ namespace QMedicalLib.ViewModel
             {
                 // A missing cabinet file or read error is only logged, and the questions keep
                 // their previous values.
-                FileINI initext = new FileINI(Path.Combine(datas, $"CABINET{CabinetId}.ini"));
+                IniFile initext = new IniFile(Path.Combine(datas, $"CABINET{CabinetId}.ini"));
                 Question1 = initext.IniReadValue("QMEDICAL", "Question1");
                 Question2 = initext.IniReadValue("QMEDICAL", "Question2");
                 Question3 = initext.IniReadValue("QMEDICAL", "Question3");
@@ -1398,7 +1398,7 @@ namespace QMedicalLib.ViewModel
                 // The free questions are per cabinet, in CABINET{CabinetId}.ini under the Datas
                 // folder. The live questions change only after all three writes succeed, so new
                 // questionnaires use the saved text.
-                FileINI initext = new FileINI(Path.Combine(datas, $"CABINET{CabinetId}.ini"));
+                IniFile initext = new IniFile(Path.Combine(datas, $"CABINET{CabinetId}.ini"));
                 initext.IniWriteValue("QMEDICAL", "Question1", Question1Param);
                 initext.IniWriteValue("QMEDICAL", "Question2", Question2Param);
                 initext.IniWriteValue("QMEDICAL", "Question3", Question3Param);

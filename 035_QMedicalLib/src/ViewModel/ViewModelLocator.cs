@@ -3,7 +3,7 @@ using CaldelixNetDAL.Services;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Ioc;
 using CalbeVo.Diagnostic;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System;
 
 namespace QMedicalLib.ViewModel

@@ -36,7 +36,7 @@ namespace QMedicalLib.Windows
                         if ((w != null) && w.IsLoaded)
                         {
                             var result = JCMessageBoxResult.Cancel;
-                            result = JCMessageBox.Show(w, msg.Content, msg.Caption, msg.Button, msg.Icon, noSound: true);
+                            result = JCMessageBox.Show(w, msg.Content, msg.Caption, msg.Button, msg.Icon, true);
                             msg.ProcessCallback(result);
                         }
                     }

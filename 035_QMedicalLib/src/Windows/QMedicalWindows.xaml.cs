@@ -47,7 +47,7 @@ namespace QMedicalLib.Windows
                             var result = msgWindow.ShowDialog();
                             // Closing the prompt without choosing gives a null result, which
                             // counts as Cancel, the same as No.
-                            msg.ProcessCallback(((result != null) && (bool)result) ? JCMessageBoxResult.Yes : JCMessageBoxResult.Cancel);
+                            msg.ProcessCallback(((result != null) && (bool)result) ? JCMessageBoxResult.OK : JCMessageBoxResult.Cancel);
                         }
                     }
                 });
@@ -62,7 +62,7 @@ namespace QMedicalLib.Windows
                         if ((w != null) && w.IsLoaded)
                         {
                             var result = JCMessageBoxResult.Cancel;
-                            result = JCMessageBox.Show(w, msg.Content, msg.Caption, msg.Button, msg.Icon, noSound: true);
+                            result = JCMessageBox.Show(w, msg.Content, msg.Caption, msg.Button, msg.Icon, true);
                             msg.ProcessCallback(result);
                         }
                     }
