@@ -124,6 +124,8 @@ app.MapGet("/api/Cyvelix/Cabinet", () => Results.NotFound());
 
 // --- Hubs ----------------------------------------------------------------------------------------
 
+app.MapAgendaAccounts();
+
 app.MapHub<CyvelixHub>("/CyvelixHub");
 app.MapHub<OblaDorProcessHub>("/OblaDorProcessHub");
 app.MapHub<InstallHub>("/InstallHub");
