@@ -47,33 +47,33 @@ namespace BeldaZo.Manager
         /// type needs both an entry here and the attribute.
         /// </summary>
         private static Dictionary<EnumTypeLine, Type> DicoTypeLine = new Dictionary<EnumTypeLine, Type> {
-                { EnumTypeLine.Entete000,           typeof(L000_EnteteFichier) },
-                { EnumTypeLine.AMC010,              typeof(L010_AMC) },
-                { EnumTypeLine.Mandataire020,       typeof(L020_Mandataire) },
-                { EnumTypeLine.Destinataire040,     typeof(L040_Destinataire) },
-                { EnumTypeLine.DateComptable070,    typeof(L070_DateComptable) },
-                { EnumTypeLine.DateCompta_Ref071,   typeof(L071_DateCompta_RefVirement) },
-                { EnumTypeLine.Lot080,              typeof(L080_Lot) },
-                { EnumTypeLine.TypeArchivage081,    typeof(L081_TypeRetour_LieuExec) },
-                { EnumTypeLine.Facture100,          typeof(L100_Facture_576) },
-                { EnumTypeLine.Facture102,          typeof(L102_Facture) },
-                { EnumTypeLine.Beneficiaire103,     typeof(L103_Assure_Beneficiaire) },
-                { EnumTypeLine.Assure110,           typeof(L110_Assure) },
-                { EnumTypeLine.Malade120,           typeof(L120_Malade) },
-                { EnumTypeLine.Assurance150,        typeof(L150_Assurance) },
-                { EnumTypeLine.Archivage160,        typeof(L160_Archivage) },
-                { EnumTypeLine.PartAMO198,          typeof(L198_PartAMO) },
-                { EnumTypeLine.PartAMC199,          typeof(L199_PartAMC) },
-                { EnumTypeLine.Acte210,             typeof(L210_ActeProfessionnel) },
-                { EnumTypeLine.Executant212,        typeof(L212_ActeExecutant) },
-                { EnumTypeLine.FraisHospitalier220, typeof(L220_FraisHospitalier) },
-                { EnumTypeLine.Retenue250,          typeof(L250_Retenue) },
-                { EnumTypeLine.PaiementPonct261,    typeof(L261_PaiementPonct_Forfait) },
-                { EnumTypeLine.DetailPaiement262,   typeof(L262_DetailPaiement) },
-                { EnumTypeLine.Rejet294,            typeof(L294_Rejet) },
-                { EnumTypeLine.Commentaire295,      typeof(L295_Commentaire) },
-                { EnumTypeLine.Controle990,         typeof(L990_Controle) },
-                { EnumTypeLine.FinTransfert999,     typeof(L999_FinFichier) }
+                { EnumTypeLine.L000_EnteteFichier,           typeof(L000_EnteteFichier) },
+                { EnumTypeLine.L010_AMC,              typeof(L010_AMC) },
+                { EnumTypeLine.L020_Mandataire,       typeof(L020_Mandataire) },
+                { EnumTypeLine.L040_Destinataire,     typeof(L040_Destinataire) },
+                { EnumTypeLine.L070_DateComptable,    typeof(L070_DateComptable) },
+                { EnumTypeLine.L071_DateCompta_RefVirement,   typeof(L071_DateCompta_RefVirement) },
+                { EnumTypeLine.L080_Lot,              typeof(L080_Lot) },
+                { EnumTypeLine.L081_TypeRetour_LieuExec,    typeof(L081_TypeRetour_LieuExec) },
+                { EnumTypeLine.L100_Facture_576,          typeof(L100_Facture_576) },
+                { EnumTypeLine.L102_Facture,          typeof(L102_Facture) },
+                { EnumTypeLine.L103_Assure_Beneficiaire,     typeof(L103_Assure_Beneficiaire) },
+                { EnumTypeLine.L110_Assure,           typeof(L110_Assure) },
+                { EnumTypeLine.L120_Malade,           typeof(L120_Malade) },
+                { EnumTypeLine.L150_Assurance,        typeof(L150_Assurance) },
+                { EnumTypeLine.L160_Archivage,        typeof(L160_Archivage) },
+                { EnumTypeLine.L198_PartAMO,          typeof(L198_PartAMO) },
+                { EnumTypeLine.L199_PartAMC,          typeof(L199_PartAMC) },
+                { EnumTypeLine.L210_ActeProfessionnel,             typeof(L210_ActeProfessionnel) },
+                { EnumTypeLine.L212_ActeExecutant,        typeof(L212_ActeExecutant) },
+                { EnumTypeLine.L220_FraisHospitalier, typeof(L220_FraisHospitalier) },
+                { EnumTypeLine.L250_Retenue,          typeof(L250_Retenue) },
+                { EnumTypeLine.L261_PaiementPonct_Forfait,    typeof(L261_PaiementPonct_Forfait) },
+                { EnumTypeLine.L262_DetailPaiement,   typeof(L262_DetailPaiement) },
+                { EnumTypeLine.L294_Rejet,            typeof(L294_Rejet) },
+                { EnumTypeLine.L295_Commentaire,      typeof(L295_Commentaire) },
+                { EnumTypeLine.L990_Controle,         typeof(L990_Controle) },
+                { EnumTypeLine.L999_FinFichier,     typeof(L999_FinFichier) }
                 };
 
         public RSPManager()
@@ -230,6 +230,14 @@ namespace BeldaZo.Manager
 
             // Null means the conversion failed; an empty list means there was nothing to convert.
             return result;
+        }
+
+        /// <summary>
+        /// Conversion de la liste des fichiers en objets RSPFile, sur le thread appelant
+        /// </summary>
+        public List<RspFileSV> ConvertFiles(List<string> fileNames, CancellationToken cancellationToken)
+        {
+            return ConvertRangeAsync(fileNames, 0, 0, fileNames.Count, null, cancellationToken).GetAwaiter().GetResult();
         }
 
         private async Task<List<RspFileSV>> ConvertRangeAsync(List<string> fileNames, int i, int deb, int fin, IProgress<int> progress,
