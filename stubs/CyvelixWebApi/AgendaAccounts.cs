@@ -126,6 +126,8 @@ static class AgendaAccounts
                 return Refused("UserName", "Cet identifiant est déjà utilisé.");
             if (string.IsNullOrEmpty((string)account["Password"]))
                 return Refused("Password", "Le mot de passe est requis.");
+            if ((string)account["Password"] != (string)account["ConfirmPassword"])
+                return Refused("ConfirmPassword", "Les mots de passe ne sont pas identiques.");
             return Results.Json(Add(account));
         });
 
@@ -137,6 +139,8 @@ static class AgendaAccounts
                 return Results.NotFound();
             var account = (await JsonNode.ParseAsync(request.Body)).AsObject();
             account["Id"] = id;
+            if ((string)account["Password"] != (string)account["ConfirmPassword"])
+                return Refused("ConfirmPassword", "Les mots de passe ne sont pas identiques.");
             if (string.IsNullOrEmpty((string)account["Password"]))
                 account["Password"] = (string)stored["Password"];
             accounts[id] = account;
