@@ -3,12 +3,15 @@
  * calls (GetPrivateProfileString, WritePrivateProfileString), for Mono on Linux: reads and writes
  * real INI files ([section] then key=value lines). Mapped by the dllmap that 016_JCFrameworkUILib.csproj writes beside JCFrameworkUILib.dll.
  * Section and key names compare without case, as on Windows; backslashes in paths become '/'.
+ * Also LoadLibrary and FreeLibrary (QMedicalLib probes an optional DLL with them): the library is
+ * loaded with dlopen, so a DLL that is not there gives a null handle, as on Windows.
  */
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
 #include <strings.h>
 #include <ctype.h>
+#include <dlfcn.h>
 
 typedef struct { char **lines; int count; } ini_t;
 
@@ -122,4 +125,14 @@ long WritePrivateProfileString(const char *section, const char *key, const char 
     fclose(f);
     release(&ini);
     return 1;
+}
+
+void *LoadLibrary(const char *name)
+{
+    return name ? dlopen(name, RTLD_LAZY) : NULL;
+}
+
+int FreeLibrary(void *handle)
+{
+    return handle && dlclose(handle) == 0;
 }
