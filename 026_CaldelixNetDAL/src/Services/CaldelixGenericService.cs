@@ -471,7 +471,7 @@ namespace CaldelixNetDAL.Services
             var path = _caldelixService.GetPathFile(GetFileName(BtrieveFileName, cabinet), 0);
 
             var objfileCaldelix = typeof(CaldelixFileBase<>).MakeGenericType(BtrieveStructType).GetConstructor(new Type[] { typeof(string), typeof(ILogManager) }).Invoke(new object[] { path, _logger });
-            int retour = (int)typeof(CaldelixFileBase<>).MakeGenericType(BtrieveStructType).GetMethod("Open", new[] { typeof(int) }).Invoke(objfileCaldelix, new object[] { 0 });
+            int retour = (int)typeof(CaldelixFileBase<>).MakeGenericType(BtrieveStructType).GetMethod("Open").Invoke(objfileCaldelix, new object[] { 0 });
             if (retour != (int)CaldelixErrorEnum.Success)
             {
                 _logger?.Error($"CaldelixGenericService: Erreur open file {path}");
