@@ -55,6 +55,8 @@ namespace Telerik.Windows.Controls
             }
             alert.Visibility = Visibility.Visible;
             alert.Host.Show();
+            // The alert is loaded (its Loaded handlers run) before ShowAlert returns.
+            alert.Dispatcher.Invoke(new Action(() => { }), DispatcherPriority.Loaded);
             alert.Host.Left = SystemParameters.WorkArea.Right - alert.Host.ActualWidth;
             alert.Host.Top = SystemParameters.WorkArea.Bottom - alert.Host.ActualHeight;
             if (alert.ShowDuration > 0)
