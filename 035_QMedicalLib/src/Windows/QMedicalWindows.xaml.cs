@@ -86,6 +86,15 @@ namespace QMedicalLib.Windows
             vm.GetDataCommand?.Execute(this);
         }
 
+        /// <summary>
+        /// The settings (free questions, obsolete notice) open over the questionnaire, on the same
+        /// view model.
+        /// </summary>
+        private void btnParam_Click(object sender, RoutedEventArgs e)
+        {
+            new QMParamWindow { Owner = this }.ShowDialog();
+        }
+
         private void btnExit_Click(object sender, RoutedEventArgs e)
         {
             this.Close();
