@@ -84,6 +84,7 @@ static class Program
     {
         if (type.IsEnum) return Enum.Parse(type, value);
         if (type == typeof(object)) return value;
+        if (type == typeof(IntPtr)) return new IntPtr(long.Parse(value));
         return Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
     }
 
