@@ -1,11 +1,8 @@
 using BridgeToolLib.Data;
-using CalbeVo.DataModel.DossierPatient.Appareillage.CCAM;
-using CalbeVo.MasterData;
 using SchemaDentaireVectoriel;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using LordaLin.Entitys;
 using LordaLin.ViewModel;
 using LordaLin;
 

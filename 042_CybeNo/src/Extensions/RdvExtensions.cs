@@ -2,6 +2,8 @@ using PeltaTro.EntitiesV3;
 
 namespace CybeNo.Extensions
 {
+    using Rdv = PeltaTro.EntitiesV3.Rdv;
+
     /// <summary>
     /// Converts appointments between the COM interface, the entity and the web resource. A null
     /// input gives a null result.
@@ -42,11 +44,11 @@ namespace CybeNo.Extensions
         /// The inverse of the entity mapping. The flags are written back as their raw int, so a
         /// round trip keeps the same value.
         /// </summary>
-        public static Resources.Rdv ToResource(this Rdv appointement)
+        public static CybeNo.Rdv ToResource(this Rdv appointement)
         {
-            Resources.Rdv result = null;
+            CybeNo.Rdv result = null;
             if (appointement != null) {
-                result = new Resources.Rdv {
+                result = new CybeNo.Rdv {
                     NumeroCabinet = appointement.NumeroCabinet,
                     DateRdv = appointement.DateRdv,
                     Duree = appointement.Duree,

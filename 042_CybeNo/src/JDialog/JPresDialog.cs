@@ -63,7 +63,7 @@ namespace CybeNo.JDialog
         public JPresDialog()
         {
             try {
-                _logger = Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<ILogManager>();
+                _logger = CommonServiceLocator.ServiceLocator.Current.GetInstance<ILogManager>();
             } catch { }
             if (ProxyConfiguration != null)
                 _cabinetService = new CabinetService(ProxyConfiguration, new RestClient() as IRestClient, CyvelixLogManager.CurrentContext as ILogManager);

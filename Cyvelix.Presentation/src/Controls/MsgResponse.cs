@@ -10,7 +10,17 @@ namespace Cyvelix.Presentation.Controls
         Cancel,
         Yes,
         No,
-        Close
+        Close,
+        Abort,
+        Retry,
+        Ignore,
+        OK = Ok,
+        CANCEL = Cancel,
+        YES = Yes,
+        NO = No,
+        ABORT = Abort,
+        RETRY = Retry,
+        IGNORE = Ignore
     }
 
     /// <summary>
@@ -23,6 +33,8 @@ namespace Cyvelix.Presentation.Controls
         Warning,
         Question,
         Info,
+        Normal,
+        Validation,
         Default = 99
     }
 }

@@ -1,0 +1,655 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.InteropServices;
+using System.Threading.Tasks;
+using System.Windows.Interop;
+using CalbeVo;
+using CalbeVo.Helpers;
+using CalbeVo.Net;
+using CalbeVo.Security;
+using CommonServiceLocator;
+using Cyvelix.WebApi.Client;
+using Cyvelix.WebApi.Client.Services;
+using Cyvelix.WebApi.Client.Services.Cyvelix;
+using Cyvelix.WebApi.Client.Services.Devis;
+using BeldaZo.Manager;
+using GalaSoft.MvvmLight.Ioc;
+using AssistantBiblioCCAMLib.Datas;
+using LordaLin.Services;
+using LordaLin.ViewModel;
+using LordaLin.Windows;
+using Newtonsoft.Json;
+using PeltaTro.Sms;
+using CybeNo.Extensions;
+using CybeNo.JDialog;
+
+namespace CybeNo
+{
+    /// <summary>
+    /// Raised when the printing asked by PrintDevis2020WithAlternatives is over.
+    /// </summary>
+    public delegate void DelegateOnPrintDevis2020DoneEventHandler(bool result);
+
+    /// <summary>
+    /// The service the desktop host creates (COM) and joins: it forwards the host's changes to the
+    /// other machines through the Cyvelix hubs and raises, as ICyvelixServiceEvents, what the other
+    /// machines send. Init must be called first; every call before it answers NOT_INIT.
+    /// </summary>
+    [ProgId("XClient.CybeNoCoreService")]
+    [Guid("5C0B3E52-6B0E-4C8A-9E63-2F3B8D8C1A42")]
+    [ClassInterface(ClassInterfaceType.None)]
+    [ComSourceInterfaces(typeof(ICyvelixServiceEvents))]
+    [ComVisible(true)]
+    public class CybeNoCoreService : ICyvelixService
+    {
+        #region Events
+
+        public event DelegateOnShowAgenda OnShowAgenda;
+        public event DelegateOnAppointementCreatedEventHandler OnCreatedAppointement;
+        public event DelegateOnAppointementUpdatedEventHandler OnUpdatedAppointement;
+        public event DelegateOnStatusOfAppointementUpdatedEventHandler OnStatusOfAppointementChanged;
+        public event DelegateOnAppointementDeletedEventHandler OnDeletedAppointement;
+        public event DelegateOnBtrieveInitializeFailedEventHandler OnBtrieveInitializeFailedOnThisMachine;
+        public event DelegateOnShowPatientFolder OnShowPatientFolder;
+        public event DelegateOnPatientCreatedEventHandler OnCreatedPatient;
+        public event DelegateOnPatientUpdatedEventHandler OnUpdatePatientFolder;
+        public event DelegateOnPatientDeletedEventHandler OnDeletedPatient;
+        public event DelegateOnFeedjiDevisCreatedEventHandler OnCreatedFeedjiDevis;
+        public event DelegateOnFeedjiDevisUpdatedEventHandler OnUpdatedFeedjiDevis;
+        public event DelegateOnInstallStepChangedEventHandler OnInstallStepChanged;
+        public event DelegateOnPrintDevis2020DoneEventHandler OnPrintDevis2020Done;
+
+        #endregion Events
+
+        private const string NotAvailable = "Fonction non disponible dans cette version de CybeNo";
+
+        private ICyvelixLogManager _logger;
+        private IApi _api;
+        private IRecallService _recallService;
+        private ISmsService _smsService;
+        private CyvelixServerRelay _cyvelixRelay;
+        private FeedjiServerRelay _feedjiRelay;
+        private InstallServerRelay _installRelay;
+        private ServiceDescription _server;
+
+        // ReSharper disable once EmptyConstructor - required for COM instanciation
+        public CybeNoCoreService()
+        {
+        }
+
+        #region Base
+
+        public CybeNoResponse Init()
+        {
+            if (_api != null)
+                return Response(EXCyvelixResponseStatus.SUCCESSFUL);
+            try
+            {
+                if (CyvelixLogManager.CurrentContext == null)
+                    CyvelixLogManager.CurrentContext = new CyvelixLogManager(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData),
+                        "Cyvelix Software", "CybeNo", "log", "CybeNo_" + DateTime.Now.ToString("yyyy_MM_dd__HH_mm_ss") + ".log"), true, true);
+                _logger = CyvelixLogManager.CurrentContext;
+
+                // The dialogs take the log from the service locator.
+                if (!SimpleIoc.Default.IsRegistered<CalbeVo.Diagnostic.ILogManager>())
+                    SimpleIoc.Default.Register<CalbeVo.Diagnostic.ILogManager>(() => _logger);
+                if (!ServiceLocator.IsLocationProviderSet)
+                    ServiceLocator.SetLocatorProvider(() => SimpleIoc.Default);
+
+                // The web API and its hubs are named by the servers register (OBLADOR).
+                _server = new ServiceFinder().FindFromCyvelixData(ECyvelixServerRegister.WebApi);
+                if (_server?.Uri == null)
+                    return Response(EXCyvelixResponseStatus.NOT_INIT, "Le serveur OBLADOR n'est pas inscrit dans le registre des serveurs");
+
+                var proxy = new OblaDorProxyConfiguration { Uri = _server.Uri };
+                var hubProxy = new CyvelixProxyConfiguration { Uri = _server.Uri };
+                var rest = new RestClient();
+
+                _cyvelixRelay = new CyvelixServerRelay(_logger);
+                _feedjiRelay = new FeedjiServerRelay(_logger);
+                _installRelay = new InstallServerRelay(_logger);
+                JoinRelays();
+
+                _recallService = new RecallService(proxy, rest, _logger);
+                _smsService = new SmsService(proxy, rest, _logger);
+                var devisExtraInfo = new DevisExtrasInfoService(proxy, rest, _logger);
+                var api = new CyvelixApi(_logger,
+                    new CyvelixHubClient(_cyvelixRelay, hubProxy, rest, _logger),
+                    new FeedjiHubClient(_feedjiRelay, hubProxy, rest, _logger),
+                    new InstallHubClient(_installRelay, hubProxy, rest, _logger),
+                    _recallService,
+                    new BridgesService(proxy, rest, _logger),
+                    null,
+                    new Agreement2018Service(proxy, rest, _logger),
+                    new DevisService(proxy, rest, _logger, devisExtraInfo),
+                    devisExtraInfo,
+                    new PrintDevis2020Service(_logger, new JDocumentService(_logger)),
+                    new PatientService(proxy, rest, _logger),
+                    new CabinetService(proxy, rest, _logger),
+                    new AssistantCCAMSettingsService(proxy, rest, _logger),
+                    new ActeParamService(proxy, rest, _logger),
+                    new TablePyxVitalManager(_logger),
+                    new NomenclatureCCAM(_logger));
+
+                if (!SyncAsyncHelper.RunSync(() => api.ConnectAsync()))
+                    return Response(EXCyvelixResponseStatus.MAIN_FAILURE, $"La connexion au hub CYVELIX de {_server.Uri} n'a pas pu être établie");
+                _api = api;
+                return Response(EXCyvelixResponseStatus.SUCCESSFUL);
+            }
+            catch (Exception ex)
+            {
+                _logger?.Error("CybeNoCoreService - Init", ex);
+                return Response(EXCyvelixResponseStatus.MAIN_FAILURE, ex.Message);
+            }
+        }
+
+        /// <summary>
+        /// What the relays receive from the other machines becomes the host's events; a message
+        /// addressed to one machine is raised only on that machine.
+        /// </summary>
+        private void JoinRelays()
+        {
+            _cyvelixRelay.ShowAgenda += (s, practitionerPosition, preset, showDay, machineId) =>
+            {
+                if (IsThisMachine(machineId))
+                    OnShowAgenda?.Invoke(practitionerPosition, preset.ToResource(), showDay);
+            };
+            _cyvelixRelay.AppointementCreated += (s, appointement) => OnCreatedAppointement?.Invoke(appointement.ToResource());
+            _cyvelixRelay.AppointementUpdated += (s, oldAppointement, modifiedAppointement) => OnUpdatedAppointement?.Invoke(oldAppointement.ToResource(), modifiedAppointement.ToResource());
+            _cyvelixRelay.StatusOfAppointementUpdated += (s, appointement, oldStatus) => OnStatusOfAppointementChanged?.Invoke(appointement.ToResource(), (int)oldStatus);
+            _cyvelixRelay.AppointementDeleted += (s, appointement) => OnDeletedAppointement?.Invoke(appointement.ToResource());
+            _cyvelixRelay.BtrieveInitializeFailed += (s, machineId) =>
+            {
+                if (machineId == FingerPrint.MachineId)
+                    OnBtrieveInitializeFailedOnThisMachine?.Invoke();
+            };
+            _cyvelixRelay.ShowPatientFolder += (s, patientId, machineId) =>
+            {
+                if (IsThisMachine(machineId))
+                    OnShowPatientFolder?.Invoke(patientId);
+            };
+            _cyvelixRelay.PatientCreated += (s, patientId) => OnCreatedPatient?.Invoke(patientId);
+            _cyvelixRelay.PatientUpdated += (s, patientId, newPatientId) => OnUpdatePatientFolder?.Invoke(patientId, newPatientId);
+            _cyvelixRelay.PatientDeleted += (s, patientId) => OnDeletedPatient?.Invoke(patientId);
+
+            _feedjiRelay.DevisCreated += (s, devis) => OnCreatedFeedjiDevis?.Invoke((uint)devis.PractitionerId, (uint)devis.PatientId, (uint)devis.DevisId);
+            _feedjiRelay.DevisChanged += (s, devis) => OnUpdatedFeedjiDevis?.Invoke((uint)devis.PractitionerId, (uint)devis.PatientId, (uint)devis.DevisId,
+                (int)devis.Status, devis.ErrorMessage, devis.MachineId == FingerPrint.MachineId);
+
+            _installRelay.InstallStepChanged += (s, step) => OnInstallStepChanged?.Invoke(step.Application?.ToString(),
+                string.IsNullOrEmpty(step.ErrorMessage) ? $"{step.Status} {step.Progression_percent}%" : step.ErrorMessage,
+                step.Status.HasFlag(PeltaTro.Link.EInstallServiceStatus.ERROR),
+                step.Status.HasFlag(PeltaTro.Link.EInstallServiceStatus.COMPLETED),
+                step.MachineId == FingerPrint.MachineId);
+        }
+
+        private static bool IsThisMachine(Guid? machineId) => machineId == null || machineId == FingerPrint.MachineId;
+
+        public void Shutdown()
+        {
+            NotificationManager.StopNotification();
+            _api = null;
+        }
+
+        public void ShowCarteVitaleWindow(IntPtr ptrCVData, ADRiMode mode) => throw new NotSupportedException(NotAvailable);
+
+        public void FillADRiData(IntPtr ptrADRiData) => throw new NotSupportedException(NotAvailable);
+
+        public void ShowCompareBaseADRiWindow(IntPtr ptrBaseData, IntPtr ptrADRiData) => throw new NotSupportedException(NotAvailable);
+
+        public void GiveSaveDataFeedback(bool result) => throw new NotSupportedException(NotAvailable);
+
+        #endregion Base
+
+        #region Devis2020UI
+
+        public IntPtr ShowAlternativeDevisWindow(IntPtr ParentHndl, int cabID) => ShowAlternativeDevisWindow(ParentHndl, cabID, null, null);
+
+        public IntPtr ShowAlternativeDevisWindowWithDataDevis(IntPtr ParentHndl, int cabID, int patientID, int devisID) => ShowAlternativeDevisWindow(ParentHndl, cabID, patientID, devisID);
+
+        private IntPtr ShowAlternativeDevisWindow(IntPtr parent, int cabID, int? patientID, int? devisID)
+        {
+            IntPtr handle = IntPtr.Zero;
+            DispatcherService.Dispatcher.Invoke(new Action(() =>
+            {
+                var window = new AlternativesDevisPaniersDeSoins();
+                var helper = new WindowInteropHelper(window) { Owner = parent };
+                if (window.DataContext is AlternativesDevisViewModel viewModel)
+                {
+                    viewModel.SetContextElements(cabID, patientID);
+                    viewModel.LoadDataAsync(new System.Threading.CancellationToken(), devisID);
+                }
+                window.Show();
+                handle = helper.Handle;
+            }));
+            return handle;
+        }
+
+        public void PrintDevis2020WithAlternatives(int cabID, int patientID, int devisID, int[] propositions, bool isCSS, string name)
+        {
+            Task.Run(async () =>
+            {
+                bool result = false;
+                try
+                {
+                    var devis = await _api.PrepareDevis2020DataAsync(cabID, patientID, devisID, propositions, isCSS);
+                    result = devis != null;
+                    for (int i = 0; result && i < devis.Count; i++)
+                    {
+                        // Lines are printed by treatment group, then in their order of entry,
+                        // with no gap in the group numbers.
+                        devis[i].LignesDevis.Sort(new LigneDevis2020Comparer());
+                        devis[i].LignesDevis.AvoidTreatmentGaps();
+                        result = _api.PrintDevisReglementaire2020(devis[i], propositions[i], patientID, devisID, name);
+                    }
+                }
+                catch (Exception ex)
+                {
+                    _logger?.Error("CybeNoCoreService - PrintDevis2020WithAlternatives", ex);
+                    result = false;
+                }
+                OnPrintDevis2020Done?.Invoke(result);
+            });
+        }
+
+        #endregion Devis2020UI
+
+        #region AreaProcess
+
+        public CybeNoResponse AppointmentHasOpenProcess(DateTime appointementDate, int duration_minutes, int practitionerPosition, int fauteuilIndex, int patientIndex, string patientName, string patientPhoneNumber) => NotAvailableResponse();
+
+        public CybeNoResponse PeruseAreaProcess(int areaProcessId) => NotAvailableResponse();
+
+        public CybeNoResponse SwitchAppointmentIntoProcessArea(DateTime appointementDate, int duration_min, int practitionerPosition, int fauteuilIndex, int patientIndex, string patientName, string patientFirstName, string patientPhoneNumber, string originId) => NotAvailableResponse();
+
+        #endregion AreaProcess
+
+        #region Bridges
+
+        public XBridgeInfo[] GetBridgesInfo()
+        {
+            var bridges = Call(() => _api.GetInstalledBridgesInfo());
+            return bridges?.Select(XBridgeInfo.FromBridgeInfo).ToArray() ?? new XBridgeInfo[0];
+        }
+
+        public int GetBridgeCount() => GetBridgesInfo().Length;
+
+        public XBridgeInfo GetBridgeInfo(int nIndex)
+        {
+            var bridges = GetBridgesInfo();
+            return nIndex >= 0 && nIndex < bridges.Length ? bridges[nIndex] : XBridgeInfo.FromBridgeInfo(null);
+        }
+
+        public CybeNoResponse SendPatient2Bridge(uint patientId, string bridgeKey = "")
+        {
+            return Run(async () => await _api.SendPatient2BridgeAsync(patientId, string.IsNullOrEmpty(bridgeKey) ? null : bridgeKey)
+                ? Response(EXCyvelixResponseStatus.SUCCESSFUL)
+                : Response(EXCyvelixResponseStatus.MAIN_FAILURE, $"Le patient {patientId} n'a pas été envoyé au bridge {bridgeKey}"));
+        }
+
+        public XBridgeInfo[] GetBridgesCompatibleWithShortcutInfo(string strPath)
+        {
+            var bridges = Call(() => _api.IsShortcutImage(strPath));
+            return bridges?.Select(XBridgeInfo.FromBridgeInfo).ToArray() ?? new XBridgeInfo[0];
+        }
+
+        public int GetBridgesCompatibleWithShortcutCount(string strPath) => GetBridgesCompatibleWithShortcutInfo(strPath).Length;
+
+        public XBridgeInfo GetBridgeCompatibleWithShortcutInfo(string strPath, int nIndex)
+        {
+            var bridges = GetBridgesCompatibleWithShortcutInfo(strPath);
+            return nIndex >= 0 && nIndex < bridges.Length ? bridges[nIndex] : XBridgeInfo.FromBridgeInfo(null);
+        }
+
+        public bool LaunchShortcut(string bridgeKey, string path) => Call(() => _api.LaunchShortcut(bridgeKey, path));
+
+        #endregion Bridges
+
+        #region Appointements
+
+        public CybeNoResponse AppointementCreated(IRdv appointement) => Run(async () =>
+        {
+            await _api.AppointementCreatedAsync(appointement.ToEntity());
+            return Response(EXCyvelixResponseStatus.SUCCESSFUL);
+        });
+
+        public CybeNoResponse AppointementUpdated(IRdv oldAppointement, IRdv modifiedAppointement) => Run(async () =>
+        {
+            await _api.AppointementUpdatedAsync(oldAppointement.ToEntity(), modifiedAppointement.ToEntity());
+            return Response(EXCyvelixResponseStatus.SUCCESSFUL);
+        });
+
+        public CybeNoResponse StatusOfAppointementUpdated(IRdv appointement, int oldStatus) => Run(async () =>
+        {
+            await _api.StatusOfAppointementUpdatedAsync(appointement.ToEntity(), (PeltaTro.EntitiesV3.EnumRdvFlags)oldStatus);
+            return Response(EXCyvelixResponseStatus.SUCCESSFUL);
+        });
+
+        public CybeNoResponse AppointementDeleted(IRdv appointement) => Run(async () =>
+        {
+            await _api.AppointementDeletedAsync(appointement.ToEntity());
+            return Response(EXCyvelixResponseStatus.SUCCESSFUL);
+        });
+
+        public CybeNoResponse StartWaitingRoomIfConfigured() => Run(async () =>
+        {
+            await _api.StartWaitingRoomIfConfiguredAsync();
+            return Response(EXCyvelixResponseStatus.SUCCESSFUL);
+        });
+
+        /// <summary>
+        /// The address of a server of the servers register, by its register name (OBLADOR,
+        /// JULIERDV...); null when it is not inscribed.
+        /// </summary>
+        public string GetServerAddress(string name)
+        {
+            try
+            {
+                return new ServiceFinder().FindFromCyvelixData(name)?.Uri?.ToString();
+            }
+            catch (Exception ex)
+            {
+                _logger?.Error($"CybeNoCoreService - GetServerAddress {name}", ex);
+                return null;
+            }
+        }
+
+        #endregion Appointements
+
+        #region DevisExtraInfo
+
+        public bool ShowDevisExtraInfoEditor(int pratIndex, int cyvelixPatientId, int devisIndex) => throw new NotSupportedException(NotAvailable);
+
+        public XDevisExtraInfo GetDevisExtraInfo(int pratIndex, int cyvelixPatientId, int devisIndex)
+        {
+            var infos = Call(() => _api.GetDevisExtraInfo(pratIndex, cyvelixPatientId, devisIndex));
+            var info = infos?.FirstOrDefault();
+            return info == null ? new XDevisExtraInfo() : (XDevisExtraInfo)info;
+        }
+
+        public bool SaveDevisExtraInfo(XDevisExtraInfo inf) => Call(() => _api.SaveDevisExtraInfo((PeltaTro.Devis.DevisInfo)inf));
+
+        public XDevisPropositionExtraInfo GetDevisPropositionExtraInfo(int pratIndex, int cyvelixPatientId, int devisIndex, int proposition)
+        {
+            var info = Call(() => _api.GetDevisExtraInfo(pratIndex, cyvelixPatientId, devisIndex))?.FirstOrDefault();
+            var propositionInfo = info?.PropositionsInfos?.FirstOrDefault(p => p.indexProposition == proposition);
+            return propositionInfo == null ? new XDevisPropositionExtraInfo() : (XDevisPropositionExtraInfo)propositionInfo;
+        }
+
+        /// <summary>
+        /// Without a setting for the practitioner, the naming screen is shown (DevisPratSettings).
+        /// </summary>
+        public bool IsRenameDialogForPractitionnerToBeShowed(int pratIndex)
+            => Call(() => _api.GetOpenDevisNameDialogAfterCreationSetting(pratIndex)) ?? new DevisPratSettings().OpenDevisNameDialogAfterCreation;
+
+        public string GetPractitionerCustomTextForDevis(int praticienIndex) => Call(() => _api.GetPractitionerCustomTextForDevis(praticienIndex));
+
+        public bool SetPractitionerCustomTextForDevis(int praticienIndex, string customText) => Call(() => _api.SetPractitionerCustomTextForDevis(praticienIndex, customText));
+
+        public string GetPractitionerPathForSignature(int praticienIndex) => Call(() => _api.GetPractitionerPathForSignature(praticienIndex));
+
+        public bool SetPractitionerPathForSignature(int praticienIndex, string strPath) => Call(() => _api.SetPractitionerPathForSignature(praticienIndex, strPath));
+
+        #endregion DevisExtraInfo
+
+        #region DialogAndScreen
+
+        public IntPtr ShowCyvelixStartupScreen(IntPtr ParentHandle) => throw new NotSupportedException(NotAvailable);
+
+        public void ChangeCyvelixStartupScreen(string currentActionDescription) => throw new NotSupportedException(NotAvailable);
+
+        public bool CloseCyvelixStartupScreen() => throw new NotSupportedException(NotAvailable);
+
+        public bool ShowLoginScreenIfRequired() => throw new NotSupportedException(NotAvailable);
+
+        public JDialogResult ShowJDialog(IntPtr ParentHandle, string Title, string Message, JDialogButtons Buttons, JDialogType MessageType, JDialogResult DefaultSelection)
+            => JDialogManager.ShowJDialog(ParentHandle, Title, Message, Buttons, MessageType, DefaultSelection);
+
+        /// <summary>
+        /// The outcome of the e-mail asked from the dialog is shown to the user as a notification.
+        /// </summary>
+        public JDialogResult ShowCloseCyvelixDialog(IntPtr ParentHandle)
+            => JDialogManager.ShowCloseCyvelixDialog(ParentHandle, (s, e) =>
+            {
+                if (e.Success)
+                    ShowNotification("Votre demande a été envoyée", "Cyvelix Back-Up", TypeNotification.Success, PositionNotification.TopCenter, 5000);
+                else
+                    ShowNotification(e.ErrorMessage, "Cyvelix Back-Up", TypeNotification.Error, PositionNotification.TopCenter, 5000);
+            });
+
+        public void ShowForceCloseCyvelix() => throw new NotSupportedException(NotAvailable);
+
+        public void ShowFormulaireHandicap(int cabinetId, int patientId) => throw new NotSupportedException(NotAvailable);
+
+        public void ShowMulticritAgendaRdvWindow(int cabinetId) => throw new NotSupportedException(NotAvailable);
+
+        public void ShowNotification(string text, string title, TypeNotification typeNotif, PositionNotification position, int duration)
+            => NotificationManager.ShowNotification(text, title, typeNotif, position, duration, _logger);
+
+        public void StopNotification() => NotificationManager.StopNotification();
+
+        #endregion DialogAndScreen
+
+        #region Patient
+
+        public CybeNoResponse PatientCreated(uint patientId) => Run(async () =>
+        {
+            await _api.PatientCreatedAsync(patientId);
+            return Response(EXCyvelixResponseStatus.SUCCESSFUL);
+        });
+
+        public CybeNoResponse PatientUpdated(uint patientId, uint modifiedPatientId) => Run(async () =>
+        {
+            await _api.PatientUpdatedAsync(patientId, modifiedPatientId);
+            return Response(EXCyvelixResponseStatus.SUCCESSFUL);
+        });
+
+        public CybeNoResponse PatientDeleted(uint patientId) => Run(async () =>
+        {
+            await _api.PatientDeletedAsync(patientId);
+            return Response(EXCyvelixResponseStatus.SUCCESSFUL);
+        });
+
+        /// <summary>
+        /// Asks the other machines to open the patient's folder.
+        /// </summary>
+        public CybeNoResponse ShowPatientFolder(uint patientId) => Run(async () =>
+        {
+            await _api.ShowPatientFolderAsync(patientId, null);
+            return Response(EXCyvelixResponseStatus.SUCCESSFUL);
+        });
+
+        #endregion Patient
+
+        #region PEC
+
+        public bool ShowSaisiePriseEnCharge(IActePEC[] actesFse, ref string numeroPEC, ref int montantTotalFsePEC) => throw new NotSupportedException(NotAvailable);
+
+        #endregion PEC
+
+        #region Reminder
+
+        /// <summary>
+        /// The patient's next recall of the practitioner, from today on, as a RecallEntryViewModel
+        /// in JSON in the Message; NO when there is none.
+        /// </summary>
+        public CybeNoResponse GetNextRecallEntry(int practitionerPosition, int patientId) => Run(async () =>
+        {
+            var entries = await _recallService.GetRecallEntriesByExternalIdAsync(patientId);
+            if (entries == null)
+                return Response(EXCyvelixResponseStatus.MAIN_FAILURE, $"Les rappels du patient {patientId} n'ont pas pu être lus");
+            var next = entries.Where(e => e.PractitionerPosition == practitionerPosition && e.RecallDate_locale >= DateTime.Today)
+                              .OrderBy(e => e.RecallDate_locale)
+                              .FirstOrDefault();
+            return next == null
+                ? Response(EXCyvelixResponseStatus.NO)
+                : Response(EXCyvelixResponseStatus.YES, JsonConvert.SerializeObject(next.ToViewModel()));
+        });
+
+        public CybeNoResponse ScheduleNextRecallDate(int practitionerPosition, int patientId) => NotAvailableResponse();
+
+        public CybeNoResponse AssignAppointement(int practitionerPosition, int patientId, DateTime appointementDate, int duration_minutes, int fauteuilIndex) => NotAvailableResponse();
+
+        public CybeNoResponse CloseTreatmentPlanForPatient(int practitionerPosition, int patientId) => NotAvailableResponse();
+
+        #endregion Reminder
+
+        #region ShortNotice
+
+        public CybeNoResponse AssignAppointementToPatientAndSwitchStatus(int patientId, string name, string firstname, bool inPractice) => NotAvailableResponse();
+
+        public CybeNoResponse AddPatientUseServer(int practitionerPosition, int patientIndex) => NotAvailableResponse();
+
+        public CybeNoResponse AddPatientUseLoadedInfo(int practitionerPosition, int patientIndex, string patientCivility, string patientName, string patientFirstname, string patientPhoneNumber) => NotAvailableResponse();
+
+        public CybeNoResponse RemovePatient(int practitionerIndex, int patientIndex) => NotAvailableResponse();
+
+        public CybeNoResponse IsPatientInList(int practitionerIndex, int patientIndex) => NotAvailableResponse();
+
+        public CybeNoResponse PeruseShortNoticeList(int practitionerIndex, bool bModal = false) => NotAvailableResponse();
+
+        public CybeNoResponse ChooseEntryInShortNoticeList(int practitionerIndex, int minDuration_min, int maxDuration_min, bool bModal = false) => NotAvailableResponse();
+
+        public CybeNoResponse SetAppointmentToEntryThenRemove(int entryId, DateTime appointmentDate, int appointmentDuration_min, int appointmentFauteuilIndex) => NotAvailableResponse();
+
+        #endregion ShortNotice
+
+        #region Sms
+
+        public ISmsConfigurationResponse GetRemindConfiguration(int practitionerPosition)
+        {
+            if (_api == null)
+                return new SmsConfigurationResponse { Code = EXCyvelixResponseStatus.NOT_INIT, Message = "CybeNo n'est pas initialisé" };
+            try
+            {
+                var configuration = SyncAsyncHelper.RunSync(() => _smsService.GetRemindConfigurationAsync(practitionerPosition));
+                if (configuration == null)
+                    return new SmsConfigurationResponse { Code = EXCyvelixResponseStatus.MAIN_FAILURE, Message = $"La configuration SMS du praticien {practitionerPosition} n'a pas pu être lue" };
+                var services = configuration.Services ?? new IRemindServiceConfiguration[0];
+                var first = services.OfType<FirstReminderServiceConfiguration>().FirstOrDefault();
+                var second = services.OfType<LastReminderServiceConfiguration>().FirstOrDefault();
+                var confirmation = services.OfType<ConfirmationServiceConfiguration>().FirstOrDefault();
+                return new SmsConfigurationResponse
+                {
+                    Code = EXCyvelixResponseStatus.SUCCESSFUL,
+                    Activ = configuration.Activ,
+                    SmsConfig = configuration.SmsConfig,
+                    SmsModeRdv = configuration.SmsModeRdv,
+                    SendToNextAppointments = configuration.SendToNextAppointments,
+                    ApplyRule = configuration.ApplyRule,
+                    ActivFirstReminder = first?.Activ ?? false,
+                    FirstReminderDelay_hour = first?.Delay_hour ?? 0,
+                    ActivSecondReminder = second?.Activ ?? false,
+                    SecondReminderDelay_hour = second?.Delay_hour ?? 0,
+                    ActivConfirmation = confirmation?.Activ ?? false,
+                    ConfirmationDelay_minute = confirmation?.ConfirmationDelay_minute ?? 0,
+                    MinimizeSendingByDurationThreshold_minute = configuration.MinimizeSendingByDurationThreshold_minute
+                };
+            }
+            catch (Exception ex)
+            {
+                _logger?.Error("CybeNoCoreService - GetRemindConfiguration", ex);
+                return new SmsConfigurationResponse { Code = EXCyvelixResponseStatus.MAIN_FAILURE, Message = ex.Message };
+            }
+        }
+
+        public ISmsAccountResponse GetSmsAccount(int practitionerPosition)
+        {
+            if (_api == null)
+                return new SmsAccountResponse { Code = EXCyvelixResponseStatus.NOT_INIT, Message = "CybeNo n'est pas initialisé" };
+            try
+            {
+                var account = SyncAsyncHelper.RunSync(() => _smsService.GetAccountAsync(practitionerPosition));
+                if (account == null)
+                    return new SmsAccountResponse { Code = EXCyvelixResponseStatus.MAIN_FAILURE, Message = $"Le compte SMS du praticien {practitionerPosition} n'a pas pu être lu" };
+                return new SmsAccountResponse { Code = EXCyvelixResponseStatus.SUCCESSFUL, AccountId = account.AccountId, Login = account.Login, Credit = account.Credit };
+            }
+            catch (Exception ex)
+            {
+                _logger?.Error("CybeNoCoreService - GetSmsAccount", ex);
+                return new SmsAccountResponse { Code = EXCyvelixResponseStatus.MAIN_FAILURE, Message = ex.Message };
+            }
+        }
+
+        #endregion Sms
+
+        #region Feedji Exchange
+
+        public CybeNoResponse IsFeedjiActiv(int practitionerPosition) => Run(async () =>
+        {
+            var activ = await _api.GetIsThirdPartyActivAsync(PeltaTro.ThirdParty.EThirdPartyApplication.FEEDJI, practitionerPosition);
+            if (activ == null)
+                return Response(EXCyvelixResponseStatus.MAIN_FAILURE, "L'activation de Feedji n'a pas pu être lue");
+            return Response(activ.Value ? EXCyvelixResponseStatus.YES : EXCyvelixResponseStatus.NO);
+        });
+
+        public CybeNoResponse ShowFeedjiConnectionWindow(int practitionerPosition) => NotAvailableResponse();
+
+        public CybeNoResponse ShowFeedjiSetPatientView(int patientId) => NotAvailableResponse();
+
+        public CybeNoResponse ShowAddFeedjiDevis(int practitionerPosition, int patientId, int devisId) => NotAvailableResponse();
+
+        /// <summary>
+        /// The status of the quote sent to Feedji in the Message, its error message after it; NO when
+        /// the quote was never sent.
+        /// </summary>
+        public CybeNoResponse GetFeedjiDevisStatus(int practitionerPosition, int patientId, int devisId) => Run(async () =>
+        {
+            var devis = await _api.GetFeedjiDevisAsync(practitionerPosition, patientId, devisId);
+            if (devis == null)
+                return Response(EXCyvelixResponseStatus.NO);
+            return Response(EXCyvelixResponseStatus.YES, string.IsNullOrEmpty(devis.ErrorMessage) ? devis.Status.ToString() : $"{devis.Status} {devis.ErrorMessage}");
+        });
+
+        #endregion
+
+        #region Helpers
+
+        private static CybeNoResponse Response(EXCyvelixResponseStatus code, string message = null)
+            => new CybeNoResponse { Code = code, Message = message };
+
+        private static CybeNoResponse NotAvailableResponse() => Response(EXCyvelixResponseStatus.MAIN_FAILURE, NotAvailable);
+
+        /// <summary>
+        /// Runs an asynchronous call of the API to its end; NOT_INIT before Init, MAIN_FAILURE with
+        /// the error's message when it fails.
+        /// </summary>
+        private CybeNoResponse Run(Func<Task<CybeNoResponse>> call)
+        {
+            if (_api == null)
+                return Response(EXCyvelixResponseStatus.NOT_INIT, "CybeNo n'est pas initialisé");
+            try
+            {
+                return SyncAsyncHelper.RunSync(call);
+            }
+            catch (Exception ex)
+            {
+                _logger?.Error("CybeNoCoreService", ex);
+                return Response(EXCyvelixResponseStatus.MAIN_FAILURE, ex.Message);
+            }
+        }
+
+        /// <summary>
+        /// The value of an asynchronous call of the API; the type's default before Init or when it
+        /// fails.
+        /// </summary>
+        private T Call<T>(Func<Task<T>> call)
+        {
+            if (_api == null)
+                return default(T);
+            try
+            {
+                return SyncAsyncHelper.RunSync(call);
+            }
+            catch (Exception ex)
+            {
+                _logger?.Error("CybeNoCoreService", ex);
+                return default(T);
+            }
+        }
+
+        #endregion Helpers
+    }
+}

@@ -1,0 +1,155 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading.Tasks;
+using CalbeVo.Diagnostic;
+using CalbeVo.Net;
+using CalbeVo.Security;
+using CybeNo;
+using Cyvelix.WebApi.Client;
+using Cyvelix.WebApi.Client.Services;
+using LordaLin.ViewModel;
+using Newtonsoft.Json;
+using PeltaTro.OblaDor;
+using Tests.CyvelixWebApiClient;
+using Tests.SmsXClientTests;
+using Xunit;
+
+namespace Tests.CybeNo
+{
+    /// <summary>
+    /// CybeNoCoreService as the desktop host joins it: created, Init, its events answered, on two
+    /// machines that share the web API stand-in. The servers register of the Cyvelix data folder
+    /// (the machine register's folder, shared with 038's tests) names the stand-in.
+    /// </summary>
+    [Collection("SmsXClient")]
+    public class CybeNoCoreServiceTests : IClassFixture<WebApiStandIn>
+    {
+        private static readonly TimeSpan Wait = TimeSpan.FromSeconds(20);
+        private readonly WebApiStandIn _server;
+        private readonly CyvelixDataFolder _data;
+
+        public CybeNoCoreServiceTests(CyvelixDataFolder data, WebApiStandIn server)
+        {
+            _data = data;
+            _server = server;
+            File.WriteAllText(Path.Combine(_data.Folder, ServiceFinder.ServerRegisterFileName), "OBLADOR " + _server.Uri.AbsoluteUri + "\n");
+            if (CyvelixLogManager.CurrentContext == null)
+                CyvelixLogManager.CurrentContext = new CyvelixLogManager(Path.Combine(_data.Folder, "cybeno.log"));
+        }
+
+        private static CybeNoCoreService Started()
+        {
+            var service = new CybeNoCoreService();
+            var response = service.Init();
+            Assert.True(response.Code == EXCyvelixResponseStatus.SUCCESSFUL, response.Message);
+            return service;
+        }
+
+        [Fact]
+        public async Task Appointment_and_patient_changes_reach_the_other_machine_as_its_events()
+        {
+            var here = Started();
+            var there = Started();
+            var created = new TaskCompletionSource<IRdv>();
+            var updatedPatient = new TaskCompletionSource<Tuple<uint, uint>>();
+            bool echoedHere = false;
+            there.OnCreatedAppointement += rdv => created.TrySetResult(rdv);
+            there.OnUpdatePatientFolder += (id, newId) => updatedPatient.TrySetResult(Tuple.Create(id, newId));
+            here.OnCreatedAppointement += rdv => echoedHere = true;
+
+            var appointment = new Rdv { NumeroCabinet = 2, DateRdv = new DateTime(2030, 4, 8, 10, 15, 0), Duree = 45, NumeroFauteuil = 1, NumeroClient = 42, NomClient = "MARTIN", PrenomClient = "Jean", RdvFlags = 3 };
+            Assert.Equal(EXCyvelixResponseStatus.SUCCESSFUL, here.AppointementCreated(appointment).Code);
+            Assert.Equal(EXCyvelixResponseStatus.SUCCESSFUL, here.PatientUpdated(42, 43).Code);
+
+            var received = await created.Task.TimeoutAfter(Wait);
+            Assert.Equal(42u, received.NumeroClient);
+            Assert.Equal("MARTIN", received.NomClient);
+            Assert.Equal(appointment.DateRdv, received.DateRdv);
+            Assert.Equal((ushort)45, received.Duree);
+            Assert.Equal(3, received.RdvFlags);
+            Assert.Equal(Tuple.Create(42u, 43u), await updatedPatient.Task.TimeoutAfter(Wait));
+            Assert.False(echoedHere);
+        }
+
+        [Fact]
+        public async Task Agenda_and_patient_folder_are_shown_on_the_machine_named_only()
+        {
+            var here = Started();
+            var there = Started();
+            var agendas = new List<uint>();
+            var agenda = new TaskCompletionSource<DateTime>();
+            var folder = new TaskCompletionSource<uint>();
+            there.OnShowAgenda += (position, preset, day) => { lock (agendas) agendas.Add(position); agenda.TrySetResult(day); };
+            there.OnShowPatientFolder += id => folder.TrySetResult(id);
+
+            // Another program of the practice (the online agenda) asks through the hub.
+            var other = new CyvelixHubClient(new CyvelixServerRelay(null), new CyvelixProxyConfiguration { Uri = _server.Uri }, new RestClient(), new ConsoleLogManager());
+            Assert.True(await other.ConnectAsync());
+            await other.ShowAgendaAsync(3, null, new DateTime(2030, 4, 8), Guid.NewGuid());
+            await other.ShowAgendaAsync(2, null, new DateTime(2030, 4, 9), FingerPrint.MachineId);
+
+            Assert.Equal(new DateTime(2030, 4, 9), await agenda.Task.TimeoutAfter(Wait));
+            lock (agendas) Assert.Equal(new[] { 2u }, agendas);
+
+            Assert.Equal(EXCyvelixResponseStatus.SUCCESSFUL, here.ShowPatientFolder(42).Code);
+            Assert.Equal(42u, await folder.Task.TimeoutAfter(Wait));
+        }
+
+        [Fact]
+        public async Task Next_recall_entry_of_the_practitioner_comes_back_mapped()
+        {
+            var service = Started();
+            var recalls = new RecallService(new OblaDorProxyConfiguration { Uri = _server.Uri }, new RestClient(), new ConsoleLogManager());
+            int patient = new Random().Next(100000, 900000);
+            var today = DateTime.Today;
+            await recalls.CreateProcessFromEntryAsync(new RecallEntry { ExternalId = patient, PractitionerPosition = 1, RecallDate_locale = today.AddDays(-10), Duration_minute = 10, Note = "passé" });
+            await recalls.CreateProcessFromEntryAsync(new RecallEntry { ExternalId = patient, PractitionerPosition = 1, RecallDate_locale = today.AddMonths(6), Duration_minute = 20, Note = "plus tard" });
+            await recalls.CreateProcessFromEntryAsync(new RecallEntry { ExternalId = patient, PractitionerPosition = 2, RecallDate_locale = today.AddDays(3), Duration_minute = 30, Note = "autre praticien" });
+            await recalls.CreateProcessFromEntryAsync(new RecallEntry { ExternalId = patient, PractitionerPosition = 1, RecallDate_locale = today.AddMonths(1), Duration_minute = 40, Color = 5, Note = "détartrage" });
+
+            var response = service.GetNextRecallEntry(1, patient);
+
+            Assert.Equal(EXCyvelixResponseStatus.YES, response.Code);
+            var next = JsonConvert.DeserializeObject<RecallEntryViewModel>(response.Message);
+            Assert.Equal(patient, next.PatientId);
+            Assert.Equal(today.AddMonths(1), next.RecallStartDate);
+            Assert.Equal(40, next.Duration);
+            Assert.Equal(5, next.ColorId);
+            Assert.Equal("détartrage", next.Note);
+            Assert.Equal(EXCyvelixResponseStatus.NO, service.GetNextRecallEntry(1, patient + 1).Code);
+        }
+
+        [Fact]
+        public void Calls_before_Init_or_without_a_registered_server_answer_NOT_INIT()
+        {
+            var service = new CybeNoCoreService();
+            Assert.Equal(EXCyvelixResponseStatus.NOT_INIT, service.PatientCreated(1).Code);
+            Assert.Equal(EXCyvelixResponseStatus.NOT_INIT, service.GetSmsAccount(1).Code);
+
+            File.WriteAllText(Path.Combine(_data.Folder, ServiceFinder.ServerRegisterFileName), "JULIERDV http://127.0.0.1:1/\n");
+            var response = service.Init();
+            Assert.Equal(EXCyvelixResponseStatus.NOT_INIT, response.Code);
+            Assert.Contains("OBLADOR", response.Message);
+        }
+
+        [Fact]
+        public void Quote_lines_are_ordered_by_treatment_group_then_entry_and_groups_renumbered_without_gaps()
+        {
+            var lines = new List<LigneDevis2020>
+            {
+                new LigneDevis2020(4) { NumeroTraitement = 5 },
+                new LigneDevis2020(2) { NumeroTraitement = 3 },
+                new LigneDevis2020(1) { NumeroTraitement = 3 },
+                new LigneDevis2020(3) { NumeroTraitement = 1 },
+                new LigneDevis2020(5) { NumeroTraitement = 5 }
+            };
+
+            lines.Sort(new LigneDevis2020Comparer());
+            lines.AvoidTreatmentGaps();
+
+            Assert.Equal(new[] { 3, 1, 2, 4, 5 }, lines.ConvertAll(l => l.ID));
+            Assert.Equal(new[] { 1, 2, 2, 3, 3 }, lines.ConvertAll(l => l.NumeroTraitement));
+        }
+    }
+}
