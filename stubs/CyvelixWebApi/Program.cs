@@ -126,6 +126,8 @@ app.MapRecall();
 
 // --- Hubs ----------------------------------------------------------------------------------------
 
+app.MapAgendaAccounts();
+
 app.MapHub<CyvelixHub>("/CyvelixHub");
 app.MapHub<OblaDorProcessHub>("/OblaDorProcessHub");
 app.MapHub<InstallHub>("/InstallHub");
