@@ -9,8 +9,11 @@ using CybeNo;
 using Cyvelix.WebApi.Client;
 using Cyvelix.WebApi.Client.Services;
 using LordaLin.ViewModel;
+using Microsoft.Win32;
 using Newtonsoft.Json;
+using PeltaTro.Link;
 using PeltaTro.OblaDor;
+using PeltaTro.ThirdParty;
 using Tests.CyvelixWebApiClient;
 using Tests.SmsXClientTests;
 using Xunit;
@@ -38,12 +41,26 @@ namespace Tests.CybeNo
                 CyvelixLogManager.CurrentContext = new CyvelixLogManager(Path.Combine(_data.Folder, "cybeno.log"));
         }
 
-        private static CybeNoCoreService Started()
+        /// <summary>
+        /// Other collections point the machine register elsewhere for their own tests: it is
+        /// pointed back at the data folder just before the service reads it.
+        /// </summary>
+        private CybeNoCoreService Started()
         {
+            PointRegisterAtDataFolder();
             var service = new CybeNoCoreService();
             var response = service.Init();
             Assert.True(response.Code == EXCyvelixResponseStatus.SUCCESSFUL, response.Message);
             return service;
+        }
+
+        private void PointRegisterAtDataFolder()
+        {
+            using (var key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\" + (Environment.Is64BitOperatingSystem ? @"Wow6432Node\" : "") + @"Cyvelix\Cyvelix"))
+            {
+                key.SetValue("datas", _data.Folder);
+                key.SetValue("localdatas", _data.Folder);
+            }
         }
 
         [Fact]
@@ -97,6 +114,20 @@ namespace Tests.CybeNo
         }
 
         [Fact]
+        public async Task Install_step_reported_by_a_machine_is_raised_with_its_state()
+        {
+            var there = Started();
+            var step = new TaskCompletionSource<Tuple<string, bool, bool, bool>>();
+            there.OnInstallStepChanged += (application, details, isError, isCompleted, onThisMachine) => step.TrySetResult(Tuple.Create(application, isError, isCompleted, onThisMachine));
+
+            var installer = new InstallHubClient(new InstallServerRelay(null), new CyvelixProxyConfiguration { Uri = _server.Uri }, new RestClient(), new ConsoleLogManager());
+            Assert.True(await installer.ConnectAsync());
+            await installer.ProgressArisen(FingerPrint.MachineId, EThirdPartyApplication.FEEDJI, EInstallServiceStatus.COMPLETED, 100, null);
+
+            Assert.Equal(Tuple.Create("FEEDJI", false, true, true), await step.Task.TimeoutAfter(Wait));
+        }
+
+        [Fact]
         public async Task Next_recall_entry_of_the_practitioner_comes_back_mapped()
         {
             var service = Started();
@@ -128,6 +159,7 @@ namespace Tests.CybeNo
             Assert.Equal(EXCyvelixResponseStatus.NOT_INIT, service.GetSmsAccount(1).Code);
 
             File.WriteAllText(Path.Combine(_data.Folder, ServiceFinder.ServerRegisterFileName), "JULIERDV http://127.0.0.1:1/\n");
+            PointRegisterAtDataFolder();
             var response = service.Init();
             Assert.Equal(EXCyvelixResponseStatus.NOT_INIT, response.Code);
             Assert.Contains("OBLADOR", response.Message);
