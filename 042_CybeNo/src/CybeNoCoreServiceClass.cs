@@ -92,6 +92,17 @@ namespace CybeNo
                         "Cyvelix Software", "CybeNo", "log", "CybeNo_" + DateTime.Now.ToString("yyyy_MM_dd__HH_mm_ss") + ".log"), true, true);
                 _logger = CyvelixLogManager.CurrentContext;
 
+                // The host calls Init from its UI thread: the windows of the service are created on
+                // its dispatcher.
+                try
+                {
+                    DispatcherService.Init();
+                }
+                catch (Exception ex)
+                {
+                    _logger?.Warning("CybeNoCoreService - Init : pas d'interface WPF sur ce thread, les fenêtres ne pourront pas s'ouvrir", ex);
+                }
+
                 // The dialogs take the log from the service locator.
                 if (!SimpleIoc.Default.IsRegistered<CalbeVo.Diagnostic.ILogManager>())
                     SimpleIoc.Default.Register<CalbeVo.Diagnostic.ILogManager>(() => _logger);
