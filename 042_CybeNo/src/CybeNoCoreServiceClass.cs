@@ -19,7 +19,13 @@ using GalaSoft.MvvmLight.Ioc;
 using AssistantBiblioCCAMLib.Datas;
 using LordaLin.Services;
 using LordaLin.ViewModel;
+using LordaLin.ViewModel.Feedji;
+using LordaLin.ViewModel.Handicap;
+using LordaLin.ViewModel.PEC;
 using LordaLin.Windows;
+using LordaLin.Windows.Feedji;
+using LordaLin.Windows.Handicap;
+using LordaLin.Windows.PEC;
 using Newtonsoft.Json;
 using PeltaTro.Sms;
 using CybeNo.Extensions;
@@ -223,7 +229,7 @@ namespace CybeNo
         private IntPtr ShowAlternativeDevisWindow(IntPtr parent, int cabID, int? patientID, int? devisID)
         {
             IntPtr handle = IntPtr.Zero;
-            DispatcherService.Dispatcher.Invoke(new Action(() =>
+            OnUi(() =>
             {
                 var window = new AlternativesDevisPaniersDeSoins();
                 var helper = new WindowInteropHelper(window) { Owner = parent };
@@ -234,7 +240,7 @@ namespace CybeNo
                 }
                 window.Show();
                 handle = helper.Handle;
-            }));
+            });
             return handle;
         }
 
@@ -371,7 +377,39 @@ namespace CybeNo
 
         #region DevisExtraInfo
 
-        public bool ShowDevisExtraInfoEditor(int pratIndex, int cyvelixPatientId, int devisIndex) => throw new NotSupportedException(NotAvailable);
+        /// <summary>
+        /// Opens the naming screen of the quote and its propositions; what is saved there is kept
+        /// as the quote's extra information, with the practitioner's choice to open it after
+        /// creation.
+        /// </summary>
+        public bool ShowDevisExtraInfoEditor(int pratIndex, int cyvelixPatientId, int devisIndex)
+        {
+            if (_api == null)
+                return false;
+            DevisExtraInfoVM context = null;
+            OnUi(() => new ViewModelLocator());
+            context = Call(() => DevisExtraInfoDataContextFactory.CreateDevisInfoContext(pratIndex, cyvelixPatientId, devisIndex));
+            if (context == null)
+                return false;
+            bool saved = false;
+            OnUi(() => saved = new DevisExtraInfoView { DataContext = context }.ShowDialog() == true);
+            if (!saved)
+                return false;
+
+            var info = Call(() => _api.GetDevisExtraInfo(pratIndex, cyvelixPatientId, devisIndex))?.FirstOrDefault()
+                       ?? new PeltaTro.Devis.DevisInfo { PractitionerIndex = pratIndex, PatientId = cyvelixPatientId, DevisIndex = devisIndex };
+            info.Title = context.Title;
+            info.PropositionsInfos = info.PropositionsInfos ?? new List<PeltaTro.Devis.DevisPropositionInfo>();
+            foreach (var proposition in context.PropositionsInf ?? Enumerable.Empty<DevisPropExtraInfVM>())
+            {
+                var propositionInfo = info.PropositionsInfos.FirstOrDefault(p => p.indexProposition == proposition.Index);
+                if (propositionInfo == null)
+                    info.PropositionsInfos.Add(propositionInfo = new PeltaTro.Devis.DevisPropositionInfo { indexProposition = proposition.Index, DevisID = info.DevisID });
+                propositionInfo.Title = proposition.Title;
+            }
+            Call(() => _api.SetOpenDevisNameDialogAfterCreationSetting(pratIndex, context.OpenSettingsAfterCreation));
+            return Call(() => _api.SaveDevisExtraInfo(info));
+        }
 
         public XDevisExtraInfo GetDevisExtraInfo(int pratIndex, int cyvelixPatientId, int devisIndex)
         {
@@ -432,9 +470,20 @@ namespace CybeNo
 
         public void ShowForceCloseCyvelix() => throw new NotSupportedException(NotAvailable);
 
-        public void ShowFormulaireHandicap(int cabinetId, int patientId) => throw new NotSupportedException(NotAvailable);
+        public void ShowFormulaireHandicap(int cabinetId, int patientId) => OnUi(() =>
+        {
+            var window = new HandicapWindow();
+            if (window.DataContext is HandicapViewModel viewModel)
+                viewModel.PatientId = patientId;
+            window.ShowDialog();
+        });
 
-        public void ShowMulticritAgendaRdvWindow(int cabinetId) => throw new NotSupportedException(NotAvailable);
+        public void ShowMulticritAgendaRdvWindow(int cabinetId) => OnUi(() =>
+        {
+            var window = new MulticritAgendaRdvWindow();
+            (window.DataContext as MulticritAgendaRdvViewModel)?.SetCabinetId(cabinetId);
+            window.Show();
+        });
 
         public void ShowNotification(string text, string title, TypeNotification typeNotif, PositionNotification position, int duration)
             => NotificationManager.ShowNotification(text, title, typeNotif, position, duration, _logger);
@@ -476,7 +525,39 @@ namespace CybeNo
 
         #region PEC
 
-        public bool ShowSaisiePriseEnCharge(IActePEC[] actesFse, ref string numeroPEC, ref int montantTotalFsePEC) => throw new NotSupportedException(NotAvailable);
+        /// <summary>
+        /// Opens the entry of the care agreement over the acts of the FSE; once validated, the
+        /// agreement number, its total and the amount of each act (in hundredths) go back to the
+        /// host.
+        /// </summary>
+        public bool ShowSaisiePriseEnCharge(IActePEC[] actesFse, ref string numeroPEC, ref int montantTotalFsePEC)
+        {
+            actesFse = actesFse ?? new IActePEC[0];
+            bool validated = false;
+            string numero = numeroPEC;
+            int montant = montantTotalFsePEC;
+            OnUi(() =>
+            {
+                var window = new SaisieFsePECWindow();
+                if (!(window.DataContext is SaisieFsePECViewModel viewModel))
+                    return;
+                viewModel.ListeActesPEC.Clear();
+                viewModel.ResetSaisiePEC();
+                foreach (var acte in actesFse)
+                    viewModel.AddActePec(acte.NumeroLigneFSE, acte.DateSoinActe, acte.CodeActe, acte.MontantActe, acte.MontantPEC);
+                validated = window.ShowDialog() == true;
+                if (validated)
+                {
+                    numero = viewModel.NumeroFsePEC;
+                    montant = (int)Math.Round((viewModel.MontantTotalPEC ?? viewModel.TotalActesPECComputed) * 100);
+                    for (int i = 0; i < actesFse.Length && i < viewModel.ListeActesPEC.Count; i++)
+                        actesFse[i].MontantPEC = (int)Math.Round(viewModel.ListeActesPEC[i].MontantPEC.GetValueOrDefault() * 100);
+                }
+            });
+            numeroPEC = numero;
+            montantTotalFsePEC = montant;
+            return validated;
+        }
 
         #endregion PEC
 
@@ -596,11 +677,30 @@ namespace CybeNo
             return Response(activ.Value ? EXCyvelixResponseStatus.YES : EXCyvelixResponseStatus.NO);
         });
 
-        public CybeNoResponse ShowFeedjiConnectionWindow(int practitionerPosition) => NotAvailableResponse();
+        public CybeNoResponse ShowFeedjiConnectionWindow(int practitionerPosition) => ShowWindow(() =>
+        {
+            new ViewModelLocator();
+            var viewModel = new LoginViewModel(_logger, ServiceLocator.Current.GetInstance<ILoginService>("FEEDJI")) { PractitionerPosition = practitionerPosition };
+            return new FeedjiLoginView(viewModel).ShowDialog() == true;
+        });
 
-        public CybeNoResponse ShowFeedjiSetPatientView(int patientId) => NotAvailableResponse();
+        public CybeNoResponse ShowFeedjiSetPatientView(int patientId) => ShowWindow(() =>
+        {
+            new ViewModelLocator();
+            return new FeedjiMutuelleView { DataContext = new FeedjiMutuelleViewModel(patientId) }.ShowDialog() == true;
+        });
 
-        public CybeNoResponse ShowAddFeedjiDevis(int practitionerPosition, int patientId, int devisId) => NotAvailableResponse();
+        /// <summary>
+        /// Opens the screen that sends the quote to Feedji and waits for its answer.
+        /// </summary>
+        public CybeNoResponse ShowAddFeedjiDevis(int practitionerPosition, int patientId, int devisId) => ShowWindow(() =>
+        {
+            new ViewModelLocator();
+            var viewModel = new AddNewDevisAndWaitViewModel(practitionerPosition, patientId, devisId, _logger,
+                ServiceLocator.Current.GetInstance<IThirdPartyService>(), ServiceLocator.Current.GetInstance<IPatientService>());
+            new FeediAddNewDevisAndWaitView { DataContext = viewModel }.ShowDialog();
+            return viewModel.SaveSuccess;
+        });
 
         /// <summary>
         /// The status of the quote sent to Feedji in the Message, its error message after it; NO when
@@ -617,6 +717,31 @@ namespace CybeNo
         #endregion
 
         #region Helpers
+
+        /// <summary>
+        /// Runs on the dispatcher of the host's UI thread (taken by Init).
+        /// </summary>
+        private static void OnUi(Action action) => DispatcherService.Dispatcher.Invoke(action);
+
+        /// <summary>
+        /// Opens a window of the service: YES when the user validated it, NO when not.
+        /// </summary>
+        private CybeNoResponse ShowWindow(Func<bool> show)
+        {
+            if (_api == null)
+                return Response(EXCyvelixResponseStatus.NOT_INIT, "CybeNo n'est pas initialisé");
+            try
+            {
+                bool validated = false;
+                OnUi(() => validated = show());
+                return Response(validated ? EXCyvelixResponseStatus.YES : EXCyvelixResponseStatus.NO);
+            }
+            catch (Exception ex)
+            {
+                _logger?.Error("CybeNoCoreService", ex);
+                return Response(EXCyvelixResponseStatus.MAIN_FAILURE, ex.Message);
+            }
+        }
 
         private static CybeNoResponse Response(EXCyvelixResponseStatus code, string message = null)
             => new CybeNoResponse { Code = code, Message = message };
