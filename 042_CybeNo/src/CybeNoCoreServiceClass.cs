@@ -711,7 +711,8 @@ namespace CybeNo
             var devis = await _api.GetFeedjiDevisAsync(practitionerPosition, patientId, devisId);
             if (devis == null)
                 return Response(EXCyvelixResponseStatus.NO);
-            return Response(EXCyvelixResponseStatus.YES, string.IsNullOrEmpty(devis.ErrorMessage) ? devis.Status.ToString() : $"{devis.Status} {devis.ErrorMessage}");
+            var status = (PeltaTro.ThirdParty.Feedji.EFeedjiStatus)devis.Status;
+            return Response(EXCyvelixResponseStatus.YES, string.IsNullOrEmpty(devis.ErrorMessage) ? status.ToString() : $"{status} {devis.ErrorMessage}");
         });
 
         #endregion
