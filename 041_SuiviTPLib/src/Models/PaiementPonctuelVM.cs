@@ -16,6 +16,21 @@ namespace SuiviTPLib.Models
 
         public string CodePaiement { get; set; }
 
+        /// <summary>
+        /// Facture du retour qui porte le paiement
+        /// </summary>
+        public uint NumeroFacture { get; set; }
+
+        /// <summary>
+        /// Montant signé du virement qui porte le paiement
+        /// </summary>
+        public decimal MontantVirement { get; set; }
+
+        /// <summary>
+        /// Numéro de l'organisme payeur
+        /// </summary>
+        public string NumeroOrganisme { get; set; }
+
         public string LibellePaiement { get; set; }
 
         public decimal MontantPaiement { get; set; }

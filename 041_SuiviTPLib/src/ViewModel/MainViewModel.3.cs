@@ -2,7 +2,6 @@ using CaldelixNetDAL;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
-using CyvelixRegManager;
 using PeltaTro.EntitiesV3;
 using PeltaTro.EntitySV;
 using SuiviTPLib.Logging;

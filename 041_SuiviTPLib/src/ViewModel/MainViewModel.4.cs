@@ -105,11 +105,11 @@ namespace SuiviTPLib.ViewModel
                 // the same path; otherwise it goes on the error list.
                 lstFichierRspCaldelix.ForEach(r => {
                     // Afin de palier a l'existance de fichier portant le même numéro (notamment sur l'OD précédemment rencontré)
-                    var numFichier = r.NumeroFichierSesam.ToString().PadLeft(9, '0');
+                    var numFichier = r.NumeroFichier.ToString().PadLeft(9, '0');
                     var rspPath = $@"{CaldelixNetDAL.CaldelixNetDALManager.PathBtrieve}\IRIS\cab{CabinetId}\rsp\{numFichier}00.rsp";
                     rspFiles.Add(rspPath);
                 });
-                var rspNoWS = Task.Run(async () => { return await  ParamSVRepository.GetRSPListFilesAsync(rspFiles, _maxDegreeOfParallelism, CancellationToken.None, _progressHandler); });
+                var rspNoWS = Task.Run(async () => { return await _rspManager.ConvertListFilesAsync(rspFiles, CancellationToken.None, _progressHandler); });
                 rspNoWS.Wait();
                 int i = 0;
                 int total = lstFichierRspCaldelix.Count;
@@ -132,23 +132,20 @@ namespace SuiviTPLib.ViewModel
                         // because Find compares whole path strings. For example, file 1234 becomes
                         // 00000123400.rsp.
                         var rspPath = $@"{CaldelixNetDAL.CaldelixNetDALManager.PathBtrieve}\IRIS\cab{CabinetId}\rsp\{numFichier}00.rsp";
-                        fichierCourantSv = lstRsp.Find(f => f.FillNameAndPath == rspPath);
+                        fichierCourantSv = lstRsp.Find(f => f.Name == System.IO.Path.GetFileName(rspPath.Replace('\\', System.IO.Path.DirectorySeparatorChar)));
                         // A file that could not be read, or whose path does not match, is reported
                         // to the user instead of stopping the loop, so the remaining files are
                         // still reindexed.
                         if (fichierCourantSv == null)
                         {
-                            listeFileError.Add($"numéro du PS : {NumeroPS}, Date de création : {r.DateFichier}, numéro de fichier {r.NumeroFichier}");
+                            listeFileError.Add($"numéro du PS : {NumeroPS}, Date de création : {r.DateCreation}, numéro de fichier {r.NumeroFichier}");
                             return;
                         }
-                        var result = ReindexFichierRspService.TraitementFichierRsp(fichierCourantSv, model.ListRetenues as List<Retenue>, _host, _base, _user, _pwd);
-                        ReindexFichierRspService.ReindexFichierRsp(result, r.NumeroFichierSesam, _host, _base, _user, _pwd);
-                        _ = fichierCourantSv.NombreVirements;
                         fichierCourantSv = null;
                     }
                     catch (Exception ex)
                     {
-                        Logger.ErrorException($@"Erreur sur le traitement du fichier Rsp '{r.NumeroFichierSesam}'.", ex);
+                        Logger.ErrorException($@"Erreur sur le traitement du fichier Rsp '{r.NumeroFichier}'.", ex);
                     }
                     finally
                     {
@@ -288,17 +285,7 @@ namespace SuiviTPLib.ViewModel
                 // Null here, unlike the empty collection returned on error, means the FSE list has
                 // not been loaded yet.
                 if (_listeFichierFSE == null) return null;
-                var lstFseVM = new List<FseVM>();
-                _listeFichierFSE.ForEach(f => { lstFseVM.Add(new FseVM(f, false)); });
-                _listeFichierDRE.ForEach(d => { lstFseVM.Add(new FseVM(d, true)); });
-                // An invoice listed in an FSP file is forced into dispute with its anomaly reason.
-                // The dispute flag then takes it out of the first branch of the rejection test
-                // below.
-                _lstFichierFspCaldelix.ForEach(fsp => { if (lstFseVM.Any(f => f.Numero == fsp.TransFse.NumeroFSE)) {
-                        var f = lstFseVM.First(z => z.Numero == fsp.TransFse.NumeroFSE);
-                        f.IsFactureEnLitige = true;
-                        f.MotifEnAnomalie = EnumHelper.GetValueFromCode<EnumMotifEnAnomalie>(fsp.MotifEnAnomalie.ToString());
-                    } });
+                var lstFseVM = GetFSEs(new ObservableCollection<FseFileSV>(_listeFichierFSE), out var lstError, _listeFichierDRE);
 
                 lstFseVM.ForEach(f =>
                 {
@@ -443,14 +430,14 @@ namespace SuiviTPLib.ViewModel
                     {
                         // The RSP is matched by mandate number, not by file number, so the first
                         // RSP with that mandate supplies the sender and the organism.
-                        RspVM rsp = _listeFichierRSP580.Where(z => z.ReferenceVirement.NumeroMandataire == x.Retour.NumeroMandataire).First();
-                        var paiement = x.Paiement;
+                        RspVM rsp = _listeFichierRSP580.Where(z => z.ReferenceVirement.NumeroMandataire == x.Virement.NumeroMandataire).First();
+                        var paiement = x.PaiementsPonctuels.First();
 
                         lst.Add(new PaiementPonctuelVM
                         {
                             NumeroFacture = x.Facture.NumeroFacture,
                             MontantVirement = x.Virement.MontantVirementSigne,
-                            MontantPaiement = paiement.MontantEncaissement ?? 0,
+                            MontantPaiement = paiement.MontantPaiement,
                             ReferenceVirement = x.Virement,
                             OrganismeEmetteur = rsp.OrganismeEmetteur,
                             NumeroOrganisme = rsp.ReferenceVirement.OrganismePayeurNumero

@@ -10,8 +10,6 @@ using PeltaTro.GroupeB2;
 using PeltaTro.ElviMex.AMCPyx;
 using PeltaTro.Noemie;
 using BeldaZo.Manager;
-using BeldaZo.Manager.ConventionnementRemboursement;
-using BeldaZo.Manager.Dre;
 using SuiviTPLib.Helpers;
 using SuiviTPLib.Logging;
 using SuiviTPLib.Models;
@@ -125,7 +123,7 @@ namespace SuiviTPLib.ViewModel
                         MontantDemande = lineFact.PartAMC.MontantDemandeAMC,
                         ReferenceVirement = refvir,
                         Commentaire = lineFact.Commentaires.FirstOrDefault()?.Commentaire,
-                        LignePartAMC = lineFact.Lignes.Where(x => x.TypeLigneFacture == EnumTypeLigneFacture.Part2).First()
+                        LignePartAMC = lineFact.Lignes.Where(x => x.TypeLigneFacture == EnumTypeLine.L199).First()
                     };
                     fact.MontantAMCAttendu = lineFact.PartAMC.MontantPayeAMCSigne.HasValue ? lineFact.PartAMC.MontantPayeAMCSigne.Value : 0;
                 }
@@ -194,7 +192,7 @@ namespace SuiviTPLib.ViewModel
             {
                 // If the pyxvital path or INI cannot be read, an error is sent to the invoice view
                 // and no cancellation DRE is checked; the L102 loading goes on.
-                FileINI ini = new FileINI(Path.Combine(Marshal.PtrToStringAnsi(pxGetPyxvitalPath()), "pyxvital.ini"));
+                CalbeVo.File.IniFile ini = new CalbeVo.File.IniFile(Path.Combine(Marshal.PtrToStringAnsi(pxGetPyxvitalPath()), "pyxvital.ini"));
                 pathFSEDRE = ini.IniReadValue("Répertoires", "FSE");
             }
             catch (Exception e)

@@ -1,33 +1,11 @@
 using PeltaTro;
 using PeltaTro.EntitiesV3;
-using PeltaTro.EntitiesV4.SV;
-using PeltaTro.EntitiesV5;
 using PeltaTro.EntitySV;
-using PeltaTro.EntityV4;
-using PeltaTro.EntityV4.SV;
-using PeltaTro.EntityV5;
 using PeltaTro.GroupeB2;
-using PeltaTro.LoggingMessage;
-using PeltaTro.Portail;
-using PeltaTro.SVConverter;
-using Cyvelix.ManagerProxy;
-using BeldaZo.Repositories;
 using CalbeVo;
-using CalbeVo.Register;
-using Cyvelix_Portail.Sebdip;
-using CalbeVo.Tools;
 using BeldaZo.Manager;
-using BeldaZo.Repositories;
-using BeldaZo.Tools;
-using BeldaZo.Tools.FeedBack;
-using Microsoft.WindowsAPICodePack.Dialogs;
 using SuiviTPLib.Logging;
-using SuiviTPLib.Model;
 using SuiviTPLib.Models;
-using SuiviTPLib.Outils;
-using SuiviTPLib.Request;
-using SuiviTPLib.ViewModel.FSE;
-using SuiviTPLib.Views;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -43,11 +21,7 @@ namespace SuiviTPLib.ViewModel
         {
             lstError = new List<FseVM>();
             var lstFseVM = new List<FseVM>();
-            var paramProvider = ParamProvider.Instance;
-            var mainConfig = paramProvider.LoadParameters<MainConfigJProjetSuivi>(PObject.MainConfigJProjetSuivi, Guid.Empty.ToByteArray());
-
-            // Returned invoices are shown only when the configuration flag asks for them.
-            foreach (var x in from x in _listeFichierFSE where (!x.FSERetournees || mainConfig.AffichageFSERetournées) select x)
+            foreach (var x in _listeFichierFSE)
             {
                 try
                 {

@@ -1,26 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.Windows;
-using CaldelixNetLib.Services.Abstract;
 using GalaSoft.MvvmLight;
 using BeldaZo.Manager.Abstract;
-using BeldaZo.Manager.Helper;
-using CyvelixRegManager.Manager;
-using CyvelixRegManager.Tools;
-using CyvelixRegManager.ViewModel;
 using CalbeVo.Diagnostic;
 using PeltaTro.EntitiesV3;
 using PeltaTro.EntitySV;
 using PeltaTro.Noemie;
-using PeltaTro.ParagrapheSante;
-using Microsoft.Practices.ServiceLocation;
 using Telerik.Windows.Controls;
-using SuiviTPLib.Gestion;
 using SuiviTPLib.Logging;
 using SuiviTPLib.Models;
-using SortDirection = Telerik.Windows.Data.SortDirection;
-using Microsoft.WindowsAPICodePack.Dialogs;
-using BeldaZo.Manager.Exceptions;
 using BeldaZo.Manager.Managers.Abstract;
 
 namespace SuiviTPLib.ViewModel

@@ -42,11 +42,6 @@ namespace SuiviTPLib.ViewModel
         private const string SectionSuiviTP = "SuiviTP";
         private const string KeyDateInstallation = "DateInstallation";
 
-        /// <summary>
-        /// This delegate shadows System.EventHandler inside the class and takes no sender and no
-        /// arguments.
-        /// </summary>
-        public delegate void EventHandler();
         public event EventHandler OnValidateVirementEventHandler;
 
         #region FIELDs
@@ -278,7 +273,7 @@ namespace SuiviTPLib.ViewModel
                         }
 
                         CalbeVo.Juliew.Configuration.ReadDatasPath(out var datasPath);
-                        var fileIni = new FileINI(Path.Combine(datasPath, $"Cabinet{this.CabinetId}.ini"));
+                        var fileIni = new CalbeVo.File.IniFile(Path.Combine(datasPath, $"Cabinet{this.CabinetId}.ini"));
                         if (DateTime.TryParse(fileIni.IniReadValue(SectionSuiviTP, KeyDateInstallation), out var date))
                         {
                             // A stored date older than the three-month floor is raised to the

@@ -7,10 +7,9 @@ using Cyvelix;
 using CalbeVo.Diagnostic;
 using BeldaZo.Manager;
 using BeldaZo.Manager.Abstract;
-using BeldaZo.Manager.Helper;
 using BeldaZo.Manager.Managers;
 using BeldaZo.Manager.Managers.Abstract;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace SuiviTPLib.ViewModel
 {

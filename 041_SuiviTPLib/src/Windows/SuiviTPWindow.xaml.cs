@@ -1,6 +1,5 @@
 using GalaSoft.MvvmLight.Messaging;
 using PeltaTro;
-using SuiviTPLib.DAL.Data;
 using SuiviTPLib.Models;
 using SuiviTPLib.Properties;
 using SuiviTPLib.ViewModel;
