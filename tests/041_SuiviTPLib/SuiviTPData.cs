@@ -49,7 +49,7 @@ namespace Tests.SuiviTPLib
             {
                 BtrieveFiles.Segment<InteropBtrieve.caldelixFSE>("NumFSE", 4, 1),
                 BtrieveFiles.Segment<InteropBtrieve.caldelixFSE>("Cabinet", 2, 1),
-                BtrieveFiles.Segment<InteropBtrieve.caldelixFSE>("IndexLot", 4, 1),
+                BtrieveFiles.Segment<InteropBtrieve.caldelixFSE>("NumEmission", 2, 1),
             });
             BtrieveFiles.Create<InteropBtrieve.caldelixFichierSesam>(Path.Combine(Dir, "JNRET01.dat"), new[]
             {
@@ -78,6 +78,15 @@ namespace Tests.SuiviTPLib
         /// </summary>
         internal static void Load(MainViewModel vm)
         {
+            RunAndWaitLoad(vm, () => vm.GetDataCommand.Execute(null));
+        }
+
+        /// <summary>
+        /// Runs an action of the view model that ends by loading the data again, and waits for the
+        /// load to end.
+        /// </summary>
+        internal static void RunAndWaitLoad(MainViewModel vm, Action action)
+        {
             using (var done = new ManualResetEventSlim())
             {
                 bool started = false;
@@ -88,11 +97,14 @@ namespace Tests.SuiviTPLib
                     else if (started) done.Set();
                 };
                 vm.PropertyChanged += handler;
-                vm.GetDataCommand.Execute(null);
+                action();
                 if (!done.Wait(TimeSpan.FromSeconds(60)))
                     throw new TimeoutException("GetDataCommand");
                 vm.PropertyChanged -= handler;
             }
+            // The load ends by stopping the engine; the Btrieve engine starts again on the next
+            // call, the stand-in once it is initialised again.
+            CaldelixNetDALManager.Initialize(CaldelixNetDALManager.PathBtrieve);
         }
 
         /// <summary>
