@@ -132,7 +132,7 @@ namespace SuiviTPLib.ViewModel
                         // because Find compares whole path strings. For example, file 1234 becomes
                         // 00000123400.rsp.
                         var rspPath = $@"{CaldelixNetDAL.CaldelixNetDALManager.PathBtrieve}\IRIS\cab{CabinetId}\rsp\{numFichier}00.rsp";
-                        fichierCourantSv = lstRsp.Find(f => f.Name == System.IO.Path.GetFileName(rspPath.Replace('\\', System.IO.Path.DirectorySeparatorChar)));
+                        fichierCourantSv = lstRsp.Find(f => f.Name == System.IO.Path.GetFileName(rspPath));
                         // A file that could not be read, or whose path does not match, is reported
                         // to the user instead of stopping the loop, so the remaining files are
                         // still reindexed.
