@@ -95,14 +95,13 @@ namespace SuiviTPLib.ViewModel
             {
                 var listeFileError = new List<string>();
                 // Only RSP files not yet processed for this practice are loaded here; each one is
-                // read, reindexed against the retained amounts, and errors are gathered so the
-                // user gets a single message at the end.
+                // read, and errors are gathered so the user gets a single message at the end.
+                // (Their reindexing belonged to another version's SQL service, not held here.)
                 var lstFichierRspCaldelix = CaldelixNetDAL.CaldelixNetDALManager.FichierSesamRepository.GetAllRSP580NonTraite((uint)CabinetId);
                 var rspFiles = new List<string>();
 
-                // This first pass names files by NumeroFichierSesam, while the second pass below
-                // looks them up by NumeroFichier. A file only matches when both numbers produce
-                // the same path; otherwise it goes on the error list.
+                // Both passes name a file by its NumeroFichier, so the second pass finds each
+                // file the first pass read; a file that could not be read goes on the error list.
                 lstFichierRspCaldelix.ForEach(r => {
                     // Afin de palier a l'existance de fichier portant le même numéro (notamment sur l'OD précédemment rencontré)
                     var numFichier = r.NumeroFichier.ToString().PadLeft(9, '0');
@@ -127,15 +126,14 @@ namespace SuiviTPLib.ViewModel
                     try
                     {
                         var numFichier = r.NumeroFichier.ToString().PadLeft(9, '0');
-                        // The path must be built exactly like the paths passed to
-                        // GetRSPListFilesAsync, nine digits padded with zeros and then "00.rsp",
-                        // because Find compares whole path strings. For example, file 1234 becomes
-                        // 00000123400.rsp.
+                        // The path must be built exactly like the paths passed to the RSP reader,
+                        // nine digits padded with zeros and then "00.rsp", because Find compares
+                        // the file names. For example, file 1234 becomes 00000123400.rsp.
                         var rspPath = $@"{CaldelixNetDAL.CaldelixNetDALManager.PathBtrieve}\IRIS\cab{CabinetId}\rsp\{numFichier}00.rsp";
                         fichierCourantSv = lstRsp.Find(f => f.Name == System.IO.Path.GetFileName(rspPath));
                         // A file that could not be read, or whose path does not match, is reported
                         // to the user instead of stopping the loop, so the remaining files are
-                        // still reindexed.
+                        // still read.
                         if (fichierCourantSv == null)
                         {
                             listeFileError.Add($"numéro du PS : {NumeroPS}, Date de création : {r.DateCreation}, numéro de fichier {r.NumeroFichier}");
