@@ -145,6 +145,7 @@ namespace SuiviTPLib.UserControls
                     var mtch = detail.ParentOfType<GridViewRow>();
 
                     Console.WriteLine(tmp.Facture.Numero);
+                    (this.DataContext as MainViewModel)?.AssociateCommand?.Execute(new AssociateCommandParameterVM { FactureARapproche = mtch?.DataContext as FseVM, FactureQuiMacth = tmp });
                 }
             }
         }
