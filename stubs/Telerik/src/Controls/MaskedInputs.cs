@@ -1,5 +1,5 @@
 // Stand-in for Telerik UI for WPF: masked text and numeric inputs (on the WPF TextBox), the date
-// picker (on the WPF DatePicker) and the busy indicator. The mask is kept, not applied.
+// picker (on the WPF DatePicker). The mask is kept, not applied.
 using System;
 using System.Globalization;
 using System.Windows;
@@ -91,18 +91,6 @@ namespace Telerik.Windows.Controls
         public RadDatePicker()
         {
             SelectedDateChanged += (s, e) => SelectionChanged?.Invoke(this, e);
-        }
-    }
-
-    public class RadBusyIndicator : ContentControl
-    {
-        public static readonly DependencyProperty IsBusyProperty = DependencyProperty.Register(
-            "IsBusy", typeof(bool), typeof(RadBusyIndicator), new PropertyMetadata(false));
-
-        public bool IsBusy
-        {
-            get { return (bool)GetValue(IsBusyProperty); }
-            set { SetValue(IsBusyProperty, value); }
         }
     }
 }

@@ -80,25 +80,6 @@ namespace Telerik.Windows.Controls
         }
     }
 
-    public static class ChildrenOfTypeExtensions
-    {
-        /// <summary>
-        /// Every descendant of type T in the visual tree, depth first.
-        /// </summary>
-        public static System.Collections.Generic.IEnumerable<T> ChildrenOfType<T>(this DependencyObject element) where T : DependencyObject
-        {
-            int count = element == null ? 0 : VisualTreeHelper.GetChildrenCount(element);
-            for (int i = 0; i < count; i++)
-            {
-                var child = VisualTreeHelper.GetChild(element, i);
-                if (child is T)
-                    yield return (T)child;
-                foreach (var descendant in child.ChildrenOfType<T>())
-                    yield return descendant;
-            }
-        }
-    }
-
     /// <summary>
     /// Gives the controls their strings; an application may set its own manager to replace some.
     /// </summary>
