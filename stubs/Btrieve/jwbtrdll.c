@@ -68,6 +68,7 @@ typedef struct { DFile *f; int used; int valid; int keyno; uint32_t id; unsigned
 static DFile *files;
 static Handle handles[MAXHANDLE];
 static int started;
+static int stopped; /* stopped after a start: the next call loads the engine again */
 
 /* ---------- file names: Windows paths, case-insensitive names ---------- */
 static void fix_path(const char *in, char *out, size_t n)
@@ -696,6 +697,7 @@ short caldelixStop(void)
     for (int h = 0; h < MAXHANDLE; h++)
         if (handles[h].used) { release_file(handles[h].f); handles[h].used = 0; }
     started = 0;
+    stopped = 1;
     return ST_OK;
 }
 
@@ -720,6 +722,7 @@ short caldelixCall(short operation, void *posblk, void *databuf, int32_t *datale
     case 20: return txn_end(0);
     case 21: return txn_end(1);
     }
+    if (!started && stopped) started = 1; /* as the requester reloads a stopped engine */
     if (!started) return ST_RECMGR;
     if (op == 14) return op_create(data, datalen, (const char *)key, keyno);
     if (op == 0) return op_open(posblk, (const char *)key);
