@@ -1,6 +1,6 @@
 using Cyvelix.Presentation.Interface;
 using Cyvelix.Presentation.Interface.Command;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using OblaDor.Sms.Framework;
 using OblaDor.Sms.Presentation.ViewModel;
 using System;

@@ -14,7 +14,7 @@ using OblaDor.Sms.XClient.Service;
 using PeltaTro.Security;
 using PeltaTro.Exceptions;
 using System.Windows;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System.Windows.Threading;
 using Cyvelix.Presentation.Converters.Recall;
 using PeltaTro.Sms;

@@ -5,7 +5,7 @@ using System.Text;
 using System.Collections.Generic;
 using System.Windows;
 using GalaSoft.MvvmLight.Messaging;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using OblaDor.Sms.Framework;
 using OblaDor.Sms.Presentation.UC;
 using OblaDor.Sms.Presentation.ViewModel;

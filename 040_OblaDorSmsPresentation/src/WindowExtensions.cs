@@ -3,6 +3,7 @@ using System;
 using System.Reflection;
 using System.Windows;
 
+namespace OblaDor.Sms.Framework {
 public static class WindowExtensions {
     public static bool IsModal(this Window window) {
         try {
@@ -18,4 +19,5 @@ public static class WindowExtensions {
         }
 
     }
+}
 }

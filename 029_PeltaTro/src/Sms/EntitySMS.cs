@@ -33,7 +33,9 @@ namespace PeltaTro.Sms
         /// <summary>
         /// Type not known to this version; it starts a conversation.
         /// </summary>
-        UNKNOWN
+        UNKNOWN,
+        // Names the SMS screens (040) give to the types of the reminders, invitations and instant messages.
+        AppointmentReminder, Budget, ConfirmationFirstReminder, ConfirmationSecondReminder, Individual, InternalReminder, Recall, ConfirmationRecall, ShortNoticeList, RappelAvecReponse, RappelSansReponse, RappelMultiple, VcardVisio, Invitation, Libre, Anonymise
     }
 
     /// <summary>

@@ -66,7 +66,7 @@ namespace OblaDor.Sms.Presentation.UC
             };
         }
 
-        public void Prepare(GridViewColumn column)
+        public void Prepare(Telerik.Windows.Controls.GridViewColumn column)
         {
             this.column = column as GridViewBoundColumnBase;
            

@@ -32,7 +32,7 @@ namespace OblaDor.Sms.Presentation.ViewModel
                 }
                 catch (Exception ex)
                 {
-                    SmsLogManager.Log.Error("Impossible de déterminer le chemin de l'exécutable", ex, showPopupError: false);
+                    SmsLogManager.Log.Error("Impossible de déterminer le chemin de l'exécutable", ex, false);
                 }
 
                 ServerName = diag.ServerName;

@@ -325,7 +325,7 @@ namespace OblaDor.Sms.Presentation.ViewModel
             Filters = (new[] {
                 new DateFilterUIWrapper(new DateFilter("dtRendezVous")
                 {
-                    Filter = EDateFilter.@is,
+                    Filter = EDateFilter.IN_BETWEEN,
                     A = DateTime.Now.Date - TimeSpan.FromDays(5),
                     B = DateTime.Now.Date + TimeSpan.FromDays(5)
                 })
@@ -338,7 +338,7 @@ namespace OblaDor.Sms.Presentation.ViewModel
                 },
                 new DateFilterUIWrapper(new DateFilter("dtRendezVous")
                 {
-                    Filter = EDateFilter.@is,
+                    Filter = EDateFilter.IN_BETWEEN,
                     A = DateTime.Now.Date - TimeSpan.FromDays(5),
                     B = DateTime.Now.Date + TimeSpan.FromDays(5)
                 })
@@ -349,7 +349,7 @@ namespace OblaDor.Sms.Presentation.ViewModel
                 },
                 new DateFilterUIWrapper(new DateFilter("dtPrévisionEnvoi")
                 {
-                    Filter = EDateFilter.@after,
+                    Filter = EDateFilter.AFTER,
                     A = DateTime.Now.Date - TimeSpan.FromDays(7)
                 })
                 {

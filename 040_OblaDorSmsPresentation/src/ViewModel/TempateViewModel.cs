@@ -543,7 +543,7 @@ namespace OblaDor.Sms.Presentation.ViewModel
         {
             SetCulture();
 
-            Microsoft.Practices.ServiceLocation.ServiceLocator.SetLocatorProvider(() => GalaSoft.MvvmLight.Ioc.SimpleIoc.Default);
+            CommonServiceLocator.ServiceLocator.SetLocatorProvider(() => GalaSoft.MvvmLight.Ioc.SimpleIoc.Default);
 
             // The designer gets design-time stubs and a fixed local proxy instead of live
             // services.
@@ -635,7 +635,7 @@ namespace OblaDor.Sms.Presentation.ViewModel
         {
             get
             {
-                return Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<RecallViewModel>();
+                return CommonServiceLocator.ServiceLocator.Current.GetInstance<RecallViewModel>();
             }
         }
 
@@ -643,7 +643,7 @@ namespace OblaDor.Sms.Presentation.ViewModel
         {
             get
             {
-                return Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<ContainerViewModel>();
+                return CommonServiceLocator.ServiceLocator.Current.GetInstance<ContainerViewModel>();
             }
         }
 
@@ -651,7 +651,7 @@ namespace OblaDor.Sms.Presentation.ViewModel
         {
             get
             {
-                return Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<FlashViewModel>();
+                return CommonServiceLocator.ServiceLocator.Current.GetInstance<FlashViewModel>();
             }
         }
 
@@ -659,7 +659,7 @@ namespace OblaDor.Sms.Presentation.ViewModel
         {
             get
             {
-                return Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<SignInViewModel>();
+                return CommonServiceLocator.ServiceLocator.Current.GetInstance<SignInViewModel>();
             }
         }
 
@@ -667,7 +667,7 @@ namespace OblaDor.Sms.Presentation.ViewModel
         {
             get
             {
-                return Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<MessageStatusViewModel>();
+                return CommonServiceLocator.ServiceLocator.Current.GetInstance<MessageStatusViewModel>();
             }
         }
 
@@ -675,7 +675,7 @@ namespace OblaDor.Sms.Presentation.ViewModel
         {
             get
             {
-                return Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<HistoryViewModel>();
+                return CommonServiceLocator.ServiceLocator.Current.GetInstance<HistoryViewModel>();
             }
         }
 
@@ -683,7 +683,7 @@ namespace OblaDor.Sms.Presentation.ViewModel
         {
             get
             {
-                return Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<ModelEditorViewModel>();
+                return CommonServiceLocator.ServiceLocator.Current.GetInstance<ModelEditorViewModel>();
             }
         }
 
@@ -691,7 +691,7 @@ namespace OblaDor.Sms.Presentation.ViewModel
         {
             get
             {
-                return Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<SendSmsViewModel>();
+                return CommonServiceLocator.ServiceLocator.Current.GetInstance<SendSmsViewModel>();
             }
         }
         
@@ -699,7 +699,7 @@ namespace OblaDor.Sms.Presentation.ViewModel
         {
             get
             {
-                return Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<ContactsViewModel>();
+                return CommonServiceLocator.ServiceLocator.Current.GetInstance<ContactsViewModel>();
             }
         }
         
@@ -707,7 +707,7 @@ namespace OblaDor.Sms.Presentation.ViewModel
         {
             get
             {
-                return Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<ContactConflictViewModel>();
+                return CommonServiceLocator.ServiceLocator.Current.GetInstance<ContactConflictViewModel>();
             }
         }
         
@@ -715,7 +715,7 @@ namespace OblaDor.Sms.Presentation.ViewModel
         {
             get
             {
-                return Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<SmsSettingsViewModel>();
+                return CommonServiceLocator.ServiceLocator.Current.GetInstance<SmsSettingsViewModel>();
             }
         }
         

@@ -43,10 +43,10 @@ namespace OblaDor.Sms.Presentation.Views
             {
                 // A cancel closes with OperationDone false; Closing hides the window, so the
                 // instance stays usable.
-                vm.BroadcastCanceled += new DelegateBroadcastCanceled(() => { OperationDone = false; Close(); });
+                vm.BroadcastCanceled += new ModelEditorViewModel.DelegateBroadcastCanceled(() => { OperationDone = false; Close(); });
                 // Each call to CloseEventsConnect adds new handlers; the view model keeps a
                 // reference to this window through them.
-                vm.BroadcastDone += new DelegateBroadcastDone((bool success) => { CloseWhenDone(success); });
+                vm.BroadcastDone += new ModelEditorViewModel.DelegateBroadcastDone((bool success) => { CloseWhenDone(success); });
             }
         }
 
