@@ -14,10 +14,8 @@ using CalbeVo.Extensions;
 using CalbeVo.Security;
 using PeltaTro.Sms;
 using OblaDor.Sms.Framework;
-#if SMS_PRESENTATION
 using OblaDor.Sms.Presentation;
 using OblaDor.Sms.Presentation.Views;
-#endif
 using OblaDor.Sms.XClient.Properties;
 using OblaDor.Sms.XClient.Service;
 using enumAction = PeltaTro.Sms.Transmitter.enumAction;
@@ -39,12 +37,7 @@ namespace OblaDor.Sms.XClient
 
 		/// <summary> The main window
 		/// </summary>
-#if SMS_PRESENTATION
 		private HomeWindow _gui_home;
-#else
-		// Without 040_OblaDorSmsPresentation no main window is built: it stays null.
-		private object _gui_home;
-#endif
 		/// <summary> The sender being authenticated
 		/// </summary>
 		private ISender bakSenderAuthenticationAttempt;
@@ -588,7 +581,6 @@ namespace OblaDor.Sms.XClient
 			{
 				try
 				{
-#if SMS_PRESENTATION
 					// POUR LE STAND ALONE UNIQUEMENT
 					if (Application.Current == null)
 						new Application();
@@ -600,10 +592,6 @@ namespace OblaDor.Sms.XClient
 					// RouteManager is initialised after HomeWindow exists, because navigation
 					// targets the window.
 					RouteManager.Init();
-#else
-					// The main window would hand its dispatcher (this thread's) to DispatcherService.
-					DispatcherService.Dispatcher = Dispatcher.CurrentDispatcher;
-#endif
 					// ================================
 					Mailer.OnLogon += new DelegateOnLogonHandler(this._gui_OnLogon);
 					Mailer.OnSendSms += new DelegateOnSendSmsHandler(this._gui_OnSendSms);
@@ -715,7 +703,6 @@ namespace OblaDor.Sms.XClient
 			{
 				if (openHomeWindow)
 				{
-#if SMS_PRESENTATION
 					// With a non-modal window, this branch posts the display and returns
 					// SUCCESSFUL before the window is visible. Exceptions raised inside the posted
 					// action are not caught here.
@@ -754,7 +741,6 @@ namespace OblaDor.Sms.XClient
 						}
 					}
 					
-#endif
 					return new SmsServiceResponse { Code = EServiceStatus.SUCCESSFUL, Message = "" };
 				}
 				// Outcomes other than the two authenticated codes are returned unchanged, and no
@@ -852,9 +838,7 @@ namespace OblaDor.Sms.XClient
 				// The attempted sender is exposed to _gui_OnLogon through this field for the
 				// duration of the dialog.
 				bakSenderAuthenticationAttempt = new Sender(sender);
-#if SMS_PRESENTATION
 				RouteManager.AskForLogin(false);
-#endif
 				// The field is cleared as soon as the dialog returns. The block below still
 				// dereferences it.
 				bakSenderAuthenticationAttempt = null;
@@ -1036,9 +1020,7 @@ namespace OblaDor.Sms.XClient
 				// that it was displayed.
 				DispatcherService.Dispatcher.BeginInvoke(new Action(() =>
 				{
-#if SMS_PRESENTATION
 					RouteManager.ShowMessageStatus(msg);
-#endif
 				}));
 				return new SmsServiceResponse { Code = EServiceStatus.SUCCESSFUL };
 			}
@@ -1071,7 +1053,6 @@ namespace OblaDor.Sms.XClient
 			};
 			// b1 reports whether the user confirmed, and b2 whether the broadcast succeeded. A
 			// cancelled editor returns USER_CANCELATION whatever b2 holds.
-#if SMS_PRESENTATION
 			RouteManager.ShowBroadcastEditor(msg, out var b1, out var b2);
 			if (!b1)
 			{
@@ -1085,10 +1066,6 @@ namespace OblaDor.Sms.XClient
 				Code = (b2 ? EServiceStatus.SUCCESSFUL : EServiceStatus.BROADCAST_FAILED),
 				Message = ""
 			};
-#else
-			// Without 040_OblaDorSmsPresentation there is no broadcast editor to show.
-			return new SmsServiceResponse { Code = EServiceStatus.GUI_RENDERING, Message = "La fenêtre principale n'a pas été construite" };
-#endif
 		}
 		
 		// Context
@@ -1806,7 +1783,6 @@ namespace OblaDor.Sms.XClient
 		/// </summary>
 		private void Advertise()
 		{
-#if SMS_PRESENTATION
 			if (this._currentSenderContext != null)
 			{
 				string ta = "SMSANSWER";
@@ -1850,7 +1826,6 @@ namespace OblaDor.Sms.XClient
 					RouteManager.ShowAds(ta, route);
 				}
 			}
-#endif
 		}
 
 		
@@ -2520,16 +2495,11 @@ namespace OblaDor.Sms.XClient
 
 			Mailer.SendNetworkConfigurationSuccessful(this, new OnNetworkConfigurationSuccessfulEventArgs { });
 
-#if SMS_PRESENTATION
 			ForegroundWindowHelper.AttachedScreen = new WaitView();
 			ForegroundWindowHelper.UpdateText("Synchronisation de vos données");
 			// The work runs inside the wait window's action. errorsOccured is set inside the
 			// action and read below after Show returns.
 			ForegroundWindowHelper.RunAction = () =>
-#else
-			// Without 040_OblaDorSmsPresentation there is no wait window: the action runs here.
-			Action action = () =>
-#endif
 			{
 				Thread.Sleep(1000);
 				List<PeltaTro.Sms.SmsBody> arrSms;
@@ -2699,11 +2669,7 @@ namespace OblaDor.Sms.XClient
 					}
 				}
 			};
-#if SMS_PRESENTATION
 			ForegroundWindowHelper.Show();
-#else
-			action();
-#endif
 
 			// Success is returned even when errors occurred. The message text is the only sign of
 			// them.
@@ -3317,14 +3283,10 @@ namespace OblaDor.Sms.XClient
 
 			if (showParallelSync)
 			{
-#if SMS_PRESENTATION
 				ForegroundWindowHelper.AttachedScreen = new WaitView();
 				ForegroundWindowHelper.UpdateText("Synchronisation en cours");
 				ForegroundWindowHelper.RunAction = action;
 				ForegroundWindowHelper.Show();
-#else
-				action();
-#endif
 			}
 			else
 			{
