@@ -1,44 +1,93 @@
-// Stand-in for Telerik UI for WPF: the grid view's columns, rows, column filtering controls and
-// the distinct values its filter lists show.
+// Stand-in for Telerik UI for WPF: grid view (on the WPF DataGrid), its columns and rows, the row
+// loaded event, and the label.
+using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
-using Telerik.Windows.Data;
+using System.Windows.Media;
+using Telerik.Windows.Controls.GridView;
 
 namespace Telerik.Windows.Controls
 {
-    public class GridViewColumn : FrameworkContentElement
+    public class RadGridView : DataGrid
     {
-        public GridView.GridViewDataControl DataControl { get; set; }
+        public static readonly DependencyProperty ShowGroupPanelProperty = DependencyProperty.Register(
+            "ShowGroupPanel", typeof(bool), typeof(RadGridView), new PropertyMetadata(true));
+
+        public bool ShowGroupPanel
+        {
+            get { return (bool)GetValue(ShowGroupPanelProperty); }
+            set { SetValue(ShowGroupPanelProperty, value); }
+        }
+
+        /// <summary>
+        /// Raised each time a row is prepared for an item.
+        /// </summary>
+        public event EventHandler<RowLoadedEventArgs> RowLoaded;
+
+        public RadGridView()
+        {
+            LoadingRow += (s, e) => RowLoaded?.Invoke(this, new RowLoadedEventArgs(e.Row as GridViewRow, e.Row.Item));
+        }
+
+        protected override DependencyObject GetContainerForItemOverride()
+        {
+            return new GridViewRow();
+        }
     }
 
-    public class GridViewBoundColumnBase : GridViewColumn
+    public class GridViewDataColumn : DataGridTextColumn
     {
-        public Binding DataMemberBinding { get; set; }
+        public BindingBase DataMemberBinding
+        {
+            get { return Binding; }
+            set { Binding = value; }
+        }
+    }
+
+    public class GridViewColumn : DataGridTemplateColumn
+    {
+    }
+
+    public class Label : System.Windows.Controls.Label
+    {
+    }
+
+    public static class ParentOfTypeExtensions
+    {
+        /// <summary>
+        /// The nearest ancestor of type T in the visual tree, or null.
+        /// </summary>
+        public static T ParentOfType<T>(this DependencyObject element) where T : DependencyObject
+        {
+            DependencyObject parent = element == null ? null : VisualTreeHelper.GetParent(element);
+            while (parent != null && !(parent is T))
+                parent = VisualTreeHelper.GetParent(parent);
+            return parent as T;
+        }
     }
 }
 
 namespace Telerik.Windows.Controls.GridView
 {
-    public class GridViewDataControl : Control
+    public class GridViewRow : DataGridRow
     {
-        public FilterDescriptorCollection FilterDescriptors { get; } = new FilterDescriptorCollection();
+        public bool IsAlternating
+        {
+            get { return ItemsControl.GetAlternationIndex(this) % 2 == 1; }
+        }
     }
 
-    public class GridViewRow : ContentControl
+    public class RowLoadedEventArgs : EventArgs
     {
-        public object Item => DataContext;
-        public bool IsSelected { get; set; }
-    }
+        public RowLoadedEventArgs(GridViewRow row, object dataElement)
+        {
+            Row = row;
+            DataElement = dataElement;
+        }
 
-    public interface IFilteringControl
-    {
-        void Prepare(GridViewColumn column);
-        bool IsActive { get; set; }
-    }
+        public GridViewRow Row { get; private set; }
 
-    public class DistinctValueViewModel
-    {
-        public object RawValue { get; set; }
+        public object DataElement { get; private set; }
     }
 }
