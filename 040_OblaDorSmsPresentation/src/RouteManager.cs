@@ -123,6 +123,7 @@ namespace OblaDor.Sms.Presentation
 				conditionsView = new ConditionsView();
 				statusView = new MessageStatusView();
 				connectionLostView = new ConnectionLostView();
+				contactConflictView = new ContactConflictWindow();
 				askView = new AskWindow();
 
                 settings = new UCFSmsSettings();
