@@ -5,7 +5,7 @@ using System.Text;
 using System.Collections.Generic;
 using System.Windows;
 using GalaSoft.MvvmLight.Messaging;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using OblaDor.Sms.Framework;
 using OblaDor.Sms.Presentation.UC;
 using OblaDor.Sms.Presentation.ViewModel;
@@ -123,6 +123,7 @@ namespace OblaDor.Sms.Presentation
 				conditionsView = new ConditionsView();
 				statusView = new MessageStatusView();
 				connectionLostView = new ConnectionLostView();
+				contactConflictView = new ContactConflictWindow();
 				askView = new AskWindow();
 
                 settings = new UCFSmsSettings();
