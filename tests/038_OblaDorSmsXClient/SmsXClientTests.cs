@@ -109,30 +109,6 @@ namespace Tests.SmsXClientTests
             Assert.False(pool.Unstack(out action, out success));
         }
 
-        // MessageNetService (Online.Sms.XClient) holds 040's HomeWindow, a WPF window: Mono cannot
-        // load the class (no PresentationFramework), so its jobs are followed through the code.
-        [Fact(Skip = "MessageNetService needs WPF (PresentationFramework), which Mono lacks")]
-        public void A_reminder_of_the_host_is_cast_into_the_server_message()
-        {
-            var sender = new OblaDor.Sms.XClient.Sender { Id = 7, IdRequired = false, IdCyvelix = 3, Name = "Durand" };
-            var receiver = new OblaDor.Sms.XClient.Receiver { Id = 4, IdRequired = true, IdCyvelix = 12, Name = "Martin", PhoneNumber = "0612345678", ReminderDelay_hour = 48 };
-            var date = new DateTime(2030, 5, 6, 9, 30, 0);
-            var message = new OblaDor.Sms.XClient.Message { IdSender = 3, Template = EMessageTemplate.MASSIVE_REMIND_FLOW, EventDate = date, EventDateRequired = true, Duration_minute = -1, FauteuilIndex = 2 };
-
-            SmsBody body = MessageNetService.CastIntoEnvoiSms(sender, receiver, message);
-
-            Assert.Equal(0u, body.Emetteur.Id);              // Id not required: sent as 0
-            Assert.Equal(3u, body.Emetteur.IdCyvelix);
-            Assert.Equal(4, body.Destinataire.IdClient);
-            Assert.Equal(48, body.Destinataire.DélaisDeRappel);
-            Assert.Equal(date, body.Sms.DateRendezVous);
-            Assert.True(body.Sms.MessageDifféré);
-            Assert.Null(body.Sms.Duration_minutes);
-            Assert.Equal(2, body.Sms.FauteuilIndex);
-            Assert.Equal(ESmsType.RECALL, body.Sms.Type);
-            Assert.Equal(Transmitter.enumAction.ADD, body.Sms.Action);
-        }
-
         [Theory]
         [InlineData("1.47.2.1221", "1.48.0.0", 1)]
         [InlineData("2.0.0.0", "1.48.0.0", -1)]
