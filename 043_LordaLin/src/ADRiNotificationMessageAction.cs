@@ -2,8 +2,6 @@ using GalaSoft.MvvmLight.Messaging;
 using System;
 using PeltaTro.EntitiesV3;
 using PeltaTro.CaldelixNetModel.EntitiesV3;
-using Client = Cyvelix.WebApi.Client.CyvelixWebApiClient;
-using CyvelixPresentation;
 
 namespace LordaLin
 {

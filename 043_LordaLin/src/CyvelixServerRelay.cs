@@ -1,23 +1,13 @@
-using CalbeVo.Common;
-using CalbeVo.Server;
-using PeltaTro.Caldelix;
 using PeltaTro.EntitiesV3;
-using PeltaTro.Enums;
 using PeltaTro.Helpers;
-using Cyvelix.Lib.Utilities.Caldelix;
 using Cyvelix.Presentation.Helpers;
-using Cyvelix.Presentation.Windows;
-using Cyvelix.V2WebApi.Client;
 using Cyvelix.WebApi.Client;
-using Cyvelix.WebApi.Client.Attributes;
 using Cyvelix.WebApi.Client.HubClients;
-using CyvelixPresentation.Utility.DataGridExport;
 using Microsoft.Win32;
 using System;
 using System.Windows;
 using System.Windows.Forms;
 using Telerik.Windows.Controls.GridView;
-using Client = Cyvelix.WebApi.Client.CyvelixWebApiClient;
 using MessageBox = Telerik.Windows.Controls.RadWindow;
 
 namespace LordaLin

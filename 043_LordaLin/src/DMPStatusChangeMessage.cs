@@ -9,20 +9,20 @@ namespace LordaLin
     /// </summary>
     public class DMPStatusChangeMessage : MessageBase
     {
-        public DMP.DMPState Value { get; private set; } = DMP.DMPState.NotDefined;
+        public ViewModel.DMP.DMPState Value { get; private set; } = ViewModel.DMP.DMPState.NotDefined;
 
-        public DMPStatusChangeMessage(string Insc, DMP.DMPState state)
+        public DMPStatusChangeMessage(string Insc, ViewModel.DMP.DMPState state)
         {
             Value = state;
             INSC = Insc;
         }
-        public DMPStatusChangeMessage(object sender, DMP.DMPState state)
+        public DMPStatusChangeMessage(object sender, ViewModel.DMP.DMPState state)
             : base(sender)
         {
             Value = state;
         }
 
-        public DMPStatusChangeMessage(object sender, object target, DMP.DMPState state)
+        public DMPStatusChangeMessage(object sender, object target, ViewModel.DMP.DMPState state)
             : base(sender, target)
         {
             Value = state;

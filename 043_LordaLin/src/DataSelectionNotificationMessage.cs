@@ -1,5 +1,4 @@
 using GalaSoft.MvvmLight.Messaging;
-using Client = Cyvelix.WebApi.Client.CyvelixWebApiClient;
 
 namespace LordaLin
 {

@@ -1,14 +1,11 @@
 using System;
 using System.ComponentModel.DataAnnotations;
 using PeltaTro.EntitiesV3;
-using PeltaTro.Caldelix;
 using PeltaTro.Helpers;
 using System.Xml.Serialization;
-using Cyvelix.Lib.Utilities.Text;
 using Microsoft.Win32;
 using System.Windows;
 using System.Windows.Controls;
-using Client = Cyvelix.WebApi.Client.CyvelixWebApiClient;
 using GalaSoft.MvvmLight.Threading;
 
 namespace LordaLin

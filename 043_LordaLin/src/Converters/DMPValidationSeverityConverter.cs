@@ -30,7 +30,7 @@ namespace LordaLin.Converters
                 // property returns null.
                 switch( severity )
                 {
-                    case Severity.WARN:
+                    case Severity.WARNING:
                         return WarningColor;
                     case Severity.ERROR:
                         return ErrorColor;

@@ -1,4 +1,3 @@
-using PeltaTro.EntityV2.ADRI;
 using PeltaTro.ThirdParty;
 
 

@@ -6,7 +6,7 @@ using System.Text.RegularExpressions;
 using System.Windows;
 using CalbeVo;
 using CalbeVo.Diagnostic;
-using CalbeVo.Juliew;
+using static CalbeVo.Juliew;
 using Telerik.Reporting;
 using Telerik.Reporting.Processing;
 using LordaLin.ViewModel;
@@ -79,7 +79,7 @@ namespace LordaLin.Services
 				var registries = new Registries();
 				var file = string.Empty;
 				var doc = string.Empty;
-				if (registries.ReadSpecialFolderPath(ECyvelixSpecialFolder.Documents, out doc))
+				if (registries.ReadSpecialFolderPath(ECyvelixSpecialFolder.DOCPATIENT, out doc))
 				{
 					// The blank template always goes to folder "0", whatever patientId says.
 					var patientDir = Path.Combine(doc, dummy ? "0" : patientId.ToString());

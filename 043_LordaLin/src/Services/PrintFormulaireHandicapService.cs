@@ -7,7 +7,7 @@ using System.Reflection;
 using System.Windows;
 using CalbeVo;
 using CalbeVo.Diagnostic;
-using CalbeVo.Juliew;
+using static CalbeVo.Juliew;
 using Telerik.Reporting;
 using Telerik.Reporting.Processing;
 using LordaLin.Model;
@@ -97,7 +97,7 @@ namespace LordaLin.Services
 				// Recuperation du dossier patient.
 				var registries = new Registries();
 				var doc = string.Empty;
-				if (registries.ReadSpecialFolderPath(ECyvelixSpecialFolder.Documents, out doc))
+				if (registries.ReadSpecialFolderPath(ECyvelixSpecialFolder.DOCPATIENT, out doc))
 				{
 					// patientId 0, the default, writes into a folder named "0".
 					var patientDir = Path.Combine(doc, patientId.ToString());

@@ -22,6 +22,7 @@ using System.Windows.Data;
 using LordaLin.Helpers;
 
 using DataAccessBridges = BridgeToolLib.Data.IDataAccess;
+using PanierDeSoin = AssistantBiblioCCAMLib.Models.PanierDeSoin;
 
 namespace LordaLin.ViewModel
 {
@@ -363,7 +364,7 @@ namespace LordaLin.ViewModel
                         if (CorrespondancesActesParam.Exists(c => c.BaseCCAM.CodeCCAM == codeCCAM))
                             CorrespondancesActesParam.Find(c => c.BaseCCAM.CodeCCAM == codeCCAM).ActesCyvelix.Add(new ElementParamActeCyvelix() { RefActe = acte.RefActe, Libelle = acte.Libelle });
                         else
-                            CorrespondancesActesParam.Add(new CorrespondanceCyvelix(codeCCAM, acte.Panier) { ActesCyvelix = new List<ElementParamActeCyvelix>() { new ElementParamActeCyvelix() { RefActe = acte.RefActe, Libelle = acte.Libelle } } });
+                            CorrespondancesActesParam.Add(new CorrespondanceCyvelix(codeCCAM, (PanierDeSoin)acte.Panier) { ActesCyvelix = new List<ElementParamActeCyvelix>() { new ElementParamActeCyvelix() { RefActe = acte.RefActe, Libelle = acte.Libelle } } });
                     }
                 });
                 // Duplicates by code are removed only after every act's procedure has been
@@ -537,13 +538,13 @@ namespace LordaLin.ViewModel
                         {
                             // Only conditions on tooth count or tooth number are kept. A decision
                             // without them adds no base code.
-                            var conditions = dec.Conditions.Where(c => acte.Criteres.Find(crit => crit.ID == c.CritereID)?.Type == CritereType.DentNombres || acte.Criteres.Find(crit => crit.ID == c.CritereID)?.Type == CritereType.DentNumeros).ToList();
+                            var conditions = dec.Conditions.Where(c => acte.Criteres.Find(crit => crit.ID == c.CritereID)?.Type == CritereType.Dents_Nombre || acte.Criteres.Find(crit => crit.ID == c.CritereID)?.Type == CritereType.Dents_Numeros).ToList();
                             var critsDecs = conditions.Select(c => acte.Criteres.Find(crit => crit.ID == c.CritereID)).ToList();
 
                             if (conditions.Count > 0)
                             {
-                                var critDentNombre = critsDecs.Find(c => c.Type == CritereType.DentNombres);
-                                var critDentNumeros = critsDecs.Find(c => c.Type == CritereType.DentNumeros);
+                                var critDentNombre = critsDecs.Find(c => c.Type == CritereType.Dents_Nombre);
+                                var critDentNumeros = critsDecs.Find(c => c.Type == CritereType.Dents_Numeros);
 
                                 // Decisions that need at least two teeth are skipped, because each
                                 // configuration concerns one tooth position.
@@ -589,13 +590,13 @@ namespace LordaLin.ViewModel
                                 };
                                 if (MBridges.TestLocalisationRule(dent, dentRule))
                                 {
-                                    basesCCAM.Add(new BaseCCAM(acte.CodeCCAMStr, acte.Panier));
+                                    basesCCAM.Add(new BaseCCAM(acte.CodeCCAMStr, (PanierDeSoin)acte.Panier));
                                     break;
                                 }
                             }
                         }
                         else
-                            basesCCAM.Add(new BaseCCAM(acte.CodeCCAMStr, acte.Panier));
+                            basesCCAM.Add(new BaseCCAM(acte.CodeCCAMStr, (PanierDeSoin)acte.Panier));
                     });
                     break;
             }
@@ -633,8 +634,8 @@ namespace LordaLin.ViewModel
             }
 
             // on supprime de la liste les codes précédemment alternatifs, non modifiables
-            var FilteredbasesCCAM = basesCCAM.Where(B => B.Panier == PanierDeSoin.AlternativesGeneralement || B.Panier == PanierDeSoin.BaseUneAlternative).ToList();
-            alternativesCCAM = basesCCAM.Where(B => B.Panier == PanierDeSoin.BaseUneAlternative || B.Panier == PanierDeSoin.NonRemboursee).ToList();
+            var FilteredbasesCCAM = basesCCAM.Where(B => B.Panier == PanierDeSoin.Libre || B.Panier == PanierDeSoin.Modere).ToList();
+            alternativesCCAM = basesCCAM.Where(B => B.Panier == PanierDeSoin.Modere || B.Panier == PanierDeSoin.Sante100).ToList();
 
             return (FilteredbasesCCAM, alternativesCCAM);
         }

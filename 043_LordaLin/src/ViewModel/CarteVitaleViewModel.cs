@@ -8,7 +8,6 @@ using CalbeVo.Diagnostic;
 using PeltaTro.CaldelixNetModel.EntitiesV3;
 using PeltaTro.DMP;
 using PeltaTro.EntitiesV3;
-using PeltaTro.ModelView;
 using Cyvelix.Presentation.Controls;
 using Cyvelix.Presentation.Helpers;
 using Cyvelix.Presentation.Managers;
@@ -25,7 +24,7 @@ using System.Windows.Controls;
 using LordaLin.Services;
 using LordaLin.ViewModel.DMP;
 using static CaldelixNetLib.Interop.InteropBtrieve;
-using static LordaLin.ViewModel.MvvmMessengerHelper;
+using static LordaLin.MvvmMessengerHelper;
 
 namespace LordaLin.ViewModel
 {
@@ -980,9 +979,9 @@ namespace LordaLin.ViewModel
                                 , _dossierConflictSynchronisationService, _famillePayeurService, _windowInteropHelperService
                                 , _webApiShunterService, mode
                                 , comparerMode: WindowCompareMode.Normal
-                                , rangComparer: rangClient++
-                                , actualPractitionerId: praticien
-                                , actualPinCode: pinCode);
+                                , index: rangClient++
+                                , pratIndex: praticien
+                                , pin: pinCode);
                             InfosBeneficiaires.Add(dataView);
 
                             // A CodeQualite of 0 marks the insured person. Each later beneficiary
@@ -992,7 +991,7 @@ namespace LordaLin.ViewModel
                             // nothing.
                             if (int.TryParse(data.Client2.BeneficiaireSV?.CodeQualite, out int codeQualite) && codeQualite == 0)
                             {
-                                assure = data;
+                                assure = (AssureData)data;
                             }
                             else
                             {
@@ -1115,27 +1114,27 @@ namespace LordaLin.ViewModel
 
             // An inserted card raises no message. Status codes not listed below cancel the lookups
             // and show the dialog with an empty text.
-            if (e.CardStatusCode != CPSCardStatus.CPSCardInserted)
+            if (e.CardStatusCode != CPSCardStatus.Valid)
             {
                 switch (e.CardStatusCode)
                 {
-                    case CPSCardStatus.CPSCardRemoved:
+                    case CPSCardStatus.NoCard:
                         msg.AppendLine("La carte CPS a été retirée du lecteur.");
                         msg.AppendLine("Veuillez insérer à nouveau la carte CPS avant de refaire une lecture.");
                         break;
-                    case CPSCardStatus.StateChanged:
+                    case CPSCardStatus.Changed:
                         msg.AppendLine("Un changement a été constaté sur la CPS ou le lecteur la contenant.");
                         msg.AppendLine("Une nouvelle lecture serait souhaitable.");
                         break;
-                    case CPSCardStatus.CPSCardBlocked:
+                    case CPSCardStatus.Locked:
                         msg.AppendLine("La carte CPS est bloquée.");
                         msg.AppendLine("Veuillez la débloquer avant de réessayer.");
                         break;
-                    case CPSCardStatus.CPSCardUnknown:
+                    case CPSCardStatus.Unknow:
                         msg.AppendLine("Le lecteur contient une carte de type inconnue.");
                         msg.AppendLine("Veuillez insérer une carte CPS avant de refaire une lecture.");
                         break;
-                    case CPSCardStatus.CPSCardExpired:
+                    case CPSCardStatus.Expired:
                         msg.AppendLine("Le lecteur contient une carte périmée.");
                         msg.AppendLine("Veuillez insérer une carte CPS à jour.");
                         break;

@@ -28,7 +28,7 @@ namespace LordaLin.ViewModel
         }
     }
 
-    public struct ElementParamActeCyvelix
+    public class ElementParamActeCyvelix
     {
         public string RefActe { get; set; }
         public string Libelle { get; set; }

@@ -4,18 +4,14 @@ using System.Linq;
 using System.Text;
 using System.Windows;
 using System.Windows.Controls;
-using CalbeVo.Communication;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using PeltaTro.EntitiesV3;
 using PeltaTro.Extensions;
 using BeldaZo.Manager;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Messaging;
-using System.Data.Entity;
 using AssistantContext;
 using PeltaTro.EntitySV;
-using XPatient.Context;
-using XPatient.Context.Extension;
 using GalaSoft.MvvmLight.Command;
 using CalbeVo.Diagnostic;
 using LordaLin.Services;
@@ -101,7 +97,7 @@ namespace LordaLin.ViewModel
 
         public ClientCarteAdri BaseCarte { get; private set; }
 
-        private DataSelectionSource _NomSource = DataSelectionSource.Unknown;
+        private DataSelectionSource _NomSource = DataSelectionSource.Aucune;
         public DataSelectionSource NomSource
         {
             get { return _NomSource; }
@@ -205,7 +201,7 @@ namespace LordaLin.ViewModel
             }
         }
 
-        public static explicit operator DataClientViewModel(ClientCarteAdri carteV3)
+        public static implicit operator DataClientViewModel(ClientCarteAdri carteV3)
         {
             try
             {
@@ -285,7 +281,7 @@ namespace LordaLin.ViewModel
             {
                 try
                 {
-                    ILogManager logger = global::ServiceLocation.ServiceLocator.Current.GetInstance<ILogManager>();
+                    ILogManager logger = ServiceLocator.Current.GetInstance<ILogManager>();
                     logger?.Error("CarteVitale - Conversion ClientCarteAdri => DataClientViewModel", ex);
                 }
                 catch { }

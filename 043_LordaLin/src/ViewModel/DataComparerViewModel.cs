@@ -12,7 +12,7 @@ using Cyvelix.Presentation.Managers;
 using Cyvelix.WebApi.Client.Resources;
 using Cyvelix.WebApi.Client.Services;
 using Cyvelix.WebApi.Client.Services.DMP;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -681,8 +681,8 @@ namespace LordaLin.ViewModel
                     return false;
 
 
-                dataCarte.Client2.SourceAMC = source == DataSelectionSource.CarteVitale ? ChoixCompareADRiCVBasePatient.LecteurCarte : ChoixCompareADRiCVBasePatient.BasePatient;
-                dataCarte.Client2.SourceAMO = source == DataSelectionSource.CarteVitale ? ChoixCompareADRiCVBasePatient.LecteurCarte : ChoixCompareADRiCVBasePatient.BasePatient;
+                dataCarte.Client2.SourceAMC = source == DataSelectionSource.CarteVitale ? ChoixCompareADRiCVBasePatient.CarteVitale : ChoixCompareADRiCVBasePatient.BasePatient;
+                dataCarte.Client2.SourceAMO = source == DataSelectionSource.CarteVitale ? ChoixCompareADRiCVBasePatient.CarteVitale : ChoixCompareADRiCVBasePatient.BasePatient;
 
                 _logger?.Info($"{LogPrefix} - SaveSelectedData => Données AMO... Source: {ChoixAMO}");
 
@@ -694,12 +694,12 @@ namespace LordaLin.ViewModel
                         if (!string.IsNullOrWhiteSpace(CarteVitale.BaseCarte.Client2.BeneficiaireSV.NIRCertifie))
                             dataCarte.Client2.BeneficiaireSV.NIRCertifie = CarteVitale.BaseCarte.Client2.BeneficiaireSV.NIRCertifie;
                         PeltaTro.Extensions.ClientCarteAdriExtensions.CopyDroitsAMO(dataCarte, CarteVitale.BaseCarte);
-                        dataCarte.Client2.SourceAMO = ChoixCompareADRiCVBasePatient.LecteurCarte;
+                        dataCarte.Client2.SourceAMO = ChoixCompareADRiCVBasePatient.CarteVitale;
                         break;
                     case DataSelectionSource.ADRi:
                         dataCarte.Client2.BeneficiaireSV.NIRCertifie = DonneesADRi.BaseCarte.Client2.BeneficiaireSV.NIRCertifie;
                         PeltaTro.Extensions.ClientCarteAdriExtensions.CopyDroitsAMO(dataCarte, DonneesADRi.BaseCarte);
-                        dataCarte.Client2.SourceAMO = ChoixCompareADRiCVBasePatient.LecteurAdri;
+                        dataCarte.Client2.SourceAMO = ChoixCompareADRiCVBasePatient.ADRi;
 
                         // ADRi rights are dated today: the proof of rights, the reading date and
                         // the current situation. A failure to set the situation stops the save.
@@ -728,13 +728,13 @@ namespace LordaLin.ViewModel
                         // file. Otherwise the flag is cleared.
                         bool transAMC = (DossierPatient != null && DossierPatient.BaseCarte.ClientMut != null && DossierPatient.BaseCarte.ClientMut.IsTransmissionAMC);
                         dataCarte.ClientMut.IsTransmissionAMC = transAMC;
-                        dataCarte.Client2.SourceAMC = ChoixCompareADRiCVBasePatient.LecteurAdri;
+                        dataCarte.Client2.SourceAMC = ChoixCompareADRiCVBasePatient.ADRi;
                         dataCarte.Client2.DateADR = DonneesADRi.BaseCarte.Client2.DateADR;
                         dataCarte.Client2.DateADRReference = DonneesADRi.BaseCarte.Client2.DateADRReference;
                         break;
                     case DataSelectionSource.CarteVitale:
                         PeltaTro.Extensions.ClientCarteAdriExtensions.CopyDroitsAMC(dataCarte, CarteVitale.BaseCarte);
-                        dataCarte.Client2.SourceAMC = ChoixCompareADRiCVBasePatient.LecteurCarte;
+                        dataCarte.Client2.SourceAMC = ChoixCompareADRiCVBasePatient.CarteVitale;
                         break;
                     case DataSelectionSource.BasePatient:
                         // A patient-file AMC with none stored gets an empty mutual record, so

@@ -1,8 +1,5 @@
 using System.Collections.Generic;
-using Cyvelix.Corema.Avm.Core.Entities.Devis;
 using System.Drawing;
-using AssistantBiblioCCAMLib.Helper;
-using Cyvelix.Helpers.Utils;
 using LordaLin.Helpers;
 using System.ComponentModel;
 

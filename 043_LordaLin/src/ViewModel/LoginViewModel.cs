@@ -8,7 +8,6 @@ using Cyvelix.Presentation;
 using Cyvelix.Presentation.Helpers;
 
 using LordaLin.Services;
-using Cyvelix.PresentationAPI;
 using System.Windows;
 
 

@@ -390,7 +390,7 @@ namespace LordaLin.ViewModel
                 MessageControlManager.GetInstance.DisplayMessage(this,
                         "InvalidDateMessage",
                         MessageControlName,
-                        MsgType.WARNING,
+                        MsgType.Warning,
                         "Impossible d'éffectuer la recherche",
                         "Date de début ou de fin invalide.");
                 return;
@@ -896,14 +896,14 @@ namespace LordaLin.ViewModel
                                         MessageControlManager.GetInstance.DisplayMessage(this,
                                                 "AnnotationSuccessMessage",
                                                 MessageControlName,
-                                                MsgType.WARNING,
+                                                MsgType.Warning,
                                                 "Annotation des rendez-vous",
                                                 $"{NbItemsInListForAnnotation} rendez-vous annoté(s) avec succès ({NbFichesPatientInList} fiche(s) patient), mais la recherche multicritères associée n'a pas pu être créée.");
                                     else
                                         MessageControlManager.GetInstance.DisplayMessage(this,
                                                 "AnnotationSuccessMessage",
                                                 MessageControlName,
-                                                MsgType.SUCCESS,
+                                                MsgType.Validation,
                                                 "Annotation des rendez-vous",
                                                 $"{NbItemsInListForAnnotation} rendez-vous annoté(s) avec succès ({NbFichesPatientInList} fiche(s) patient).{(CreerRechercheMulticrit ? "\r\nRecherche multicritères créée avec succès." : "")}");
                                 }
@@ -911,7 +911,7 @@ namespace LordaLin.ViewModel
                                     MessageControlManager.GetInstance.DisplayMessage(this,
                                                 "AnnotationErrorMessage",
                                                 MessageControlName,
-                                                MsgType.ERROR,
+                                                MsgType.Error,
                                                 "Annotation des rendez-vous",
                                                 "Erreur lors de l'annotation.");
                             });

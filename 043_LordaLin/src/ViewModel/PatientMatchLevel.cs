@@ -9,6 +9,9 @@ namespace LordaLin.ViewModel
         LEVEL_1,			// Nom + prenom, code BIO valide (Carte présentée, patient D, ...)
         LEVEL_2,			// Nom + prenom (Carte non presentee)
         LEVEL_3,			// Patient en base mais mauvaise pseudo-carte
-        LEVEL_4				// Patient trouve (avec carte vitale)
+        LEVEL_4,			// Patient trouve (avec carte vitale)
+
+        NoMatch = LEVEL_0,
+        Level40 = LEVEL_4
     }
 }

@@ -7,7 +7,7 @@ using CaldelixNetDAL.Services.Abstract;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Ioc;
 using GalaSoft.MvvmLight.Threading;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using CalbeVo;
 using CalbeVo.Diagnostic;
 using CalbeVo.Net;
@@ -28,6 +28,12 @@ using LordaLin.Services.Feedji;
 using LordaLin.ViewModel.DMP;
 using LordaLin.ViewModel.Handicap;
 using LordaLin.ViewModel.PEC;
+using IBtrieveService = CaldelixNetDAL.Services.Abstract.IBtrieveService;
+using BtrieveService = CaldelixNetDAL.Services.BtrieveService;
+using IDevisService = Cyvelix.WebApi.Client.Services.IDevisService;
+using DevisService = Cyvelix.WebApi.Client.Services.DevisService;
+using ICabinetService = Cyvelix.WebApi.Client.Services.Cyvelix.ICabinetService;
+using CabinetService = Cyvelix.WebApi.Client.Services.Cyvelix.CabinetService;
 
 namespace LordaLin.ViewModel
 {
@@ -70,7 +76,7 @@ namespace LordaLin.ViewModel
                 SimpleIoc.Default.Register<IProxyConfiguration>(() =>
                 {
                     // Falls back to the local address when the service lookup returns nothing.
-                    var serviceDescription = new ServiceFinder().FindFromCyvelixData(ECyvelixServerRegister.OblaDor);
+                    var serviceDescription = new ServiceFinder().FindFromCyvelixData(ECyvelixServerRegister.WebApi);
                     return new OblaDorProxyConfiguration
                     {
                         Uri = serviceDescription != null ? serviceDescription.Uri : new Uri("http://localhost:8097")

@@ -1,13 +1,11 @@
 using PeltaTro.EntitiesV3;
 using Cyvelix.Presentation.Controls;
 using Cyvelix.Presentation.Helpers;
-using Cyvelix.Presentation.CyvelixView;
 using MahApps.Metro.Controls;
 using System;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
-using Client = Cyvelix.WebApi.Client.CyvelixWebApiClient;
 
 namespace LordaLin.Windows
 {

@@ -87,15 +87,15 @@ namespace LordaLin.Windows
                         }
                     }
 
-                    MessageControlManager.GetInstance.DisplayMessage(this, "ValidationExportMessage", MulticritAgendaMsgBox.Name, Cyvelix.Presentation.Controls.MsgType.INFO, $"Export au format {(CSV ? "CSV" : "Excel")}", $"Données exportées avec succés.", null, null);
+                    MessageControlManager.GetInstance.DisplayMessage(this, "ValidationExportMessage", MulticritAgendaMsgBox.Name, Cyvelix.Presentation.Controls.MsgType.Info, $"Export au format {(CSV ? "CSV" : "Excel")}", $"Données exportées avec succés.", null, null);
                 }
             }
             catch 
             {
                 if (FileCreated)
-                    MessageControlManager.GetInstance.DisplayMessage(this, "ValidationExportMessage", MulticritAgendaMsgBox.Name, Cyvelix.Presentation.Controls.MsgType.ERROR, $"Impossible de sauvegarder le fichier", $"Le fichier cible semble être déjà ouvert. Fermez le fichier avant de recommencer l'opération.", null, null);
+                    MessageControlManager.GetInstance.DisplayMessage(this, "ValidationExportMessage", MulticritAgendaMsgBox.Name, Cyvelix.Presentation.Controls.MsgType.Error, $"Impossible de sauvegarder le fichier", $"Le fichier cible semble être déjà ouvert. Fermez le fichier avant de recommencer l'opération.", null, null);
                 else
-                    MessageControlManager.GetInstance.DisplayMessage(this, "ValidationExportMessage", MulticritAgendaMsgBox.Name, Cyvelix.Presentation.Controls.MsgType.ERROR, $"Impossible de sauvegarder le fichier", $"Une erreur s'est produite lors de l'enregistrement.", null, null);
+                    MessageControlManager.GetInstance.DisplayMessage(this, "ValidationExportMessage", MulticritAgendaMsgBox.Name, Cyvelix.Presentation.Controls.MsgType.Error, $"Impossible de sauvegarder le fichier", $"Une erreur s'est produite lors de l'enregistrement.", null, null);
             }
             finally
             {

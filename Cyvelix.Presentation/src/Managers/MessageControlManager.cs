@@ -40,7 +40,7 @@ namespace Cyvelix.Presentation.Managers
         /// Shows the message in the MessageControl named controlName; when no such control is
         /// loaded, in a modal message window. The callback gets the button chosen.
         /// </summary>
-        public void DisplayMessage(object sender, string messageId, string controlName, MsgType type, string title, string message, DisplayMessageCallbackAction callback, params MsgResponse[] buttons)
+        public void DisplayMessage(object sender, string messageId, string controlName, MsgType type, string title, string message, DisplayMessageCallbackAction callback = null, params MsgResponse[] buttons)
         {
             MessageControl control = null;
             lock (_controls)

@@ -6,13 +6,11 @@ using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Threading;
 using CalbeVo.Diagnostic;
 using PeltaTro.DMP;
-using PeltaTro.DMP.Statuses;
 using Cyvelix.Presentation.Controls;
 using Cyvelix.Presentation.Managers;
-using Cyvelix.Presentation.Settings;
 using Cyvelix.WebApi.Client.Services;
 using Cyvelix.WebApi.Client.Services.DMP;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using LordaLin.Services;
 
 namespace LordaLin.ViewModel.DMP
@@ -111,7 +109,7 @@ namespace LordaLin.ViewModel.DMP
             DMPPending = true;
             // The checkbox values are sent as they stand. An unchecked authorization maps to
             // Forbid, and the treating-practitioner flag goes through unchanged.
-            _dmpServ?.UpdateDMPAccess(INSC, (IsDMPAuthorizedForMe) ? AuthAction.Allow : AuthAction.Forbid, IsDMPTreatingRightGranted).ContinueWith(tresult =>
+            _dmpServ?.UpdateDMPAccess(INSC, (IsDMPAuthorizedForMe) ? AuthAction.Add : AuthAction.Remove, IsDMPTreatingRightGranted).ContinueWith(tresult =>
             {
                 // The continuation may run off the UI thread, so bound properties and the dialog
                 // are marshalled through the dispatcher.
@@ -158,7 +156,7 @@ namespace LordaLin.ViewModel.DMP
         /// <summary>
         /// Convert a status resut into a ViewModel
         /// </summary>
-        public static explicit operator DMPAuthorizationViewModel(DMPStatusResultIC resultIc)
+        public static implicit operator DMPAuthorizationViewModel(DMPStatusResultIC resultIc)
         {
             try
             {
@@ -168,7 +166,7 @@ namespace LordaLin.ViewModel.DMP
 
                 // A missing or errored result still returns a view model, with the Error state, so
                 // callers get a usable object for display.
-                if (resultIc == null || resultIc.Status == Status.Error)
+                if (resultIc == null || resultIc.Status == Status.ERROR)
                 {
                     retVal.DMPStatus = DMPState.Error;
                     return retVal;
@@ -197,7 +195,7 @@ namespace LordaLin.ViewModel.DMP
                 // logger cannot escape the conversion.
                 try
                 {
-                    ServiceLocation.ServiceLocator.Current.GetInstance<ILogManager>()?.Error("DMPAuthorizationViewModel - Conversion DMPStatusResultIC => DMPAuthorizationViewModel", ex);
+                    ServiceLocator.Current.GetInstance<ILogManager>()?.Error("DMPAuthorizationViewModel - Conversion DMPStatusResultIC => DMPAuthorizationViewModel", ex);
                 }
                 catch   
                 {
@@ -212,7 +210,7 @@ namespace LordaLin.ViewModel.DMP
         /// <summary>
         /// Convert a status DMP into it ViewModel
         /// </summary>
-        public static explicit operator DMPAuthorizationViewModel(DMPState state)
+        public static implicit operator DMPAuthorizationViewModel(DMPState state)
         {
             try
             {
@@ -225,7 +223,7 @@ namespace LordaLin.ViewModel.DMP
             {
                 try
                 {
-                    ServiceLocation.ServiceLocator.Current.GetInstance<ILogManager>()?.Error("DMPAuthorizationViewModel - Conversion DMPStatusResultIC => DMPAuthorizationViewModel", ex);
+                    ServiceLocator.Current.GetInstance<ILogManager>()?.Error("DMPAuthorizationViewModel - Conversion DMPStatusResultIC => DMPAuthorizationViewModel", ex);
                 }
                 catch
                 {

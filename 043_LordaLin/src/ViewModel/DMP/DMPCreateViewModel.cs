@@ -3,11 +3,10 @@ using PeltaTro.DMP;
 using Cyvelix.WebApi.Client.Services.DMP;
 using GalaSoft.MvvmLight.Command;
 using LordaLin.Services;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System.Text;
 using System.Windows;
 using Cyvelix.WebApi.Client.Services;
-using Cyvelix.UI;
 using PeltaTro.EntitiesV3;
 using PeltaTro;
 using Cyvelix.Presentation.Managers;
@@ -391,7 +390,7 @@ namespace LordaLin.ViewModel.DMP
                             DispatcherHelper.CheckBeginInvokeOnUI(() =>
                             {
                                 //Notify
-                                MessageControlManager.ShowJDialog(_windowInteropHelperService?.GetWindowHandle(WindowName.CarteVitaleWindow) ?? IntPtr.Zero, "Erreur DMP", msg.ToString(), MsgType.SimpleMessage, new[] { MsgResponse.OK }, MsgResponse.OK);
+                                MessageControlManager.ShowJDialog(_windowInteropHelperService?.GetWindowHandle(WindowName.CarteVitaleWindow) ?? IntPtr.Zero, "Erreur DMP", msg.ToString(), MsgType.Normal, new[] { MsgResponse.OK }, MsgResponse.OK);
                             });
                         }
                         else
@@ -412,7 +411,7 @@ namespace LordaLin.ViewModel.DMP
                                     if (tresultCredit != null && tresultCredit.Exception == null)
                                     {
                                         var result = tresultCredit.Result;
-                                        if (result != null && result.Value != null && result.Value.Status == Status.Ok)
+                                        if (result != null && result.Value != null && result.Value.Status == Status.OK)
                                         {
                                             // The credentials document is opened with the shell's
                                             // default handler for its URL.
@@ -437,7 +436,7 @@ namespace LordaLin.ViewModel.DMP
                                             DispatcherHelper.CheckBeginInvokeOnUI(() =>
                                             {
                                                 //Notify
-                                                MessageControlManager.ShowJDialog(_windowInteropHelperService?.GetWindowHandle(WindowName.CarteVitaleWindow) ?? IntPtr.Zero, "Erreur DMP", msg.ToString(), MsgType.SimpleMessage, new[] { MsgResponse.OK }, MsgResponse.OK);
+                                                MessageControlManager.ShowJDialog(_windowInteropHelperService?.GetWindowHandle(WindowName.CarteVitaleWindow) ?? IntPtr.Zero, "Erreur DMP", msg.ToString(), MsgType.Normal, new[] { MsgResponse.OK }, MsgResponse.OK);
                                             });
                                         }
                                     }
@@ -472,7 +471,7 @@ namespace LordaLin.ViewModel.DMP
         {
             // Implicit conversion from the card; its nested PatientData chain must be fully
             // populated or the reads below throw.
-            DMPAdministrativeData dmpAdmData = mergeCarteV3;
+            DMPAdministrativeData dmpAdmData = (DMPAdministrativeData)mergeCarteV3;
             var mail = dmpAdmData.PatientData.ExtendedContactDetails.ContactDetails.Mail;
             DMPCreateViewModel vm = new DMPCreateViewModel()
             {
@@ -510,7 +509,7 @@ namespace LordaLin.ViewModel.DMP
         /// <param name="model"></param>
         public static explicit operator DMPAdministrativeData(DMPCreateViewModel model)
         {
-            DMPAdministrativeData data = model.BaseCarte;
+            DMPAdministrativeData data = (DMPAdministrativeData)model.BaseCarte;
             data.PatientData.ExtCiv.Civ.Gender = model.Civility;
             data.PatientData.ExtCiv.BirthName = model.BirthName;
             data.PatientData.ExtCiv.Civ.FirstName = model.FirstName;
@@ -541,7 +540,7 @@ namespace LordaLin.ViewModel.DMP
         /// <param name="model"></param>
         public static explicit operator VitaleData(DMPCreateViewModel model)
         {
-            VitaleData data = model.VitalBaseDataCarte;
+            VitaleData data = (VitaleData)model.VitalBaseDataCarte;
             if (string.IsNullOrEmpty(data.Name))
                 data.Name = data.BirthName;
             return data;

@@ -2,7 +2,6 @@ using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
 using CalbeVo;
-using Cyvelix.Presentation.EntityViewModels;
 using Cyvelix.Presentation.Managers;
 
 namespace LordaLin.ViewModel.DMP

@@ -1,7 +1,7 @@
 using GalaSoft.MvvmLight.Command;
 using LordaLin.Services;
 using Cyvelix.WebApi.Client.Services.DMP;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System.Timers;
 using System.ComponentModel.DataAnnotations;
 using System.Text;
@@ -93,7 +93,7 @@ namespace LordaLin.ViewModel.DMP
                                                                                  // The dialog is shown on the UI thread and parented
                                                                                  // to the card window handle, or to no window when
                                                                                  // the helper service is missing.
-                                                                                 GalaSoft.MvvmLight.Threading.DispatcherHelper.CheckBeginInvokeOnUI(() => MessageControlManager.ShowJDialog(_windowInteropHelperService?.GetWindowHandle(WindowName.CarteVitaleWindow) ?? System.IntPtr.Zero, "Erreur DMP", msg.ToString(), MsgType.MT_OK, new MsgResponse[] { MsgResponse.MR_OK }, MsgResponse.MR_OK));
+                                                                                 GalaSoft.MvvmLight.Threading.DispatcherHelper.CheckBeginInvokeOnUI(() => MessageControlManager.ShowJDialog(_windowInteropHelperService?.GetWindowHandle(WindowName.CarteVitaleWindow) ?? System.IntPtr.Zero, "Erreur DMP", msg.ToString(), MsgType.Normal, new MsgResponse[] { MsgResponse.Ok }, MsgResponse.Ok));
                                                                              }
                                                                          }
                                                                      });

@@ -1,14 +1,13 @@
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using CalbeVo.Diagnostic;
-using CalbeVo.Juliew;
+using static CalbeVo.Juliew;
 using PeltaTro.ElviMex.AMCPyx;
 using PeltaTro.ThirdParty.Feedji;
 using Cyvelix.Presentation.Helpers;
 using Cyvelix.WebApi.Client.Services;
-using Cyvelix.WebApi.Client.Services.ThirdParties;
 using BeldaZo.Manager;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System;
 using System.Collections.Generic;
 using System.IO;
