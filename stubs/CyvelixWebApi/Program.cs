@@ -122,6 +122,8 @@ app.MapPut("/api/PosteInfo/{id:int}", async (int id, HttpRequest request, Store 
 // The licence is not handed out by the stand-in.
 app.MapGet("/api/Cyvelix/Cabinet", () => Results.NotFound());
 
+app.MapThirdParty(); // Feedji quotes and third-party documents: ThirdParty.cs
+
 // --- Hubs ----------------------------------------------------------------------------------------
 
 app.MapHub<CyvelixHub>("/CyvelixHub");
