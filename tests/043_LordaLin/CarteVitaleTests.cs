@@ -1,0 +1,65 @@
+using System;
+using LordaLin.ViewModel;
+using PeltaTro.EntitiesV3;
+using Xunit;
+
+namespace Tests.LordaLin
+{
+    /// <summary>
+    /// A carte Vitale read (the card record the reader hands over) turned into the patient data the
+    /// carte Vitale screen compares with the patient's folder (DataClientViewModel).
+    /// </summary>
+    public class CarteVitaleTests
+    {
+        private static ClientCarteAdri Card(string codeQualite, string payeurNom) => new ClientCarteAdri
+        {
+            Client = new ClientV3
+            {
+                EtatCivil = new EtatCivilV3 { Numero = 42, Nom = "MARTIN", Prenom = "JEAN" },
+                EtatCivilPayeur = new EtatCivilV3 { Nom = payeurNom, Prenom = "Jean" },
+                NumeroSS = "185046912345678",
+                DateNaissance = new DateTime(1985, 4, 12),
+                DateNaissanceSV = 850412,
+                Adresse1 = "1 RUE HAUTE",
+                CodePostal = "69001",
+                Ville = "LYON",
+            },
+            Client2 = new Client2FixeV3
+            {
+                EtatCivilPatient = new EtatCivil2V3 { Nom = "MARTIN", Prenom = "JEAN" },
+                EtatCivilPayeur = new EtatCivil2V3(),
+                BeneficiaireSV = new BeneficiaireV3 { CodeQualite = codeQualite },
+                DateADR = DateTime.Today,
+            },
+            NoAttestation = 1,  // no insurer attestation handed with the card
+        };
+
+        [Fact]
+        public void Card_read_gives_the_patient_identity_address_and_rights()
+        {
+            DataClientViewModel patient = Card("0", "martin ");
+
+            Assert.NotNull(patient);
+            Assert.Equal(42, patient.IDDossier);
+            Assert.Equal("MARTIN", patient.Nom);
+            Assert.Equal("JEAN", patient.Prenom);
+            Assert.Equal("1 85 04 69 123 456 78", patient.NumeroSS);  // the 15 characters, grouped
+            Assert.Equal("12/04/1985", patient.DateNaissanceStr);
+            // Beneficiary quality 0: the insured person; the payer named as the patient pays.
+            Assert.True(patient.EstAssure);
+            Assert.True(patient.EstPayeur);
+            // The beneficiary gives no address: the card holder's is taken.
+            Assert.Equal("1 RUE HAUTE" + Environment.NewLine + "69001 LYON", patient.Adresse);
+            Assert.Equal("Droits fermés", patient.DroitsAMO);
+        }
+
+        [Fact]
+        public void Child_on_the_card_is_neither_the_insured_person_nor_the_payer()
+        {
+            DataClientViewModel child = Card("6", "DURAND");
+
+            Assert.False(child.EstAssure);
+            Assert.False(child.EstPayeur);
+        }
+    }
+}
