@@ -1,4 +1,6 @@
 using System;
+using CalbeVo.Diagnostic;
+using LordaLin.Services;
 using LordaLin.ViewModel;
 using PeltaTro.EntitiesV3;
 using Xunit;
@@ -11,11 +13,11 @@ namespace Tests.LordaLin
     /// </summary>
     public class CarteVitaleTests
     {
-        private static ClientCarteAdri Card(string codeQualite, string payeurNom) => new ClientCarteAdri
+        private static ClientCarteAdri Card(string codeQualite, string payeurNom, uint folder = 42) => new ClientCarteAdri
         {
             Client = new ClientV3
             {
-                EtatCivil = new EtatCivilV3 { Numero = 42, Nom = "MARTIN", Prenom = "JEAN" },
+                EtatCivil = new EtatCivilV3 { Numero = folder, Nom = "MARTIN", Prenom = "JEAN" },
                 EtatCivilPayeur = new EtatCivilV3 { Nom = payeurNom, Prenom = "Jean" },
                 NumeroSS = "185046912345678",
                 DateNaissance = new DateTime(1985, 4, 12),
@@ -54,12 +56,24 @@ namespace Tests.LordaLin
         }
 
         [Fact]
-        public void Child_on_the_card_is_neither_the_insured_person_nor_the_payer()
+        public void Family_on_the_card_pays_through_the_insured_person_when_nobody_else_pays()
         {
-            DataClientViewModel child = Card("6", "DURAND");
+            using (var family = new FamillePayeurService(new ConsoleLogManager()))
+            {
+                DataClientViewModel insured = Card("0", "DURAND", 42);   // insured, but not named as payer
+                DataClientViewModel child = Card("6", "DURAND", 43);
+                insured.ComparerIndex = 0;
+                child.ComparerIndex = 1;
 
-            Assert.False(child.EstAssure);
-            Assert.False(child.EstPayeur);
+                family.SetPrincipal(insured);
+                family.RegisterFamilyMember(child);
+                family.RegisterFamilyMember(insured);
+
+                // The insured person becomes the payer, on the screen's beneficiary as well.
+                Assert.True(insured.EstPayeur);
+                Assert.Equal(42, family.GetPayeurInfos().IDDossier);
+                Assert.Equal(new[] { 43 }, family.GetFamilyIds());
+            }
         }
     }
 }
