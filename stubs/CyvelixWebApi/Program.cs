@@ -126,6 +126,8 @@ app.MapThirdParty(); // Feedji quotes and third-party documents: ThirdParty.cs
 
 // --- Hubs ----------------------------------------------------------------------------------------
 
+app.MapAgendaAccounts();
+
 app.MapHub<CyvelixHub>("/CyvelixHub");
 app.MapHub<OblaDorProcessHub>("/OblaDorProcessHub");
 app.MapHub<InstallHub>("/InstallHub");
