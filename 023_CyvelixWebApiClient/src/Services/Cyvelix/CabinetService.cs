@@ -9,8 +9,9 @@ using System.Threading.Tasks;
 namespace Cyvelix.WebApi.Client.Services.Cyvelix
 {
     /// <summary>
-    /// Client of the practice endpoint of the web API (the licence and the practice details), built
-    /// by CybeNo's dialogs and service on the OBLADOR server. Any failure is logged and answers null.
+    /// Reads the dental practice and its licence key from the Cyvelix web API (the licence under
+    /// api/Cyvelix/Cabinet, as the workstation manager reads it). Each call returns null when the
+    /// server has none or cannot be reached.
     /// </summary>
     public class CabinetService : BaseServiceRoot, ICabinetService
     {
@@ -21,30 +22,25 @@ namespace Cyvelix.WebApi.Client.Services.Cyvelix
         {
         }
 
-        public async Task<string> GetLicenceAsync()
+        public Task<CabinetDentaireV3> GetCabinetAsync()
         {
-            try
-            {
-                return JsonConvert.DeserializeObject<string>(
-                    await this.RestClient.GET($"{this.Configuration.Uri.Combine(this.API_SERVICE_BASE)}/", string.Empty, 10));
-            }
-            catch (Exception e)
-            {
-                this.Logger?.Error("Echec de la lecture de la licence du cabinet", e, false);
-                return null;
-            }
+            return GetAsync<CabinetDentaireV3>(Configuration.Uri.Combine(API_SERVICE_BASE, "Details").ToString());
         }
 
-        public async Task<CabinetDentaireV3> GetCabinetAsync()
+        public Task<string> GetLicenceAsync()
+        {
+            return GetAsync<string>(Configuration.Uri.Combine(API_SERVICE_BASE).ToString());
+        }
+
+        private async Task<T> GetAsync<T>(string uri) where T : class
         {
             try
             {
-                return JsonConvert.DeserializeObject<CabinetDentaireV3>(
-                    await this.RestClient.GET($"{this.Configuration.Uri.Combine(this.API_SERVICE_BASE, "details")}", string.Empty, 10));
+                return JsonConvert.DeserializeObject<T>(await this.RestClient.GET(uri, arguments: "", timeoutSeconds: 10, tokenScheme: "Bearer"));
             }
-            catch (Exception e)
+            catch (Exception err)
             {
-                this.Logger?.Error("Echec de la lecture du cabinet", e, false);
+                this.Logger?.Error($"CabinetService - Echec de la lecture de {uri}.", err, false);
                 return null;
             }
         }
