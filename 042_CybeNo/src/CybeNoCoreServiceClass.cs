@@ -138,7 +138,7 @@ namespace CybeNo
                     new InstallHubClient(_installRelay, hubProxy, rest, _logger),
                     _recallService,
                     new BridgesService(proxy, rest, _logger),
-                    null,
+                    new ThirdPartyService(proxy, rest, _logger),
                     new Agreement2018Service(proxy, rest, _logger),
                     new DevisService(proxy, rest, _logger, devisExtraInfo),
                     devisExtraInfo,

@@ -14,6 +14,7 @@ using Newtonsoft.Json;
 using PeltaTro.Link;
 using PeltaTro.OblaDor;
 using PeltaTro.ThirdParty;
+using PeltaTro.ThirdParty.Feedji;
 using Tests.CyvelixWebApiClient;
 using Tests.SmsXClientTests;
 using Xunit;
@@ -125,6 +126,30 @@ namespace Tests.CybeNo
             await installer.ProgressArisen(FingerPrint.MachineId, EThirdPartyApplication.FEEDJI, EInstallServiceStatus.COMPLETED, 100, null);
 
             Assert.Equal(Tuple.Create("FEEDJI", false, true, true), await step.Task.TimeoutAfter(Wait));
+        }
+
+        [Fact]
+        public async Task Feedji_quote_sent_then_answered_is_raised_and_its_status_read()
+        {
+            var there = Started();
+            var created = new TaskCompletionSource<Tuple<uint, uint, uint>>();
+            var updated = new TaskCompletionSource<Tuple<int, string, bool>>();
+            there.OnCreatedFeedjiDevis += (practitioner, patient, devis) => created.TrySetResult(Tuple.Create(practitioner, patient, devis));
+            there.OnUpdatedFeedjiDevis += (practitioner, patient, devis, status, error, createdHere) => updated.TrySetResult(Tuple.Create(status, error, createdHere));
+
+            // The quote is sent from this machine, and Feedji's answer comes back later.
+            var feedji = new ThirdPartyService(new OblaDorProxyConfiguration { Uri = _server.Uri }, new RestClient(), new ConsoleLogManager());
+            int devisId = new Random().Next(1000, 900000);
+            await feedji.AddFeedjiDevisAndSignalAsync(new FeedjiDevis { PractitionerId = 2, PatientId = 42, DevisId = devisId, MachineId = FingerPrint.MachineId });
+            Assert.Equal(Tuple.Create(2u, 42u, (uint)devisId), await created.Task.TimeoutAfter(Wait));
+
+            await feedji.UpdateFeedjiDevisAsync(new FeedjiDevis { PractitionerId = 2, PatientId = 42, DevisId = devisId, Status = EFeedjiStatus.NO_ORGANISM, ErrorMessage = "Organisme inconnu" });
+            Assert.Equal(Tuple.Create((int)EFeedjiStatus.NO_ORGANISM, "Organisme inconnu", true), await updated.Task.TimeoutAfter(Wait));
+
+            var status = there.GetFeedjiDevisStatus(2, 42, devisId);
+            Assert.Equal(EXCyvelixResponseStatus.YES, status.Code);
+            Assert.Equal("NO_ORGANISM Organisme inconnu", status.Message);
+            Assert.Equal(EXCyvelixResponseStatus.NO, there.GetFeedjiDevisStatus(2, 42, devisId + 1).Code);
         }
 
         [Fact]
