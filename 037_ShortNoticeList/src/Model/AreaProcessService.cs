@@ -30,7 +30,7 @@ namespace ShortNoticeList.Model
 
             // The resource URL is the base path followed by the area id, for example
             // api/process/12.
-            var json = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, areaId.ToString())}");
+            var json = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, areaId.ToString())}", "", 5);
             var result = AreaProcessToViewModel.ToResource(JsonConvert.DeserializeObject<PeltaTro.OblaDor.AreaProcess>(json));
             return result;
 
@@ -63,7 +63,7 @@ namespace ShortNoticeList.Model
                 parameters.Add(string.Join("&", processStatus.Select(x => "processStatus=" + System.Enum.GetName(typeof(EAreaProcessStatus), x))));
 
             // The parts are joined with '&' into a single query string.
-            var json = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE)}", string.Join("&",parameters));
+            var json = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE)}", string.Join("&",parameters), 5);
             var es =JsonConvert.DeserializeObject<IEnumerable<PeltaTro.OblaDor.AreaProcess>>(json);
 
             Logger.Info($"Nb de process lus : {es.Count()}");

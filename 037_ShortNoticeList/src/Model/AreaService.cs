@@ -73,7 +73,7 @@ namespace ShortNoticeList.Model
         public async Task<AreaResource> GetAsync(int nAreadId)
         {
             this.Logger.Info($"Lecture de l'area pour l'area INDEX : {nAreadId}.");
-            string response = await this.RestClient.GET($"{this.Configuration.Uri.Combine($"api/areas/", nAreadId.ToString())}");
+            string response = await this.RestClient.GET($"{this.Configuration.Uri.Combine($"api/areas/", nAreadId.ToString())}", "", 5);
             var resultat = JsonConvert.DeserializeObject<PeltaTro.OblaDor.Area>(response);
             this.Logger.Info($"L'area avec l'index {nAreadId} commence à {resultat.StartAt} et dure {resultat.Duration_minute} minute(s).");
 

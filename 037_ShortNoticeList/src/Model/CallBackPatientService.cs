@@ -36,7 +36,7 @@ namespace ShortNoticeList.Model
 
             try
             {
-                var json = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, callBackPatientId.ToString())}");
+                var json = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, callBackPatientId.ToString())}", "", 5);
                 return ToViewModelCallBackPatient.ToResource(JsonConvert.DeserializeObject<PeltaTro.OblaDor.CallBackPatient>(json));
             }
             catch(Exception ex)

@@ -19,7 +19,7 @@ namespace ShortNoticeList.Model
             _targetDate_locale = DateTime.Now.Date.AddDays(14);
 
             _duration_minute = 15;
-            _criticity = Criticity.Normal;
+            _criticity = Criticity.NORMAL;
             _note = "";
         }
 
@@ -32,7 +32,7 @@ namespace ShortNoticeList.Model
             _targetDate_locale = DateTime.Now.Date.AddDays(14);
 
             _duration_minute = 15;
-            _criticity = Criticity.Normal;
+            _criticity = Criticity.NORMAL;
             _note = "";
 
             Copy(clone);

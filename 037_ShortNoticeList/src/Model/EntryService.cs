@@ -26,8 +26,8 @@ namespace ShortNoticeList.Model
         /// Obtient ou définit la durée en minutes maximum
         /// </summary>
         public int? MaxDuration { get; set; }
-        public Criticity MinCriticity { get; set; } = Criticity.Low;
-        public Criticity MaxCriticity { get; set; } = Criticity.High;
+        public Criticity MinCriticity { get; set; } = Criticity.LOW;
+        public Criticity MaxCriticity { get; set; } = Criticity.HIGH;
         /// <summary>
         /// Obtient ou définit la date butoir maximum
         /// </summary>
@@ -76,7 +76,7 @@ namespace ShortNoticeList.Model
             var url = $"{Configuration.Uri.Combine("api/entries/", practitionerPosition.ToString(), "default")}";
             if (patientIndex.HasValue)
                 url += $"/{patientIndex}";
-            var json = await RestClient.GET($"{url}");
+            var json = await RestClient.GET($"{url}", "", 5);
             var result = EntryToViewModel.ToResource(JsonConvert.DeserializeObject<PeltaTro.OblaDor.Entry>(json));
             return result;
         }

@@ -1,13 +1,11 @@
 using GalaSoft.MvvmLight.Ioc;
-using PeltaTro.Core;
 using PeltaTro.OblaDor;
 using Cyvelix.Presentation.Helpers;
 using Cyvelix.WebApi.Client;
 using Cyvelix.WebApi.Client.HubClients;
-using Cyvelix.WebApi.Client.MessageProcessors;
 using Cyvelix.WebApi.Client.Resources;
 using Cyvelix.WebApi.Client.Services;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using ShortNoticeList.Message;
 using ShortNoticeList.Model;
 using ShortNoticeList.Presentation.Model;
@@ -22,7 +20,6 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 using PeltaTro.Extensions;
 using PeltaTro.Sms;
-using Touch.ShortNoticeList.Presentation;
 
 namespace ShortNoticeList.Presentation
 {

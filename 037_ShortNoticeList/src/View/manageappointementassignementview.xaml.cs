@@ -3,7 +3,6 @@ using GalaSoft.MvvmLight.Threading;
 using PeltaTro.OblaDor;
 using Cyvelix.Presentation.Controls;
 using Cyvelix.Presentation.Managers;
-using Cyvelix.Presentation.View;
 using Cyvelix.WebApi.Client.Resources;
 using ShortNoticeList.Helpers;
 using ShortNoticeList.Message;

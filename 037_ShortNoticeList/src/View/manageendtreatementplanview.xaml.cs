@@ -3,7 +3,6 @@ using GalaSoft.MvvmLight.Threading;
 using PeltaTro.OblaDor;
 using Cyvelix.Presentation.Controls;
 using Cyvelix.Presentation.Managers;
-using Cyvelix.Presentation.View;
 using Cyvelix.WebApi.Client.Resources;
 using ShortNoticeList.Helpers;
 using ShortNoticeList.Message;
@@ -113,7 +112,7 @@ namespace ShortNoticeList.View
                          // returned task is discarded, so its failures are not observed here.
                          if (e.Reload)
                          {
-                             _ = ((ManageEndTreatementPlanViewModel)this.DataContext).ReloadAppointements();
+                             ((ManageEndTreatementPlanViewModel)this.DataContext).ReloadAppointements();
                          }
 
 

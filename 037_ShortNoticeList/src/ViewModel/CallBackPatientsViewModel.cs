@@ -145,7 +145,7 @@ namespace ShortNoticeList.ViewModel
                 Set(ref _connectionError, value);
                 // Mirrors the flag to the shared OblaDorViewModel so the error shows outside
                 // this view.
-                var modelError = Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<OblaDorViewModel>();
+                var modelError = CommonServiceLocator.ServiceLocator.Current.GetInstance<OblaDorViewModel>();
                 if (modelError != null) modelError.ReportConnectionError = _connectionError;
             }
         }

@@ -173,10 +173,10 @@ namespace ShortNoticeList.ViewModel
 
                 if (appToAssign != null)
                 {
-                    // Update only when the target flag is not already set: EnAttente on arrival,
-                    // Close on departure. If it is already set, the match is treated as done
+                    // Update only when the target flag is not already set: Arrive on arrival,
+                    // Honore on departure. If it is already set, the match is treated as done
                     // without a server call.
-                    if ((Arrived && ((int)appToAssign.RdvFlags & (int)EnumRdvFlags.EnAttente) != (int)EnumRdvFlags.EnAttente) || (!Arrived && ((int)appToAssign.RdvFlags & (int)EnumRdvFlags.Close) != (int)EnumRdvFlags.Close))
+                    if ((Arrived && ((int)appToAssign.RdvFlags & (int)EnumRdvFlags.Arrive) != (int)EnumRdvFlags.Arrive) || (!Arrived && ((int)appToAssign.RdvFlags & (int)EnumRdvFlags.Honore) != (int)EnumRdvFlags.Honore))
                     {
                         var assignAt = await AssignAndSwitchAppointementStatusAsync(appToAssign);
                         OperationSuccess = assignAt.HasValue && assignAt.Value;
@@ -249,8 +249,8 @@ namespace ShortNoticeList.ViewModel
             f = rdv.Where(x => ((x.NumeroClient <= 0)
                     && x.DateRdv > DateTime.Now.AddHours(-1)
                     && x.DateRdv < DateTime.Now.AddHours(2)
-                    && SoundEx2.HammingDistance(x.NomClient, _patient.Name) <= 1
-                    && (string.IsNullOrWhiteSpace(_patient.FirstName) || string.IsNullOrWhiteSpace(x.PrenomClient) || SoundEx2.HammingDistance(x.PrenomClient, _patient.FirstName) <= 1)
+                    && SoundEx2.HammingDistance(x.NomClient, _patient.Name) <= EHammingDiff.SMALL
+                    && (string.IsNullOrWhiteSpace(_patient.FirstName) || string.IsNullOrWhiteSpace(x.PrenomClient) || SoundEx2.HammingDistance(x.PrenomClient, _patient.FirstName) <= EHammingDiff.SMALL)
                ));
 
             // A phonetic match among unassigned appointments is accepted only if it is unique,
@@ -311,7 +311,7 @@ namespace ShortNoticeList.ViewModel
 
                 // The flag is ORed into the existing flags, so other status bits on the
                 // appointment are kept.
-                status |= (Arrived) ? EnumRdvFlags.EnAttente : EnumRdvFlags.Close;
+                status |= (Arrived) ? EnumRdvFlags.Arrive : EnumRdvFlags.Honore;
 
                 var updateResult = await _practitionerService.UpdateAppointmentsAsync(
                     new AgendaRdvComposedId

@@ -154,7 +154,7 @@ namespace ShortNoticeList.ViewModel
                         // practitioner's controller handles it, or the user is asked.
                         if (!HasFutureApp)
                         {
-                            if (_settings.RecallManagementType == ERecallManagementType.DefaultSystem)
+                            if (_settings.RecallManagementType == ERecallManagementType.AUTO)
                             {
                                 NotifyTaskCompletion<RecallProcess> createRecallTask = new NotifyTaskCompletion<RecallProcess>(CreateRecallEntryAndCloseAppointementAsync(), null);
                                 createRecallTask.PropertyChanged += (o1, e1) =>
@@ -170,13 +170,13 @@ namespace ShortNoticeList.ViewModel
                                     }
                                 };
                             }
-                            else if (_settings.RecallManagementType == ERecallManagementType.RepatriatedByPractitionerController)
+                            else if (_settings.RecallManagementType == ERecallManagementType.NO)
                             {
                                 Messenger.Default.Send(new ManageEndTreatementPlanArgs { Failed = false, RecallProcess = null });
                             }
                             else
                             {
-                                // Any other management type, including DefaultOnlyNotification,
+                                // Any other management type, including UI,
                                 // shows the screen.
                                 UiMode = true;
                             }
@@ -399,9 +399,9 @@ namespace ShortNoticeList.ViewModel
                 bool updateSettings = false;
 
                 // An existing profile can only be switched to automatic here, never away from it.
-                if (_settings.RecallManagementType != ERecallManagementType.DefaultSystem && ActiveAutoMode)
+                if (_settings.RecallManagementType != ERecallManagementType.AUTO && ActiveAutoMode)
                 {
-                    _settings.RecallManagementType = ERecallManagementType.DefaultSystem;
+                    _settings.RecallManagementType = ERecallManagementType.AUTO;
                     updateSettings = true;
                 }
 
@@ -411,7 +411,7 @@ namespace ShortNoticeList.ViewModel
                 {
                     updateSettings = true;
 
-                    _settings.RecallManagementType = (ActiveAutoMode) ? ERecallManagementType.DefaultSystem : ERecallManagementType.DefaultOnlyNotification;
+                    _settings.RecallManagementType = (ActiveAutoMode) ? ERecallManagementType.AUTO : ERecallManagementType.UI;
                     _settings.RecallDefaultDuration_minutes = (uint)SelectedActe.Duration_min;
                     _settings.RecallDefaultDueTime_month = (uint)RecallDueTime_month;
 
@@ -499,9 +499,9 @@ namespace ShortNoticeList.ViewModel
                 if (rdv.Count() == 1)
                 {
                     // Already arrived: no update is sent, and nothing is logged.
-                    if ((rdv[0].RdvFlags & EnumRdvFlags.ARRIVE) != EnumRdvFlags.ARRIVE)
+                    if ((rdv[0].RdvFlags & EnumRdvFlags.Arrive) != EnumRdvFlags.Arrive)
                     {
-                        rdv[0].RdvFlags |= EnumRdvFlags.ARRIVE;
+                        rdv[0].RdvFlags |= EnumRdvFlags.Arrive;
 
                         if (await _practitionerService.UpdateAppointmentsAsync(new AgendaRdvComposedId
                         {

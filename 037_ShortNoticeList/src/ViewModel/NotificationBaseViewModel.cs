@@ -3,7 +3,7 @@ using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Messaging;
 using GalaSoft.MvvmLight.Command;
 using PeltaTro;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using ShortNoticeList.Presentation;
 
 namespace ShortNoticeList.ViewModel

@@ -80,15 +80,15 @@ namespace ShortNoticeList.ViewModel
                 if (!_l)
                 {
                     // When lock is down then report error code to all VM
-                    ShortNoticeListViewModel slvm = Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<ShortNoticeListViewModel>();
+                    ShortNoticeListViewModel slvm = CommonServiceLocator.ServiceLocator.Current.GetInstance<ShortNoticeListViewModel>();
                     if (slvm != null)
                         slvm.ConnectionError = value;
 
-                    ProcessHistoryViewModel phvm = Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<ProcessHistoryViewModel>();
+                    ProcessHistoryViewModel phvm = CommonServiceLocator.ServiceLocator.Current.GetInstance<ProcessHistoryViewModel>();
                     if (phvm != null)
                         phvm.ConnectionError = value;
 
-                    CallBackPatientsViewModel cvm = Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<CallBackPatientsViewModel>();
+                    CallBackPatientsViewModel cvm = CommonServiceLocator.ServiceLocator.Current.GetInstance<CallBackPatientsViewModel>();
                     if (cvm != null)
                         cvm.ConnectionError = value;
                 }
@@ -127,15 +127,15 @@ namespace ShortNoticeList.ViewModel
             // reload when the index is assigned.
             set
             {
-                ShortNoticeListViewModel slvm = Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<ShortNoticeListViewModel>();
+                ShortNoticeListViewModel slvm = CommonServiceLocator.ServiceLocator.Current.GetInstance<ShortNoticeListViewModel>();
                 if (slvm != null)
                     slvm.PractitionnerIndex = value;
 
-                ProcessHistoryViewModel phvm = Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<ProcessHistoryViewModel>();
+                ProcessHistoryViewModel phvm = CommonServiceLocator.ServiceLocator.Current.GetInstance<ProcessHistoryViewModel>();
                 if (phvm != null)
                     phvm.PractitionnerIndex = value;
 
-                CallBackPatientsViewModel cvm = Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<CallBackPatientsViewModel>();
+                CallBackPatientsViewModel cvm = CommonServiceLocator.ServiceLocator.Current.GetInstance<CallBackPatientsViewModel>();
                 if (cvm != null)
                         cvm.PractitionnerIndex = value;
             }

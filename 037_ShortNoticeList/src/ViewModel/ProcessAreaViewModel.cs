@@ -392,8 +392,8 @@ namespace ShortNoticeList.ViewModel
            (e) => (e != null)));
 
         /// <summary>
-        /// A move is allowed only between two different rows that are both at or below Declared and
-        /// neither Excluded; otherwise the cursor shows no drop.
+        /// A move is allowed only between two different rows that are both at or below IN_STACK and
+        /// neither ERROR_SMS; otherwise the cursor shows no drop.
         /// </summary>
         void OnRowDragOver(object data)
         {
@@ -408,7 +408,7 @@ namespace ShortNoticeList.ViewModel
                     return;
                 }
 
-                if ((target == source) || (target.Status > EAreaProcessEntryStatus.Declared) || (source.Status > EAreaProcessEntryStatus.Declared) || (target.Status == EAreaProcessEntryStatus.Excluded) || (source.Status == EAreaProcessEntryStatus.Excluded))
+                if ((target == source) || (target.Status > EAreaProcessEntryStatus.IN_STACK) || (source.Status > EAreaProcessEntryStatus.IN_STACK) || (target.Status == EAreaProcessEntryStatus.ERROR_SMS) || (source.Status == EAreaProcessEntryStatus.ERROR_SMS))
                 {
                     dragEvent.Effects = DragDropEffects.None;
                     dragEvent.Handled = true;
@@ -438,7 +438,7 @@ namespace ShortNoticeList.ViewModel
 
             // These are the same rules as in OnRowDragOver, checked again because a drop can
             // arrive without a preceding drag-over check.
-            if ((target == source) || (target.Status > EAreaProcessEntryStatus.Declared) || (source.Status > EAreaProcessEntryStatus.Declared) || (target.Status == EAreaProcessEntryStatus.Excluded) || (source.Status == EAreaProcessEntryStatus.Excluded))
+            if ((target == source) || (target.Status > EAreaProcessEntryStatus.IN_STACK) || (source.Status > EAreaProcessEntryStatus.IN_STACK) || (target.Status == EAreaProcessEntryStatus.ERROR_SMS) || (source.Status == EAreaProcessEntryStatus.ERROR_SMS))
             {
                 return; // Forbid drop source on the same target row
             }
@@ -459,7 +459,7 @@ namespace ShortNoticeList.ViewModel
             // A failed update is swallowed, so the list simply stays in its previous order.
             try
             {
-                await _processEntryService.UpdateAsync(t1, t2);
+                await _processEntryService.UpdateAsync(new System.Collections.Generic.List<AreaProcessEntryResource> { t1, t2 });
             }
             catch
             {
@@ -501,21 +501,22 @@ namespace ShortNoticeList.ViewModel
         }
 
         /// <summary>
-        /// Resume is only offered while the process is Stopped or Paused; the area id is ignored.
+        /// Resume is only offered while the process has sent all its waves or is ready to start; the
+        /// area id is ignored.
         /// </summary>
         public bool CanSendNextSms(int? areaId)
         {
-            return (Status == EAreaProcessStatus.Stopped) || (Status == EAreaProcessStatus.Paused);
+            return (Status == EAreaProcessStatus.WAVES_FINISHED) || (Status == EAreaProcessStatus.READY_TO_START);
         }
 
         public bool CanStopProcess(int? areaId)
         {
-            // Stop is refused once the process is finished, cancelled, blocked or its appointment
-            // is locked.
-            return Status != EAreaProcessStatus.Completed
-                   && Status != EAreaProcessStatus.Cancelled
-                   && Status != EAreaProcessStatus.Blocked
-                   && !(Status == EAreaProcessStatus.AppointementLocked);
+            // Stop is refused once the process is ended, cancelled, in fatal error or its
+            // appointment date is reached.
+            return Status != EAreaProcessStatus.ENDED
+                   && Status != EAreaProcessStatus.CANCELED
+                   && Status != EAreaProcessStatus.FATAL_ERROR
+                   && !(Status == EAreaProcessStatus.EXPIRATED);
         }
 
         public ProcessAreaViewModel(IOblaDorHubClient hubClient, IAreaService area,

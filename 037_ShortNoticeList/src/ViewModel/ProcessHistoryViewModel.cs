@@ -8,7 +8,7 @@ using GalaSoft.MvvmLight.Command;
 using PeltaTro.OblaDor;
 using Cyvelix.Presentation.Helpers;
 using Cyvelix.WebApi.Client;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using ShortNoticeList.Model;
 using ShortNoticeList.Presentation;
 using ShortNoticeList.Presentation.Model;
@@ -135,7 +135,7 @@ namespace ShortNoticeList.ViewModel {
             var area = data as AreaResource;
             // Processes in either error state open no details. Those stopped by a practice-side
             // error can be restarted instead.
-            if(area != null && area.Process.Status != EAreaProcessStatus.CancelledByCabinetError && area.Process.Status != EAreaProcessStatus.Error)
+            if(area != null && area.Process.Status != EAreaProcessStatus.CANCELED && area.Process.Status != EAreaProcessStatus.ERROR)
                 Api.ShowAreaProcess(area.AreaId);
         }
 
@@ -156,7 +156,7 @@ namespace ShortNoticeList.ViewModel {
             var area = data as AreaResource;
             // Only processes cancelled by a practice-side error can be restarted. Any other status
             // does nothing.
-            if (area != null && area.Process.Status == EAreaProcessStatus.CancelledByCabinetError) {
+            if (area != null && area.Process.Status == EAreaProcessStatus.CANCELED) {
                 try
                 {
 
@@ -164,20 +164,20 @@ namespace ShortNoticeList.ViewModel {
                     // returned for this practitioner and start time is used to restart the
                     // process.
                     var patient = (await _callbackService.GetCallBackPatientsAsync(DateTime.MinValue.ToUniversalTime(),
-                        area.PractitionerId, startAt:area.StartAt.ToUniversalTime(),realTimeOnly:false, allowPatientListContact:true))?.FirstOrDefault();
+                        area.PractitionerId, eventDate_utc:area.StartAt.ToUniversalTime(), onlyNotRecalledYet:false))?.FirstOrDefault();
 
                     if (patient != null) {
 
                         await _hub.CancellationArisenAsync(
-                            rdvTime: area.StartAt.ToUniversalTime(),
-                            durationMin:area.Duration_minute,
-                            practitionerId:area.PractitionerId,
-                            pieceId:area.FauteuilId,
-                            externalId:patient.ExternalId.ToString(),
-                            firstName:patient.Name,
-                            surName:patient.FirstName,
-                            phoneNumber:patient.PhoneNumber,
-                            sender:"HISTORY");
+                            areaDate_utc: area.StartAt.ToUniversalTime(),
+                            duration_minute:area.Duration_minute,
+                            practitionerIndex:area.PractitionerId,
+                            fauteuilIndex:area.FauteuilId,
+                            originExternalId:patient.ExternalId.ToString(),
+                            originName:patient.Name,
+                            originFirstName:patient.FirstName,
+                            originPhoneNumber:patient.PhoneNumber,
+                            originId:"HISTORY");
                     }
                     else _logger.Error(nameof(ProcessHistoryViewModel) + ".OnRestart",
                         $"Le patient à l'origine de la demande est introuvable --> Impossible de relancer le processus {area.AreaId}.");
@@ -205,7 +205,7 @@ namespace ShortNoticeList.ViewModel {
             // Each refresh replaces SyncItems with a new wrapper and subscribes a new handler.
             // Areas changes only when that request completes.
             SyncItems = new NotifyTaskCompletion<List<AreaResource>>(
-                _areaService.GetAreaListAsync(practitionerId:PractitionnerIndex,monitor:true,count:Size,page:Page), null);
+                _areaService.GetAreaListAsync(nPratictionner:PractitionnerIndex,bWithNavProperties:true,nPageSize:Size,nPageIndex:Page), null);
             SyncItems.PropertyChanged += (o, e) =>
             {
                 // On failure only a log entry is written. Areas and ConnectionError keep their

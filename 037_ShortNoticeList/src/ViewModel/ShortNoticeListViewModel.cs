@@ -122,7 +122,7 @@ namespace ShortNoticeList.ViewModel
                     return null;
             }
         }
-        protected IShortNoticeListApi Api { get { return Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<ShortNoticeListApi>(); } }
+        protected IShortNoticeListApi Api { get { return CommonServiceLocator.ServiceLocator.Current.GetInstance<ShortNoticeListApi>(); } }
 
         /// <summary>
         /// Requêtes aux services sur demandes d'événements dans le hub
@@ -415,7 +415,7 @@ namespace ShortNoticeList.ViewModel
 
         private void Test()
         {
-            SmsService.GetSmsByPeriodAsync(1, null, null, true, new EMessageStatus[] { EMessageStatus.Complete, EMessageStatus.Pending });
+            SmsService.GetSmsByPeriodAsync(1, null, null, true, new EMessageStatus[] { EMessageStatus.FINISHED, EMessageStatus.WAITING }, null);
         }
 
         private void ShowProcessOfPatient(EntryResource resource)

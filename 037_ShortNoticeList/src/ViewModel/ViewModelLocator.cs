@@ -141,7 +141,7 @@ namespace ShortNoticeList.ViewModel
 		{
 			get
 			{
-				return global::Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<global::ShortNoticeList.Presentation.ShortNoticeListApi>();
+				return global::CommonServiceLocator.ServiceLocator.Current.GetInstance<global::ShortNoticeList.Presentation.ShortNoticeListApi>();
 			}
 		}
 
@@ -149,7 +149,7 @@ namespace ShortNoticeList.ViewModel
 		{
 			get
 			{
-				return Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<OblaDorViewModel>();
+				return CommonServiceLocator.ServiceLocator.Current.GetInstance<OblaDorViewModel>();
 			}
 		}
 
@@ -157,7 +157,7 @@ namespace ShortNoticeList.ViewModel
 		{
 			get
 			{
-				return Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<ShortNoticeListViewModel>();
+				return CommonServiceLocator.ServiceLocator.Current.GetInstance<ShortNoticeListViewModel>();
 			}
 		}
 
@@ -165,7 +165,7 @@ namespace ShortNoticeList.ViewModel
 		{
 			get
 			{
-				return Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<AboutViewModel>();
+				return CommonServiceLocator.ServiceLocator.Current.GetInstance<AboutViewModel>();
 			}
 		}
 
@@ -173,7 +173,7 @@ namespace ShortNoticeList.ViewModel
 		{
 			get
 			{
-				return Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<MessageBoxViewModel>();
+				return CommonServiceLocator.ServiceLocator.Current.GetInstance<MessageBoxViewModel>();
 			}
 		}
 
@@ -181,7 +181,7 @@ namespace ShortNoticeList.ViewModel
 		{
 			get
 			{
-				return Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<ProcessAreaViewModel>();
+				return CommonServiceLocator.ServiceLocator.Current.GetInstance<ProcessAreaViewModel>();
 			}
 		}
 
@@ -189,7 +189,7 @@ namespace ShortNoticeList.ViewModel
 		{
 			get
 			{
-				return Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<CallBackPatientsViewModel>();
+				return CommonServiceLocator.ServiceLocator.Current.GetInstance<CallBackPatientsViewModel>();
 			}
 		}
 
@@ -197,7 +197,7 @@ namespace ShortNoticeList.ViewModel
 		{
 			get
 			{
-				return Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<ProcessHistoryViewModel>();
+				return CommonServiceLocator.ServiceLocator.Current.GetInstance<ProcessHistoryViewModel>();
 			}
 		}
 
@@ -214,7 +214,7 @@ namespace ShortNoticeList.ViewModel
 				{
 					SimpleIoc.Default.Register<EntryEditorViewModel>();
 				}
-				return Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<EntryEditorViewModel>();
+				return CommonServiceLocator.ServiceLocator.Current.GetInstance<EntryEditorViewModel>();
 			}
 		}
 

@@ -27,34 +27,34 @@ namespace ShortNoticeList.ViewModel
             Origin = origin;
             Title = "Annulation par SMS";
 
-            // SMSCANCELLED returns early and keeps its own title and text; every other kind falls
+            // CancellationRDVNotFound returns early and keeps its own title and text; every other kind falls
             // through to the generic Notification below. UNKNOWNERROR sets no command, so its
             // button has nothing bound.
             switch (WarningKind.Kind)
             {
-                case WarningType.SMSCANCELLED:
+                case WarningType.CancellationRDVNotFound:
                     Notification = $"Le rendez-vous du {Appointement.ToShortDateString()} à {Appointement.ToShortTimeString()} avec {origin.Name.ToUpper()} {origin.FirstName} n'a pas pu être annulé.";
                     Title = "Annulation par SMS impossible";
                     Remark = "Aucune trace de ce rendez-vous dans l'agenda.";
                     ActionName = "Aller dans l'agenda";
                     DoWorkCommand = new RelayCommand<object>((o) => OnShowAgenda(o));
                     return;
-                case WarningType.NOSMSACCOUNT:
+                case WarningType.NotEnougthCredit:
                     DoWorkCommand = new RelayCommand<object>((o) => OnCreditSmsShortCut(o));
                     Remark = "Crédit SMS insuffissant.";
                     ActionName = "Créer/Recharger votre compte";
                     break;
-                case WarningType.NODATEFOUND:
+                case WarningType.ShortNoticeListEmpty:
                     DoWorkCommand = new RelayCommand<object>((o) => OnShowShortNoticeList(o));
                     Remark = $"Aucun patient disponible le jour du rdv pour {link.Duration_minute} min";
                     ActionName = "Ouvrir la liste d'attente";
                     break;
-                case WarningType.NONETWORDDATEFOUND:
+                case WarningType.ShortNoticeListNoFreeEntries:
                     DoWorkCommand = new RelayCommand<object>((o) => OnShowShortNoticeList(o));
                     Remark = "La plage libérée ne convient pas aux patients en liste d'attente.";
                     ActionName = "Ouvrir la liste d'attente";
                     break;
-                case WarningType.UNKNOWNERROR:
+                case WarningType.UnableToAcessSmsAccount:
                     Remark = "Impossible d'accéder au compte sms.";
                     ActionName = "Ouvrir la liste d'attente";
                     break;

@@ -10,7 +10,8 @@ namespace Cyvelix.Presentation.Controls
         Cancel,
         Yes,
         No,
-        Close
+        Close,
+        OK = Ok
     }
 
     /// <summary>
@@ -23,6 +24,8 @@ namespace Cyvelix.Presentation.Controls
         Warning,
         Question,
         Info,
+        Normal,
+        Validation,
         Default = 99
     }
 }

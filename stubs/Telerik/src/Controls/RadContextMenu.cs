@@ -5,7 +5,7 @@ using System.Windows.Controls;
 
 namespace Telerik.Windows.Controls
 {
-    public class RadContextMenu : ContextMenu
+    public partial class RadContextMenu : ContextMenu
     {
         public static readonly DependencyProperty ContextMenuProperty = DependencyProperty.RegisterAttached(
             "ContextMenu", typeof(RadContextMenu), typeof(RadContextMenu), new PropertyMetadata(null, OnContextMenuChanged));

@@ -1,0 +1,117 @@
+// Stand-in for Telerik UI for WPF: the context menu's item, its Opening and ItemClick events, and
+// the element the menu was opened on.
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Media;
+
+namespace Telerik.Windows.Controls
+{
+    public class RadMenuItem : HeaderedItemsControl
+    {
+        public static readonly RoutedEvent ClickEvent = EventManager.RegisterRoutedEvent(
+            "Click", RoutingStrategy.Bubble, typeof(RadRoutedEventHandler), typeof(RadMenuItem));
+
+        public event RadRoutedEventHandler Click
+        {
+            add { AddHandler(ClickEvent, value); }
+            remove { RemoveHandler(ClickEvent, value); }
+        }
+
+        protected override void OnMouseLeftButtonUp(MouseButtonEventArgs e)
+        {
+            base.OnMouseLeftButtonUp(e);
+            if (IsEnabled)
+                RaiseEvent(new RadRoutedEventArgs(ClickEvent, this));
+        }
+    }
+
+    public partial class RadContextMenu
+    {
+        public static readonly RoutedEvent ItemClickEvent = EventManager.RegisterRoutedEvent(
+            "ItemClick", RoutingStrategy.Bubble, typeof(RadRoutedEventHandler), typeof(RadContextMenu));
+
+        private UIElement _clickedElement;
+
+        /// <summary>
+        /// Raised before the menu opens; a handler that sets Handled keeps it closed.
+        /// </summary>
+        public event RadRoutedEventHandler Opening;
+
+        /// <summary>
+        /// Raised when one of its items is clicked; OriginalSource is the item.
+        /// </summary>
+        public event RadRoutedEventHandler ItemClick
+        {
+            add { AddHandler(ItemClickEvent, value); }
+            remove { RemoveHandler(ItemClickEvent, value); }
+        }
+
+        public RadContextMenu()
+        {
+            AddHandler(RadMenuItem.ClickEvent, new RadRoutedEventHandler((s, e) =>
+                RaiseEvent(new RadRoutedEventArgs(ItemClickEvent, e.OriginalSource))));
+        }
+
+        /// <summary>
+        /// The element of type T under the mouse on the element the menu is attached to, when the
+        /// menu opened; null if there is none.
+        /// </summary>
+        public T GetClickedElement<T>() where T : DependencyObject
+        {
+            DependencyObject element = _clickedElement;
+            while (element != null && !(element is T))
+                element = VisualTreeHelper.GetParent(element);
+            return element as T;
+        }
+
+        protected override void OnOpened(RoutedEventArgs e)
+        {
+            var target = PlacementTarget;
+            _clickedElement = target == null ? null : target.InputHitTest(Mouse.GetPosition(target)) as UIElement;
+            var opening = new RadRoutedEventArgs();
+            Opening?.Invoke(this, opening);
+            if (opening.Handled)
+            {
+                IsOpen = false;
+                return;
+            }
+            base.OnOpened(e);
+        }
+    }
+
+    public static class ChildrenOfTypeExtensions
+    {
+        /// <summary>
+        /// Every descendant of type T in the visual tree, depth first.
+        /// </summary>
+        public static System.Collections.Generic.IEnumerable<T> ChildrenOfType<T>(this DependencyObject element) where T : DependencyObject
+        {
+            int count = element == null ? 0 : VisualTreeHelper.GetChildrenCount(element);
+            for (int i = 0; i < count; i++)
+            {
+                var child = VisualTreeHelper.GetChild(element, i);
+                if (child is T)
+                    yield return (T)child;
+                foreach (var descendant in child.ChildrenOfType<T>())
+                    yield return descendant;
+            }
+        }
+    }
+
+    /// <summary>
+    /// Gives the controls their strings; an application may set its own manager to replace some.
+    /// </summary>
+    public class LocalizationManager
+    {
+        public static LocalizationManager Manager { get; set; } = new LocalizationManager();
+
+        /// <summary>
+        /// The text for the key, or null to keep the control's own text.
+        /// </summary>
+        public virtual string GetStringOverride(string key)
+        {
+            return null;
+        }
+    }
+}
