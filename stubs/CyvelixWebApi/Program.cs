@@ -126,6 +126,7 @@ app.MapGet("/api/Cyvelix/Cabinet", () => Results.NotFound());
 
 app.MapHub<CyvelixHub>("/CyvelixHub");
 app.MapHub<OblaDorProcessHub>("/OblaDorProcessHub");
+app.MapShortNoticeList();
 app.MapHub<InstallHub>("/InstallHub");
 app.MapHub<RecallHub>("/RecallHub");
 app.MapHub<FeedjiHub>("/FeedjiHub");
@@ -230,7 +231,7 @@ class CyvelixHub : Hub
 /// <summary>
 /// "OblaDorProcessHub": the SMS credit a client pushes reaches the others as SmsCreditChanged.
 /// </summary>
-class OblaDorProcessHub : Hub
+partial class OblaDorProcessHub : Hub
 {
     public Task SmsCreditUpdate(JsonElement practitionerIndex, JsonElement credit)
         => Clients.Others.SendAsync("SmsCreditChanged", practitionerIndex, credit);
