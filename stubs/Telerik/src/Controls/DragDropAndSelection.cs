@@ -1,5 +1,5 @@
 // Stand-in for Telerik UI for WPF: its view model base (property change by name), the position of
-// a drop against the item under it, the arguments of a selection change and the tree list row.
+// a drop against the item under it, and the arguments of a selection change.
 using System;
 using System.Collections;
 using System.ComponentModel;
@@ -34,15 +34,5 @@ namespace Telerik.Windows.Controls
         public IList RemovedItems { get; private set; }
 
         public IList AddedItems { get; private set; }
-    }
-}
-
-namespace Telerik.Windows.Controls.TreeListView
-{
-    /// <summary>
-    /// A row of the tree list view.
-    /// </summary>
-    public class TreeListViewRow : Telerik.Windows.Controls.GridView.GridViewRow
-    {
     }
 }
