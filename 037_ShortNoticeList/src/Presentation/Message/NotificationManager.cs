@@ -9,7 +9,8 @@ namespace ShortNoticeList.Presentation.Message
     /// </summary>
     public class NotificationManager
     {
-        private readonly RadDesktopAlertManager _manager = new RadDesktopAlertManager();
+        // Made on the first alert, on the UI thread that shows it.
+        private RadDesktopAlertManager _manager;
 
         /// <summary>
         /// Shows the content in a new alert with the style given; an alert whose view model closes
@@ -24,7 +25,7 @@ namespace ShortNoticeList.Presentation.Message
             var notification = content as ViewModel.NotificationBaseViewModel;
             if (notification != null && notification.AutoClose)
                 alert.ShowDuration = notification.AutoCloseDuration * 1000;
-            _manager.ShowAlert(alert);
+            (_manager ?? (_manager = new RadDesktopAlertManager())).ShowAlert(alert);
             return alert;
         }
 
