@@ -5,105 +5,79 @@ using System.Threading.Tasks;
 namespace Cyvelix.Presentation.Helpers
 {
     /// <summary>
-    /// Watches a task for a view: once it ends, raises PropertyChanged for Status, IsCompleted,
-    /// IsNotCompleted, then for the outcome (IsCanceled; or IsFaulted, Exception, InnerException,
-    /// ErrorMessage; or IsSuccessfullyCompleted and Result). A handler given at construction is
-    /// attached before the task is watched.
+    /// Watches a task for a view: when the task ends (run to completion, faulted or cancelled),
+    /// raises PropertyChanged for "Status" and the state properties, so a binding or a handler can
+    /// read Result, or ErrorMessage on failure.
     /// </summary>
-    public class NotifyTaskCompletion : INotifyPropertyChanged
+    public sealed class NotifyTaskCompletion<TResult> : INotifyPropertyChanged
     {
-        public NotifyTaskCompletion(Task task, PropertyChangedEventHandler onPropertyChanged = null)
+        public NotifyTaskCompletion(Task<TResult> task)
+            : this(task, null)
+        {
+        }
+
+        public NotifyTaskCompletion(Task<TResult> task, PropertyChangedEventHandler onPropertyChanged)
         {
             Task = task;
             if (onPropertyChanged != null)
                 PropertyChanged += onPropertyChanged;
-            if (!task.IsCompleted)
-            {
-                var _ = WatchTaskAsync(task);
-            }
+
+            TaskCompletion = WatchTaskAsync(task);
         }
 
-        public Task Task { get; private set; }
-
-        public TaskStatus Status { get { return Task.Status; } }
-        public bool IsCompleted { get { return Task.IsCompleted; } }
-        public bool IsNotCompleted { get { return !Task.IsCompleted; } }
-        public bool IsSuccessfullyCompleted { get { return Task.Status == TaskStatus.RanToCompletion; } }
-        public bool IsCanceled { get { return Task.IsCanceled; } }
-        public bool IsFaulted { get { return Task.IsFaulted; } }
-        public AggregateException Exception { get { return Task.Exception; } }
-        public Exception InnerException { get { return Exception?.InnerException; } }
-        public string ErrorMessage { get { return InnerException?.Message; } }
-
         public event PropertyChangedEventHandler PropertyChanged;
+
+        public Task<TResult> Task { get; }
+
+        /// <summary>Ends when the watched task has ended and the notifications were raised.</summary>
+        public Task TaskCompletion { get; }
+
+        /// <summary>The task's result once it ran to completion, else the default value.</summary>
+        public TResult Result => Task.Status == TaskStatus.RanToCompletion ? Task.Result : default(TResult);
+
+        public TaskStatus Status => Task.Status;
+        public bool IsCompleted => Task.IsCompleted;
+        public bool IsNotCompleted => !Task.IsCompleted;
+        public bool IsSuccessfullyCompleted => Task.Status == TaskStatus.RanToCompletion;
+        public bool IsCanceled => Task.IsCanceled;
+        public bool IsFaulted => Task.IsFaulted;
+        public AggregateException Exception => Task.Exception;
+        public Exception InnerException => Exception?.InnerException;
+        public string ErrorMessage => InnerException?.Message;
 
         private async Task WatchTaskAsync(Task task)
         {
             try
             {
-                await task.ConfigureAwait(false);
+                await task;
             }
             catch
             {
-                // The outcome is read from the task below.
+                // The failure is read from the task's state below.
             }
-            RaiseCompleted();
-        }
 
-        protected virtual void RaiseCompleted()
-        {
-            Raise("Status");
-            Raise("IsCompleted");
-            Raise("IsNotCompleted");
-            if (Task.IsCanceled)
+            Raise(nameof(Status));
+            Raise(nameof(IsCompleted));
+            Raise(nameof(IsNotCompleted));
+
+            if (task.IsCanceled)
             {
-                Raise("IsCanceled");
+                Raise(nameof(IsCanceled));
             }
-            else if (Task.IsFaulted)
+            else if (task.IsFaulted)
             {
-                Raise("IsFaulted");
-                Raise("Exception");
-                Raise("InnerException");
-                Raise("ErrorMessage");
+                Raise(nameof(IsFaulted));
+                Raise(nameof(Exception));
+                Raise(nameof(InnerException));
+                Raise(nameof(ErrorMessage));
             }
             else
             {
-                Raise("IsSuccessfullyCompleted");
-                RaiseResult();
+                Raise(nameof(IsSuccessfullyCompleted));
+                Raise(nameof(Result));
             }
         }
 
-        protected virtual void RaiseResult()
-        {
-        }
-
-        protected void Raise(string propertyName)
-        {
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
-        }
-    }
-
-    /// <summary>
-    /// The same for a task with a result: Result is the task's result once it ran to completion,
-    /// else the default value.
-    /// </summary>
-    public class NotifyTaskCompletion<TResult> : NotifyTaskCompletion
-    {
-        public NotifyTaskCompletion(Task<TResult> task, PropertyChangedEventHandler onPropertyChanged = null)
-            : base(task, onPropertyChanged)
-        {
-        }
-
-        public new Task<TResult> Task { get { return (Task<TResult>)base.Task; } }
-
-        public TResult Result
-        {
-            get { return Task.Status == TaskStatus.RanToCompletion ? Task.Result : default(TResult); }
-        }
-
-        protected override void RaiseResult()
-        {
-            Raise("Result");
-        }
+        private void Raise(string propertyName) => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
     }
 }

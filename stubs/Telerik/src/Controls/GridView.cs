@@ -9,7 +9,7 @@ using Telerik.Windows.Controls.GridView;
 
 namespace Telerik.Windows.Controls
 {
-    public class RadGridView : DataGrid
+    public partial class RadGridView : DataGrid
     {
         public static readonly DependencyProperty ShowGroupPanelProperty = DependencyProperty.Register(
             "ShowGroupPanel", typeof(bool), typeof(RadGridView), new PropertyMetadata(true));
@@ -36,7 +36,7 @@ namespace Telerik.Windows.Controls
         }
     }
 
-    public class GridViewDataColumn : DataGridTextColumn
+    public partial class GridViewDataColumn : DataGridTextColumn
     {
         public BindingBase DataMemberBinding
         {
@@ -70,7 +70,7 @@ namespace Telerik.Windows.Controls
 
 namespace Telerik.Windows.Controls.GridView
 {
-    public class GridViewRow : DataGridRow
+    public partial class GridViewRow : DataGridRow
     {
         public bool IsAlternating
         {
