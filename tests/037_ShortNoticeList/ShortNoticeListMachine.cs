@@ -32,7 +32,9 @@ namespace Tests.ShortNoticeList
             Patients = new PatientService(configuration, rest, Logger);
             Practitioners = new PractitionerService(configuration, rest, Logger);
             Sms = new SmsService(configuration, rest, Logger);
-            Hub = new OblaDorHubClient(new Relay(), configuration, rest, Logger);
+            Hub = new OblaDorHubClient(Relay, configuration, rest, Logger);
+            ProcessEntries = new AreaProcessEntriesService(configuration, rest, Logger);
+            Settings = new SettingsService(configuration, rest, Logger);
             CyvelixHub = new CyvelixHubClient(new CyvelixServerRelay(), new CyvelixProxyConfiguration { Uri = uri }, rest, Logger);
         }
 
@@ -43,11 +45,17 @@ namespace Tests.ShortNoticeList
         public PatientService Patients { get; }
         public PractitionerService Practitioners { get; }
         public SmsService Sms { get; }
+        public AreaProcessEntriesService ProcessEntries { get; }
+        public SettingsService Settings { get; }
+        public IOblaDorServerStateRelay Relay { get; } = new StateRelay();
         public OblaDorHubClient Hub { get; }
         public CyvelixHubClient CyvelixHub { get; }
 
         public ShortNoticeListViewModel List()
             => new ShortNoticeListViewModel(Entries, Sms, Areas, AreaProcesses, Hub, CyvelixHub, Logger);
+
+        public ProcessAreaViewModel ProcessArea()
+            => new ProcessAreaViewModel(Hub, Areas, ProcessEntries, Sms, Practitioners, Settings, Logger);
 
         public EntryEditorViewModel Editor()
             => new EntryEditorViewModel(Entries, new CyvelixEntitiesService(Practitioners, Patients), Logger);
@@ -72,7 +80,7 @@ namespace Tests.ShortNoticeList
         /// OblaDorServerRelay does, but on the hub's thread (that one moves to the WPF UI thread
         /// first, which Mono's dispatcher cannot do).
         /// </summary>
-        private class Relay : IOblaDorServerStateRelay
+        private class StateRelay : IOblaDorServerStateRelay
         {
             public void OnEntryCreated(object sender, Entry entry) => EntryCreated?.Invoke(sender, entry);
             public event DelegateCreatedEntryHandler EntryCreated;

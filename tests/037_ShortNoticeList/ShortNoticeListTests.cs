@@ -162,5 +162,50 @@ namespace Tests.ShortNoticeList
             Assert.False(answered);
             Assert.Empty(await machine.Entries.GetAsync(14));
         }
+
+        [Fact]
+        public async Task Cancelled_appointment_starts_a_process_on_the_fitting_entries_which_the_process_screen_shows_and_stops()
+        {
+            var machine = new ShortNoticeListMachine(_server.Uri);
+            var (_, fits) = await Commit(machine.Editor(), new EntryResource { PractitionerId = 16, Name = "Garnier", FirstName = "Eve", PhoneNumber = "0622334455", Duration_minute = 30 });
+            var (_, tooLong) = await Commit(machine.Editor(), new EntryResource { PractitionerId = 16, Name = "Faure", FirstName = "Marc", PhoneNumber = "0633445566", Duration_minute = 60 });
+            var created = new TaskCompletionSource<Area>();
+            var warned = new TaskCompletionSource<Warning>();
+            machine.Relay.AreaCreated += (sender, area, origin) => { if (origin.Name == "Martin") created.TrySetResult(area); };
+            machine.Relay.WarnUnableToCreate += (sender, area, origin, warning) => { if (origin.Name == "Martin") warned.TrySetResult(warning); };
+            Assert.True(await machine.Hub.ConnectAsync(true));
+
+            // The agenda reports the 30 minutes freed at 10:00 on chair 1 of practitioner 16.
+            var slot = new DateTime(2026, 7, 6, 10, 0, 0, DateTimeKind.Utc);
+            await machine.Hub.CancellationArisenAsync(slot, 30, 16, 1, "77", "Martin", "Jean", "0600000000", "AGENDA");
+            var freed = await created.Task.TimeoutAfter(TimeSpan.FromSeconds(20));
+
+            var screen = machine.ProcessArea();
+            screen.SelectedArea = freed.AreaId;
+            Assert.True(await ShortNoticeListMachine.Eventually(() => screen.AreasProcessEntries != null && screen.AreasProcessEntries.Count > 0));
+            Assert.Equal(EAreaProcessStatus.STARTED, screen.Status);
+            Assert.Equal(30, screen.Duration);
+            Assert.Equal(new[] { fits.EntryId }, screen.AreasProcessEntries.Select(x => x.EntryId).ToArray());
+
+            // Stopping asks first (answered yes as in the process window), then the server's
+            // update reaches the screen.
+            var token = new object();
+            Messenger.Default.Register<ProcessMessageBoxArgs>(token, question => question.Answer(true));
+            try
+            {
+                Assert.True(screen.StopCommand.CanExecute(freed.AreaId));
+                screen.StopCommand.Execute(freed.AreaId);
+                Assert.True(await ShortNoticeListMachine.Eventually(() => screen.Status == EAreaProcessStatus.CANCELED));
+            }
+            finally
+            {
+                Messenger.Default.Unregister(token);
+            }
+            Assert.False(screen.StopCommand.CanExecute(freed.AreaId));
+
+            // A slot no entry fits in (practitioner without entries) is only warned of.
+            await machine.Hub.CancellationArisenAsync(slot, 30, 17, 1, "77", "Martin", "Jean", "0600000000", "AGENDA");
+            Assert.Equal(WarningType.ShortNoticeListEmpty, (await warned.Task.TimeoutAfter(TimeSpan.FromSeconds(20))).Kind);
+        }
     }
 }
