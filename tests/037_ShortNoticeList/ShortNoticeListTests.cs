@@ -207,5 +207,36 @@ namespace Tests.ShortNoticeList
             await machine.Hub.CancellationArisenAsync(slot, 30, 17, 1, "77", "Martin", "Jean", "0600000000", "AGENDA");
             Assert.Equal(WarningType.ShortNoticeListEmpty, (await warned.Task.TimeoutAfter(TimeSpan.FromSeconds(20))).Kind);
         }
+
+        [Fact]
+        public async Task List_in_selection_mode_hands_the_chosen_entry_to_its_caller_and_closes()
+        {
+            var machine = new ShortNoticeListMachine(_server.Uri);
+            var (_, created) = await Commit(machine.Editor(), new EntryResource { PractitionerId = 18, Name = "Lemoine", FirstName = "Zoe", PhoneNumber = "0644556677" });
+            var list = machine.List();
+            list.PractitionnerIndex = 18;
+            Assert.True(await ShortNoticeListMachine.Eventually(() => list.Items != null && list.Items.Count == 1));
+
+            EntryResource chosen = null;
+            list.SetSelectionView(new SelectionFilter { MaxDuration_minute = 30 }, entry => chosen = entry);
+            Assert.True(list.IsSelectionMode);
+            var token = new object();
+            var finished = false;
+            Messenger.Default.Register<OnEntrySelectionFinishedArgs>(token, e => finished = true);
+            try
+            {
+                list.SelectItemCommand.Execute(list.Items.Single());
+            }
+            finally
+            {
+                Messenger.Default.Unregister(token);
+            }
+
+            Assert.Equal(created.EntryId, chosen.EntryId);
+            Assert.Null(chosen.CyvelixPatient);
+            Assert.True(finished);
+            list.SetInteractivView();
+            Assert.False(list.IsSelectionMode);
+        }
     }
 }

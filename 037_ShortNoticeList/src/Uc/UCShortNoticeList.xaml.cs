@@ -12,6 +12,7 @@ namespace ShortNoticeList.Uc
         /// </summary>
         public UCShortNoticeList()
         {
+            Resources.Add("BoolToVisibility", new BooleanToVisibilityConverter());
             // Named elements stay null until this call builds the XAML tree.
             InitializeComponent();
         }
