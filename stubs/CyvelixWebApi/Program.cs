@@ -131,6 +131,7 @@ app.MapAgendaAccounts();
 
 app.MapHub<CyvelixHub>("/CyvelixHub");
 app.MapHub<OblaDorProcessHub>("/OblaDorProcessHub");
+app.MapShortNoticeList();
 app.MapHub<InstallHub>("/InstallHub");
 app.MapHub<RecallHub>("/RecallHub");
 app.MapHub<FeedjiHub>("/FeedjiHub");
@@ -235,7 +236,7 @@ class CyvelixHub : Hub
 /// <summary>
 /// "OblaDorProcessHub": the SMS credit a client pushes reaches the others as SmsCreditChanged.
 /// </summary>
-class OblaDorProcessHub : Hub
+partial class OblaDorProcessHub : Hub
 {
     public Task SmsCreditUpdate(JsonElement practitionerIndex, JsonElement credit)
         => Clients.Others.SendAsync("SmsCreditChanged", practitionerIndex, credit);

@@ -5,8 +5,6 @@ using System.Windows.Input;
 using Telerik.Windows.Controls.GridView;
 using Telerik.Windows.Controls;
 using ShortNoticeList.ViewModel;
-using Telerik.Windows.Controls.TreeListView;
-using Telerik.Windows.Data;
 
 
 
