@@ -30,6 +30,10 @@ using Newtonsoft.Json;
 using PeltaTro.Sms;
 using CybeNo.Extensions;
 using CybeNo.JDialog;
+using ShortNoticeList;
+using ShortNoticeList.Model;
+using ShortNoticeList.Presentation;
+using SelectionFilter = ShortNoticeList.ViewModel.SelectionFilter;
 
 namespace CybeNo
 {
@@ -79,6 +83,8 @@ namespace CybeNo
         private FeedjiServerRelay _feedjiRelay;
         private InstallServerRelay _installRelay;
         private ServiceDescription _server;
+        private CyvelixHubClient _cyvelixHubClient;
+        private ShortNoticeListApi _shortNotice;
 
         // ReSharper disable once EmptyConstructor - required for COM instanciation
         public CybeNoCoreService()
@@ -103,6 +109,7 @@ namespace CybeNo
                 try
                 {
                     DispatcherService.Init();
+                    WindowManager.Init();
                 }
                 catch (Exception ex)
                 {
@@ -132,8 +139,9 @@ namespace CybeNo
                 _recallService = new RecallService(proxy, rest, _logger);
                 _smsService = new SmsService(proxy, rest, _logger);
                 var devisExtraInfo = new DevisExtrasInfoService(proxy, rest, _logger);
+                _cyvelixHubClient = new CyvelixHubClient(_cyvelixRelay, hubProxy, rest, _logger);
                 var api = new CyvelixApi(_logger,
-                    new CyvelixHubClient(_cyvelixRelay, hubProxy, rest, _logger),
+                    _cyvelixHubClient,
                     new FeedjiHubClient(_feedjiRelay, hubProxy, rest, _logger),
                     new InstallHubClient(_installRelay, hubProxy, rest, _logger),
                     _recallService,
@@ -275,11 +283,34 @@ namespace CybeNo
 
         #region AreaProcess
 
-        public CybeNoResponse AppointmentHasOpenProcess(DateTime appointementDate, int duration_minutes, int practitionerPosition, int fauteuilIndex, int patientIndex, string patientName, string patientPhoneNumber) => NotAvailableResponse();
+        /// <summary>
+        /// YES with the area's id in the Message when a live process stands at the appointment.
+        /// </summary>
+        public CybeNoResponse AppointmentHasOpenProcess(DateTime appointementDate, int duration_minutes, int practitionerPosition, int fauteuilIndex, int patientIndex, string patientName, string patientPhoneNumber) => RunShortNotice(api =>
+        {
+            var response = Response(EXCyvelixResponseStatus.NO);
+            api.GetAreaProcessByAppointment(appointementDate, duration_minutes, practitionerPosition, fauteuilIndex, patientIndex, patientName, patientPhoneNumber,
+                (success, areaId, errorMessage) => response = success ? Response(EXCyvelixResponseStatus.YES, areaId.ToString()) : Response(EXCyvelixResponseStatus.NO, errorMessage));
+            return response;
+        });
 
-        public CybeNoResponse PeruseAreaProcess(int areaProcessId) => NotAvailableResponse();
+        public CybeNoResponse PeruseAreaProcess(int areaProcessId) => RunShortNotice(api =>
+        {
+            OnUi(() => api.ShowAreaProcess(areaProcessId));
+            return Response(EXCyvelixResponseStatus.SUCCESSFUL);
+        });
 
-        public CybeNoResponse SwitchAppointmentIntoProcessArea(DateTime appointementDate, int duration_min, int practitionerPosition, int fauteuilIndex, int patientIndex, string patientName, string patientFirstName, string patientPhoneNumber, string originId) => NotAvailableResponse();
+        /// <summary>
+        /// The cancelled appointment becomes a process of the short-notice list: the patients of
+        /// the list are offered the free time.
+        /// </summary>
+        public CybeNoResponse SwitchAppointmentIntoProcessArea(DateTime appointementDate, int duration_min, int practitionerPosition, int fauteuilIndex, int patientIndex, string patientName, string patientFirstName, string patientPhoneNumber, string originId) => RunShortNotice(api =>
+        {
+            var response = Response(EXCyvelixResponseStatus.MAIN_FAILURE, "L'annulation du rendez-vous n'a pas été transmise");
+            api.CancelAppointmentAndCreateProcessArea(appointementDate, duration_min, practitionerPosition, fauteuilIndex, patientIndex, patientName, patientFirstName, patientPhoneNumber, originId,
+                (success, area, errorMessage) => response = Response(success ? EXCyvelixResponseStatus.SUCCESSFUL : EXCyvelixResponseStatus.MAIN_FAILURE, errorMessage));
+            return response;
+        });
 
         #endregion AreaProcess
 
@@ -582,29 +613,115 @@ namespace CybeNo
 
         public CybeNoResponse ScheduleNextRecallDate(int practitionerPosition, int patientId) => NotAvailableResponse();
 
-        public CybeNoResponse AssignAppointement(int practitionerPosition, int patientId, DateTime appointementDate, int duration_minutes, int fauteuilIndex) => NotAvailableResponse();
+        /// <summary>
+        /// The appointment given to the patient is assigned to the process of its next recall of
+        /// the practitioner; NO when there is none.
+        /// </summary>
+        public CybeNoResponse AssignAppointement(int practitionerPosition, int patientId, DateTime appointementDate, int duration_minutes, int fauteuilIndex) => RunShortNotice(api =>
+        {
+            var entries = SyncAsyncHelper.RunSync(() => api.GetRecallEntriesAsync(patientId));
+            if (entries == null)
+                return Response(EXCyvelixResponseStatus.MAIN_FAILURE, $"Les rappels du patient {patientId} n'ont pas pu être lus");
+            var next = entries.Where(e => e.PractitionerPosition == practitionerPosition && e.RecallDate_locale >= DateTime.Today)
+                              .OrderBy(e => e.RecallDate_locale)
+                              .FirstOrDefault();
+            if (next == null)
+                return Response(EXCyvelixResponseStatus.NO);
+            return SyncAsyncHelper.RunSync(() => api.SetAppointmentToRecallEntryAsync(next, appointementDate, duration_minutes, fauteuilIndex))
+                ? Response(EXCyvelixResponseStatus.SUCCESSFUL)
+                : Response(EXCyvelixResponseStatus.MAIN_FAILURE, "Le rendez-vous n'a pas pu être attribué au rappel");
+        });
 
-        public CybeNoResponse CloseTreatmentPlanForPatient(int practitionerPosition, int patientId) => NotAvailableResponse();
+        /// <summary>
+        /// Opens the end of treatment screen; YES with the recall created there (RecallEntryViewModel
+        /// in JSON), NO when none was.
+        /// </summary>
+        public CybeNoResponse CloseTreatmentPlanForPatient(int practitionerPosition, int patientId) => RunShortNotice(api =>
+        {
+            PeltaTro.OblaDor.RecallProcess process = null;
+            OnUi(() => process = api.CloseTreatementPlan(practitionerPosition, patientId));
+            return process?.RecallEntry == null
+                ? Response(process == null ? EXCyvelixResponseStatus.NO : EXCyvelixResponseStatus.YES)
+                : Response(EXCyvelixResponseStatus.YES, JsonConvert.SerializeObject(process.RecallEntry.ToViewModel()));
+        });
 
         #endregion Reminder
 
         #region ShortNotice
 
-        public CybeNoResponse AssignAppointementToPatientAndSwitchStatus(int patientId, string name, string firstname, bool inPractice) => NotAvailableResponse();
+        public CybeNoResponse AssignAppointementToPatientAndSwitchStatus(int patientId, string name, string firstname, bool inPractice) => RunShortNotice(api =>
+        {
+            bool done = false;
+            OnUi(() => done = api.AssignAppointementToPatientAndSwitchStatus(patientId, inPractice));
+            return Response(done ? EXCyvelixResponseStatus.SUCCESSFUL : EXCyvelixResponseStatus.CANCEL);
+        });
 
-        public CybeNoResponse AddPatientUseServer(int practitionerPosition, int patientIndex) => NotAvailableResponse();
+        /// <summary>
+        /// Opens the entry editor of the short-notice list for the patient, read from the server.
+        /// </summary>
+        public CybeNoResponse AddPatientUseServer(int practitionerPosition, int patientIndex) => AddEntry(practitionerPosition, patientIndex, null, null, null, null);
 
-        public CybeNoResponse AddPatientUseLoadedInfo(int practitionerPosition, int patientIndex, string patientCivility, string patientName, string patientFirstname, string patientPhoneNumber) => NotAvailableResponse();
+        /// <summary>
+        /// Opens the entry editor of the short-notice list for the patient the host has loaded.
+        /// </summary>
+        public CybeNoResponse AddPatientUseLoadedInfo(int practitionerPosition, int patientIndex, string patientCivility, string patientName, string patientFirstname, string patientPhoneNumber)
+            => AddEntry(practitionerPosition, patientIndex, patientCivility, patientName, patientFirstname, patientPhoneNumber);
 
-        public CybeNoResponse RemovePatient(int practitionerIndex, int patientIndex) => NotAvailableResponse();
+        private CybeNoResponse AddEntry(int practitionerPosition, int patientIndex, string patientCivility, string patientName, string patientFirstname, string patientPhoneNumber) => RunShortNotice(api =>
+        {
+            var response = Response(EXCyvelixResponseStatus.CANCEL);
+            OnUi(() => api.AddEntry(practitionerPosition, patientIndex, (done, entry) =>
+                response = done == null ? Response(EXCyvelixResponseStatus.CANCEL)
+                         : Response(done.Value ? EXCyvelixResponseStatus.SUCCESSFUL : EXCyvelixResponseStatus.MAIN_FAILURE),
+                patientCivility, patientName, patientFirstname, patientPhoneNumber));
+            return response;
+        });
 
-        public CybeNoResponse IsPatientInList(int practitionerIndex, int patientIndex) => NotAvailableResponse();
+        public CybeNoResponse RemovePatient(int practitionerIndex, int patientIndex) => RunShortNotice(api =>
+        {
+            var response = Response(EXCyvelixResponseStatus.MAIN_FAILURE);
+            api.RemoveEntry(practitionerIndex, patientIndex, (success, errorMessage) =>
+                response = Response(success ? EXCyvelixResponseStatus.SUCCESSFUL : EXCyvelixResponseStatus.MAIN_FAILURE, errorMessage));
+            return response;
+        });
 
-        public CybeNoResponse PeruseShortNoticeList(int practitionerIndex, bool bModal = false) => NotAvailableResponse();
+        public CybeNoResponse IsPatientInList(int practitionerIndex, int patientIndex) => RunShortNotice(api =>
+        {
+            var entries = SyncAsyncHelper.RunSync(() => api.GetEntriesAsync(practitionerIndex));
+            if (entries == null)
+                return Response(EXCyvelixResponseStatus.MAIN_FAILURE, "La liste de rappel n'a pas pu être lue");
+            return Response(entries.Any(e => e.ExternalId == patientIndex) ? EXCyvelixResponseStatus.YES : EXCyvelixResponseStatus.NO);
+        });
 
-        public CybeNoResponse ChooseEntryInShortNoticeList(int practitionerIndex, int minDuration_min, int maxDuration_min, bool bModal = false) => NotAvailableResponse();
+        public CybeNoResponse PeruseShortNoticeList(int practitionerIndex, bool bModal = false) => RunShortNotice(api =>
+        {
+            OnUi(() => api.ShortNoticeList(practitionerIndex, bModal));
+            return Response(EXCyvelixResponseStatus.SUCCESSFUL);
+        });
 
-        public CybeNoResponse SetAppointmentToEntryThenRemove(int entryId, DateTime appointmentDate, int appointmentDuration_min, int appointmentFauteuilIndex) => NotAvailableResponse();
+        /// <summary>
+        /// Opens the short-notice list to choose an entry of the given durations: shown modal, YES
+        /// with the entry chosen (JSON) or CANCEL; not modal, SUCCESSFUL once shown.
+        /// </summary>
+        public CybeNoResponse ChooseEntryInShortNoticeList(int practitionerIndex, int minDuration_min, int maxDuration_min, bool bModal = false) => RunShortNotice(api =>
+        {
+            var response = Response(bModal ? EXCyvelixResponseStatus.CANCEL : EXCyvelixResponseStatus.SUCCESSFUL);
+            var filter = new SelectionFilter { MinDuration_minute = minDuration_min, MaxDuration_minute = maxDuration_min };
+            OnUi(() => api.ShortNoticeListSelection(practitionerIndex, filter, entry =>
+            {
+                if (bModal)
+                    response = entry == null ? Response(EXCyvelixResponseStatus.CANCEL) : Response(EXCyvelixResponseStatus.YES, JsonConvert.SerializeObject(entry));
+            }, bModal));
+            return response;
+        });
+
+        public CybeNoResponse SetAppointmentToEntryThenRemove(int entryId, DateTime appointmentDate, int appointmentDuration_min, int appointmentFauteuilIndex) => RunShortNotice(api =>
+        {
+            var response = Response(EXCyvelixResponseStatus.MAIN_FAILURE);
+            api.SetAppointmentToEntry(entryId, appointmentDate, appointmentDuration_min, appointmentFauteuilIndex, (success, errorMessage) =>
+                response = Response(success ? EXCyvelixResponseStatus.SUCCESSFUL : EXCyvelixResponseStatus.MAIN_FAILURE, errorMessage));
+            return response;
+        });
 
         #endregion ShortNotice
 
@@ -741,6 +858,34 @@ namespace CybeNo
             {
                 _logger?.Error("CybeNoCoreService", ex);
                 return Response(EXCyvelixResponseStatus.MAIN_FAILURE, ex.Message);
+            }
+        }
+
+        /// <summary>
+        /// The short-notice list's API on the service's server and hub, built on first use (its
+        /// relay needs the UI dispatcher that Init took).
+        /// </summary>
+        private CybeNoResponse RunShortNotice(Func<ShortNoticeListApi, CybeNoResponse> call)
+        {
+            if (_api == null)
+                return Response(EXCyvelixResponseStatus.NOT_INIT, "CybeNo n'est pas initialisé");
+            try
+            {
+                if (_shortNotice == null)
+                {
+                    var proxy = new OblaDorProxyConfiguration { Uri = _server.Uri };
+                    var rest = new RestClient();
+                    var log = SCLogManager.CurrentContext;
+                    _shortNotice = new ShortNoticeListApi(new EntryService(proxy, rest, log), new AreaService(proxy, rest, log), new PatientService(proxy, rest, log),
+                        _smsService, _recallService, new OblaDorHubClient(new OblaDorServerRelay(log), proxy, rest, log), _cyvelixHubClient,
+                        new PractitionerService(proxy, rest, log), log);
+                }
+                return call(_shortNotice);
+            }
+            catch (Exception ex)
+            {
+                _logger?.Error("CybeNoCoreService - liste de rappel", ex);
+                return Response(EXCyvelixResponseStatus.MAIN_FAILURE, ex.InnerException?.Message ?? ex.Message);
             }
         }
 
