@@ -43,6 +43,16 @@ namespace CybeNo
     public delegate void DelegateOnPrintDevis2020DoneEventHandler(bool result);
 
     /// <summary>
+    /// The carte Vitale screen asks the host to save the merged patient data (native structure).
+    /// </summary>
+    public delegate void DelegateOnRecordPatientDataEventHandler(IntPtr ptrPatientData);
+
+    /// <summary>
+    /// The carte Vitale screen asks the host to read the ADRi data of the beneficiary of this rank.
+    /// </summary>
+    public delegate void DelegateOnReadADRiDataEventHandler(IntPtr ptrPatientData, int rank);
+
+    /// <summary>
     /// The service the desktop host creates (COM) and joins: it forwards the host's changes to the
     /// other machines through the Cyvelix hubs and raises, as ICyvelixServiceEvents, what the other
     /// machines send. Init must be called first; every call before it answers NOT_INIT.
@@ -70,6 +80,8 @@ namespace CybeNo
         public event DelegateOnFeedjiDevisUpdatedEventHandler OnUpdatedFeedjiDevis;
         public event DelegateOnInstallStepChangedEventHandler OnInstallStepChanged;
         public event DelegateOnPrintDevis2020DoneEventHandler OnPrintDevis2020Done;
+        public event DelegateOnRecordPatientDataEventHandler OnRecordPatientData;
+        public event DelegateOnReadADRiDataEventHandler OnReadADRiData;
 
         #endregion Events
 
@@ -218,13 +230,50 @@ namespace CybeNo
             _api = null;
         }
 
-        public void ShowCarteVitaleWindow(IntPtr ptrCVData, ADRiMode mode) => throw new NotSupportedException(NotAvailable);
+        /// <summary>
+        /// Opens the carte Vitale screen on the card's data (native structure of the host).
+        /// </summary>
+        public void ShowCarteVitaleWindow(IntPtr ptrCVData, ADRiMode mode) => OnUi(() =>
+        {
+            if (CarteVitale.InitData(ptrCVData, (CarteVitaleViewModel.ADRiMode)(int)mode))
+                new CarteVitaleWindow().Show();
+        });
 
-        public void FillADRiData(IntPtr ptrADRiData) => throw new NotSupportedException(NotAvailable);
+        /// <summary>
+        /// The ADRi data the host read on the screen's request.
+        /// </summary>
+        public void FillADRiData(IntPtr ptrADRiData) => OnUi(() => CarteVitale.FillADRiDatas(ptrADRiData));
 
-        public void ShowCompareBaseADRiWindow(IntPtr ptrBaseData, IntPtr ptrADRiData) => throw new NotSupportedException(NotAvailable);
+        public void ShowCompareBaseADRiWindow(IntPtr ptrBaseData, IntPtr ptrADRiData) => OnUi(() =>
+        {
+            if (CarteVitale.InitCompareBaseADRi(ptrBaseData, ptrADRiData))
+                new CarteVitaleWindow().Show();
+        });
 
-        public void GiveSaveDataFeedback(bool result) => throw new NotSupportedException(NotAvailable);
+        /// <summary>
+        /// Whether the host saved the data the screen asked it to record.
+        /// </summary>
+        public void GiveSaveDataFeedback(bool result) => OnUi(() => CarteVitale.GiveSaveDataFeedback(result));
+
+        private CarteVitaleViewModel _carteVitale;
+
+        /// <summary>
+        /// The screen's view model (the one its window takes from the locator); its requests to
+        /// the host become the host's events.
+        /// </summary>
+        private CarteVitaleViewModel CarteVitale
+        {
+            get
+            {
+                if (_carteVitale == null)
+                {
+                    _carteVitale = new ViewModelLocator().CarteVitaleVM;
+                    _carteVitale.OnSaveMergedData += (s, data) => OnRecordPatientData?.Invoke(data);
+                    _carteVitale.OnReadADRiData += (s, data, rank) => OnReadADRiData?.Invoke(data, rank);
+                }
+                return _carteVitale;
+            }
+        }
 
         #endregion Base
 
