@@ -96,7 +96,7 @@ namespace CybeNo
         private InstallServerRelay _installRelay;
         private ServiceDescription _server;
         private CyvelixHubClient _cyvelixHubClient;
-        private ShortNoticeListApi _shortNotice;
+        private IShortNoticeListApi _shortNotice;
 
         // ReSharper disable once EmptyConstructor - required for COM instanciation
         public CybeNoCoreService()
@@ -914,7 +914,7 @@ namespace CybeNo
         /// The short-notice list's API on the service's server and hub, built on first use (its
         /// relay needs the UI dispatcher that Init took).
         /// </summary>
-        private CybeNoResponse RunShortNotice(Func<ShortNoticeListApi, CybeNoResponse> call)
+        private CybeNoResponse RunShortNotice(Func<IShortNoticeListApi, CybeNoResponse> call)
         {
             if (_api == null)
                 return Response(EXCyvelixResponseStatus.NOT_INIT, "CybeNo n'est pas initialisé");
