@@ -123,6 +123,7 @@ app.MapPut("/api/PosteInfo/{id:int}", async (int id, HttpRequest request, Store 
 app.MapGet("/api/Cyvelix/Cabinet", () => Results.NotFound());
 
 app.MapThirdParty(); // Feedji quotes and third-party documents: ThirdParty.cs
+app.MapRecall();
 
 // --- Hubs ----------------------------------------------------------------------------------------
 

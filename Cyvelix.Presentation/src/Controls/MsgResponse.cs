@@ -11,7 +11,16 @@ namespace Cyvelix.Presentation.Controls
         Yes,
         No,
         Close,
-        OK = Ok
+        Abort,
+        Retry,
+        Ignore,
+        OK = Ok,
+        CANCEL = Cancel,
+        YES = Yes,
+        NO = No,
+        ABORT = Abort,
+        RETRY = Retry,
+        IGNORE = Ignore
     }
 
     /// <summary>

@@ -13,7 +13,7 @@ namespace Cyvelix.Presentation.Managers
     /// Shows messages: in a MessageControl found by its name (DisplayMessage), or in a modal
     /// message window owned by a native window handle (ShowJDialog).
     /// </summary>
-    public class MessageControlManager
+    public partial class MessageControlManager
     {
         private static readonly MessageControlManager _instance = new MessageControlManager();
 

@@ -19,7 +19,7 @@ namespace Telerik.Windows.Controls
         internal Window Host { get; set; }
     }
 
-    public class RadDesktopAlertManager
+    public partial class RadDesktopAlertManager
     {
         private readonly List<RadDesktopAlert> _alerts = new List<RadDesktopAlert>();
 
