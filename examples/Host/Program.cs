@@ -91,6 +91,10 @@ static class Program
     static string Show(object value)
     {
         if (value is Array array) return "[" + string.Join(", ", array.Cast<object>().Select(Show)) + "]";
-        return value == null ? "(null)" : value.ToString();
+        if (value == null) return "(null)";
+        Type type = value.GetType();
+        if (type.IsValueType && !type.IsPrimitive && !type.IsEnum && type.Namespace != "System")
+            return "{" + string.Join(", ", type.GetFields().Select(f => f.Name + " = " + Show(f.GetValue(value)))) + "}";
+        return value.ToString();
     }
 }
