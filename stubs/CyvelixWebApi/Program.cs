@@ -122,12 +122,16 @@ app.MapPut("/api/PosteInfo/{id:int}", async (int id, HttpRequest request, Store 
 // The licence is not handed out by the stand-in.
 app.MapGet("/api/Cyvelix/Cabinet", () => Results.NotFound());
 
+app.MapThirdParty(); // Feedji quotes and third-party documents: ThirdParty.cs
+app.MapRecall();
+
 // --- Hubs ----------------------------------------------------------------------------------------
 
 app.MapAgendaAccounts();
 
 app.MapHub<CyvelixHub>("/CyvelixHub");
 app.MapHub<OblaDorProcessHub>("/OblaDorProcessHub");
+app.MapShortNoticeList();
 app.MapHub<InstallHub>("/InstallHub");
 app.MapHub<RecallHub>("/RecallHub");
 app.MapHub<FeedjiHub>("/FeedjiHub");
@@ -232,7 +236,7 @@ class CyvelixHub : Hub
 /// <summary>
 /// "OblaDorProcessHub": the SMS credit a client pushes reaches the others as SmsCreditChanged.
 /// </summary>
-class OblaDorProcessHub : Hub
+partial class OblaDorProcessHub : Hub
 {
     public Task SmsCreditUpdate(JsonElement practitionerIndex, JsonElement credit)
         => Clients.Others.SendAsync("SmsCreditChanged", practitionerIndex, credit);

@@ -2,8 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Telerik.Windows.Controls;
 using Telerik.Windows.Controls.GridView;
-using Telerik.Windows.Controls.TreeListView;
-using Telerik.Windows.Data;
 using ShortNoticeList.ViewModel;
 
 

@@ -13,7 +13,7 @@ namespace Cyvelix.Presentation.Managers
     /// Shows messages: in a MessageControl found by its name (DisplayMessage), or in a modal
     /// message window owned by a native window handle (ShowJDialog).
     /// </summary>
-    public class MessageControlManager
+    public partial class MessageControlManager
     {
         private static readonly MessageControlManager _instance = new MessageControlManager();
 
@@ -40,7 +40,7 @@ namespace Cyvelix.Presentation.Managers
         /// Shows the message in the MessageControl named controlName; when no such control is
         /// loaded, in a modal message window. The callback gets the button chosen.
         /// </summary>
-        public void DisplayMessage(object sender, string messageId, string controlName, MsgType type, string title, string message, DisplayMessageCallbackAction callback, params MsgResponse[] buttons)
+        public void DisplayMessage(object sender, string messageId, string controlName, MsgType type, string title, string message, DisplayMessageCallbackAction callback = null, params MsgResponse[] buttons)
         {
             MessageControl control = null;
             lock (_controls)
