@@ -69,13 +69,13 @@ namespace ExportSoins
                         // failed read leaves the last act in soinKey).
                         if (err == CaldelixErrorEnum.CaldelixErrNone && soinKey.paye == 'D' && soinKey.date <= dateFin)
                         {
+                            // An act whose patient or second record is missing gets empty
+                            // fields, not those of the previous act.
+                            bool clientFound = false, sndFound = false;
                             if (err == CaldelixErrorEnum.CaldelixErrNone)
                             {
-                                // Lookup results are not checked: on a miss, client and sndData
-                                // keep the values from the previous act and those go into the
-                                // export.
-                                fileClient.Index(CaldelixOperationEnum.CaldelixPrvGetEqual, 0, ref client, (int)soinKey.client);
-                                fileSoins2.Index(CaldelixOperationEnum.CaldelixPrvGetEqual, 0, ref sndData, soinKey.date, soinKey.numSoin);
+                                clientFound = fileClient.Index(CaldelixOperationEnum.CaldelixPrvGetEqual, 0, ref client, (int)soinKey.client) == CaldelixErrorEnum.CaldelixErrNone;
+                                sndFound = fileSoins2.Index(CaldelixOperationEnum.CaldelixPrvGetEqual, 0, ref sndData, soinKey.date, soinKey.numSoin) == CaldelixErrorEnum.CaldelixErrNone;
                             }
 
                             // Amounts are stored in hundredths; for example 1500 + 800 + 0 gives
@@ -83,19 +83,19 @@ namespace ExportSoins
                             Decimal montant = (Decimal)(soinKey.mntS + soinKey.mntPA + soinKey.mntPC) / 100;
                             // Acts with bit 0x0800 set in BitsActe are left out, as are zero or
                             // negative totals.
-                            if (montant > 0 && (sndData.BitsActe & 0x0800) != 0x800)
+                            if (montant > 0 && (!sndFound || (sndData.BitsActe & 0x0800) != 0x800))
                             {
                                 okCount++;
                                 exports.Add(new DataExport()
                                 {
                                     Cabinet = soinKey.cabin,
                                     NumeroFiche = soinKey.client,
-                                    Nom = new string(client.etCiv.nom),
-                                    Prenom = new string(client.etCiv.prenom),
+                                    Nom = clientFound ? new string(client.etCiv.nom) : "",
+                                    Prenom = clientFound ? new string(client.etCiv.prenom) : "",
                                     DateSoin = CaldelixHelper.GetDateFromDateLongue(soinKey.date),
-                                    CodeCCAM = new string(sndData.CodeCCAM),
-                                    CodeRegroupement = new string(sndData.CodeRegroupe),
-                                    CodeNGAP = sndData.CodeCCAM[0] == 0 ? new string(soinKey.cdSS) : "",
+                                    CodeCCAM = sndFound ? new string(sndData.CodeCCAM) : "",
+                                    CodeRegroupement = sndFound ? new string(sndData.CodeRegroupe) : "",
+                                    CodeNGAP = !sndFound || sndData.CodeCCAM[0] == 0 ? new string(soinKey.cdSS) : "",
                                     Montant = montant,
                                 });
                             }

@@ -57,6 +57,26 @@ namespace Tests.CaldelixNetLib
         }
 
         [Fact]
+        public void A_shortened_text_is_stored_without_the_bytes_of_the_record_read_before()
+        {
+            var path = CreateActs(Act(3, 1151201, 1, 200));
+            using (var file = new CaldelixFileBase<caldelixSoinsData>(path))
+            {
+                Assert.Equal(0, file.Open(0));
+                var act = new caldelixSoinsData();
+                Assert.Equal(CaldelixErrorEnum.NO_ERROR, file.Index(CaldelixOperationEnum.BGETEQ, 1, ref act, 1151201, 1));
+                act.cdSS = BtrieveFiles.Text("HBQK", 5);
+                Assert.Equal(CaldelixErrorEnum.NO_ERROR, file.Index(CaldelixOperationEnum.BUPDATE, 1, ref act));
+                Assert.Equal(CaldelixErrorEnum.NO_ERROR, file.Index(CaldelixOperationEnum.BGETEQ, 1, ref act, 1151201, 1));
+                act.cdSS = "Z\0\0\0\0".ToCharArray();
+                Assert.Equal(CaldelixErrorEnum.NO_ERROR, file.Index(CaldelixOperationEnum.BUPDATE, 1, ref act));
+
+                Assert.Equal(CaldelixErrorEnum.NO_ERROR, file.Index(CaldelixOperationEnum.BGETEQ, 1, ref act, 1151201, 1));
+                Assert.Equal("Z\0\0\0\0", new string(act.cdSS));
+            }
+        }
+
+        [Fact]
         public void Update_and_delete_act_on_the_current_record_and_keys_are_checked()
         {
             var path = CreateActs(Act(3, 1151201, 1, 200), Act(7, 1151202, 3, 300));

@@ -57,6 +57,7 @@ namespace Tests.ExportSoins
             BtrieveFiles.Insert(soins,
                 Act(7, 1151205, 1, 'D', 1500, 800, "C"),
                 Act(9, 1151210, 2, 'D', 3000, 0, ""),
+                Act(77, 1151211, 6, 'D', 1000, 0, "C"),
                 Act(7, 1151212, 3, 'N', 2300, 0, "C"),
                 Act(9, 1151120, 4, 'D', 2300, 0, "C"),
                 Act(7, 1160115, 5, 'D', 2300, 0, "C"));
@@ -90,6 +91,8 @@ namespace Tests.ExportSoins
             {
                 $"1;7;DUPONT;JEAN;{new DateTime(2015, 12, 5).ToShortDateString()};C;;;23",
                 $"1;9;MARTIN;ANNE;{new DateTime(2015, 12, 10).ToShortDateString()};;HBQK002;ADC;30",
+                // Patient 77 has no record and the act no second record: nothing of the act before.
+                $"1;77;;;{new DateTime(2015, 12, 11).ToShortDateString()};C;;;10",
             }, rows);
 
             global::CaldelixNetLib.CaldelixNetManager.InitBtrieve(data, null);

@@ -276,6 +276,9 @@ namespace CaldelixNetLib.Btrieve
             try {
                 // The struct is written into the buffer before every operation, because inserts
                 // and updates read it and direct gets read the position from it.
+                // The record's bytes are cleared first: a text field is written only up to its first
+                // NUL, which would leave the rest of the last record read behind it.
+                Marshal.Copy(new byte[Marshal.SizeOf(typeof(T))], 0, ptrBuffer, Marshal.SizeOf(typeof(T)));
                 Marshal.StructureToPtr(data, ptrBuffer, false);
             }
             catch  {
