@@ -1,6 +1,9 @@
 // Stand-in for the pad link server and its tablets (a device: not rebuilt). It listens on
 // 127.0.0.1, knows the tablets it is given, keeps sessions, patients, forms and files in memory and
-// hands the forms back as the tablet would once filled. Its licence always refuses.
+// hands the forms back as the tablet would once filled. The patient signs on the tablet the
+// documents given to sign and the consent and questionnaire forms: a signed PDF is the document
+// (a form: a page of its title and fields) with one line a signature box appended after its end.
+// Its licence always refuses.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -28,7 +31,12 @@ namespace CyvelixPadLinkServer
             public List<JObject> Patients = new List<JObject>();
             public Dictionary<int, JArray> Forms = new Dictionary<int, JArray>();
             public Dictionary<string, byte[]> Files = new Dictionary<string, byte[]>();
+            public Dictionary<string, JArray> ToSign = new Dictionary<string, JArray>();
         }
+
+        /// <summary>The forms the patient signs on the tablet, and where.</summary>
+        private static readonly string[] SignedForms = { "Consentement", "QuestionnaireMed", "QuestionnaireMed2", "QuestionnaireMed2H" };
+        private static readonly JArray FormSignatureBox = JArray.Parse("[{page:1,top:720,left:40,width:200,height:60,title:'Signature du patient'}]");
 
         private readonly HttpListener listener = new HttpListener();
         private readonly string root;
@@ -111,13 +119,13 @@ namespace CyvelixPadLinkServer
                     {
                         className = "PatientDataExchange",
                         PatientData = new { Id = (string)p["Id"], FirstName = (string)p["FirstName"], LastName = (string)p["LastName"], dob = (string)p["dob"] },
-                        Forms = s.Forms.ContainsKey(i) ? s.Forms[i] : new JArray()
+                        Forms = s.Forms.ContainsKey(i) ? new JArray(s.Forms[i].Select(f => new JObject((JObject)f) { ["SignedPDF"] = Signed(args[0].Value<uint>(), s, i + "/" + f["Name"]) is byte[] pdf ? Convert.ToBase64String(pdf) : null })) : new JArray()
                     }).ToList();
                     Reply(ctx, JsonConvert.SerializeObject(new { result = new[] { patients }, id = args[0].Value<uint>() }));
                     return;
                 case "sessionmanager/getsignedpdf":
                     if (!sessions.TryGetValue(args[0].Value<uint>(), out s)) { Fail(ctx); return; }
-                    s.Files.TryGetValue(args[1] + "/" + args[2], out file);
+                    file = Signed(args[0].Value<uint>(), s, args[1] + "/" + args[2]);
                     ctx.Response.OutputStream.Write(file ?? new byte[0], 0, file?.Length ?? 0);
                     ctx.Response.Close();
                     return;
@@ -125,20 +133,76 @@ namespace CyvelixPadLinkServer
                     if (!sessions.TryGetValue(args[0].Value<uint>(), out s)) { Fail(ctx); return; }
                     if (!s.Forms.ContainsKey(args[1].Value<int>())) { s.Forms[args[1].Value<int>()] = new JArray(); }
                     s.Forms[args[1].Value<int>()].Add(new JObject { ["className"] = "Form", ["Name"] = args[2]["Id"], ["Data"] = args[3] });
+                    if (SignedForms.Contains((string)args[2]["Id"]))
+                    {
+                        var lines = new[] { (string)args[2]["displayName"], (string)s.Patients[args[1].Value<int>()]["LastName"] + " " + s.Patients[args[1].Value<int>()]["FirstName"] }
+                            .Concat(((JObject)args[3]).Properties().Select(p => p.Name + " : " + p.Value));
+                        s.Files[args[1] + "/" + args[2]["Id"]] = Pdf(lines);
+                        s.ToSign[args[1] + "/" + args[2]["Id"]] = (JArray)args[2]["signParams"] ?? FormSignatureBox;
+                    }
                     result = true;
                     break;
                 case "contentmanager.addpdftosign":
-                    result = sessions.ContainsKey(args[0].Value<uint>());
+                    if (sessions.TryGetValue(args[0].Value<uint>(), out s)) { s.ToSign[args[1] + "/" + args[2]["Id"]] = (JArray)args[2]["signatureBoxes"] ?? new JArray(); }
+                    result = s != null;
                     break;
                 default:
-                    // contentfile/{session}/{patient}/{contentId}: the tablet hands the file back signed as it was sent.
+                    // contentfile/{session}/{patient}/{contentId}: the file, signed once given to sign.
                     var seg = path.Split('/');
                     if (seg.Length != 4 || seg[0] != "contentfile" || !sessions.TryGetValue(uint.Parse(seg[1]), out s)) { Fail(ctx); return; }
-                    s.Files[seg[2] + "/" + seg[3]] = body;
+                    s.Files[seg[2] + "/" + Uri.UnescapeDataString(seg[3])] = body;
                     result = true;
                     break;
             }
             Reply(ctx, JsonConvert.SerializeObject(new { result = new[] { result } }));
+        }
+
+        /// <summary>The document of a patient ("patient/contentId") as signed on the tablet; null when not given to sign.</summary>
+        private byte[] Signed(uint sessionId, PadSession s, string key)
+        {
+            if (!s.Files.TryGetValue(key, out var file) || !s.ToSign.TryGetValue(key, out var boxes)) { return null; }
+            var patient = s.Patients[int.Parse(key.Split('/')[0])];
+            var pad = tablets.FirstOrDefault(t => t.BoundSession == sessionId);
+            var text = new StringBuilder();
+            foreach (var box in boxes)
+            {
+                text.AppendFormat("\n%CyvelixPad signature \"{0}\" page {1} at ({2},{3}) size {4}x{5} by {6} {7} on {{{8}}}",
+                    box["title"], box["page"], box["left"], box["top"], box["width"], box["height"], patient["LastName"], patient["FirstName"], pad?.GUID ?? Guid.Empty);
+            }
+            text.Append('\n');
+            return file.Concat(Encoding.UTF8.GetBytes(text.ToString())).ToArray();
+        }
+
+        /// <summary>A one-page PDF of the lines given.</summary>
+        private static byte[] Pdf(IEnumerable<string> lines)
+        {
+            var encoding = Encoding.GetEncoding(1252);
+            var text = new StringBuilder("BT /F1 9 Tf 40 800 Td 11 TL\n");
+            foreach (var line in lines)
+            {
+                text.Append('(').Append((line ?? "").Replace("\\", "\\\\").Replace("(", "\\(").Replace(")", "\\)")).Append(") Tj T*\n");
+            }
+            text.Append("ET");
+            var objects = new[]
+            {
+                "<< /Type /Catalog /Pages 2 0 R >>",
+                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 595 842] /Contents 4 0 R /Resources << /Font << /F1 5 0 R >> >> >>",
+                "<< /Length " + encoding.GetByteCount(text.ToString()) + " >>\nstream\n" + text + "\nendstream",
+                "<< /Type /Font /Subtype /Type1 /BaseFont /Helvetica /Encoding /WinAnsiEncoding >>",
+            };
+            var pdf = new StringBuilder("%PDF-1.4\n");
+            var offsets = new List<int>();
+            for (var i = 0; i < objects.Length; i++)
+            {
+                offsets.Add(encoding.GetByteCount(pdf.ToString()));
+                pdf.Append(i + 1).Append(" 0 obj\n").Append(objects[i]).Append("\nendobj\n");
+            }
+            var xref = encoding.GetByteCount(pdf.ToString());
+            pdf.Append("xref\n0 ").Append(objects.Length + 1).Append("\n0000000000 65535 f \n");
+            offsets.ForEach(o => pdf.Append(o.ToString("D10")).Append(" 00000 n \n"));
+            pdf.Append("trailer\n<< /Size ").Append(objects.Length + 1).Append(" /Root 1 0 R >>\nstartxref\n").Append(xref).Append("\n%%EOF\n");
+            return encoding.GetBytes(pdf.ToString());
         }
 
         private static void Reply(HttpListenerContext ctx, string json)

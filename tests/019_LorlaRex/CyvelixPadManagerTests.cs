@@ -84,6 +84,54 @@ namespace Tests.LorlaRexTests
         }
 
         [Fact]
+        public void Signed_consent_and_questionnaire_come_back_with_the_patients_marks()
+        {
+            var session = manager.CreateCyvelixPadSession();
+            var jeanne = session.CreatePatient(17);
+            jeanne.Nom = "MARTIN";
+            jeanne.Prenom = "Jeanne";
+            jeanne.Sexe = 2;
+            var paul = session.CreatePatient(18);
+            paul.Nom = "DURAND";
+            paul.Prenom = "Paul";
+            paul.Sexe = 1;
+            session.ShowFormConsentementEclaire();
+            session.ShowFormQMedical2();
+            Assert.Equal(0, session.OpenSession("Dr Durand", "Cabinet du parc", "1 rue", "des Lilas", "69000", "Lyon", "991234567"));
+            Assert.Equal(0, session.BindToDevice(Pad2));
+
+            Assert.Equal(0, session.GetPdfPathCEclaire(17, out var path));
+            Assert.Contains("ConsentementEclaire_", path);
+            var pdf = System.IO.File.ReadAllText(path);
+            Assert.StartsWith("%PDF-", pdf);
+            Assert.Contains("(PatientNomPrenom : MARTIN Jeanne) Tj", pdf);
+            Assert.Contains("%CyvelixPad signature \"Signature du patient\" page 1 at (40,720) size 200x60 by MARTIN Jeanne on {" + Pad2 + "}", pdf);
+
+            // A man's questionnaire is the "H" form: found under its name, signed by him.
+            Assert.Equal(0, session.GetPdfPathQMedical(18, out path));
+            Assert.Contains("QuestionnaireMedical_", path);
+            Assert.Contains("by DURAND Paul on", System.IO.File.ReadAllText(path));
+            Assert.Equal(-110, session.GetPdfFile(18, "Consentement-autre", out path));
+        }
+
+        [Fact]
+        public void Own_document_comes_back_marked_per_signature_box()
+        {
+            var file = System.IO.Path.GetTempFileName();
+            System.IO.File.WriteAllText(file, "%PDF-1.4 devis\n%%EOF\n");
+            var session = manager.CreateCyvelixPadSession();
+            var patient = session.CreatePatient(17);
+            patient.Nom = "MARTIN";
+            patient.Prenom = "Jeanne";
+            Assert.Equal(0, session.OpenSession("Dr Durand", "Cabinet du parc", "1 rue", "", "69000", "Lyon", "991234567"));
+            Assert.Equal(0, session.SendPdfFile(17, "Devis 12", file, 2, 50, 600, 180, 40, "Bon pour accord", true));
+
+            Assert.Equal(0, session.GetPdfFile(17, "Devis 12", out var path));
+            Assert.Equal("%PDF-1.4 devis\n%%EOF\n\n%CyvelixPad signature \"Bon pour accord\" page 2 at (50,600) size 180x40 by MARTIN Jeanne on {" + Guid.Empty + "}\n",
+                System.IO.File.ReadAllText(path));
+        }
+
+        [Fact]
         public void GetErrorMessage_gives_the_text_of_a_known_code_and_a_default_for_others()
         {
             Assert.Equal(0, manager.GetErrorMessage(-201, out var message));
