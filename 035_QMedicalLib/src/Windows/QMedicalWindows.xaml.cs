@@ -95,6 +95,14 @@ namespace QMedicalLib.Windows
             new QMParamWindow { Owner = this }.ShowDialog();
         }
 
+        /// <summary>
+        /// A text typed, a date picked or a box ticked in the form marks it changed (in edit mode).
+        /// </summary>
+        private void Form_DataChanged(object sender, RoutedEventArgs e)
+        {
+            (DataContext as QMedicalViewModel)?.DataChangedCommand.Execute(null);
+        }
+
         private void btnExit_Click(object sender, RoutedEventArgs e)
         {
             this.Close();
