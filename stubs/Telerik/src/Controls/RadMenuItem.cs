@@ -1,5 +1,5 @@
-// Stand-in for Telerik UI for WPF: the context menu's item, its Opening and ItemClick events, and
-// the element the menu was opened on.
+// Stand-in for Telerik UI for WPF: the context menu's item (with its command), its Opening and
+// ItemClick events, and the element the menu was opened on.
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -9,6 +9,27 @@ namespace Telerik.Windows.Controls
 {
     public class RadMenuItem : HeaderedItemsControl
     {
+        public static readonly DependencyProperty CommandProperty = DependencyProperty.Register(
+            "Command", typeof(ICommand), typeof(RadMenuItem));
+
+        public static readonly DependencyProperty CommandParameterProperty = DependencyProperty.Register(
+            "CommandParameter", typeof(object), typeof(RadMenuItem));
+
+        /// <summary>
+        /// Run when the item is clicked, after its Click event.
+        /// </summary>
+        public ICommand Command
+        {
+            get { return (ICommand)GetValue(CommandProperty); }
+            set { SetValue(CommandProperty, value); }
+        }
+
+        public object CommandParameter
+        {
+            get { return GetValue(CommandParameterProperty); }
+            set { SetValue(CommandParameterProperty, value); }
+        }
+
         public static readonly RoutedEvent ClickEvent = EventManager.RegisterRoutedEvent(
             "Click", RoutingStrategy.Bubble, typeof(RadRoutedEventHandler), typeof(RadMenuItem));
 
@@ -22,7 +43,11 @@ namespace Telerik.Windows.Controls
         {
             base.OnMouseLeftButtonUp(e);
             if (IsEnabled)
+            {
                 RaiseEvent(new RadRoutedEventArgs(ClickEvent, this));
+                if (Command != null && Command.CanExecute(CommandParameter))
+                    Command.Execute(CommandParameter);
+            }
         }
     }
 

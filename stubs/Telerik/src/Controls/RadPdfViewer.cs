@@ -12,7 +12,7 @@ using Page = Telerik.Windows.Documents.Fixed.UI.Page;
 
 namespace Telerik.Windows.Controls
 {
-    public class RadPdfViewer : ContentControl
+    public partial class RadPdfViewer : ContentControl
     {
         public static readonly DependencyProperty CurrentPageNumberProperty = DependencyProperty.Register(
             "CurrentPageNumber", typeof(int), typeof(RadPdfViewer),
