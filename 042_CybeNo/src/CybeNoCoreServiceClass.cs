@@ -31,6 +31,7 @@ using PeltaTro.Sms;
 using CybeNo.Extensions;
 using CybeNo.JDialog;
 using ShortNoticeList;
+using ShortNoticeList.DataExtensions;
 using ShortNoticeList.Model;
 using ShortNoticeList.Presentation;
 using SelectionFilter = ShortNoticeList.ViewModel.SelectionFilter;
@@ -85,11 +86,10 @@ namespace CybeNo
 
         #endregion Events
 
-        private const string NotAvailable = "Fonction non disponible dans cette version de CybeNo";
-
         private ICyvelixLogManager _logger;
         private IApi _api;
         private IRecallService _recallService;
+        private IPatientService _patientService;
         private ISmsService _smsService;
         private CyvelixServerRelay _cyvelixRelay;
         private FeedjiServerRelay _feedjiRelay;
@@ -150,6 +150,7 @@ namespace CybeNo
 
                 _recallService = new RecallService(proxy, rest, _logger);
                 _smsService = new SmsService(proxy, rest, _logger);
+                _patientService = new PatientService(proxy, rest, _logger);
                 var devisExtraInfo = new DevisExtrasInfoService(proxy, rest, _logger);
                 _cyvelixHubClient = new CyvelixHubClient(_cyvelixRelay, hubProxy, rest, _logger);
                 var api = new CyvelixApi(_logger,
@@ -163,7 +164,7 @@ namespace CybeNo
                     new DevisService(proxy, rest, _logger, devisExtraInfo),
                     devisExtraInfo,
                     new PrintDevis2020Service(_logger, new JDocumentService(_logger)),
-                    new PatientService(proxy, rest, _logger),
+                    _patientService,
                     new CabinetService(proxy, rest, _logger),
                     new AssistantCCAMSettingsService(proxy, rest, _logger),
                     new ActeParamService(proxy, rest, _logger),
@@ -525,13 +526,74 @@ namespace CybeNo
 
         #region DialogAndScreen
 
-        public IntPtr ShowCyvelixStartupScreen(IntPtr ParentHandle) => throw new NotSupportedException(NotAvailable);
+        // Typed object so that the service still loads where WPF does not (Mono).
+        private object _startupScreen;
 
-        public void ChangeCyvelixStartupScreen(string currentActionDescription) => throw new NotSupportedException(NotAvailable);
+        /// <summary>
+        /// Opens the start-up screen over the host's window (once) and returns its window handle.
+        /// The host may call it before Init: the dispatcher is then taken from its UI thread here.
+        /// </summary>
+        public IntPtr ShowCyvelixStartupScreen(IntPtr ParentHandle)
+        {
+            if (DispatcherService.Dispatcher == null)
+                DispatcherService.Init();
+            IntPtr handle = IntPtr.Zero;
+            OnUi(() =>
+            {
+                if (!(_startupScreen is CyvelixStartupScreen screen))
+                {
+                    _startupScreen = screen = new CyvelixStartupScreen();
+                    new WindowInteropHelper(screen) { Owner = ParentHandle };
+                    screen.Show();
+                }
+                handle = new WindowInteropHelper(screen).Handle;
+            });
+            return handle;
+        }
 
-        public bool CloseCyvelixStartupScreen() => throw new NotSupportedException(NotAvailable);
+        public void ChangeCyvelixStartupScreen(string currentActionDescription)
+        {
+            if (_startupScreen is CyvelixStartupScreen screen)
+                OnUi(() => screen.CurrentAction = currentActionDescription);
+        }
 
-        public bool ShowLoginScreenIfRequired() => throw new NotSupportedException(NotAvailable);
+        /// <summary>
+        /// Closes the start-up screen; false when none was open.
+        /// </summary>
+        public bool CloseCyvelixStartupScreen()
+        {
+            if (!(_startupScreen is CyvelixStartupScreen screen))
+                return false;
+            _startupScreen = null;
+            OnUi(screen.Close);
+            return true;
+        }
+
+        /// <summary>
+        /// The cabinet's online account (001): its sign-in keeps the access token in the cabinet
+        /// details of the data folder. Without one, its sign-in window opens for the cabinet's
+        /// licence. True when the cabinet is signed in.
+        /// </summary>
+        public bool ShowLoginScreenIfRequired()
+        {
+            try
+            {
+                var details = new AgendaLib.Helpers.CabDetailManager(null).Load();
+                if (!string.IsNullOrEmpty(details?.Datas))
+                    return true;
+                string licence = details?.CodeClient;
+                if (string.IsNullOrEmpty(licence) && _server?.Uri != null)
+                    licence = Call(() => new CabinetService(new OblaDorProxyConfiguration { Uri = _server.Uri }, new RestClient(), _logger).GetLicenceAsync());
+                bool signedIn = false;
+                OnUi(() => signedIn = new AgendaLib.ConnexionWindow(licence, false).ShowDialog() == true);
+                return signedIn;
+            }
+            catch (Exception ex)
+            {
+                _logger?.Error("CybeNoCoreService - ShowLoginScreenIfRequired", ex);
+                return false;
+            }
+        }
 
         public JDialogResult ShowJDialog(IntPtr ParentHandle, string Title, string Message, JDialogButtons Buttons, JDialogType MessageType, JDialogResult DefaultSelection)
             => JDialogManager.ShowJDialog(ParentHandle, Title, Message, Buttons, MessageType, DefaultSelection);
@@ -548,7 +610,11 @@ namespace CybeNo
                     ShowNotification(e.ErrorMessage, "Cyvelix Back-Up", TypeNotification.Error, PositionNotification.TopCenter, 5000);
             });
 
-        public void ShowForceCloseCyvelix() => throw new NotSupportedException(NotAvailable);
+        /// <summary>
+        /// Tells the user that Cyvelix must close, through the same dialogs as ShowCloseCyvelixDialog.
+        /// </summary>
+        public void ShowForceCloseCyvelix()
+            => JDialogManager.ShowJDialog(IntPtr.Zero, "Fermeture de Cyvelix", "Cyvelix doit être fermé. Merci de le relancer.", JDialogButtons.OK, JDialogType.T_WARNING);
 
         public void ShowFormulaireHandicap(int cabinetId, int patientId) => OnUi(() =>
         {
@@ -660,7 +726,29 @@ namespace CybeNo
                 : Response(EXCyvelixResponseStatus.YES, JsonConvert.SerializeObject(next.ToViewModel()));
         });
 
-        public CybeNoResponse ScheduleNextRecallDate(int practitionerPosition, int patientId) => NotAvailableResponse();
+        /// <summary>
+        /// Puts the patient in recall as the end of treatment screen does, with the settings of the
+        /// practitioner (or the defaults): today plus the default months, the default duration and
+        /// type. SUCCESSFUL with the entry made (RecallEntryViewModel in JSON).
+        /// </summary>
+        public CybeNoResponse ScheduleNextRecallDate(int practitionerPosition, int patientId) => Run(async () =>
+        {
+            var patient = await _patientService.GetAsync(patientId);
+            if (patient == null)
+                return Response(EXCyvelixResponseStatus.MAIN_FAILURE, $"Le patient {patientId} n'a pas pu être lu");
+            var settings = await _recallService.GetSettingsByPractitionerOrDefaultAsync(practitionerPosition);
+            var entry = new PeltaTro.OblaDor.RecallEntry
+            {
+                PractitionerPosition = practitionerPosition,
+                RecallDate_locale = DateTime.Today.AddMonths((int)settings.RecallDefaultDueTime_month),
+                Duration_minute = (int)settings.RecallDefaultDuration_minutes,
+                Color = settings.RecallDefaultType == null ? 0 : PeltaTro.EntitiesV3.AgendaCouleurV3.FromColor(settings.RecallDefaultType.Value).ColorId
+            }.InjectPersonInformation((Cyvelix.WebApi.Client.Resources.PatientResource)patient);
+            var process = await _recallService.CreateProcessFromEntryAsync(entry);
+            if (process == null || process.RecallProcessId <= 0)
+                return Response(EXCyvelixResponseStatus.MAIN_FAILURE, $"Le rappel du patient {patientId} n'a pas pu être créé");
+            return Response(EXCyvelixResponseStatus.SUCCESSFUL, JsonConvert.SerializeObject((process.RecallEntry ?? entry).ToViewModel()));
+        });
 
         /// <summary>
         /// The appointment given to the patient is assigned to the process of its next recall of
@@ -940,8 +1028,6 @@ namespace CybeNo
 
         private static CybeNoResponse Response(EXCyvelixResponseStatus code, string message = null)
             => new CybeNoResponse { Code = code, Message = message };
-
-        private static CybeNoResponse NotAvailableResponse() => Response(EXCyvelixResponseStatus.MAIN_FAILURE, NotAvailable);
 
         /// <summary>
         /// Runs an asynchronous call of the API to its end; NOT_INIT before Init, MAIN_FAILURE with

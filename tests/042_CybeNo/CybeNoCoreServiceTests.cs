@@ -18,6 +18,8 @@ using PeltaTro.ThirdParty.Feedji;
 using Tests.CyvelixWebApiClient;
 using Tests.SmsXClientTests;
 using Xunit;
+using AgendaCouleurV3 = PeltaTro.EntitiesV3.AgendaCouleurV3;
+using EAgendaColor = PeltaTro.EntitiesV3.EAgendaColor;
 
 namespace Tests.CybeNo
 {
@@ -174,6 +176,29 @@ namespace Tests.CybeNo
             Assert.Equal(5, next.ColorId);
             Assert.Equal("détartrage", next.Note);
             Assert.Equal(EXCyvelixResponseStatus.NO, service.GetNextRecallEntry(1, patient + 1).Code);
+        }
+
+        [Fact]
+        public async Task Next_recall_date_is_scheduled_from_the_practitioners_settings_then_read_back()
+        {
+            var service = Started();
+            var recalls = new RecallService(new OblaDorProxyConfiguration { Uri = _server.Uri }, new RestClient(), new ConsoleLogManager());
+            await recalls.UpdateSettingsAsync(new RecallSettings { PractitionerPosition = 3, RecallDefaultDueTime_month = 4, RecallDefaultDuration_minutes = 30, RecallDefaultType = EAgendaColor.Rouge });
+            var patient = await new PatientService(new OblaDorProxyConfiguration { Uri = _server.Uri }, new RestClient(), new ConsoleLogManager())
+                .Insert("M", "Jean", "Durand", "0612345678", null, null, null, null, null);
+            int id = (int)patient.Id;
+
+            var scheduled = service.ScheduleNextRecallDate(3, id);
+
+            Assert.True(scheduled.Code == EXCyvelixResponseStatus.SUCCESSFUL, scheduled.Message);
+            var response = service.GetNextRecallEntry(3, id);
+            Assert.Equal(EXCyvelixResponseStatus.YES, response.Code);
+            var next = JsonConvert.DeserializeObject<RecallEntryViewModel>(response.Message);
+            Assert.Equal(id, next.PatientId);
+            Assert.Equal(DateTime.Today.AddMonths(4), next.RecallStartDate);
+            Assert.Equal(30, next.Duration);
+            Assert.Equal(AgendaCouleurV3.FromColor(EAgendaColor.Rouge).ColorId, next.ColorId);
+            Assert.Equal(EXCyvelixResponseStatus.MAIN_FAILURE, service.ScheduleNextRecallDate(3, 987654).Code);
         }
 
         [Fact]
