@@ -553,8 +553,9 @@ namespace CybeNo
 
         public void ChangeCyvelixStartupScreen(string currentActionDescription)
         {
-            if (_startupScreen is CyvelixStartupScreen screen)
-                OnUi(() => screen.CurrentAction = currentActionDescription);
+            var screen = _startupScreen;
+            if (screen != null)
+                OnUi(() => ((CyvelixStartupScreen)screen).CurrentAction = currentActionDescription);
         }
 
         /// <summary>
@@ -562,10 +563,11 @@ namespace CybeNo
         /// </summary>
         public bool CloseCyvelixStartupScreen()
         {
-            if (!(_startupScreen is CyvelixStartupScreen screen))
+            var screen = _startupScreen;
+            if (screen == null)
                 return false;
             _startupScreen = null;
-            OnUi(screen.Close);
+            OnUi(() => ((CyvelixStartupScreen)screen).Close());
             return true;
         }
 
