@@ -42,7 +42,7 @@ namespace Tests.AssistantBiblioCCAMLibTests
         public void LibraryIsReadAndSearchedByCodeTextAndFamily()
         {
             List<ElementRechercheActe> elements = _f.DataAccess.GetNomenclatureRElements(new DateTime(2024, 3, 1));
-            Assert.Equal(new[] { 101, 201, 301 }, elements.Select(e => e.ActeID.Value));
+            Assert.Equal(new[] { 101, 201, 301, 302 }, elements.Select(e => e.ActeID.Value));
             ElementRechercheActe couronne = elements.Single(e => e.ActeID == 301);
             Assert.Equal("Prothèse fixe", couronne.FamilleName);
             Assert.Equal(31, couronne.ParentSFamID);
@@ -68,6 +68,12 @@ namespace Tests.AssistantBiblioCCAMLibTests
             Assert.Equal(PanierDeSoin.Modere, ceramo.Acte.PanierDeSoin);
             // An act with no end date stays open.
             Assert.Equal(DateTime.MaxValue, acte.DateFin);
+
+            // The bridge act is one the practitioner designs in the bridge tool (its choice asks
+            // for the tool, OPEN_BRIDGETOOL; the choice's view model holds WPF types and is not run here).
+            Acte bridge = _f.DataAccess.GetActeNomenclatureById(elements.Single(e => e.SFamilleName == "Bridges").ActeID.Value);
+            Assert.Equal(SpecialActionType.ConfigurerBridge, bridge.SpecialAction);
+            Assert.Equal("Configurer le bridge", bridge.SpecialActionText);
         }
     }
 
