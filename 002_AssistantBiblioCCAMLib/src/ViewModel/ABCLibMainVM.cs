@@ -1,7 +1,7 @@
 using SchemaDentaireVectoriel;
 using SchemaDentaireZoneSelector;
 using CaldelixNetLib.Converter;using GalaSoft.MvvmLight;
-using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.CommandWpf;
 using GalaSoft.MvvmLight.Helpers;
 using GalaSoft.MvvmLight.Messaging;
 using GalaSoft.MvvmLight.Threading;

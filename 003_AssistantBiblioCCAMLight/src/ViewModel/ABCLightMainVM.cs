@@ -6,7 +6,7 @@ using AssistantBiblioCCAMLib.ViewModel;
 using AssistantContext;
 using CaldelixNetLib.Converter;
 using GalaSoft.MvvmLight;
-using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.CommandWpf;
 using GalaSoft.MvvmLight.Messaging;
 using CalbeVo.Diagnostic;
 using PeltaTro.AssistantCCAM.Favoris;
