@@ -31,7 +31,9 @@ namespace OblaDor.Sms.Presentation.UC
                 {
                     // FindIndex returns -1 when no item carries the route, and SelectedIndex -1
                     // clears the selection.
-                    this._headerNavigationView.SelectedIndex = navItems.FindIndex(item => item.Route == ToRoute(x.Page));
+                    NavItem.Following = true;
+                    try { this._headerNavigationView.SelectedIndex = navItems.FindIndex(item => item.Route == ToRoute(x.Page)); }
+                    finally { NavItem.Following = false; }
                 }
             });
         }
