@@ -31,25 +31,25 @@ namespace OblaDor.Sms.Presentation
                 }
                 switch (status)
                 {
-                    case EMediaStatus.Received:
+                    case EMediaStatus.UNKNOWN:
                         return "Service indisponible";
-                    case EMediaStatus.Cancelled:
-                        // For a row, Cancelled shows nothing; only the filter list shows "Aucun
+                    case EMediaStatus.NONE:
+                        // For a row, NONE (no message) shows nothing; only the filter list shows "Aucun
                         // envoi associé".
                         return rp != null ? "" : "Aucun envoi associé";
-                    case EMediaStatus.Created:
+                    case EMediaStatus.NOT_CREATED_YET:
                         return "Création du media";
-                    case EMediaStatus.WaitingSending:
+                    case EMediaStatus.COMMITED:
                         return "En attente";
-                    case EMediaStatus.Failed:
+                    case EMediaStatus.FAILED:
                         return "Echec de l'envoi";
-                    case EMediaStatus.Sended:
+                    case EMediaStatus.RECEIVED:
                         return "Reçu";
                 }
             }
             catch { };
 
-            // The same text as Received is returned for unlisted statuses and for failed casts.
+            // The same text as UNKNOWN is returned for unlisted statuses and for failed casts.
             return "Service indisponible";
         }
 

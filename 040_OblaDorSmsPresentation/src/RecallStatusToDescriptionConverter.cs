@@ -31,15 +31,15 @@ namespace OblaDor.Sms.Presentation
                 }
                 switch (status)
                 {
-                    case ERecallProcessStatus.Honored:
+                    case ERecallProcessStatus.BOOKED:
                         // AssignedAppointement must have a value here; if it is null, .Value
                         // throws and the label falls back to "Inconnu".
                         return "Rdv" + (recallProcess != null ? " le " + recallProcess.AssignedAppointement.Value.ToString("dd MMM") : "");
-                    case ERecallProcessStatus.Assigned:
+                    case ERecallProcessStatus.COMPLETED:
                         return "Honoré" + (recallProcess != null ? " le " + recallProcess.AssignedAppointement.Value.ToString("dd MMM") : "");
-                    case ERecallProcessStatus.ToDo:
+                    case ERecallProcessStatus.FUTURE:
                         return "A venir";
-                    case ERecallProcessStatus.Failed:
+                    case ERecallProcessStatus.FAILED:
                         return "Echec";
                 }
             }

@@ -47,10 +47,8 @@ namespace OblaDor.Sms.Presentation.UC
         {
             InitializeComponent();
 
-            // CurrentCulture is shared by the whole thread; setting ShortDatePattern on it changes
-            // the short date format everywhere else in the app, or throws if that culture is
-            // read-only.
-            MonthChoiceDateTimePicker.Culture = CultureInfo.CurrentCulture;
+            // A copy of CurrentCulture, so the month format stays the picker's own.
+            MonthChoiceDateTimePicker.Culture = (CultureInfo)CultureInfo.CurrentCulture.Clone();
             MonthChoiceDateTimePicker.Culture.DateTimeFormat.ShortDatePattern = "MMMM yyyy";
 
             //Interact with other panels events

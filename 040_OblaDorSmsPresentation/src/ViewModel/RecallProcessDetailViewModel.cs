@@ -138,11 +138,16 @@ namespace OblaDor.Sms.Presentation.ViewModel
             get
             {
                 if (NextContactPoint != null)
-                    return NextContactPoint.Media;
+                    return (EMediaWithNone)NextContactPoint.Media;
                 else
                     return EMediaWithNone.None;
             }
         }
+        /// <summary>
+        /// The status of the next contact point's message, in PeltaTro's media statuses:
+        /// NOT_CREATED_YET while the point waits for its message to be created, else its message's
+        /// own status (COMMITED handed on, RECEIVED finished, FAILED), NONE without any.
+        /// </summary>
         public EMediaStatus ContactPointStatus
         {
 
@@ -152,36 +157,31 @@ namespace OblaDor.Sms.Presentation.ViewModel
             {
                 if (NextContactPoint != null
                     && NextContactPoint.PendingMediaCreate)
-                    return EMediaStatus.PendingCreation;
+                    return EMediaStatus.NOT_CREATED_YET;
 
                 var res =  NextContactPoint?.MediaItem?.MediaStatus;
 
-                // A media item that reports PendingCreation already exists, so it is shown as
-                // being handled, which keeps PendingCreation meaning only "not yet created".
-                if (res == EMediaStatus.PendingCreation)
-                    res = EMediaStatus.CurrentlyHandled;
-
-                // None when there is no future contact point or no media item.
-                return res ?? EMediaStatus.None;
+                // NONE when there is no future contact point or no media item.
+                return res ?? EMediaStatus.NONE;
             }
         }
 
-        public bool CanBeShown => ContactPointStatus != EMediaStatus.None
-                        && ContactPointStatus != EMediaStatus.PendingCreation;
+        public bool CanBeShown => ContactPointStatus != EMediaStatus.NONE
+                        && ContactPointStatus != EMediaStatus.NOT_CREATED_YET;
         /// <summary>
         /// Creation needs a failed recall, no current message, and at least one contact point
         /// compatible with the recall entry.
         /// </summary>
-        public bool CanBeCreated => Entity.GetRecallStatus() == ERecallProcessStatus.Failed
-                                && ContactPointStatus == EMediaStatus.None
+        public bool CanBeCreated => Entity.GetRecallStatus() == ERecallProcessStatus.FAILED
+                                && ContactPointStatus == EMediaStatus.NONE
                                 && Settings.ContactPointCompatibility(RecallEntry).Any();
         /// <summary>
-        /// Messages already pending, in progress or finished cannot be removed; this includes None,
+        /// Messages still to be created, handed on or received cannot be removed; this includes NONE,
         /// so a recall with no message still counts as removable.
         /// </summary>
-        public bool CanBeRemoved => ContactPointStatus != EMediaStatus.PendingCreation
-                                && ContactPointStatus != EMediaStatus.Finished
-                                && ContactPointStatus != EMediaStatus.InProgress;
+        public bool CanBeRemoved => ContactPointStatus != EMediaStatus.NOT_CREATED_YET
+                                && ContactPointStatus != EMediaStatus.RECEIVED
+                                && ContactPointStatus != EMediaStatus.COMMITED;
         public bool IsSelectable => CanBeCreated || CanBeRemoved;
         public bool IsSelected
         {

@@ -1,5 +1,5 @@
 // Stand-in for Telerik UI for WPF: grid view (on the WPF DataGrid), its columns and rows, the row
-// loaded event, and the label.
+// loaded event, a distinct filter value, and the label.
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -9,7 +9,14 @@ using Telerik.Windows.Controls.GridView;
 
 namespace Telerik.Windows.Controls
 {
-    public partial class RadGridView : DataGrid
+    /// <summary>
+    /// The base of the data controls: the grid view's items.
+    /// </summary>
+    public class DataControl : DataGrid
+    {
+    }
+
+    public partial class RadGridView : DataControl
     {
         public static readonly DependencyProperty ShowGroupPanelProperty = DependencyProperty.Register(
             "ShowGroupPanel", typeof(bool), typeof(RadGridView), new PropertyMetadata(true));
@@ -76,6 +83,14 @@ namespace Telerik.Windows.Controls.GridView
         {
             get { return ItemsControl.GetAlternationIndex(this) % 2 == 1; }
         }
+    }
+
+    /// <summary>
+    /// One value of a column's distinct values filter list.
+    /// </summary>
+    public class DistinctValueViewModel
+    {
+        public object RawValue { get; set; }
     }
 
     public class RowLoadedEventArgs : EventArgs
