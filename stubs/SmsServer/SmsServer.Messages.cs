@@ -21,6 +21,20 @@ namespace SmsServer
             return s;
         }
 
+        /// <summary>
+        /// The messages whose send time has passed leave WAITING, in the order of that time: sent
+        /// (FINISHED) while their sender's account has credit left, else INSUFFICIENT_FUNDS.
+        /// </summary>
+        private void SendDue()
+        {
+            foreach (var s in _sms.Where(x => !x.Deleted && x.Status == EMessageStatus.WAITING && x.PlannedAt <= DateTime.Now)
+                .OrderBy(x => x.PlannedAt).ThenBy(x => x.Id).ToList())
+            {
+                var login = AccountLogin(s.IdCyvelixSender);
+                s.Status = login != null && CreditLeft(login) > 0 ? EMessageStatus.FINISHED : EMessageStatus.INSUFFICIENT_FUNDS;
+            }
+        }
+
         private SmsOrigin ToOrigin(Sms s)
         {
             var c = _patients.FirstOrDefault(x => x.Id == s.IdClient);

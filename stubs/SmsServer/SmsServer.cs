@@ -1,15 +1,18 @@
 // Stand-in for the SMS server (the online service the SMS client talks to). It keeps accounts,
 // practitioners (senders), patients (receivers), messages with their statuses and the reminder
-// settings in memory and answers the client's calls from them. No SMS is handed to a provider:
-// messages stay WAITING, the SMS web site is never reached (VerifierCompte reports it unreachable
-// and checks the login against the accounts it holds), and there are no ads. Operations no client
-// code calls throw NotSupportedException.
+// settings in memory and answers the client's calls from them. The SMS web site's accounts (login,
+// password, credit bought) come from a file given at start, one "login;password;credit" a line.
+// No SMS is handed to a provider: a message is sent once its send time has passed, while the
+// account of its sender has credit left (else it stays unpaid), and there are no ads. Operations
+// no client code calls throw NotSupportedException.
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using System.IO;
 using System.Reflection;
 using System.ServiceModel;
+using System.Threading;
 using System.Threading.Tasks;
 using CalbeVo.Security;
 using PeltaTro.Sms;
@@ -42,6 +45,26 @@ namespace SmsServer
         private readonly List<Sms> _sms = new List<Sms>();
         private readonly Dictionary<int, PractitionerSettings> _settings = new Dictionary<int, PractitionerSettings>();
         private readonly List<INetResponsiveCallback> _listeners = new List<INetResponsiveCallback>();
+
+        private class WebAccount { public string Login, Password; public int Credit; }
+        private readonly List<WebAccount> _webAccounts = new List<WebAccount>();
+        private readonly Timer _sending;
+
+        /// <param name="webAccountsFile">The SMS web site's accounts, "login;password;credit" a line;
+        /// none without a file.</param>
+        public SmsServer(string webAccountsFile = null)
+        {
+            if (webAccountsFile != null)
+            {
+                foreach (var line in File.ReadAllLines(webAccountsFile).Select(l => l.Trim()).Where(l => l.Length > 0 && !l.StartsWith("#")))
+                {
+                    var f = line.Split(';');
+                    _webAccounts.Add(new WebAccount { Login = f[0], Password = f.Length > 1 ? f[1] : "", Credit = f.Length > 2 ? int.Parse(f[2]) : 0 });
+                }
+            }
+            // The server sends the messages whose time has come, as it goes.
+            _sending = new Timer(_ => { lock (_lock) SendDue(); }, null, 1000, 1000);
+        }
 
         public Uri CyvelixWebApiUri { get; private set; }
 
@@ -102,20 +125,38 @@ namespace SmsServer
         }
 
         /// <summary>
-        /// The SMS web site is out of reach: the account is checked against the accounts held
-        /// here, bPasDeConnexion reports the site unreachable and no credit is known.
+        /// The SMS web site answers: the account is valid when the site (the accounts file) or this
+        /// server holds the login with that password; its credit is what the site's account bought
+        /// less the messages sent by the practitioners of the accounts of that login.
         /// </summary>
         public bool VerifierCompte(string login, string psw, ref int nombreSMSReste, ref bool estCompteValide, ref bool bPasDeConnexion, ref string erreurMsg)
         {
             lock (_lock)
             {
-                var a = _accounts.FirstOrDefault(x => x.Login == login);
-                estCompteValide = a != null && a.Psw != null && CryptageAESRijndael.Décode(a.Psw) == psw;
-                bPasDeConnexion = true;
-                nombreSMSReste = 0;
+                SendDue();
+                estCompteValide = _webAccounts.Any(w => w.Login == login && w.Password == psw)
+                    || _accounts.Any(a => a.Login == login && a.Psw != null && CryptageAESRijndael.Décode(a.Psw) == psw);
+                bPasDeConnexion = false;
+                nombreSMSReste = estCompteValide ? CreditLeft(login) : 0;
                 erreurMsg = estCompteValide ? "" : "Le login ou le mot de passe ne sont pas valides";
                 return true;
             }
+        }
+
+        /// <summary>
+        /// The login of the account a practitioner is linked to, or null.
+        /// </summary>
+        private string AccountLogin(long idCyvelix)
+        {
+            var p = _practitioners.FirstOrDefault(x => x.IdCyvelix == idCyvelix && !x.Deleted);
+            return p?.IdCompte == null ? null : _accounts.FirstOrDefault(a => a.Id == p.IdCompte)?.Login;
+        }
+
+        private int CreditLeft(string login)
+        {
+            int bought = _webAccounts.Where(w => w.Login == login).Sum(w => w.Credit);
+            int sent = _sms.Count(s => s.Status == EMessageStatus.FINISHED && AccountLogin(s.IdCyvelixSender) == login);
+            return Math.Max(0, bought - sent);
         }
 
         // ---------------------------------------------------------------- senders
