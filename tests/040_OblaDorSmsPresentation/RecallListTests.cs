@@ -113,5 +113,26 @@ namespace Tests.SmsPresentationTests
                 Messenger.Default.Unregister(this);
             }
         }
+
+        [Fact]
+        public async Task Contact_points_the_server_cannot_create_fail_the_action_and_close_its_wait_screen()
+        {
+            var service = new RecallService(new OblaDorProxyConfiguration { Uri = WebApiStandIn.NobodyListening() }, new RestClient(), new ConsoleLogManager());
+            var vm = new RecallViewModel(service, new ConsoleLogManager());
+            var row = new RecallProcessDetailViewModel(new RecallProcess { RecallProcessId = 5, RecallEntry = new RecallEntry() }, new RecallSettings());
+            var running = new List<bool>();
+            Messenger.Default.Register<OnCreateRecallContactPoints>(this, e => running.Add(e.Running));
+            try
+            {
+                // The list's button catches the failure and flashes its error.
+                await Assert.ThrowsAsync<InvalidOperationException>(() => vm.CreateAllMissingContactPointsAsync(new[] { row }));
+                Assert.Equal(new[] { true, false }, running);
+                Assert.Empty(row.RecallContactPoints);
+            }
+            finally
+            {
+                Messenger.Default.Unregister(this);
+            }
+        }
     }
 }

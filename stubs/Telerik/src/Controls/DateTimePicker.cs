@@ -11,10 +11,18 @@ namespace Telerik.Windows.Controls
     {
         public CultureInfo Culture { get; set; }
 
+        public static readonly DependencyProperty SelectedValueProperty = DependencyProperty.Register(
+            "SelectedValue", typeof(DateTime?), typeof(RadDateTimePicker),
+            new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault,
+                (d, e) => ((RadDateTimePicker)d).SelectedDate = (DateTime?)e.NewValue));
+
+        /// <summary>
+        /// The date chosen, kept with the picker's SelectedDate.
+        /// </summary>
         public DateTime? SelectedValue
         {
-            get { return SelectedDate; }
-            set { SelectedDate = value; }
+            get { return (DateTime?)GetValue(SelectedValueProperty); }
+            set { SetValue(SelectedValueProperty, value); }
         }
 
         /// <summary>
@@ -25,6 +33,7 @@ namespace Telerik.Windows.Controls
 
         public RadDateTimePicker()
         {
+            SelectedDateChanged += (s, e) => SelectedValue = SelectedDate;
             DateValidationError += (s, e) =>
             {
                 var args = new ParseDateTimeEventArgs(e.Text);
