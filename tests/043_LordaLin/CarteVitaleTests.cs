@@ -1,5 +1,11 @@
 using System;
+using System.Linq;
+using System.Threading.Tasks;
 using CalbeVo.Diagnostic;
+using CommonServiceLocator;
+using Cyvelix.WebApi.Client.Services.DMP;
+using GalaSoft.MvvmLight.Ioc;
+using LordaLin;
 using LordaLin.Services;
 using LordaLin.ViewModel;
 using PeltaTro.EntitiesV3;
@@ -73,6 +79,46 @@ namespace Tests.LordaLin
                 Assert.True(insured.EstPayeur);
                 Assert.Equal(42, family.GetPayeurInfos().IDDossier);
                 Assert.Equal(new[] { 43 }, family.GetFamilyIds());
+            }
+        }
+
+        [Fact]
+        public async Task Payer_chosen_in_the_card_window_is_the_only_folder_marked_payer()
+        {
+            // The services a comparer's DMP part takes from the locator; the DMP middleware is not here.
+            ServiceLocator.SetLocatorProvider(() => SimpleIoc.Default);
+            if (!SimpleIoc.Default.IsRegistered<ILogManager>())
+                SimpleIoc.Default.Register<ILogManager>(() => new ConsoleLogManager());
+            if (!SimpleIoc.Default.IsRegistered<IDMPNotifyService>())
+                SimpleIoc.Default.Register<IDMPNotifyService, DMPErrorsService>();
+            if (!SimpleIoc.Default.IsRegistered<IDMPSessionService>())
+                SimpleIoc.Default.Register<IDMPSessionService>(() => null);
+            using (var family = new FamillePayeurService(new ConsoleLogManager()))
+            {
+                var payerChoice = new PayeurSelectionViewModel();
+                var mother = new DataComparerViewModel(null, null, null, null, null, family, null, index: 0);
+                var child = new DataComparerViewModel(null, null, null, null, null, family, null, index: 1);
+                try
+                {
+                    // Two folders found for the card's beneficiaries, neither named as payer.
+                    await mother.SetDataAsync(Card("6", "DURAND", 42), DataSelectionSource.BasePatient);
+                    await child.SetDataAsync(Card("6", "DURAND", 43), DataSelectionSource.BasePatient);
+
+                    Assert.Equal(new[] { 42, 43 }, payerChoice.DossierPayeurs.Select(p => p.IDDossier).OrderBy(i => i));
+                    payerChoice.SelectedPayIndex = payerChoice.DossierPayeurs.ToList().FindIndex(p => p.IDDossier == 42);
+                    payerChoice.SelectionCommand.Execute(null);
+
+                    Assert.True(mother.DossierPatient.EstPayeur);
+                    Assert.False(child.DossierPatient.EstPayeur);
+                    Assert.Equal(42, family.GetPayeurInfos().IDDossier);
+                    Assert.Equal(new[] { 43 }, family.GetFamilyIds());
+                }
+                finally
+                {
+                    payerChoice.Cleanup();
+                    mother.Dispose();
+                    child.Dispose();
+                }
             }
         }
     }

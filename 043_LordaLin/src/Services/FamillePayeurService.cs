@@ -67,6 +67,8 @@ namespace LordaLin.Services
                 // A clone is stored so later edits to the caller's view model do not change the
                 // stored family.
                 var clone = (DataClientViewModel)beneficiaire.Clone();
+                DataClientViewModel chosen = null;
+                List<DataClientViewModel> potentialPayeurs = null;
 
                 lock(lockList)
                 {
@@ -85,13 +87,27 @@ namespace LordaLin.Services
                     if (selectedPayeur == null && !clone.EstPayeur && AssurePrincipal != null && AssurePrincipal.ComparerIndex == clone.ComparerIndex)
                     {
                         beneficiaire.EstPayeur = clone.EstPayeur = true; 
+                        chosen = clone;
                     }
 
                     Famille.Add(clone);
                     // Sorting after each add keeps the payer first for FirstOrDefault and
                     // GetFamilyIds.
                     Famille.Sort(new DataClientComparer());
+
+                    // Still no payer in a family of several: the user chooses it in the card window.
+                    if (chosen == null && !Famille.Any(b => b.EstPayeur) && Famille.Count > 1)
+                        potentialPayeurs = Famille.ToList();
                 }
+
+                if (chosen != null)
+                    OnPayeurSelectionChanged?.Invoke(chosen.ComparerIndex, chosen.IDDossier);
+                else if (potentialPayeurs != null)
+                    Messenger.Default.Send(new CarteVitaleMessageWindowAction<CarteVitaleMessageWindowDataResult>(MvvmMessengerHelper.MSG_CHOOSE_PAYEUR, r =>
+                    {
+                        if (r.result == CarteVitaleMessageWindowResult.SELECTION && r.Data is DataClientViewModel payeur)
+                            SelectPayeur(payeur);
+                    }) { Data2 = potentialPayeurs });
             }
             catch (Exception ex)
             {
@@ -99,6 +115,20 @@ namespace LordaLin.Services
             }
         }
         
+        /// <summary>
+        /// The payer chosen in the card window: the only member marked payer.
+        /// </summary>
+        private void SelectPayeur(DataClientViewModel payeur)
+        {
+            _logger?.Info($"FamillePayeurService - SelectPayeur => Payeur choisi : dossier {payeur.IDDossier} du comparer {payeur.ComparerIndex}");
+            lock (lockList)
+            {
+                Famille.ForEach(b => b.EstPayeur = b.ComparerIndex == payeur.ComparerIndex && b.IDDossier == payeur.IDDossier);
+                Famille.Sort(new DataClientComparer());
+            }
+            OnPayeurSelectionChanged?.Invoke(payeur.ComparerIndex, payeur.IDDossier);
+        }
+
         public void SetPrincipal(DataClientViewModel assure)
         {
             AssurePrincipal = (DataClientViewModel)assure.Clone();
