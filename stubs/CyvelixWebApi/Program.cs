@@ -1,8 +1,10 @@
 // Stand-in for the product's web API and its SignalR hubs (the server that Cyvelix.WebApi.Client
 // and the hub clients call). It serves only the routes and hub methods the client calls, keeps
 // what it is sent in memory and answers from it, and relays hub calls to the other connected
-// clients under the names the client's handlers listen to.
-// Start: dotnet run --project stubs/CyvelixWebApi -- --urls http://127.0.0.1:5080
+// clients under the names the client's handlers listen to. The practice's own records (act
+// settings, CCAM acts, cabinet, quotes, treatments, agenda, SMS accounts, bridges) come from the
+// JSON file named by --Cyvelix:Practice (Practice.cs); the news from --Dynamik:News.
+// Start: dotnet run --project stubs/CyvelixWebApi -- --urls http://127.0.0.1:5080 --Cyvelix:Practice=stubs/CyvelixWebApi/practice.json
 using System.Collections.Concurrent;
 using System.Text.Json;
 using System.Text.Json.Nodes;
@@ -124,6 +126,8 @@ app.MapGet("/api/Cyvelix/Cabinet", () => Results.NotFound());
 
 app.MapThirdParty(); // Feedji quotes and third-party documents: ThirdParty.cs
 app.MapRecall();
+app.MapPractice(); // the practice's records, from the file named by --Cyvelix:Practice: Practice.cs
+app.MapKept(); // what the clients write and read back: Kept.cs
 
 // --- Hubs ----------------------------------------------------------------------------------------
 
@@ -234,12 +238,16 @@ class CyvelixHub : Hub
 }
 
 /// <summary>
-/// "OblaDorProcessHub": the SMS credit a client pushes reaches the others as SmsCreditChanged.
+/// "OblaDorProcessHub": the SMS credit a client pushes becomes the practitioner's account credit and
+/// reaches the others as SmsCreditChanged.
 /// </summary>
 partial class OblaDorProcessHub : Hub
 {
     public Task SmsCreditUpdate(JsonElement practitionerIndex, JsonElement credit)
-        => Clients.Others.SendAsync("SmsCreditChanged", practitionerIndex, credit);
+    {
+        Practice.SetSmsCredit(practitionerIndex.GetInt32(), credit.GetInt32());
+        return Clients.Others.SendAsync("SmsCreditChanged", practitionerIndex, credit);
+    }
 }
 
 /// <summary>

@@ -40,7 +40,9 @@ namespace Tests.CyvelixWebApiClient
             var dll = Path.Combine(folder, "bin", "Debug", "net10.0", "CyvelixWebApi.dll");
             // The news the editors of the news server would have written (read by 025's tests).
             var news = Path.Combine(RepositoryRoot(), "tests", "025_ManagerDynamik", "news.json");
-            _server = Process.Start(Dotnet($"\"{dll}\" --urls {Uri.AbsoluteUri.TrimEnd('/')} --Dynamik:News=\"{news}\""));
+            // The practice's records, the small file beside the stand-in.
+            var practice = Path.Combine(folder, "practice.json");
+            _server = Process.Start(Dotnet($"\"{dll}\" --urls {Uri.AbsoluteUri.TrimEnd('/')} --Dynamik:News=\"{news}\" --Cyvelix:Practice=\"{practice}\""));
             _server.OutputDataReceived += (s, e) => { };
             _server.ErrorDataReceived += (s, e) => { };
             _server.BeginOutputReadLine();

@@ -1,0 +1,275 @@
+// Stand-in for the web API's routes over the practice's own records, which the product's server
+// reads from the practice's database and the client never writes there: the act settings
+// (ActeParamService: ActeParamV3, families, ActeParam2V3, act context), the CCAM acts
+// (CcamSRTService), the cabinet details (CabinetService), the patients' quotes (DevisService)
+// and treatments (SoinService), the practitioners and their agenda (PractitionerService,
+// PatientService's appointments), the SMS accounts and reminder settings (SmsService) and the
+// imaging bridges installed (BridgesService). They are read from the JSON file named by
+// --Cyvelix:Practice (stubs/CyvelixWebApi/practice.json is a small one), in the entities' own
+// shape; the appointments created, changed or removed through the API change that copy in memory.
+using System.Collections.Concurrent;
+using System.Globalization;
+using System.Text.Json.Nodes;
+
+static class Practice
+{
+    static JsonObject Data = new();
+
+    static JsonArray List(string name) => Data[name] as JsonArray ?? new JsonArray();
+
+    static IEnumerable<JsonObject> Items(string name) => List(name).OfType<JsonObject>();
+
+    public static JsonNode At(JsonNode node, params string[] path) => path.Aggregate(node, (n, p) => n is JsonObject o ? o[p] : null);
+
+    public static int Int(JsonNode node) => node is JsonValue v && v.TryGetValue<int>(out var n) ? n
+        : int.TryParse(node?.ToString(), out n) ? n : 0;
+
+    public static string Text(JsonNode node) => node is JsonValue v && v.TryGetValue<string>(out var s) ? s : node?.ToString();
+
+    public static bool Same(string a, string b) => string.Equals(a?.Trim(), b?.Trim(), StringComparison.OrdinalIgnoreCase);
+
+    public static DateTime Date(JsonNode node) => DateTime.TryParse(Text(node), CultureInfo.InvariantCulture, DateTimeStyles.None, out var d) ? d : DateTime.MinValue;
+
+    static IResult Json(IEnumerable<JsonObject> items) => Results.Json(new JsonArray(items.Select(i => (JsonNode)i.DeepClone()).ToArray()));
+
+    static string[] Codes(HttpRequest request, string name) => request.Query[name].SelectMany(v => (v ?? "").Split(','))
+        .Select(c => c.Trim()).Where(c => c.Length > 0).ToArray();
+
+    /// <summary>
+    /// An ActeParamV3 of the cabinet answers a code by its CCAM code or its NGAP (social security) code.
+    /// </summary>
+    static bool HasCode(JsonObject acte, string[] codes) =>
+        codes.Any(c => Same(Text(At(acte, "DepassementCMU", "CodeCCAM")), c) || Same(Text(acte["CodeSecu"]), c));
+
+    public static void MapPractice(this WebApplication app)
+    {
+        var file = app.Configuration["Cyvelix:Practice"];
+        if (!string.IsNullOrEmpty(file))
+            Data = JsonNode.Parse(File.ReadAllText(file)).AsObject();
+
+        // --- Act settings (ActeParamService) ---
+        const string actes = "/api/cyvelix/actes";
+        IEnumerable<JsonObject> Actes(int cabinet) => Items("Actes").Where(a => Int(a["NumeroCabinet"]) == cabinet);
+
+        app.MapGet($"{actes}/context", () => Data["ActeContext"] is JsonObject context ? Results.Json(context) : Results.NotFound());
+        app.MapGet($"{actes}/{{cabinet:int}}", (int cabinet) => Json(Actes(cabinet)));
+        app.MapGet($"{actes}/{{cabinet:int}}/familles", (int cabinet) => Json(Items("Familles").Where(f => Int(f["NumeroCabinet"]) == cabinet)));
+        app.MapGet($"{actes}/{{cabinet:int}}/familles/{{famille}}", (int cabinet, string famille) => Json(Actes(cabinet).Where(a => Same(Text(a["CodeFamille"]), famille))));
+        app.MapGet($"{actes}/{{cabinet:int}}/codes", (int cabinet, HttpRequest request) => Json(Actes(cabinet).Where(a => HasCode(a, Codes(request, "codes")))));
+        app.MapGet($"{actes}/{{cabinet:int}}/cyvelix/{{code}}", (int cabinet, string code) => Json(Actes(cabinet).Where(a => Same(Text(a["CodeActeParam"]), code))));
+        app.MapGet($"{actes}/{{cabinet:int}}/param2", (int cabinet, HttpRequest request) => Json(Items("ActesParam2")
+            .Where(a => Int(a["NumeroCabinet"]) == cabinet && Codes(request, "codes").Any(c => Same(Text(a["CodeActeParam"]), c)))));
+
+        // --- CCAM acts (CcamSRTService): "Ccam" holds each act by its code, with one member per
+        // resource the client asks for (LibelleCourt, CodeRegroupement, Notes...) ---
+        const string ccam = "/api/cyvelix/acteccam";
+        JsonObject Ccam(string code) => (Data["Ccam"] as JsonObject)?.FirstOrDefault(c => Same(c.Key, code)).Value as JsonObject;
+
+        IResult ByCode(HttpRequest request, Func<JsonObject, JsonNode> value)
+        {
+            var result = new JsonObject();
+            foreach (var code in Codes(request, "codeCcam"))
+            {
+                var found = Ccam(code) is JsonObject acte ? value(acte) : null;
+                if (found != null)
+                    result[code] = found.DeepClone();
+            }
+            return Results.Json(result);
+        }
+
+        app.MapGet(ccam + "/ActeSRT/{position:int}/{code}/{**rest}", (int position, string code) =>
+            Ccam(code) is JsonObject acte ? Results.Json(new JsonObject { ["Code"] = code.ToUpperInvariant() }.Merge(acte, "ActeSRT")) : Results.Json((object)null));
+        app.MapGet(ccam + "/MajorationDOM/{date}/{caisse}/codes", (string caisse, HttpRequest request) => ByCode(request, a => At(a, "MajorationDOM", caisse)));
+        app.MapGet(ccam + "/PrixUnitaireBase/{position:int}/{date}/{context}/codes", (string context, HttpRequest request) => ByCode(request, a => At(a, "PrixUnitaireBase", context)));
+        app.MapGet(ccam + "/{resource}/{date}/codes", (string resource, HttpRequest request) => ByCode(request, a => a[resource]));
+
+        // The acts no longer valid at a date (their CreationFin's end before it), with the acts
+        // that replace them (their Alternatives).
+        app.MapGet("/api/agreement/former/{date:datetime}", (DateTime date) => Results.Json(new JsonArray((Data["Ccam"] as JsonObject ?? new JsonObject())
+            .Where(c => At(c.Value, "CreationFin", "Item2") is JsonNode end && Date(end) != DateTime.MinValue && Date(end) < date)
+            .Select(c => (JsonNode)new JsonObject { ["NoMoreValidCcamCode"] = c.Key, ["Alternatives"] = At(c.Value, "Alternatives")?.DeepClone() }).ToArray())));
+
+        // --- Cabinet details (the licence route stays refused, in Program.cs) ---
+        app.MapGet("/api/Cyvelix/Cabinet/Details", () => Data["Cabinet"] is JsonObject cabinet ? Results.Json(cabinet) : Results.NotFound());
+
+        // --- Quotes (DevisV3, keyed by the first line of their first proposal) and treatments ---
+        const string devis = "/api/cyvelix/devis";
+        IEnumerable<JsonObject> Devis(int position, int patient) => Items("Devis").Where(d =>
+        {
+            var first = At(d, "Propositions")?.AsArray().FirstOrDefault();
+            var line = At(first, "Lignes")?.AsArray().FirstOrDefault();
+            return Int(At(line, "Devis1", "NumeroCabinet")) == position && Int(At(line, "Devis1", "NumeroClient")) == patient;
+        });
+        static int NumeroDevis(JsonObject d) => Int(At(At(At(d, "Propositions")?.AsArray().FirstOrDefault(), "Lignes")?.AsArray().FirstOrDefault(), "Devis1", "NumeroDevis"));
+
+        app.MapGet($"{devis}/{{position:int}}/{{patient:int}}", (int position, int patient) => Json(Devis(position, patient)));
+        app.MapGet($"{devis}/{{position:int}}/{{patient:int}}/{{numero:int}}", (int position, int patient, int numero) =>
+            Devis(position, patient).FirstOrDefault(d => NumeroDevis(d) == numero) is JsonObject found ? Results.Json(found) : Results.NotFound());
+
+        IEnumerable<JsonObject> Soins(int patient) => Items("Soins").Where(s => Int(At(s, "Soin1", "NumeroClient")) == patient);
+        app.MapGet("/api/cyvelix/soins/{patient:int}", (int patient) => Json(Soins(patient)));
+        app.MapGet("/api/cyvelix/soins/{patient:int}/{dent:int}", (int patient, int dent) => Json(Soins(patient).Where(s => Dents(At(s, "Soin1")).Contains(dent))));
+
+        // --- Practitioners and their agenda ---
+        const string practitioners = "/api/cyvelix/practitioners";
+        app.MapGet(practitioners, () => Json(Items("Practitioners")));
+        app.MapGet($"{practitioners}/{{position:int}}", (int position) =>
+            Items("Practitioners").FirstOrDefault(p => Int(p["PractitionerId"]) == position) is JsonObject p ? Results.Json(p) : Results.NotFound());
+
+        IEnumerable<JsonObject> Rdv() => Items("Rdv").OrderBy(r => Date(r["DateRdv"]));
+        app.MapGet($"{practitioners}/{{position:int}}/rdv/{{from:datetime}}/{{to:datetime?}}", (int position, DateTime from, DateTime? to, int? pageIndex, int? pageSize) =>
+        {
+            var size = pageSize ?? 1000;
+            return Json(Rdv().Where(r => Int(r["NumeroCabinet"]) == position && Date(r["DateRdv"]) >= from && (to == null || Date(r["DateRdv"]) < to.Value.AddDays(1)))
+                .Skip((pageIndex ?? 0) * size).Take(size));
+        });
+
+        app.MapGet("/api/cyvelix/patients/{patient:int}/rdv", (int patient, int? practitionerPosition, DateTime? from, DateTime? to) =>
+            Json(Rdv().Where(r => Int(r["NumeroClient"]) == patient && (practitionerPosition == null || Int(r["NumeroCabinet"]) == practitionerPosition)
+                                  && (from == null || Date(r["DateRdv"]) >= from) && (to == null || Date(r["DateRdv"]) <= to))));
+
+        // A new appointment of the patient sent (PersonBaseModel); the notes, status and colours in the query.
+        app.MapPut($"{practitioners}/{{position:int}}/rdv/{{fauteuil:int}}/{{date}}/{{duration:int}}", async (int position, int fauteuil, string date, int duration, HttpRequest request) =>
+        {
+            var patient = (await JsonNode.ParseAsync(request.Body)) as JsonObject ?? new JsonObject();
+            var rdv = new JsonObject
+            {
+                ["NumeroCabinet"] = position,
+                ["DateRdv"] = DateTime.Parse(Uri.UnescapeDataString(date), CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind),
+                ["Duree"] = duration,
+                ["NumeroFauteuil"] = fauteuil,
+                ["NumeroClient"] = Int(patient["ExternalId"]),
+                ["NomClient"] = Text(patient["Name"]),
+                ["PrenomClient"] = Text(patient["FirstName"]),
+                ["TelephoneSMS"] = Text(patient["PhoneNumber"]),
+                ["Observation"] = request.Query["notes"].ToString(),
+                ["RdvFlags"] = int.TryParse(request.Query["status"], out var status) ? status : 0,
+                ["Colors"] = int.TryParse(request.Query["colors"], out var colors) ? colors : 0
+            };
+            lock (Data)
+            {
+                if (Data["Rdv"] is not JsonArray all)
+                    Data["Rdv"] = all = new JsonArray();
+                all.Add(rdv);
+            }
+            return Results.Json(rdv);
+        });
+
+        // The appointment named by its place, date and patient gets the changes sent (RdvChanges).
+        app.MapPost($"{practitioners}/{{position:int}}/rdv/{{fauteuil:int}}/{{date}}/{{duration}}/{{**patient}}", async (int position, int fauteuil, string date, string patient, HttpRequest request) =>
+        {
+            var at = DateTime.Parse(Uri.UnescapeDataString(date), CultureInfo.InvariantCulture);
+            var who = patient.Trim('/').Split('/');
+            var changes = (await JsonNode.ParseAsync(request.Body)).AsObject();
+            lock (Data)
+            {
+                var rdv = Items("Rdv").FirstOrDefault(r => Int(r["NumeroCabinet"]) == position && Int(r["NumeroFauteuil"]) == fauteuil && Date(r["DateRdv"]) == at
+                    && (who[0] == "unregistred" ? Same(Text(r["NomClient"]), who.ElementAtOrDefault(1)) && Same(Text(r["PrenomClient"]), who.ElementAtOrDefault(2))
+                                                : Int(r["NumeroClient"]) == Int(who[0])));
+                if (rdv == null)
+                    return Results.NotFound();
+                foreach (var (change, member) in new[] { ("Status", "RdvFlags"), ("DateRdv", "DateRdv"), ("Duration_min", "Duree"), ("PatientId", "NumeroClient"),
+                                                         ("PatientName", "NomClient"), ("PatientFirstName", "PrenomClient"), ("Observation", "Observation") })
+                {
+                    if (changes[change] != null)
+                        rdv[member] = changes[change].DeepClone();
+                }
+            }
+            return Results.Json(true);
+        });
+
+        app.MapDelete($"{practitioners}/{{position:int}}/rdv/{{fauteuil:int}}/{{date}}/{{duration:int}}", (int position, int fauteuil, string date, int duration) =>
+        {
+            var at = DateTime.Parse(Uri.UnescapeDataString(date), CultureInfo.InvariantCulture);
+            lock (Data)
+            {
+                var found = Items("Rdv").FirstOrDefault(r => Int(r["NumeroCabinet"]) == position && Int(r["NumeroFauteuil"]) == fauteuil && Date(r["DateRdv"]) == at);
+                if (found == null)
+                    return Results.NotFound();
+                List("Rdv").Remove(found);
+            }
+            return Results.Ok();
+        });
+
+        // The agenda's settings of each practitioner: "Agenda" holds them by practitioner position.
+        foreach (var (route, member) in new[] { ("worktime", "WorkTime"), ("colors", "Colors"), ("specialDays", "SpecialDays"), ("TreatementSlots", "TreatementSlots") })
+            app.MapGet($"{practitioners}/{{position:int}}/{route}", (int position) =>
+                At(Data, "Agenda", position.ToString(), member) is JsonNode found ? Results.Json(found) : Results.NotFound());
+
+        app.MapPost($"{practitioners}/{{position:int}}/TreatementSlots", async (int position, HttpRequest request) =>
+        {
+            var slots = await JsonNode.ParseAsync(request.Body);
+            lock (Data)
+            {
+                if (Data["Agenda"] is not JsonObject agenda)
+                    Data["Agenda"] = agenda = new JsonObject();
+                if (agenda[position.ToString()] is not JsonObject own)
+                    agenda[position.ToString()] = own = new JsonObject();
+                own["TreatementSlots"] = slots;
+            }
+            return Results.Json(true);
+        });
+
+        // --- SMS account and reminder settings of each practitioner ("Sms": "Accounts" and
+        // "Configurations" by practitioner position); the credit follows SmsCreditUpdate ---
+        app.MapGet("/api/sms/account/{position:int}", (int position) => Results.Json(At(Data, "Sms", "Accounts", position.ToString())));
+        app.MapGet("/api/sms/configuration/{position:int}", (int position) => Results.Json(At(Data, "Sms", "Configurations", position.ToString())));
+
+        // --- Imaging bridges installed on the server ---
+        const string bridges = "/api/Bridges";
+        app.MapGet(bridges, () => Json(Items("Bridges")));
+        app.MapGet($"{bridges}/IsShortCutImage", (string path) => Json(Items("Bridges")
+            .Where(b => !string.IsNullOrEmpty(Text(b["BridgePath"])) && (path ?? "").StartsWith(new Uri(Text(b["BridgePath"])).AbsolutePath, StringComparison.OrdinalIgnoreCase))));
+        // A patient sent to a bridge (the first one when none is named) or a shortcut launched
+        // through it is kept; false when no such bridge is installed.
+        IResult ToBridge(string key, JsonObject sent)
+        {
+            var bridge = string.IsNullOrEmpty(key) ? Items("Bridges").FirstOrDefault() : Items("Bridges").FirstOrDefault(b => Same(Text(b["Id"]), key));
+            if (bridge == null)
+                return Results.Json(false);
+            sent["Bridge"] = Text(bridge["Id"]);
+            Sent.Enqueue(sent);
+            return Results.Json(true);
+        }
+        app.MapPost($"{bridges}/Send/{{patient:int}}", (int patient) => ToBridge(null, new JsonObject { ["PatientId"] = patient }));
+        app.MapPost($"{bridges}/{{key}}/Send/{{patient:int}}", (string key, int patient) => ToBridge(key, new JsonObject { ["PatientId"] = patient }));
+        app.MapPost($"{bridges}/{{key}}/Launch", (string key, string path) => ToBridge(key, new JsonObject { ["Path"] = path }));
+    }
+
+    static readonly ConcurrentQueue<JsonObject> Sent = new();
+
+    public static void SetSmsCredit(int position, int credit)
+    {
+        lock (Data)
+        {
+            if (At(Data, "Sms", "Accounts", position.ToString()) is JsonObject account)
+                account["Credit"] = credit;
+        }
+    }
+
+    /// <summary>
+    /// The teeth of a treatment: its mask, bit 31 down to bit 0 for teeth 48..41, 38..31, 28..21, 18..11.
+    /// </summary>
+    static IEnumerable<int> Dents(JsonNode soin1)
+    {
+        var mask = At(soin1, "disjointes") is JsonValue v && v.TryGetValue<long>(out var m) ? (uint)m : 0u;
+        for (int i = 32; i > 0; i--)
+        {
+            if ((mask & (1u << (i - 1))) != 0)
+                yield return i > 24 ? 40 + i - 24 : i > 16 ? 30 + i - 16 : i > 8 ? 20 + i - 8 : 10 + i;
+        }
+    }
+
+    /// <summary>
+    /// The members of the object named, added to this one.
+    /// </summary>
+    static JsonObject Merge(this JsonObject target, JsonObject source, string name)
+    {
+        if (source[name] is JsonObject members)
+        {
+            foreach (var member in members)
+                target[member.Key] = member.Value?.DeepClone();
+        }
+        return target;
+    }
+}
