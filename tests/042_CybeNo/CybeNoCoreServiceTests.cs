@@ -177,6 +177,33 @@ namespace Tests.CybeNo
         }
 
         [Fact]
+        public void Sms_account_of_the_practitioner_is_the_one_the_server_holds()
+        {
+            var service = Started();
+
+            // The practice's file (stubs/CyvelixWebApi/practice.json) holds practitioner 1's account.
+            var account = service.GetSmsAccount(1);
+            Assert.Equal(EXCyvelixResponseStatus.SUCCESSFUL, account.Code);
+            Assert.Equal(7001, account.AccountId);
+            Assert.Equal("cab-tilleuls-1", account.Login);
+            Assert.Equal(250, account.Credit);
+            Assert.Equal(EXCyvelixResponseStatus.MAIN_FAILURE, service.GetSmsAccount(9).Code);
+        }
+
+        [Fact]
+        public async Task Feedji_is_active_for_the_practitioner_once_activated()
+        {
+            var service = Started();
+            int position = new Random().Next(10, 100000);
+            Assert.Equal(EXCyvelixResponseStatus.NO, service.IsFeedjiActiv(position).Code);
+
+            var thirdParty = new ThirdPartyService(new OblaDorProxyConfiguration { Uri = _server.Uri }, new RestClient(), new ConsoleLogManager());
+            Assert.True(await thirdParty.ActivateApplicationAsync(EThirdPartyApplication.FEEDJI, position, DateTime.Today.AddDays(-1), DateTime.Today.AddYears(1), "{}"));
+
+            Assert.Equal(EXCyvelixResponseStatus.YES, service.IsFeedjiActiv(position).Code);
+        }
+
+        [Fact]
         public void Calls_before_Init_or_without_a_registered_server_answer_NOT_INIT()
         {
             var service = new CybeNoCoreService();
