@@ -4,11 +4,13 @@
 // quotes' extra information (DevisExtrasInfoService), the carte Vitale links to patient folders
 // (CarteVitaleService), the third-party applications' activations, authorizations and Feedji
 // patient insurers (ThirdPartyService), the 2018 agreement progressions and codes
-// (Agreement2018Service), the online appointment service's settings (CyvelixRdvService) and the
-// practitioners' multi-criteria searches (PractitionerService). A record sent with its id 0 gets
+// (Agreement2018Service), the online appointment service's settings (CyvelixRdvService), the
+// recall settings of each practitioner (signalled to the RecallHub clients) and of each machine
+// (RecallService) and the practitioners' multi-criteria searches (PractitionerService). A record sent with its id 0 gets
 // the next id; one sent with the id of a record kept replaces it.
 using System.Collections.Concurrent;
 using System.Text.Json.Nodes;
+using Microsoft.AspNetCore.SignalR;
 using static Practice;
 
 /// <summary>
@@ -269,6 +271,25 @@ static class Kept
             var configuration = await Body(request);
             globals[((Text(configuration["Category"]) ?? "").ToUpperInvariant(), (Text(configuration["Code"]) ?? "").ToUpperInvariant())] = configuration;
             return Results.Json(configuration);
+        });
+
+        // --- Recall settings of each practitioner and of each machine ---
+        var recallSettings = new Table("RecallSettingsId");
+        var machineSettings = new ConcurrentDictionary<Guid, JsonObject>();
+        app.MapGet("/api/recall/settings/{position:int}", (int position) => JsonOrNull(recallSettings.All.FirstOrDefault(r => Int(r["PractitionerPosition"]) == position)));
+        app.MapPost("/api/recall/settings", async (HttpRequest request, IHubContext<RecallHub> hub) =>
+        {
+            var row = await Body(request);
+            var saved = recallSettings.Save(row, r => Int(r["PractitionerPosition"]) == Int(row["PractitionerPosition"]));
+            await hub.Clients.All.SendAsync("OnRecallSettingsChanged", saved);
+            return Results.Json(saved);
+        });
+        app.MapGet("/api/recall/machinesettings/{machineId:guid}", (Guid machineId) => JsonOrNull(machineSettings.TryGetValue(machineId, out var found) ? found : null));
+        app.MapPut("/api/recall/machinesettings", async (HttpRequest request) =>
+        {
+            var row = await Body(request);
+            machineSettings[Guid.Parse(Text(row["RecallMachineSettingsId"]))] = row;
+            return Results.Ok();
         });
 
         // --- Practitioners' multi-criteria searches over the treatments' labels ---

@@ -238,6 +238,11 @@ static class Practice
 
     static readonly ConcurrentQueue<JsonObject> Sent = new();
 
+    /// <summary>
+    /// The practitioners' settings of the short-notice list, by position.
+    /// </summary>
+    public static JsonObject Settings() => Data["ShortNoticeSettings"] as JsonObject;
+
     public static void SetSmsCredit(int position, int credit)
     {
         lock (Data)

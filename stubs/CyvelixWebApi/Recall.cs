@@ -1,9 +1,11 @@
 // Stand-in for the product's web API: the recall entries routes that CybeNo's service and the
 // recall screens call (RecallService). An entry posted gets its id and a recall process, both kept
 // in memory; a patient's entries are read back with their process, and a process posted back
-// (an appointment assigned to it) replaces the one kept.
+// (an appointment assigned to it) replaces the one kept. A new process reaches the RecallHub
+// clients as OnRecallProcessCreated.
 using System.Collections.Concurrent;
 using System.Text.Json.Nodes;
+using Microsoft.AspNetCore.SignalR;
 
 static class RecallRoutes
 {
@@ -12,7 +14,7 @@ static class RecallRoutes
 
     public static void MapRecall(this WebApplication app)
     {
-        app.MapPost("/api/recall/entry", async (HttpRequest request) =>
+        app.MapPost("/api/recall/entry", async (HttpRequest request, IHubContext<RecallHub> hub) =>
         {
             var entry = JsonNode.Parse(await new StreamReader(request.Body).ReadToEndAsync()).AsObject();
             var id = Interlocked.Increment(ref _lastEntryId);
@@ -26,6 +28,7 @@ static class RecallRoutes
             };
             entry["RecallProcess"] = Process(process);
             _entries[id] = entry;
+            await hub.Clients.All.SendAsync("OnRecallProcessCreated", process);
             return Results.Json(process);
         });
 

@@ -1,7 +1,10 @@
 // Stand-in for the short-notice list part of the product's web API and of its "OblaDorProcessHub"
 // (called by 037_ShortNoticeList's services and by OblaDorHubClient): entries of the list, the
-// areas (freed appointment slots) and the processes run on them, kept in memory. Every change of
-// an entry is pushed to the connected clients under the names OblaDorHubClient listens to.
+// areas (freed appointment slots), the processes run on them with their entries and settings, and
+// the patients to call back, kept in memory; the practitioners' settings of the list come from the
+// practice's file ("ShortNoticeSettings" by practitioner position, Practice.cs). Every change of
+// an entry or of a patient to call back is pushed to the connected clients under the names
+// OblaDorHubClient listens to.
 using System.Collections.Concurrent;
 using System.Globalization;
 using System.Text.Json;
@@ -125,6 +128,145 @@ static class ShortNoticeList
                 page = found.Skip((Number("pageIndex") ?? 0) * size).Take(size);
             return Results.Json(page.Select(a => View(a, Query("bWithNavProperties") == "True" || Query("bWithNavProperties") == "true")).ToList());
         });
+
+        MapProcesses(app);
+    }
+
+    static readonly string[] ProcessStatus = { "CREATED", "READY_TO_START", "STARTED", "WAVES_FINISHED", "ASK_CANCEL", "CANCELED", "ENDED",
+        "EXPIRATED", "ERROR", "FATAL_ERROR", "NEW_CAMPAGNE", "WAIT_FOR_RESPONSE", "WAIT_FOR_RESPONSE_ACCEPTED" };
+    static readonly string[] EntryStatus = { "ERROR_SMS", "IN_LIST", "IN_STACK", "IN_POOL", "WAIT_FOR_RESPONSE", "WAIT_FOR_RESPONSE_TIMEOUT",
+        "WAIT_FOR_RESPONSE_DENIED", "WAIT_FOR_RESPONSE_ACCEPTED", "LOST", "WIN", "WaitingForProcess", "NEW_ENTRY", "STARTED" };
+    static readonly ConcurrentDictionary<int, JsonObject> ProcessSettings = new();
+    static readonly ConcurrentDictionary<int, JsonObject> CallBacks = new();
+    static int _lastCallBackId;
+
+    /// <summary>
+    /// The statuses named in the query (EAreaProcess[Entry]Status names), as numbers; null when none.
+    /// </summary>
+    static int[] Statuses(HttpRequest request, string name, string[] names, int first) =>
+        request.Query.ContainsKey(name) ? request.Query[name].Select(n => Array.IndexOf(names, n) + first).ToArray() : null;
+
+    static IEnumerable<JsonObject> Processes => Areas.Values.Select(a => a["Process"] as JsonObject).Where(p => p != null).OrderBy(p => Int(p, "AreaId"));
+
+    static IEnumerable<T> Page<T>(IEnumerable<T> items, HttpRequest request) =>
+        int.TryParse(request.Query["pageSize"], out var size) && size > 0
+            ? items.Skip((int.TryParse(request.Query["pageIndex"], out var index) ? index : 0) * size).Take(size) : items;
+
+    static void MapProcesses(WebApplication app)
+    {
+        // The processes of the areas, with their entries only when the navigation properties are asked for.
+        JsonObject Process(JsonObject process, bool withNavProperties)
+        {
+            var copy = process.DeepClone().AsObject();
+            copy["AreaProcessId"] = Int(process, "AreaId");
+            if (!withNavProperties)
+                copy.Remove("ProcessEntries");
+            return copy;
+        }
+
+        app.MapGet("/api/process/{areaId:int}", (int areaId) =>
+            Areas.TryGetValue(areaId, out var area) && area["Process"] is JsonObject process ? Results.Json(Process(process, true)) : Results.NotFound());
+
+        app.MapGet("/api/process", (HttpRequest request, bool? withNavProperties, int? id) =>
+        {
+            var statuses = Statuses(request, "processStatus", ProcessStatus, 0);
+            return Results.Json(Page(Processes.Where(p => (id == null || Int(p, "AreaId") == id) && (statuses == null || statuses.Contains(Int(p, "Status"))))
+                .Select(p => Process(p, withNavProperties == true)), request).ToList());
+        });
+
+        // Made on first ask from the practitioner's settings of the list.
+        app.MapGet("/api/process/{areaId:int}/settings", (int areaId) =>
+        {
+            if (!Areas.TryGetValue(areaId, out var area))
+                return Results.NotFound();
+            return Results.Json(ProcessSettings.GetOrAdd(areaId, _ =>
+            {
+                var practitioner = Practice.At(Practice.Settings(), Int(area, "PractitionerPosition").ToString()) as JsonObject ?? new JsonObject();
+                return new JsonObject
+                {
+                    ["AreaId"] = areaId,
+                    ["NbOfEntriesByWave"] = Int(practitioner, "NbOfEntriesByWave") is int byWave && byWave > 0 ? byWave : 1,
+                    ["NbOfWaves"] = Int(practitioner, "NbOfWaves") is int waves && waves > 0 ? waves : 4,
+                    ["CanExecute"] = area["Process"] is JsonObject process && Int(process, "Status") == ProcessStarted,
+                    ["StartProcessAt_local"] = DateTime.Now
+                };
+            }));
+        });
+
+        app.MapGet("/api/processEntries", (HttpRequest request, int? areaId) =>
+        {
+            var statuses = Statuses(request, "processEntryStatus", EntryStatus, -2);
+            return Results.Json(Page(Processes.Where(p => areaId == null || Int(p, "AreaId") == areaId)
+                .SelectMany(p => (p["ProcessEntries"] as JsonArray ?? new JsonArray()).OfType<JsonObject>())
+                .Where(e => statuses == null || statuses.Contains(Int(e, "Status"))), request).Select(e => e.DeepClone()).ToList());
+        });
+
+        // The entries sent replace those of the same id; each change reaches the clients.
+        app.MapPost("/api/processEntries/Update", async (HttpRequest request, IHubContext<OblaDorProcessHub> hub) =>
+        {
+            var updated = new List<JsonNode>();
+            foreach (var sent in (await JsonNode.ParseAsync(request.Body)).AsArray().OfType<JsonObject>())
+            {
+                var entries = Processes.Select(p => p["ProcessEntries"] as JsonArray).FirstOrDefault(l => l != null && l.OfType<JsonObject>()
+                    .Any(e => Int(e, "AreaProcessEntryId") == Int(sent, "AreaProcessEntryId")));
+                if (entries == null)
+                    continue;
+                var index = entries.Select((e, i) => (e, i)).First(x => Int(x.e.AsObject(), "AreaProcessEntryId") == Int(sent, "AreaProcessEntryId")).i;
+                var entry = sent.DeepClone().AsObject();
+                entry["UpdatedAt"] = DateTime.UtcNow;
+                entries[index] = entry;
+                updated.Add(entry.DeepClone());
+                await hub.Clients.All.SendAsync("UpdateAreaProcessEntry", entry);
+            }
+            return Results.Json(updated);
+        });
+
+        // --- Patients to call back ---
+        const string callBacks = "/api/callBackPatients";
+        app.MapGet($"{callBacks}/{{id:int}}", (int id) => CallBacks.TryGetValue(id, out var found) ? Results.Json(found) : Results.NotFound());
+        app.MapGet($"{callBacks}/{{to}}", (string to, int? practitionerPosition, int? areaId, bool? onlyNotCalledBackYet, bool? bwithDeletedValue, DateTime? eventDate_utc) =>
+        {
+            var until = DateTime.Parse(to, CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal);
+            return Results.Json(CallBacks.Values
+                .Where(c => (practitionerPosition == null || Int(c, "PractitionerId") == practitionerPosition) && (areaId == null || Int(c, "AreaId") == areaId))
+                .Where(c => onlyNotCalledBackYet != true || c["CallBackAt_utc"] == null)
+                .Where(c => bwithDeletedValue == true || c["IsDeleted"]?.GetValue<bool>() != true)
+                .Where(c => !DateTime.TryParse(c["EventOriginated_utc"]?.ToString(), CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal, out var at)
+                            || (at <= until && (eventDate_utc == null || at >= eventDate_utc.Value.ToUniversalTime())))
+                .OrderBy(c => Int(c, "CallBackPatientId")).ToList());
+        });
+        app.MapPost(callBacks, async (HttpRequest request, IHubContext<OblaDorProcessHub> hub) =>
+        {
+            var callBack = (await JsonNode.ParseAsync(request.Body)).AsObject();
+            callBack["CallBackPatientId"] = Interlocked.Increment(ref _lastCallBackId);
+            CallBacks[Int(callBack, "CallBackPatientId")] = callBack;
+            await hub.Clients.All.SendAsync("CallBackPatientCreated", callBack);
+            return Results.Json(callBack);
+        });
+        app.MapPut($"{callBacks}/{{id:int}}", async (int id, HttpRequest request, IHubContext<OblaDorProcessHub> hub) =>
+        {
+            if (!CallBacks.ContainsKey(id))
+                return Results.NotFound();
+            var callBack = (await JsonNode.ParseAsync(request.Body)).AsObject();
+            callBack["CallBackPatientId"] = id;
+            CallBacks[id] = callBack;
+            await hub.Clients.All.SendAsync("CallBackPatientUpdated", callBack);
+            return Results.Json(callBack);
+        });
+        // A patient removed from the list is kept, marked deleted, for those who ask for them.
+        app.MapDelete($"{callBacks}/{{id:int}}", async (int id, IHubContext<OblaDorProcessHub> hub) =>
+        {
+            if (!CallBacks.TryGetValue(id, out var callBack))
+                return Results.NotFound();
+            callBack["IsDeleted"] = true;
+            callBack["UpdatedAt"] = DateTime.UtcNow;
+            await hub.Clients.All.SendAsync("CallBackPatientUpdated", callBack);
+            return Results.Ok();
+        });
+
+        // The practitioner's settings of the list, under the path the client builds.
+        app.MapGet("/api/cyvelix/practitioners/api/settings/{position:int}", (int position) =>
+            Practice.At(Practice.Settings(), position.ToString()) is JsonObject settings ? Results.Json(settings) : Results.NotFound());
     }
 
     /// <summary>
