@@ -1,7 +1,5 @@
 using System;
-using System.IO;
 using System.Threading.Tasks;
-using AssistantBiblioCCAMLib;
 using AssistantBiblioCCAMLib.Datas;
 using CalbeVo.Diagnostic;
 using Cyvelix.WebApi.Client;
@@ -28,8 +26,10 @@ namespace Tests.AssistantBiblioCCAMLibTests
         [Fact]
         public async Task ChosenActIsMatchedToThePracticeActOfTheCabinet()
         {
-            var logger = new LogManager(Path.Combine(Path.GetTempPath(), "assistantccam-tests.log"));
-            var context = new ContextLib(logger) { IDUtilisateur = 1 };
+            var logger = new ConsoleLogManager();
+            // A context of practitioner 1 (the bridge tool's plain one: ContextLib would load and
+            // save the users' preferences, which PrefUtilisateurTests points elsewhere).
+            var context = new BridgeToolLib.BridgeToolContext { IDUtilisateur = 1 };
             var acteParams = new ActeParamService(new OblaDorProxyConfiguration { Uri = _server.Uri }, new CalbeVo.Net.RestClient(), logger);
             var data = new CyvelixDataAccess(logger, context, null, null, acteParams, new NomenclatureCCAM(logger), null, null, null, null, null, null);
             var date = new DateTime(2024, 3, 1);

@@ -82,7 +82,7 @@ namespace Tests.BridgeToolLibTests
         {
             ActesTableBaseCCAM.SetCurrentDate(new DateTime(2024, 1, 1));
             var logger = new CalbeVo.Diagnostic.ConsoleLogManager();
-            var context = new AssistantBiblioCCAMLib.ContextLib(logger) { IDUtilisateur = 1 };
+            var context = new BridgeToolLib.BridgeToolContext { IDUtilisateur = 1 };
             var factory = new CyvelixV3DataFactory(context, logger, new ActeParamService(new OblaDorProxyConfiguration { Uri = _server.Uri }, new CalbeVo.Net.RestClient(), logger));
 
             var actes = await factory.GetDataFromDBAsync();
