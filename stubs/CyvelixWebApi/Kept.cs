@@ -284,6 +284,12 @@ static class Kept
             await hub.Clients.All.SendAsync("OnRecallSettingsChanged", saved);
             return Results.Json(saved);
         });
+        // The waiting room's settings: the recall settings of the practitioners.
+        app.MapGet("/api/WaitingRoom/settings", () => Results.Json(new JsonObject { ["RecallSettingsUsedInWaitingRoom"] = new JsonArray(recallSettings.All.Select(r => r.DeepClone()).ToArray()) }));
+        app.MapGet("/api/WaitingRoom/{position:int}/settings", (int position) => Results.Json(new JsonObject
+        {
+            ["RecallSettingsUsedInWaitingRoom"] = new JsonArray(recallSettings.All.Where(r => Int(r["PractitionerPosition"]) == position).Select(r => r.DeepClone()).ToArray())
+        }));
         app.MapGet("/api/recall/machinesettings/{machineId:guid}", (Guid machineId) => JsonOrNull(machineSettings.TryGetValue(machineId, out var found) ? found : null));
         app.MapPut("/api/recall/machinesettings", async (HttpRequest request) =>
         {
@@ -291,6 +297,47 @@ static class Kept
             machineSettings[Guid.Parse(Text(row["RecallMachineSettingsId"]))] = row;
             return Results.Ok();
         });
+
+        // --- Patients' activation for SMS: the patients the API holds, registered once activated ---
+        var registered = new ConcurrentDictionary<int, JsonObject>();
+        var activations2 = new ConcurrentDictionary<Guid, JsonObject>();
+        app.MapGet("/api/cyvelix/patients/activPatient", (int? pageIndex, int? pageSize, Store store) =>
+        {
+            var size = pageSize ?? 200;
+            return Json(store.AllPatients().Skip((pageIndex ?? 0) * size).Take(size).Select(p =>
+            {
+                var id = Int(p["Id"]);
+                var phone = new string((Text(p["TelephoneSMS"]) ?? "").Where(char.IsDigit).ToArray());
+                return new JsonObject
+                {
+                    ["PatientId"] = id,
+                    ["Name"] = Text(p["Nom"]),
+                    ["FirstName"] = Text(p["Prenom"]),
+                    ["MobilePhoneNumber"] = Text(registered.TryGetValue(id, out var done) ? done["ProposedPhoneNumberForActivation"] : null) ?? Text(p["TelephoneSMS"]),
+                    ["IsRegistered"] = registered.ContainsKey(id),
+                    // A French mobile number: ten digits, 06 or 07.
+                    ["MobilePhoneNumberIsValid"] = phone.Length == 10 && (phone.StartsWith("06") || phone.StartsWith("07"))
+                };
+            }));
+        });
+        app.MapPost("/api/cyvelix/patients/activPatient", async (HttpRequest request) =>
+        {
+            var patients = (await JsonNode.ParseAsync(request.Body)).AsArray().OfType<JsonObject>().ToList();
+            foreach (var patient in patients)
+                registered[Int(patient["PatientId"])] = patient;
+            var id = Guid.NewGuid();
+            activations2[id] = new JsonObject
+            {
+                ["ActivPatientId"] = id,
+                ["PatientsAlreadyProcessed"] = patients.Count,
+                ["TotalPatientsToProcess"] = patients.Count,
+                ["StartedAt_locale"] = DateTime.Now,
+                ["FinishedAt_locale"] = DateTime.Now
+            };
+            return Results.Json(id);
+        });
+        app.MapGet("/api/cyvelix/patients/activationPatientProgression/{id:guid}", (Guid id) =>
+            activations2.TryGetValue(id, out var progression) ? Results.Json(progression) : Results.NotFound());
 
         // --- Practitioners' multi-criteria searches over the treatments' labels ---
         const string practitioners = "/api/cyvelix/practitioners";

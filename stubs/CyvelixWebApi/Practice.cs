@@ -215,6 +215,24 @@ static class Practice
         app.MapGet("/api/sms/account/{position:int}", (int position) => Results.Json(At(Data, "Sms", "Accounts", position.ToString())));
         app.MapGet("/api/sms/configuration/{position:int}", (int position) => Results.Json(At(Data, "Sms", "Configurations", position.ToString())));
 
+        // The SMS models of each practitioner, by ESmsType name ("Sms": "Models": position: type), of the types asked.
+        app.MapGet("/api/sms/models/{position:int}", (int position, HttpRequest request) =>
+            Json((At(Data, "Sms", "Models", position.ToString()) as JsonObject ?? new JsonObject())
+                .Where(t => request.Query["types"].Any(asked => Same(asked, t.Key)))
+                .SelectMany(t => (t.Value as JsonArray ?? new JsonArray()).OfType<JsonObject>())));
+
+        // --- Waiting room of each practitioner ("WaitingRoom" by position), or of them all ---
+        app.MapGet("/api/WaitingRoom", () =>
+        {
+            var rooms = (Data["WaitingRoom"] as JsonObject ?? new JsonObject()).Select(r => r.Value).OfType<JsonObject>().ToList();
+            return Results.Json(new JsonObject
+            {
+                ["PatientRdvWaitingRoom"] = new JsonArray(rooms.SelectMany(r => (r["PatientRdvWaitingRoom"] as JsonArray ?? new JsonArray()).Select(p => p?.DeepClone())).ToArray()),
+                ["Recalls"] = new JsonArray(rooms.SelectMany(r => (r["Recalls"] as JsonArray ?? new JsonArray()).Select(p => p?.DeepClone())).ToArray())
+            });
+        });
+        app.MapGet("/api/WaitingRoom/{position:int}", (int position) => Results.Json(At(Data, "WaitingRoom", position.ToString())));
+
         // --- Imaging bridges installed on the server ---
         const string bridges = "/api/Bridges";
         app.MapGet(bridges, () => Json(Items("Bridges")));

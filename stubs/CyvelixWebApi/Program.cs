@@ -128,6 +128,7 @@ app.MapThirdParty(); // Feedji quotes and third-party documents: ThirdParty.cs
 app.MapRecall();
 app.MapPractice(); // the practice's records, from the file named by --Cyvelix:Practice: Practice.cs
 app.MapKept(); // what the clients write and read back: Kept.cs
+app.MapLink(); // the machines' diagnostics, programs and upgrades: Link.cs
 
 // --- Hubs ----------------------------------------------------------------------------------------
 
