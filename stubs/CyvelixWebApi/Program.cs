@@ -1,9 +1,15 @@
 // Stand-in for the product's web API and its SignalR hubs (the server that Cyvelix.WebApi.Client
 // and the hub clients call). It serves only the routes and hub methods the client calls, keeps
 // what it is sent in memory and answers from it, and relays hub calls to the other connected
-// clients under the names the client's handlers listen to. The practice's own records (act
-// settings, CCAM acts, cabinet, quotes, treatments, agenda, SMS accounts, bridges) come from the
-// JSON file named by --Cyvelix:Practice (Practice.cs); the news from --Dynamik:News.
+// clients under the names the client's handlers listen to. Here: token, version, patients, news
+// and workstations, the hubs. Beside it: the practice's own records (act settings, CCAM acts,
+// cabinet details, quotes, treatments, agenda, SMS accounts and models, waiting room, bridges),
+// read from the JSON file named by --Cyvelix:Practice (Practice.cs); what the clients write and
+// read back (Kept.cs); recall entries and processes (Recall.cs); the short-notice list
+// (ShortNoticeList.cs); Feedji quotes and third-party documents (ThirdParty.cs); machines and
+// upgrades (Link.cs); the online agenda's sign-in and accounts (AgendaAccounts.cs). The news come
+// from --Dynamik:News, the agenda's practitioner positions from --Agenda:Positions. The licence
+// route always refuses.
 // Start: dotnet run --project stubs/CyvelixWebApi -- --urls http://127.0.0.1:5080 --Cyvelix:Practice=stubs/CyvelixWebApi/practice.json
 using System.Collections.Concurrent;
 using System.Text.Json;
@@ -126,6 +132,7 @@ app.MapGet("/api/Cyvelix/Cabinet", () => Results.NotFound());
 
 app.MapThirdParty(); // Feedji quotes and third-party documents: ThirdParty.cs
 app.MapRecall();
+app.MapRecallProcesses();
 app.MapPractice(); // the practice's records, from the file named by --Cyvelix:Practice: Practice.cs
 app.MapKept(); // what the clients write and read back: Kept.cs
 app.MapLink(); // the machines' diagnostics, programs and upgrades: Link.cs
