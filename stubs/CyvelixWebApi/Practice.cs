@@ -3,8 +3,9 @@
 // (ActeParamService: ActeParamV3, families, ActeParam2V3, act context), the CCAM acts
 // (CcamSRTService), the cabinet details (CabinetService), the patients' quotes (DevisService)
 // and treatments (SoinService), the practitioners and their agenda (PractitionerService,
-// PatientService's appointments), the SMS accounts and reminder settings (SmsService) and the
-// imaging bridges installed (BridgesService). They are read from the JSON file named by
+// PatientService's appointments), the SMS accounts, models and reminder settings (SmsService; the
+// reminders of an appointment are planned from them and kept), the waiting room
+// (WaitingRoomServiceController) and the imaging bridges installed (BridgesService). They are read from the JSON file named by
 // --Cyvelix:Practice (stubs/CyvelixWebApi/practice.json is a small one), in the entities' own
 // shape; the appointments created, changed or removed through the API change that copy in memory.
 using System.Collections.Concurrent;
@@ -28,7 +29,8 @@ static class Practice
 
     public static bool Same(string a, string b) => string.Equals(a?.Trim(), b?.Trim(), StringComparison.OrdinalIgnoreCase);
 
-    public static DateTime Date(JsonNode node) => DateTime.TryParse(Text(node), CultureInfo.InvariantCulture, DateTimeStyles.None, out var d) ? d : DateTime.MinValue;
+    public static DateTime Date(JsonNode node) => node is JsonValue v && v.TryGetValue<DateTime>(out var kept) ? kept
+        : DateTime.TryParse(Text(node), CultureInfo.InvariantCulture, DateTimeStyles.None, out var d) ? d : DateTime.MinValue;
 
     static IResult Json(IEnumerable<JsonObject> items) => Results.Json(new JsonArray(items.Select(i => (JsonNode)i.DeepClone()).ToArray()));
 
@@ -221,6 +223,74 @@ static class Practice
                 .Where(t => request.Query["types"].Any(asked => Same(asked, t.Key)))
                 .SelectMany(t => (t.Value as JsonArray ?? new JsonArray()).OfType<JsonObject>())));
 
+        // --- Reminders of an appointment, planned by the practitioner's reminder settings: one SMS
+        // a reminder service active (its delay before the appointment; the confirmation its
+        // delay after the booking), with the text of the practitioner's first REMINDER model ---
+        const string reminder = "/api/sms/reminder/{position:int}/{date}/{fauteuil:int}";
+        static DateTime Meeting(string date) => DateTime.Parse(Uri.UnescapeDataString(date), CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
+        static bool Of(JsonObject sms, int position, DateTime date, int fauteuil, HttpRequest request) =>
+            Int(sms["IdPraticien"]) == position && Date(sms["MeetingDate"]) == date && Int(sms["FauteuilIndex"]) == fauteuil
+            && (!request.Query.ContainsKey("personId") || Int(sms["IdClient"]) == Int(JsonValue.Create(request.Query["personId"].ToString())));
+
+        app.MapGet(reminder, (int position, string date, int fauteuil, HttpRequest request) =>
+            Json(Reminders.Values.Where(r => Of(r, position, Meeting(date), fauteuil, request)).OrderBy(r => Date(r["SentAt"]))));
+
+        app.MapPut(reminder, async (int position, string date, int fauteuil, int? duration_minute, HttpRequest request) =>
+        {
+            var person = (await JsonNode.ParseAsync(request.Body)) as JsonObject ?? new JsonObject();
+            var meeting = Meeting(date);
+            var configuration = At(Data, "Sms", "Configurations", position.ToString()) as JsonObject;
+            if (configuration == null || configuration["Activ"]?.GetValue<bool>() != true)
+                return Results.Json(new JsonArray());
+            var text = Text(At((At(Data, "Sms", "Models", position.ToString(), "REMINDER") as JsonArray)?.FirstOrDefault(), "Text"));
+            var planned = new List<JsonObject>();
+            foreach (var service in (configuration["Services"] as JsonArray ?? new JsonArray()).OfType<JsonObject>().Where(c => c["Activ"]?.GetValue<bool>() == true))
+            {
+                DateTime? sentAt = Text(service["service"]) switch
+                {
+                    "FIRST_REMINDER" or "LAST_REMINDER" => meeting.AddHours(-Int(service["Delay_hour"])),
+                    "CONFIRMATION" => DateTime.Now.AddMinutes(Int(service["ConfirmationDelay_minute"])),
+                    _ => null
+                };
+                if (sentAt == null)
+                    continue;
+                var id = Interlocked.Increment(ref _lastSmsId);
+                var sms = new JsonObject
+                {
+                    ["IdSms"] = id,
+                    ["IdPraticien"] = position,
+                    ["IdClient"] = Int(person["ExternalId"]),
+                    ["Content"] = (text ?? "").Replace("{date}", meeting.ToString("dd/MM/yyyy HH:mm")),
+                    ["CreatedAt"] = DateTime.Now,
+                    ["SentAt"] = sentAt,
+                    ["MeetingDate"] = meeting,
+                    ["FauteuilIndex"] = fauteuil,
+                    ["Duration_min"] = duration_minute ?? 0,
+                    ["Name"] = Text(person["Name"]),
+                    ["FirstName"] = Text(person["FirstName"]),
+                    ["DisplayName"] = $"{Text(person["Name"])} {Text(person["FirstName"])}".Trim(),
+                    ["TargetPhoneNumber"] = Text(person["PhoneNumber"]),
+                    ["Status"] = 2, // WAITING
+                    ["StrStatus"] = "WAITING"
+                };
+                Reminders[id] = sms;
+                planned.Add(sms);
+            }
+            return Json(planned);
+        });
+
+        app.MapDelete(reminder, (int position, string date, int fauteuil, HttpRequest request) =>
+        {
+            var cancelled = Reminders.Values.Where(r => Of(r, position, Meeting(date), fauteuil, request)).ToList();
+            foreach (var sms in cancelled)
+            {
+                Reminders.TryRemove(Int(sms["IdSms"]), out _);
+                sms["Status"] = 4; // CANCELED
+                sms["StrStatus"] = "CANCELED";
+            }
+            return Json(cancelled);
+        });
+
         // --- Waiting room of each practitioner ("WaitingRoom" by position), or of them all ---
         app.MapGet("/api/WaitingRoom", () =>
         {
@@ -255,6 +325,8 @@ static class Practice
     }
 
     static readonly ConcurrentQueue<JsonObject> Sent = new();
+    static readonly ConcurrentDictionary<int, JsonObject> Reminders = new();
+    static int _lastSmsId;
 
     /// <summary>
     /// The practitioners' settings of the short-notice list, by position.
