@@ -130,6 +130,34 @@ static class Practice
             Json(Rdv().Where(r => Int(r["NumeroClient"]) == patient && (practitionerPosition == null || Int(r["NumeroCabinet"]) == practitionerPosition)
                                   && (from == null || Date(r["DateRdv"]) >= from) && (to == null || Date(r["DateRdv"]) <= to))));
 
+        // The free slots of a chair: the practitioner's work time of each day (WorkTime's
+        // Monday...Sunday, morning and afternoon) less the appointments on that chair.
+        app.MapGet($"{practitioners}/{{position:int}}/rdv/availabilities/{{fauteuil:int}}/{{from:datetime}}/{{to:datetime}}", (int position, int fauteuil, DateTime from, DateTime to) =>
+        {
+            var slots = new JsonArray();
+            for (var day = from.Date; day <= to.Date; day = day.AddDays(1))
+            {
+                if (At(Data, "Agenda", position.ToString(), "WorkTime", day.DayOfWeek.ToString()) is not JsonObject work)
+                    continue;
+                foreach (var (open, close, isOpen) in new[] { ("OpenAtAM", "CloseAtAM", "IsOpenAM"), ("OpenAtPM", "CloseAtPM", "IsOpenPM") })
+                {
+                    if (work[isOpen]?.GetValue<bool>() == false || !TimeSpan.TryParse(Text(work[open]), out var start) || !TimeSpan.TryParse(Text(work[close]), out var end))
+                        continue;
+                    var begin = day + start;
+                    foreach (var rdv in Rdv().Where(r => Int(r["NumeroCabinet"]) == position && Int(r["NumeroFauteuil"]) == fauteuil
+                                                         && Date(r["DateRdv"]) < day + end && Date(r["DateRdv"]).AddMinutes(Int(r["Duree"])) > begin))
+                    {
+                        if (Date(rdv["DateRdv"]) > begin)
+                            slots.Add(Slot(position, fauteuil, begin, Date(rdv["DateRdv"])));
+                        begin = Date(rdv["DateRdv"]).AddMinutes(Int(rdv["Duree"]));
+                    }
+                    if (begin < day + end)
+                        slots.Add(Slot(position, fauteuil, begin, day + end));
+                }
+            }
+            return Results.Json(slots);
+        });
+
         // A new appointment of the patient sent (PersonBaseModel); the notes, status and colours in the query.
         app.MapPut($"{practitioners}/{{position:int}}/rdv/{{fauteuil:int}}/{{date}}/{{duration:int}}", async (int position, int fauteuil, string date, int duration, HttpRequest request) =>
         {
@@ -341,6 +369,14 @@ static class Practice
                 account["Credit"] = credit;
         }
     }
+
+    static JsonObject Slot(int position, int fauteuil, DateTime begin, DateTime end) => new()
+    {
+        ["PractitionerPosition"] = position,
+        ["FauteuilIndex"] = fauteuil,
+        ["BeginAt_local"] = begin,
+        ["EndAt_local"] = end
+    };
 
     /// <summary>
     /// The teeth of a treatment: its mask, bit 31 down to bit 0 for teeth 48..41, 38..31, 28..21, 18..11.
