@@ -10,7 +10,8 @@
 // upgrades (Link.cs); the online agenda's sign-in and accounts (AgendaAccounts.cs). The news come
 // from --Dynamik:News, the agenda's practitioner positions from --Agenda:Positions. The licence
 // route always refuses.
-// Start: dotnet run --project stubs/CyvelixWebApi -- --urls http://127.0.0.1:5080 --Cyvelix:Practice=stubs/CyvelixWebApi/practice.json
+// Start (dotnet run starts it in its own folder, where the file paths are taken from):
+// dotnet run --project stubs/CyvelixWebApi -- --urls http://127.0.0.1:5080 --Cyvelix:Practice=practice.json
 using System.Collections.Concurrent;
 using System.Text.Json;
 using System.Text.Json.Nodes;

@@ -177,7 +177,7 @@ namespace Tests.CybeNo
         }
 
         [Fact]
-        public void Sms_account_of_the_practitioner_is_the_one_the_server_holds()
+        public void Sms_account_and_reminder_settings_of_the_practitioner_are_those_the_server_holds()
         {
             var service = Started();
 
@@ -188,6 +188,11 @@ namespace Tests.CybeNo
             Assert.Equal("cab-tilleuls-1", account.Login);
             Assert.Equal(250, account.Credit);
             Assert.Equal(EXCyvelixResponseStatus.MAIN_FAILURE, service.GetSmsAccount(9).Code);
+            // And its reminder settings: the first reminder two days before.
+            var reminders = service.GetRemindConfiguration(1);
+            Assert.True(reminders.ActivFirstReminder);
+            Assert.Equal(48, reminders.FirstReminderDelay_hour);
+            Assert.False(reminders.ActivSecondReminder);
         }
 
         [Fact]
