@@ -5,8 +5,8 @@
 // (CarteVitaleService), the third-party applications' activations, authorizations and Feedji
 // patient insurers (ThirdPartyService), the 2018 agreement progressions and codes
 // (Agreement2018Service), the online appointment service's settings (CyvelixRdvService), the
-// recall settings of each practitioner (signalled to the RecallHub clients) and of each machine
-// (RecallService) and the practitioners' multi-criteria searches (PractitionerService). A record sent with its id 0 gets
+// recall settings of each practitioner (signalled to the RecallHub clients) and of each machine,
+// the recall initializer's settings and the recall processes' contact points (RecallService) and the practitioners' multi-criteria searches (PractitionerService). A record sent with its id 0 gets
 // the next id; one sent with the id of a record kept replaces it.
 using System.Collections.Concurrent;
 using System.Text.Json.Nodes;
@@ -284,6 +284,53 @@ static class Kept
             await hub.Clients.All.SendAsync("OnRecallSettingsChanged", saved);
             return Results.Json(saved);
         });
+        // The recall initializer's settings of each practitioner.
+        var initializers = new Table("RecallInitializerSettingsId");
+        app.MapGet("/api/recall/{position:int}/ini", (int position) => JsonOrNull(initializers.All.FirstOrDefault(r => Int(r["PractitionerPosition"]) == position)));
+        app.MapPost("/api/recall/ini/{position:int}", async (int position, HttpRequest request) =>
+        {
+            var row = await Body(request);
+            row["PractitionerPosition"] = position;
+            initializers.Save(row, r => Int(r["PractitionerPosition"]) == position);
+            return Results.Ok();
+        });
+
+        // The contact points of the recall processes: a process posted has its contact points
+        // kept (with the process's practitioner), a contact point posted replaces the one kept.
+        var contacts = new Table("RecallContactPointId");
+        app.MapGet("/api/recall/contact/{id:int}", (int id) => contacts.Find(id) is JsonObject found ? Results.Json(found) : Results.NotFound());
+        app.MapGet("/api/recall/contact", (HttpRequest request, int? practitionerPosition, DateTime? sendFrom, DateTime? sendTo) =>
+        {
+            var ids = request.Query["ids"].Select(i => int.TryParse(i, out var n) ? n : 0).ToList();
+            return Json(contacts.All.Where(c => (ids.Count == 0 || ids.Contains(Int(c["RecallContactPointId"])))
+                && (practitionerPosition == null || Int(c["PractitionerPosition"]) == practitionerPosition)
+                && (sendFrom == null || Date(c["SendAt_locale"]).Date >= sendFrom.Value.Date) && (sendTo == null || Date(c["SendAt_locale"]).Date <= sendTo.Value.Date)));
+        });
+        app.MapPost("/api/recall/contact", async (HttpRequest request) =>
+        {
+            var sent = await Body(request);
+            if (sent.ContainsKey("RecallContactPointId"))
+            {
+                if (contacts.Find(Int(sent["RecallContactPointId"])) is not JsonObject kept)
+                    return Results.NotFound();
+                sent["PractitionerPosition"] = kept["PractitionerPosition"]?.DeepClone();
+                contacts.Save(sent);
+                return Results.Json(true);
+            }
+            var created = new List<JsonObject>();
+            foreach (var point in (sent["RecallContactPoints"] as JsonArray ?? new JsonArray()).OfType<JsonObject>())
+            {
+                var row = point.DeepClone().AsObject();
+                row.Remove("RecallProcess");
+                row["RecallContactPointId"] = 0;
+                row["RecallProcessId"] = sent["RecallProcessId"]?.DeepClone();
+                row["PractitionerPosition"] = sent["PractitionerPosition"]?.DeepClone();
+                created.Add(contacts.Save(row));
+            }
+            return Json(created);
+        });
+        app.MapDelete("/api/recall/contact/{id:int}", (int id) => Results.Json(contacts.Remove(id)));
+
         // The waiting room's settings: the recall settings of the practitioners.
         app.MapGet("/api/WaitingRoom/settings", () => Results.Json(new JsonObject { ["RecallSettingsUsedInWaitingRoom"] = new JsonArray(recallSettings.All.Select(r => r.DeepClone()).ToArray()) }));
         app.MapGet("/api/WaitingRoom/{position:int}/settings", (int position) => Results.Json(new JsonObject
