@@ -232,6 +232,8 @@ static class Kept
         var globals = new ConcurrentDictionary<(string, string), JsonObject>();
         JsonObject miniUrl = null, site = null;
 
+        // The online appointment service itself (a program of the server) is not here.
+        app.MapGet(rdv, () => Results.Json(new JsonObject { ["IsInstalled"] = false, ["IsRunning"] = false }));
         app.MapGet($"{rdv}/HistoriqueRdvs", () => Json(history));
         // The appointment in the query, its information in the body.
         app.MapPost($"{rdv}/HistoriqueRdvs", async (HttpRequest request) =>
