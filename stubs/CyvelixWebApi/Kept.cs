@@ -6,9 +6,11 @@
 // patient insurers (ThirdPartyService), the 2018 agreement progressions and codes
 // (Agreement2018Service), the online appointment service's settings (CyvelixRdvService), the
 // recall settings of each practitioner (signalled to the RecallHub clients) and of each machine,
-// the recall initializer's settings and the recall processes' contact points (RecallService) and the practitioners' multi-criteria searches (PractitionerService). A record sent with its id 0 gets
+// the recall initializer's settings and the recall processes' contact points (RecallService), the
+// SMS messages and recipients (SmsService), the patients' activation for SMS (PatientService) and the practitioners' multi-criteria searches (PractitionerService). A record sent with its id 0 gets
 // the next id; one sent with the id of a record kept replaces it.
 using System.Collections.Concurrent;
+using System.Globalization;
 using System.Text.Json.Nodes;
 using Microsoft.AspNetCore.SignalR;
 using static Practice;
@@ -344,6 +346,67 @@ static class Kept
         {
             var row = await Body(request);
             machineSettings[Guid.Parse(Text(row["RecallMachineSettingsId"]))] = row;
+            return Results.Ok();
+        });
+
+        // --- SMS messages (SmsBody, by their Sms.IdSMS) and recipients ---
+        var messages = new ConcurrentDictionary<long, JsonObject>();
+        var recipients = new ConcurrentQueue<JsonObject>();
+        long lastSmsId = 0;
+        string[] smsTypes = { "NONE", "REMINDER", "MULTICRITERIA", "FIRST_DATE", "CONFIRMATION", "INVITATION", "UNAVAILABILITY", "REMINDER_ONE_WEEK_BEFORE",
+            "RECALL", "UNKNOWN", "AppointmentReminder", "Budget", "ConfirmationFirstReminder", "ConfirmationSecondReminder", "Individual", "InternalReminder",
+            "Recall", "ConfirmationRecall", "ShortNoticeList", "RappelAvecReponse", "RappelSansReponse", "RappelMultiple", "VcardVisio", "Invitation", "Libre", "Anonymise" };
+        // EMessageStatus of a message's logical status, as PeltaTro's MessageStatus reads it.
+        static string SmsStatus(JsonObject body) => Int(At(body, "Sms", "StatutLogique")) switch
+        {
+            13002 => "FINISHED",
+            11220 => "INSUFFICIENT_FUNDS",
+            1000 or 2000 or 3000 => "WAITING",
+            13004 or 4000 => "CANCELED",
+            13211 => "OUT_OF_DATE",
+            _ => "ERROR"
+        };
+        static long SmsId(JsonObject body) => At(body, "Sms", "IdSMS") is JsonValue v && v.TryGetValue<long>(out var id) ? id : 0;
+
+        app.MapPost("/api/sms", async (HttpRequest request) =>
+        {
+            var body = await Body(request);
+            var id = SmsId(body);
+            if (id <= 0 || !messages.ContainsKey(id))
+            {
+                id = Interlocked.Increment(ref lastSmsId);
+                if (body["Sms"] is not JsonObject sms)
+                    body["Sms"] = sms = new JsonObject();
+                sms["IdSMS"] = id;
+            }
+            messages[id] = body;
+            return Results.Json(body);
+        });
+        app.MapGet("/api/sms/{id:long}", (long id) => JsonOrNull(messages.TryGetValue(id, out var found) ? found : null));
+        app.MapDelete("/api/sms/{id:long}", (long id) => messages.TryRemove(id, out _) ? Results.Ok() : Results.NotFound());
+        app.MapGet("/api/sms", (HttpRequest request) => Json(request.Query["ids"].Select(i => long.TryParse(i, out var n) ? n : 0)
+            .Select(i => messages.TryGetValue(i, out var found) ? found : null).Where(m => m != null)));
+        // The practitioner's messages (its transmitter's Cyvelix id), sent between the dates given,
+        // of the statuses and types named, a page of them.
+        app.MapGet("/api/sms/search/{position:int}", (int position, HttpRequest request, int? pageIndex, int? pageSize) =>
+        {
+            DateTime? Day(string name) => DateTime.TryParseExact(request.Query[name].ToString(), "yyyy/MM/dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out var d) ? d : null;
+            var from = Day("from");
+            var to = Day("to");
+            var statuses = request.Query["status"].ToList();
+            var types = request.Query["type"].Select(t => Array.IndexOf(smsTypes, t)).ToList();
+            var size = pageSize ?? 50;
+            return Json(messages.OrderBy(m => m.Key).Select(m => m.Value)
+                .Where(m => Int(At(m, "Emetteur", "IdCyvelix")) == position)
+                .Where(m => (from == null || Date(At(m, "Sms", "DateEnvoiProgrammé")).Date >= from) && (to == null || Date(At(m, "Sms", "DateEnvoiProgrammé")).Date <= to))
+                .Where(m => statuses.Count == 0 || statuses.Contains(SmsStatus(m)))
+                .Where(m => types.Count == 0 || types.Contains(Int(At(m, "Sms", "Type"))))
+                .Skip((pageIndex ?? 0) * size).Take(size));
+        });
+        app.MapPost("/api/sms/recipient", async (HttpRequest request) =>
+        {
+            foreach (var recipient in (await JsonNode.ParseAsync(request.Body)).AsArray().OfType<JsonObject>())
+                recipients.Enqueue(recipient.DeepClone().AsObject());
             return Results.Ok();
         });
 
