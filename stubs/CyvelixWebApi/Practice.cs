@@ -7,7 +7,8 @@
 // reminders of an appointment are planned from them and kept), the waiting room
 // (WaitingRoomServiceController) and the imaging bridges installed (BridgesService). They are read from the JSON file named by
 // --Cyvelix:Practice (stubs/CyvelixWebApi/practice.json is a small one), in the entities' own
-// shape; the appointments created, changed or removed through the API change that copy in memory.
+// shape; the appointments created, changed or removed through the API change that copy in memory
+// and are logged in the agenda's log.
 using System.Collections.Concurrent;
 using System.Globalization;
 using System.Text.Json.Nodes;
@@ -181,6 +182,7 @@ static class Practice
                 if (Data["Rdv"] is not JsonArray all)
                     Data["Rdv"] = all = new JsonArray();
                 all.Add(rdv);
+                Log(position, Insert, rdv, null);
             }
             return Results.Json(rdv);
         });
@@ -198,12 +200,14 @@ static class Practice
                                                 : Int(r["NumeroClient"]) == Int(who[0])));
                 if (rdv == null)
                     return Results.NotFound();
+                var old = rdv.DeepClone().AsObject();
                 foreach (var (change, member) in new[] { ("Status", "RdvFlags"), ("DateRdv", "DateRdv"), ("Duration_min", "Duree"), ("PatientId", "NumeroClient"),
                                                          ("PatientName", "NomClient"), ("PatientFirstName", "PrenomClient"), ("Observation", "Observation") })
                 {
                     if (changes[change] != null)
                         rdv[member] = changes[change].DeepClone();
                 }
+                Log(position, Date(rdv["DateRdv"]) != Date(old["DateRdv"]) ? Deplacement : Modification, rdv, old);
             }
             return Results.Json(true);
         });
@@ -217,9 +221,24 @@ static class Practice
                 if (found == null)
                     return Results.NotFound();
                 List("Rdv").Remove(found);
+                Log(position, Supression, null, found);
             }
             return Results.Ok();
         });
+
+        // The agenda's log ("AgendaLogs" of the file, then the changes made through the API): of
+        // a day, or of a period by the log's day or the appointment's (kind).
+        IEnumerable<JsonObject> Logs(int? position) => Items("AgendaLogs").Where(l => position == null || Int(l["NumeroCabinet"]) == position);
+        IResult OfDay(int? position, DateTime day) => Json(Logs(position).Where(l => Int(l["JourLog"]) == ShortDate(day)));
+        IResult InPeriod(int? position, DateTime from, DateTime? to, string kind)
+        {
+            var day = kind == "ByRdvDate" ? "JourRDV" : "JourLog";
+            return Json(Logs(position).Where(l => Int(l[day]) >= ShortDate(from) && (to == null || Int(l[day]) <= ShortDate(to.Value))));
+        }
+        app.MapGet($"{practitioners}/rdv/log/{{day:datetime}}", (DateTime day) => OfDay(null, day));
+        app.MapGet($"{practitioners}/{{position:int}}/rdv/log/{{day:datetime}}", (int position, DateTime day) => OfDay(position, day));
+        app.MapGet($"{practitioners}/rdv/log/period/{{from:datetime}}/{{to:datetime?}}", (DateTime from, DateTime? to, string kind) => InPeriod(null, from, to, kind));
+        app.MapGet($"{practitioners}/{{position:int}}/rdv/log/period/{{from:datetime}}/{{to:datetime?}}", (int position, DateTime from, DateTime? to, string kind) => InPeriod(position, from, to, kind));
 
         // The agenda's settings of each practitioner: "Agenda" holds them by practitioner position.
         foreach (var (route, member) in new[] { ("worktime", "WorkTime"), ("colors", "Colors"), ("specialDays", "SpecialDays"), ("TreatementSlots", "TreatementSlots") })
@@ -368,6 +387,45 @@ static class Practice
             if (At(Data, "Sms", "Accounts", position.ToString()) is JsonObject account)
                 account["Credit"] = credit;
         }
+    }
+
+    // AgendaActionType of the log.
+    const int Insert = 1, Modification = 2, Supression = 4, Deplacement = 8;
+
+    /// <summary>
+    /// A short date: days since 1980-01-01.
+    /// </summary>
+    static int ShortDate(DateTime day) => (int)(day.Date - new DateTime(1980, 1, 1)).TotalDays;
+
+    static JsonObject RdvV3(JsonObject rdv) => rdv == null ? null : new JsonObject
+    {
+        ["NumeroFauteuil"] = Int(rdv["NumeroFauteuil"]),
+        ["DateRdv"] = Date(rdv["DateRdv"]),
+        ["Duree"] = Int(rdv["Duree"]),
+        ["NumeroClient"] = Int(rdv["NumeroClient"]),
+        ["NomPatient"] = Text(rdv["NomClient"]),
+        ["PrenomPatient"] = Text(rdv["PrenomClient"]),
+        ["FlagsRdv"] = Int(rdv["RdvFlags"]),
+        ["Colors"] = Int(rdv["Colors"])
+    };
+
+    /// <summary>
+    /// Logs a change of the agenda made through the API (called with Data locked).
+    /// </summary>
+    static void Log(int position, int type, JsonObject rdv, JsonObject old)
+    {
+        if (Data["AgendaLogs"] is not JsonArray logs)
+            Data["AgendaLogs"] = logs = new JsonArray();
+        logs.Add(new JsonObject
+        {
+            ["NumeroCabinet"] = position,
+            ["JourLog"] = ShortDate(DateTime.Now),
+            ["HeureLog"] = DateTime.Now.ToString("HH:mm"),
+            ["JourRDV"] = ShortDate(Date((rdv ?? old)["DateRdv"])),
+            ["TypeLog"] = type,
+            ["RDV"] = RdvV3(rdv),
+            ["RDVold"] = RdvV3(old)
+        });
     }
 
     static JsonObject Slot(int position, int fauteuil, DateTime begin, DateTime end) => new()
