@@ -1,8 +1,17 @@
 // Stand-in for the product's web API and its SignalR hubs (the server that Cyvelix.WebApi.Client
 // and the hub clients call). It serves only the routes and hub methods the client calls, keeps
 // what it is sent in memory and answers from it, and relays hub calls to the other connected
-// clients under the names the client's handlers listen to.
-// Start: dotnet run --project stubs/CyvelixWebApi -- --urls http://127.0.0.1:5080
+// clients under the names the client's handlers listen to. Here: token, version, patients, news
+// and workstations, the hubs. Beside it: the practice's own records (act settings, CCAM acts,
+// cabinet details, quotes, treatments, agenda, SMS accounts and models, waiting room, bridges),
+// read from the JSON file named by --Cyvelix:Practice (Practice.cs); what the clients write and
+// read back (Kept.cs); recall entries, processes, settings and contact points (Recall.cs); the short-notice list
+// (ShortNoticeList.cs); Feedji quotes and third-party documents (ThirdParty.cs); machines and
+// upgrades (Link.cs); the online agenda's sign-in and accounts (AgendaAccounts.cs). The news come
+// from --Dynamik:News, the agenda's practitioner positions from --Agenda:Positions. The licence
+// route always refuses.
+// Start (dotnet run starts it in its own folder, where the file paths are taken from):
+// dotnet run --project stubs/CyvelixWebApi -- --urls http://127.0.0.1:5080 --Cyvelix:Practice=practice.json
 using System.Collections.Concurrent;
 using System.Text.Json;
 using System.Text.Json.Nodes;
@@ -123,7 +132,10 @@ app.MapPut("/api/PosteInfo/{id:int}", async (int id, HttpRequest request, Store 
 app.MapGet("/api/Cyvelix/Cabinet", () => Results.NotFound());
 
 app.MapThirdParty(); // Feedji quotes and third-party documents: ThirdParty.cs
-app.MapRecall();
+app.MapRecall(); // recall entries, processes, settings and contact points: Recall.cs
+app.MapPractice(); // the practice's records, from the file named by --Cyvelix:Practice: Practice.cs
+app.MapKept(); // what the clients write and read back: Kept.cs
+app.MapLink(); // the machines' diagnostics, programs and upgrades: Link.cs
 
 // --- Hubs ----------------------------------------------------------------------------------------
 
@@ -234,12 +246,16 @@ class CyvelixHub : Hub
 }
 
 /// <summary>
-/// "OblaDorProcessHub": the SMS credit a client pushes reaches the others as SmsCreditChanged.
+/// "OblaDorProcessHub": the SMS credit a client pushes becomes the practitioner's account credit and
+/// reaches the others as SmsCreditChanged.
 /// </summary>
 partial class OblaDorProcessHub : Hub
 {
     public Task SmsCreditUpdate(JsonElement practitionerIndex, JsonElement credit)
-        => Clients.Others.SendAsync("SmsCreditChanged", practitionerIndex, credit);
+    {
+        Practice.SetSmsCredit(practitionerIndex.GetInt32(), credit.GetInt32());
+        return Clients.Others.SendAsync("SmsCreditChanged", practitionerIndex, credit);
+    }
 }
 
 /// <summary>
