@@ -135,13 +135,16 @@ namespace CybeNo
                     ServiceLocator.SetLocatorProvider(() => SimpleIoc.Default);
 
                 // The web API and its hubs are named by the servers register (OBLADOR).
-                _server = new ServiceFinder().FindFromCyvelixData(ECyvelixServerRegister.WebApi);
+                var finder = new ServiceFinder();
+                _server = finder.FindFromCyvelixData(ECyvelixServerRegister.WebApi);
                 if (_server?.Uri == null)
                     return Response(EXCyvelixResponseStatus.NOT_INIT, "Le serveur OBLADOR n'est pas inscrit dans le registre des serveurs");
 
                 var proxy = new OblaDorProxyConfiguration { Uri = _server.Uri };
                 var hubProxy = new CyvelixProxyConfiguration { Uri = _server.Uri };
                 var rest = new RestClient();
+                // The imaging bridges are handed the on-site data server (JULIEONSITE) when it is registered.
+                var onSite = finder.FindFromCyvelixData(ECyvelixServerRegister.OnSite);
 
                 _cyvelixRelay = new CyvelixServerRelay(_logger);
                 _feedjiRelay = new FeedjiServerRelay(_logger);
@@ -158,7 +161,7 @@ namespace CybeNo
                     new FeedjiHubClient(_feedjiRelay, hubProxy, rest, _logger),
                     new InstallHubClient(_installRelay, hubProxy, rest, _logger),
                     _recallService,
-                    new BridgesService(proxy, rest, _logger),
+                    new BridgesService(proxy, rest, _logger, onSite?.Uri == null ? null : new OblaDorProxyConfiguration { Uri = onSite.Uri }),
                     new ThirdPartyService(proxy, rest, _logger),
                     new Agreement2018Service(proxy, rest, _logger),
                     new DevisService(proxy, rest, _logger, devisExtraInfo),

@@ -39,7 +39,7 @@ namespace Tests.CybeNo
         {
             _data = data;
             _server = server;
-            File.WriteAllText(Path.Combine(_data.Folder, ServiceFinder.ServerRegisterFileName), "OBLADOR " + _server.Uri.AbsoluteUri + "\n");
+            File.WriteAllText(Path.Combine(_data.Folder, ServiceFinder.ServerRegisterFileName), "OBLADOR " + _server.Uri.AbsoluteUri + "\nJULIEONSITE " + _server.Uri.AbsoluteUri + "\n");
             if (CyvelixLogManager.CurrentContext == null)
                 CyvelixLogManager.CurrentContext = new CyvelixLogManager(Path.Combine(_data.Folder, "cybeno.log"));
         }
@@ -199,6 +199,16 @@ namespace Tests.CybeNo
             Assert.Equal(30, next.Duration);
             Assert.Equal(AgendaCouleurV3.FromColor(EAgendaColor.Rouge).ColorId, next.ColorId);
             Assert.Equal(EXCyvelixResponseStatus.MAIN_FAILURE, service.ScheduleNextRecallDate(3, 987654).Code);
+        }
+
+        [Fact]
+        public void Patient_is_sent_to_the_imaging_bridge_of_the_practice()
+        {
+            var service = Started();
+            // practice.json installs one bridge; a patient goes to it, or to none by a key not installed.
+            Assert.Equal(1, service.GetBridgeCount());
+            Assert.Equal(EXCyvelixResponseStatus.SUCCESSFUL, service.SendPatient2Bridge(42).Code);
+            Assert.Equal(EXCyvelixResponseStatus.MAIN_FAILURE, service.SendPatient2Bridge(42, "absent").Code);
         }
 
         [Fact]
