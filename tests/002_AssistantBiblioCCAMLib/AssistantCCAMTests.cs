@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using AssistantBiblioCCAMLib;
 using AssistantBiblioCCAMLib.Datas;
 using AssistantBiblioCCAMLib.Extensions;
@@ -74,6 +76,63 @@ namespace Tests.AssistantBiblioCCAMLibTests
             Acte bridge = _f.DataAccess.GetActeNomenclatureById(elements.Single(e => e.SFamilleName == "Bridges").ActeID.Value);
             Assert.Equal(SpecialActionType.ConfigurerBridge, bridge.SpecialAction);
             Assert.Equal("Configurer le bridge", bridge.SpecialActionText);
+        }
+
+        /// <summary>The crown's material chosen as the chosen-act template does it: a box sets the
+        /// value's IsSelected, then the criterion's CheckCritereCommand runs with the value's ID.</summary>
+        [Fact]
+        public void RadioCriterionKeepsOneValueAndAsksForTheDecision()
+        {
+            var parent = new DecisionParent();
+            // A complementary act holds its criteria as the chosen act does (it is their parent).
+            var choix = new ChoixPratActeComplementaire(_f.DataAccess.GetActeNomenclatureById(301), parent, _f.Logger, _f.Context) { EstActif = true };
+            CritereViewModel materiau = choix.CriteresActeSelection.Single();
+            CriterePossibleValeurViewModel metal = materiau.ValeursPossibles[0], ceramo = materiau.ValeursPossibles[1];
+
+            metal.IsSelected = true;
+            materiau.CheckCritereCommand.Execute(metal.IDValeur);
+            ceramo.IsSelected = true;
+            materiau.CheckCritereCommand.Execute(ceramo.IDValeur);
+            Assert.False(metal.IsSelected);
+            Assert.Equal(2, materiau.ValeurSelection);
+            Assert.Equal(new[] { "True/True", "True/True" }, parent.Calls);
+
+            // Unchecked again: nothing chosen, the decision is tried again.
+            ceramo.IsSelected = false;
+            materiau.CheckCritereCommand.Execute(ceramo.IDValeur);
+            Assert.Null(materiau.ValeurSelection);
+            Assert.Equal("False/True", parent.Calls.Last());
+
+            // An inactive act ignores the clicks.
+            choix.EstActif = false;
+            metal.IsSelected = true;
+            materiau.CheckCritereCommand.Execute(metal.IDValeur);
+            Assert.Null(materiau.ValeurSelection);
+            Assert.Equal(3, parent.Calls.Count);
+        }
+
+        /// <summary>The chosen act, which tries the decision (its view model holds WPF types).</summary>
+        private class DecisionParent : IChoixPraticien
+        {
+            public List<string> Calls = new List<string>();
+            public Task TryMakeDecisionAsync(bool critActivation, bool ActeCompOnly = false)
+            {
+                Calls.Add(critActivation + "/" + ActeCompOnly);
+                return Task.CompletedTask;
+            }
+            public bool EstActif { get; set; } = true;
+            public bool DecisionPrise { get; set; }
+            public bool ChoixValide { get; set; }
+            public string RaisonNonValidite { get; set; }
+            public DecisionViewModel ActeDetermine { get; set; }
+            public ActeViewModel ActeSelection { get; set; }
+            public ObservableCollection<CritereViewModel> CriteresActeSelection { get; set; }
+            public ObservableCollection<ActeParamViewModel> ActesCyvelix { get; set; }
+            public ActeParamViewModel ActeCyvelixSelection { get; set; }
+            public int IndexActeCyvelixSelection { get; set; }
+            public int NbActesCyvelix => 0;
+            public decimal MontantActeCyvelixSelection { get; set; }
+            public void RaisePropertyChangedActesCyvelix() { }
         }
     }
 
