@@ -65,8 +65,6 @@ static class Kept
 {
     static async Task<JsonObject> Body(HttpRequest request) => (await JsonNode.ParseAsync(request.Body)).AsObject();
 
-    static IResult Json(IEnumerable<JsonObject> rows) => Results.Json(new JsonArray(rows.Select(r => (JsonNode)r.DeepClone()).ToArray()));
-
     static IResult JsonOrNull(JsonObject row) => Results.Json((JsonNode)row?.DeepClone());
 
     public static void MapKept(this WebApplication app)

@@ -27,7 +27,7 @@ static class LinkRoutes
             return copy;
         }
 
-        app.MapGet("/api/host", () => Results.Json(new JsonArray(hosts.All.Select(h => h.DeepClone()).ToArray())));
+        app.MapGet("/api/host", () => Json(hosts.All));
         app.MapGet("/api/host/{machineId:guid}", (Guid machineId) => Host(machineId.ToString()) is JsonObject host ? Results.Json(host) : Results.NotFound());
 
         // A machine's diagnostic: its host is known from then on.
@@ -47,8 +47,8 @@ static class LinkRoutes
             diagnostics.TryGetValue(machineId.ToString(), out var diagnostic) ? Results.Json(diagnostic) : Results.NotFound());
 
         app.MapGet("/api/program/{id:int}", (int id) => programs.Find(id) is JsonObject program ? Results.Json(program) : Results.NotFound());
-        app.MapGet("/api/program", (string programName) => Results.Json(new JsonArray(programs.All
-            .Where(p => (Text(p["Name"]) ?? "").Contains(programName ?? "", StringComparison.OrdinalIgnoreCase)).Select(p => p.DeepClone()).ToArray())));
+        app.MapGet("/api/program", (string programName) => Json(programs.All
+            .Where(p => (Text(p["Name"]) ?? "").Contains(programName ?? "", StringComparison.OrdinalIgnoreCase))));
         app.MapPost("/api/program", async (HttpRequest request) =>
         {
             var program = (await JsonNode.ParseAsync(request.Body)).AsObject();

@@ -33,7 +33,7 @@ static class Practice
     public static DateTime Date(JsonNode node) => node is JsonValue v && v.TryGetValue<DateTime>(out var kept) ? kept
         : DateTime.TryParse(Text(node), CultureInfo.InvariantCulture, DateTimeStyles.None, out var d) ? d : DateTime.MinValue;
 
-    static IResult Json(IEnumerable<JsonObject> items) => Results.Json(new JsonArray(items.Select(i => (JsonNode)i.DeepClone()).ToArray()));
+    public static IResult Json(IEnumerable<JsonObject> items) => Results.Json(new JsonArray(items.Select(i => (JsonNode)i.DeepClone()).ToArray()));
 
     static string[] Codes(HttpRequest request, string name) => request.Query[name].SelectMany(v => (v ?? "").Split(','))
         .Select(c => c.Trim()).Where(c => c.Length > 0).ToArray();
