@@ -1343,10 +1343,13 @@ namespace AssistCcamLib.ViewModels
                     else if (TypeExamen == EnumTypeExamen.Panoramique  || TypeExamen == EnumTypeExamen.ConeBeam)
                     {
                         // Round-trips the text to normalize it. A selection with no teeth defaults
-                        // to both jaws.
+                        // to both jaws. Teeth below a jaw drop the exam (CheckTypeExamen), so
+                        // nothing is added then.
                         string szDents = ConvertListeDentsToStringDents(ConvertStringDentsToListeDents(Dents));
 
                         Dents = szDents;
+                        if (ActeSelected == null)
+                            return;
                         if (string.IsNullOrEmpty(Dents))
                         {
                             Dents = "01;02";
