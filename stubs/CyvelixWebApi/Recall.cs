@@ -4,9 +4,10 @@
 // entries are read back with their process, and a process posted back (an appointment assigned to
 // it) replaces the one kept. The recall page lists a practitioner's processes by due date and
 // status, counts them by month and status, creates their contact points from the practitioner's
-// recall settings (the message itself is left to the SMS side: the point stays pending), updates
-// and removes the points not yet due, and cancels processes. A practitioner's recall settings are
-// kept as posted (not found until then; signalled to the RecallHub clients).
+// recall settings (answered pending, then their media made, a message a point named by the point:
+// read again, a point is no longer pending and carries that id; no SMS reaches the SMS server),
+// updates and removes the points not yet due, and cancels processes. A practitioner's recall
+// settings are kept as posted (not found until then; signalled to the RecallHub clients).
 using System.Collections.Concurrent;
 using System.Text.Json.Nodes;
 using Microsoft.AspNetCore.SignalR;
@@ -194,6 +195,9 @@ static class RecallRoutes
                         };
                         points.Add(point);
                         created.Add(point.DeepClone());
+                        // Its media is made once it is answered: its message is named by the point.
+                        point["PendingMediaCreate"] = false;
+                        point["MessageId"] = point["RecallContactPointId"].DeepClone();
                     }
                 }
                 return Results.Json(created);

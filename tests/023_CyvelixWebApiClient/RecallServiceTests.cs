@@ -46,5 +46,25 @@ namespace Tests.CyvelixWebApiClient
             Assert.Equal(2, process.AssignedAppointementFauteuil);
             Assert.Equal(appointment, (await recalls.GetProcessByIdAsync(created.RecallProcessId)).AssignedAppointement);
         }
+
+        [Fact]
+        public async Task Created_contact_point_comes_back_with_its_media_made()
+        {
+            var recalls = new RecallService(new OblaDorProxyConfiguration { Uri = _server.Uri }, new RestClient(), new ConsoleLogManager());
+            int practitioner = new Random().Next(1000, 900000);
+            var due = DateTime.Today.AddMonths(2);
+            var settings = new RecallSettings { PractitionerPosition = practitioner };
+            settings.ContactPoints.Add(new ContactPoint { Media = EMedia.Sms, MediaTemplateId = 3, NbOfDaysFromDueDay = -7 });
+            Assert.NotNull(await recalls.UpdateSettingsAsync(settings));
+            var process = await recalls.CreateProcessFromEntryAsync(new RecallEntry { PractitionerPosition = practitioner, PhoneNumber = "0611111111", RecallDate_locale = due });
+
+            var point = Assert.Single(await recalls.CreateContactPointsAsync(process));
+            Assert.True(point.PendingMediaCreate);
+
+            // Read again as the recall list reads its month: no longer "Création du media".
+            var read = Assert.Single(Assert.Single(await recalls.GetProcessesAsync(practitioner, due, due, bindMedia: true)).RecallContactPoints);
+            Assert.False(read.PendingMediaCreate);
+            Assert.Equal(point.RecallContactPointId, read.MessageId);
+        }
     }
 }
