@@ -14,8 +14,8 @@ namespace OblaDor.Sms.Presentation.UC
         {
             InitializeComponent();
 
-            // Registered under the "UCFRecallPage" token, so only messages sent with that same
-            // token switch to the details tab.
+            // Registered with "UCFRecallPage" as its recipient and no token, so the messages sent
+            // without a token switch to the details tab.
             Messenger.Default.Register<OnShowDetailsByMonth>("UCFRecallPage", x =>
             {
                 recallTabControl.SelectedIndex = 1;

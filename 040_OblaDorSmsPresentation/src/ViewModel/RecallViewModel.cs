@@ -37,7 +37,7 @@ namespace OblaDor.Sms.Presentation.ViewModel
                 var stats = o as RecallStatisticsByMonth;
                 if (stats == null) return;
                 Month = stats.Months;
-                Messenger.Default.Send(new OnShowDetailsByMonth { Month = Month }, "UCFRecallPage");
+                Messenger.Default.Send(new OnShowDetailsByMonth { Month = Month });
             });
 
             Mailer.OnSenderChanged += (object o, OnSenderContextChangedEventArgs e) =>
