@@ -115,6 +115,26 @@ namespace Tests.SmsPresentationTests
         }
 
         [Fact]
+        public void A_month_chosen_reaches_the_recall_page()
+        {
+            var service = new RecallService(new OblaDorProxyConfiguration { Uri = WebApiStandIn.NobodyListening() }, new RestClient(), new ConsoleLogManager());
+            var vm = new RecallViewModel(service, new ConsoleLogManager());
+            var month = new DateTime(2021, 3, 1);
+            DateTime? shown = null;
+            // UCFRecallPage registers with itself named as recipient, no token.
+            Messenger.Default.Register<OnShowDetailsByMonth>("UCFRecallPage", x => shown = x.Month);
+            try
+            {
+                vm.ShowDetailsByMonthCommand.Execute(new RecallStatisticsViewModel(new RecallStatisticsByMonth { Months = month }));
+                Assert.Equal(month, shown);
+            }
+            finally
+            {
+                Messenger.Default.Unregister<OnShowDetailsByMonth>("UCFRecallPage");
+            }
+        }
+
+        [Fact]
         public async Task Contact_points_the_server_cannot_create_fail_the_action_and_close_its_wait_screen()
         {
             var service = new RecallService(new OblaDorProxyConfiguration { Uri = WebApiStandIn.NobodyListening() }, new RestClient(), new ConsoleLogManager());
