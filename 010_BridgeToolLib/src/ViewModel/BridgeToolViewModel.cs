@@ -7,6 +7,7 @@ using CalbeVo.Diagnostic;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
+using SchemaDentaireVectoriel.ViewModel;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -57,6 +58,10 @@ namespace BridgeToolLib.ViewModel
         private bool _ValidationEnCours;
         private bool _AjoutBridgeProvisoire;
         private bool _Calculating;
+        /// <summary>
+        /// The missing teeth of the bridges laid out, null until then.
+        /// </summary>
+        private string _Absentes;
         private RelayCommand _ValidateCommand;
         private RelayCommand _CloseCommand;
 
@@ -92,6 +97,14 @@ namespace BridgeToolLib.ViewModel
                 else if (x.Notification == DataAccess.ccam_ok_code_name)
                     Message = string.Empty;
             });
+
+            // The chart on the context's channel: the teeth picked in the bridge mode are the
+            // bridge's teeth.
+            MessengerInstance.Register<SchemaDMessageArgs>(this, _context.ContextName, async x =>
+            {
+                if (x.Action == SchemaDMessengerAction.NewSelection && x.SelectionMode == SelectionMode.Mode_2 && _Absentes != null)
+                    await InitBridgeToolDataAsync(string.Join(";", x.DentsNumeros), _Absentes, DevisMode, SurImplant, DateSoin);
+            });
         }
 
         #endregion
@@ -102,6 +115,11 @@ namespace BridgeToolLib.ViewModel
         /// Set when the tool runs inside the assistant, which then closes it after a validation.
         /// </summary>
         public bool IntegratedMode { get; set; }
+
+        /// <summary>
+        /// The context the tool works in: the chart showing the bridge listens on its channel.
+        /// </summary>
+        public IContext Context => _context;
 
         public bool DevisMode { get; private set; }
 
@@ -195,6 +213,8 @@ namespace BridgeToolLib.ViewModel
                     }
                 }
                 SetPropositions(propositions);
+                MessengerInstance.Send(new SchemaDMessageArgs(SchemaDMessengerAction.SetDentsAbsentes) { DentsNumeros = absents }, _context.ContextName);
+                SendSchemaD(LDents.Select(d => d.Numero).ToList(), absents);
                 // No material gives a bridge the rules accept: the selection is refused.
                 if (propositions.Count == 0)
                     Message = refus ?? "Aucune dent de bridge.";
@@ -220,6 +240,8 @@ namespace BridgeToolLib.ViewModel
                 var bridge = bridgeBase.DeepCopy();
                 CalculeActes(bridge);
                 SetPropositions(new List<BridgeVM> { bridge });
+                // Reopened from the assistant, whose chart already holds the patient's missing teeth.
+                SendSchemaD(bridge.Dents.Select(d => d.Numero).ToList(), bridge.Dents.Where(d => d.Absente).Select(d => d.Numero).ToList());
             }
             catch (Exception e)
             {
@@ -256,6 +278,19 @@ namespace BridgeToolLib.ViewModel
             propositions.ForEach(b => b.Dents.ToList().ForEach(d => d.PropertyChanged += Dent_PropertyChanged));
             Bridges = new ObservableCollection<BridgeVM>(propositions);
             SelectedBridge = Bridges.FirstOrDefault();
+        }
+
+        /// <summary>
+        /// Shows the bridge on the chart listening on the context's channel, with the chart's own
+        /// actions: the selection open to the user, the bridges display mode and the bridge's
+        /// teeth in it. The missing teeth are kept for the teeth the user picks there.
+        /// </summary>
+        private void SendSchemaD(List<int> dents, List<int> absentes)
+        {
+            _Absentes = string.Join(";", absentes);
+            MessengerInstance.Send(new SchemaDMessageArgs(SchemaDMessengerAction.AuthoriserSelection), _context.ContextName);
+            MessengerInstance.Send(new SchemaDMessageArgs(SchemaDMessengerAction.SetSelectionAndDisplayMode) { SelectionMode = SelectionMode.Mode_2, DisplayMode = (byte)DisplayMode.Bridges }, _context.ContextName);
+            MessengerInstance.Send(new SchemaDMessageArgs(SchemaDMessengerAction.DisplaySelection) { DentsNumeros = dents, SelectionMode = SelectionMode.Mode_2 }, _context.ContextName);
         }
 
         private static DentVM NewDent(int numero, bool absente)
@@ -388,6 +423,7 @@ namespace BridgeToolLib.ViewModel
         public void SendCloseMessage()
         {
             SetPropositions(new List<BridgeVM>());
+            _Absentes = null;
             Message = string.Empty;
             ValidationEnCours = false;
         }
