@@ -59,14 +59,22 @@ namespace AssistantBiblioCCAMLight.ViewModel
             _dataAccess = dataAccess;
             _context = context;
 
-            // AddActeAsync is not awaited here; concurrent adds are ordered by
-            // semaphoreActesChoisis. A removal disposes the choice before dropping it from the
-            // list, and is ignored for a choice not in ActesChoisis.
-            MessengerInstance.Register<ChoixPraticienNotificationMessage>(this, _context.ContextName, x =>
+            // The search, the library and the choices send ADDACTE with a callback, answered once
+            // the act is added; concurrent adds are ordered by semaphoreActesChoisis.
+            MessengerInstance.Register<ChoixPraticienNotificationMessageAction<SuccessCallbackArgs>>(this, _context.ContextName, async x =>
             {
                 if (x.Notification == MvvmMessengerHelper.ADDACTE)
-                    AddActeAsync(x.ChoixBase, x.DateSoin);
-                else if (x.Notification == MvvmMessengerHelper.CHOIXPRATICIEN_SUPPRESSION &&
+                {
+                    await AddActeAsync(x.ChoixBase, x.DateSoin);
+                    x.Execute(new SuccessCallbackArgs(true));
+                }
+            });
+
+            // A removal disposes the choice before dropping it from the list, and is ignored for
+            // a choice not in ActesChoisis.
+            MessengerInstance.Register<ChoixPraticienNotificationMessage>(this, _context.ContextName, x =>
+            {
+                if (x.Notification == MvvmMessengerHelper.CHOIXPRATICIEN_SUPPRESSION &&
                          x.Choix != null &&
                          ActesChoisis.Contains(x.Choix))
                 {
