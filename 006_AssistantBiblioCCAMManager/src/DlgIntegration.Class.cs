@@ -7,6 +7,10 @@ using AssistantBiblioCCAMLib;
 using AssistantBiblioCCAMLib.ViewModel;
 using AssistantBiblioCCAMLight;
 using AssistantBiblioCCAMLight.ViewModel;
+using CalbeVo.Diagnostic;
+using Cyvelix.WebApi.Client.Services;
+using Cyvelix.WebApi.Client.Services.Devis;
+using GalaSoft.MvvmLight.Ioc;
 using GalaSoft.MvvmLight.Messaging;
 using SchemaDentaireVectoriel;
 
@@ -151,6 +155,16 @@ namespace AssistantBiblioCCAMManager
         {
             if (_windowLight == null)
             {
+                // The light assistant's locator takes the patient and quote services that the
+                // assistant's locator registers: opened first, it finds them here, built alike.
+                if (!SimpleIoc.Default.IsRegistered<ILogManager>())
+                    SimpleIoc.Default.Register<ILogManager>(() => new LogManager(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + @"\Cyvelix Software\AssistantBiblioCCAM\ServicesLog\" + DateTime.Now.ToString("yyyy_MM_dd__HH_mm_ss") + ".log", true, true));
+                if (!SimpleIoc.Default.IsRegistered<IPatientService>())
+                    SimpleIoc.Default.Register<IPatientService, PatientService>();
+                if (!SimpleIoc.Default.IsRegistered<IDevisExtraInfo>())
+                    SimpleIoc.Default.Register<IDevisExtraInfo, DevisExtrasInfoService>();
+                if (!SimpleIoc.Default.IsRegistered<IDevisService>())
+                    SimpleIoc.Default.Register<IDevisService, DevisService>();
                 _windowLight = new AssistantWindowLight();
                 Attach(_windowLight.DataContext as ABCLightMainVM);
             }
