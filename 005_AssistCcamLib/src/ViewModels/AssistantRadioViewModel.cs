@@ -1207,7 +1207,7 @@ namespace AssistCcamLib.ViewModels
             Enum.TryParse<EnumTypeExamen>(param, out nTypeExamen);
             TypeExamen = nTypeExamen;
 
-            if (TypeExamen == EnumTypeExamen.Complementaire)
+            if (TypeExamen == EnumTypeExamen.Complementaire && _dicoDentsParSecteur != null)
             {
                 // Adds one HBQK061 line per sector. Each insert calls RazAssistant, which may
                 // clear Dents and rebuild _dicoDentsParSecteur. The loop keeps running over the
@@ -1268,10 +1268,11 @@ namespace AssistCcamLib.ViewModels
 
         /// <summary>
         /// Adds the selected act to the patient list, then calls RazAssistant. Does nothing when no
-        /// act is selected.
+        /// act is selected, or when the exam does not fit the teeth (CheckTypeExamen drops it).
         /// </summary>
         private void OnInsererActePatient()
         {
+            CheckTypeExamen();
             if (ActeSelected != null)
             {
                 if (TypeExamen == EnumTypeExamen.Diagnostic)
@@ -1290,9 +1291,9 @@ namespace AssistCcamLib.ViewModels
                         // for the new count. Example: 2 sectors plus 1 more gives HBQK331.
                         List<int> lstDents = ConvertStringDentsToListeDents(pActeDiag.Dents + ";" + Dents);
                         lstDents.Sort();
-                        _dicoDentsParSecteur = CalculNombreSecteur(lstDents);
+                        Dictionary<int, List<int>> dicoDentsParSecteur = CalculNombreSecteur(lstDents);
 
-                        int nbSecteurs = _dicoDentsParSecteur != null ? _dicoDentsParSecteur.Count : 0;
+                        int nbSecteurs = dicoDentsParSecteur != null ? dicoDentsParSecteur.Count : 0;
 
                         if (pActeDiag.NombreSecteurs == nbSecteurs)
                         {
@@ -1343,13 +1344,10 @@ namespace AssistCcamLib.ViewModels
                     else if (TypeExamen == EnumTypeExamen.Panoramique  || TypeExamen == EnumTypeExamen.ConeBeam)
                     {
                         // Round-trips the text to normalize it. A selection with no teeth defaults
-                        // to both jaws. Teeth below a jaw drop the exam (CheckTypeExamen), so
-                        // nothing is added then.
+                        // to both jaws.
                         string szDents = ConvertListeDentsToStringDents(ConvertStringDentsToListeDents(Dents));
 
                         Dents = szDents;
-                        if (ActeSelected == null)
-                            return;
                         if (string.IsNullOrEmpty(Dents))
                         {
                             Dents = "01;02";
