@@ -1856,6 +1856,8 @@ namespace AssistantBiblioCCAMLib.ViewModel
         private void CloseBridgeTool()
         {
             ConfiguringBridge = false;
+            // Emptied as its host's close does, the tool leaves the chart alone until opened again.
+            BridgeVM?.SendCloseMessage();
             if (ChoixPratConfBridgeIndex >= 0 && ChoixPratConfBridgeIndex < ActesChoisis.Count())
             {
                 ActesChoisis[ChoixPratConfBridgeIndex].SendCodeGraph();
@@ -2215,6 +2217,7 @@ namespace AssistantBiblioCCAMLib.ViewModel
             if (ConfiguringBridge)
             {
                 ConfiguringBridge = false;
+                BridgeVM?.SendCloseMessage();
                 RestoreSchema();
             }
 
