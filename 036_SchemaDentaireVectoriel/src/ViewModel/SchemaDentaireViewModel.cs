@@ -678,7 +678,7 @@ namespace SchemaDentaireVectoriel.ViewModel
                 var ld = LDentsBouche.ToList();
                 // The list replaces the whole missing state: teeth not listed are set back to
                 // present.
-                ld.ForEach(d => d.Extraite = numAbs.Contains(d.Numero));
+                ld.ForEach(d => d.Absente = d.Extraite = numAbs.Contains(d.Numero));
                 LDentsBouche = new ObservableCollection<Dent>(ld);
             }
             catch (Exception e)
