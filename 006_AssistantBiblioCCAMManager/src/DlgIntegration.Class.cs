@@ -165,12 +165,16 @@ namespace AssistantBiblioCCAMManager
                     SimpleIoc.Default.Register<IDevisExtraInfo, DevisExtrasInfoService>();
                 if (!SimpleIoc.Default.IsRegistered<IDevisService>())
                     SimpleIoc.Default.Register<IDevisService, DevisService>();
+                // As the assistant's locator: its search results come back through the dispatcher.
+                GalaSoft.MvvmLight.Threading.DispatcherHelper.Initialize();
                 _windowLight = new AssistantWindowLight();
                 Attach(_windowLight.DataContext as ABCLightMainVM);
             }
             if (ParentHandle != IntPtr.Zero)
                 new WindowInteropHelper(_windowLight).Owner = ParentHandle;
             _lightVM?.InitAssistant(cabID, patientID, ToDents(dentsSelection));
+            // As the assistant's start (NotifyCabinetChange): its data access answers DATACHANGED, the library loads its families.
+            Messenger.Default.Send(new NotificationMessage(_lightVM, MvvmMessengerHelper.REFRESHDATA));
             _windowLight.Show();
         }
 

@@ -1,9 +1,14 @@
 using System;
+using System.Collections.Generic;
 using System.Threading.Tasks;
 using AssistantBiblioCCAMLib.Datas;
+using AssistantBiblioCCAMLib.Models;
+using AssistantBiblioCCAMLib.ViewModel;
 using CalbeVo.Diagnostic;
+using CommonServiceLocator;
 using Cyvelix.WebApi.Client;
 using Cyvelix.WebApi.Client.Services;
+using GalaSoft.MvvmLight.Ioc;
 using Tests.CyvelixWebApiClient;
 using Xunit;
 
@@ -46,6 +51,25 @@ namespace Tests.AssistantBiblioCCAMLibTests
             Assert.True(consultation.EstNGAP);
             Assert.Equal("Consultation", consultation.Libelle);
             Assert.Empty(await data.GetActesFromCodeAsync("HBLD038", date));
+        }
+
+        /// <summary>The light assistant opened first: its locator keeps its data access as
+        /// "DataAccessLight", no "DataAccessLib" exists, and the decided code's practice acts are
+        /// converted as its choices convert them.</summary>
+        [Fact]
+        public async Task PracticeActConvertsWhenOnlyTheLightAssistantsDataAccessExists()
+        {
+            var logger = new ConsoleLogManager();
+            ServiceLocator.SetLocatorProvider(() => SimpleIoc.Default);
+            Assert.False(SimpleIoc.Default.IsRegistered<IDataAccess>("DataAccessLib"));
+            var acteParams = new ActeParamService(new OblaDorProxyConfiguration { Uri = _server.Uri }, new CalbeVo.Net.RestClient(), logger);
+            var data = new CyvelixDataAccess(logger, new BridgeToolLib.BridgeToolContext { IDUtilisateur = 1 }, null, null, acteParams, new NomenclatureCCAM(logger), null, null, null, null, null, null);
+
+            List<ActeParam> acts = await data.GetActesFromCodeAsync("HBLD036", DateTime.Now, false);
+            ActeParamViewModel couronne = Assert.Single(acts.ConvertAll(new Converter<ActeParam, ActeParamViewModel>(ActeParamViewModel.ActeParamToActeParamViewModel)));
+            Assert.NotNull(couronne);
+            Assert.Equal("CCM", couronne.RefActe);
+            Assert.False(couronne.AppliqueFacturationSpecifique);
         }
     }
 }

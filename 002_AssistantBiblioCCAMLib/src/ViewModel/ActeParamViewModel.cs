@@ -500,13 +500,13 @@ namespace AssistantBiblioCCAMLib.ViewModel
 		}
 
 		/// <summary>
-		/// Returns null when the conversion or the lookup fails, for example when CodeCCAM is null.
+		/// Returns null when the conversion or the flag's lookup fails, for example when CodeCCAM is null; with no "DataAccessLib" (the light assistant opened alone) the flag keeps its default.
 		/// </summary>
 		static public ActeParamViewModel ActeParamToActeParamViewModel(ActeParam aP)
 		{
 			try
 			{
-				IDataAccess _dataAcess = ServiceLocator.Current.GetInstance<IDataAccess>("DataAccessLib");
+				IDataAccess _dataAcess = GalaSoft.MvvmLight.Ioc.SimpleIoc.Default.IsRegistered<IDataAccess>("DataAccessLib") ? ServiceLocator.Current.GetInstance<IDataAccess>("DataAccessLib") : null;
 
 				ActeParamViewModel result = (ActeParamViewModel)aP;
 				if (_dataAcess != null)
