@@ -25,6 +25,8 @@ namespace AssistantBiblioCCAMLib
         /// </summary>
         bool ForceClose = false;
 
+        static bool ItemsControlClickHandlerRegistered = false;
+
         public AssistantWindowStandard()
         {
             Language = System.Windows.Markup.XmlLanguage.GetLanguage(System.Globalization.CultureInfo.CurrentCulture.IetfLanguageTag);
@@ -38,7 +40,11 @@ namespace AssistantBiblioCCAMLib
             Closing += new System.ComponentModel.CancelEventHandler(MainWindow_Closing);
 
             // Same process-wide scope: any ItemsControl click runs this handler.
-            EventManager.RegisterClassHandler(typeof(ItemsControl), UIElement.PreviewMouseLeftButtonUpEvent, new RoutedEventHandler(OnItemsControlMouseLeftButtonUp));
+            if (!ItemsControlClickHandlerRegistered)
+            {
+                ItemsControlClickHandlerRegistered = true;
+                EventManager.RegisterClassHandler(typeof(ItemsControl), UIElement.PreviewMouseLeftButtonUpEvent, new RoutedEventHandler(OnItemsControlMouseLeftButtonUp));
+            }
 
             BiblioActes.OnActeSelection += OnBiblioActesSelection;
 
