@@ -231,8 +231,8 @@ namespace AssistantBiblioCCAMLib.Controls
             }
         }
         /// <summary>
-        /// Jumps to the resting position without animation and clears both expanded flags. A
-        /// running storyboard holding its end value still overrides Canvas.Left or Top.
+        /// Jumps to the resting position without animation and clears both expanded flags. Held
+        /// animation values on Canvas.Left or Top and on the flags are removed first.
         /// </summary>
         public void ResetToHome()
         {
@@ -240,25 +240,29 @@ namespace AssistantBiblioCCAMLib.Controls
             {
                 if (ContentOrientation == Orientation.Horizontal)
                 {
+                    MainGrid_Control.BeginAnimation(Canvas.LeftProperty, null);
                     Canvas.SetLeft(MainGrid_Control, MainGridDefautPosition);
                 }
                 else
                 {
+                    MainGrid_Control.BeginAnimation(Canvas.TopProperty, null);
                     Canvas.SetTop(MainGrid_Control, MainGridDefautPosition);
                 }
+                BeginAnimation(LeftTopContentExpendedProperty, null);
+                BeginAnimation(RightBottomContentExpendedProperty, null);
                 SetValue(LeftTopContentExpendedProperty, 0.0);
                 SetValue(RightBottomContentExpendedProperty, 0.0);
             }
         }
         /// <summary>
-        /// Stops any expand, then animates back to the resting offset and clears whichever expanded
+        /// Stops any expand not yet finished, then animates back to the resting offset and clears whichever expanded
         /// flag is set; Invisible makes the move instant.
         /// </summary>
         public void GoBackHome(bool now = false, bool Invisible = false)
         {
             if (MainGrid_Control != null)
             {
-                if (ExpandSB != null)
+                if (ExpandSB != null && ExpandSB.GetCurrentState() != ClockState.Filling)
                 {
                     ExpandSB.Stop();
                 }
