@@ -11,8 +11,8 @@ namespace AssistantBiblioCCAMLib.Converters
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            // A null value throws here because GetType is called on it.
-            if (value.GetType() == typeof(string) && Int32.TryParse((string)value, out int num))
+            // A null value is not a parsable string, so it yields -1.
+            if (value != null && value.GetType() == typeof(string) && Int32.TryParse((string)value, out int num))
             {
                 return num;
             }
