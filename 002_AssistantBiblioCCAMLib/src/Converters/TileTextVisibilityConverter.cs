@@ -13,8 +13,8 @@ namespace AssistantBiblioCCAMLib.Converters
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            // A null value throws here because GetType is called on it.
-            if (value.GetType() == typeof(string))
+            // A null value is treated as an empty string.
+            if (value == null || value.GetType() == typeof(string))
             {
                 if (string.IsNullOrEmpty((string)value))
                 {
