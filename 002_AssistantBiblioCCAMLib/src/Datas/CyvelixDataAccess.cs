@@ -169,6 +169,8 @@ namespace AssistantBiblioCCAMLib.Datas
 
         private List<ElementRechercheActe> LElementsRecherche = new List<ElementRechercheActe>();
 
+        private HashSet<string> FamillesActesChargees = new HashSet<string>();
+
         public List<ActeParam> DataActes { get; private set; } = new List<ActeParam>();
 
         #endregion
@@ -348,6 +350,7 @@ namespace AssistantBiblioCCAMLib.Datas
                 DataActes?.Clear();
                 FamillesParam?.Clear();
                 LElementsRecherche?.Clear();
+                FamillesActesChargees?.Clear();
             }
             catch (Exception ex)
             {
@@ -635,7 +638,8 @@ namespace AssistantBiblioCCAMLib.Datas
                         id_family.Trim().ToLowerInvariant()) == 0;
                 }).ToList();
 
-                if (actes == null || actes.Count == 0)
+                string familleKey = id_family.Trim().ToLowerInvariant();
+                if (actes == null || actes.Count == 0 || !FamillesActesChargees.Contains(familleKey))
                 {
                     _logger?.Info("CyvelixDataAccess - GetActesParamAsync : Lecture des actes pour la famille " + id_family);
 
@@ -648,15 +652,19 @@ namespace AssistantBiblioCCAMLib.Datas
                     }
                     else
                     {
+                        var actesEnCache = actes.ToList();
                         actesV3.Where(a => !a.CodeActeParam.StartsWith("\u0007")).ToList().ForEach(a =>
                         {
                             // ToActeParam is called without a care date here, so DateReference
                             // becomes DateTime.MinValue and no ceiling, grouping or opposable data
                             // is computed for family listings.
                             var d = ToActeParam(a);
+                            if (actesEnCache.Exists(c => c.RefActe.MinimalForm() == d.RefActe.MinimalForm()))
+                                return;
                             actes.Add(d);
                             DataActes.Add(d);
                         });
+                        FamillesActesChargees.Add(familleKey);
                     }
 
                     _logger?.Info(string.Format("{0} - GetActesParamAsync : {1} acte(s) récupéré(s) après filtrage", LogPrefix, actes.Count));
