@@ -55,9 +55,9 @@ namespace AssistantBiblioCCAMLib.Datas
 				{
 					_Familles = DeserializeFamilles();
 					if (_Familles == null)
-						_logger.Warning("NomenclatureCCAM => Liste de FAMILLES inexistante !");
+						_logger?.Warning("NomenclatureCCAM => Liste de FAMILLES inexistante !");
 					else
-						_logger.Info("NomenclatureCCAM => Initialisation des FAMILLES OK");
+						_logger?.Info("NomenclatureCCAM => Initialisation des FAMILLES OK");
 				}
 				return _Familles;
 			}
@@ -71,9 +71,9 @@ namespace AssistantBiblioCCAMLib.Datas
 				{
 					_Actes = DeserializeActes();
 					if (_Actes == null)
-						_logger.Warning("NomenclatureCCAM => Liste d'ACTES inexistante !");
+						_logger?.Warning("NomenclatureCCAM => Liste d'ACTES inexistante !");
 					else
-						_logger.Info("NomenclatureCCAM => Initialisation des ACTES OK");
+						_logger?.Info("NomenclatureCCAM => Initialisation des ACTES OK");
 				}
 				return _Actes;
 			}
