@@ -66,13 +66,13 @@ namespace AssistantBiblioCCAMLib.UserControls {
                 this.AnimatePermanentText = !string.IsNullOrEmpty(this.PermanentText);
                 this.AnimateScrollingText = !string.IsNullOrEmpty(this.ScrollingText);
 
-                if (this.AnimateScrollingText) {
-                    // Stops the running storyboard before it is replaced, so two storyboards never
-                    // drive the same properties.
-                    if (this.ScrollingSB != null && this.ScrollingSB.GetCurrentState(this) == ClockState.Active) {
-                        this.ScrollingSB.Stop(this);
-                    }
+                // Stops the running storyboard before it is replaced, so two storyboards never
+                // drive the same properties.
+                if (this.ScrollingSB != null && this.ScrollingSB.GetCurrentState(this) == ClockState.Active) {
+                    this.ScrollingSB.Stop(this);
+                }
 
+                if (this.AnimateScrollingText) {
                     this.ScrollingSB = new Storyboard();
                     this.ScrollingSB.RepeatBehavior = RepeatBehavior.Forever;
 
@@ -218,9 +218,9 @@ namespace AssistantBiblioCCAMLib.UserControls {
                     if (this.AnimateScrollingText && willScroll) {
                         var textPosAnim = new DoubleAnimationUsingKeyFrames();
 
-                        // SpeedRatio only affects this child timeline, so a speed other than 1
-                        // puts the slide out of step with the opacity fades.
-                        textPosAnim.SpeedRatio = this.ScrollingSpeed;
+                        // SpeedRatio is set on the whole storyboard, so the slide stays in step
+                        // with the opacity fades.
+                        this.ScrollingSB.SpeedRatio = this.ScrollingSpeed;
 
                         textPosAnim.KeyFrames.Add(
                             new EasingDoubleKeyFrame() {
