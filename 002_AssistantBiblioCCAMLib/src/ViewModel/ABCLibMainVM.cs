@@ -1880,6 +1880,8 @@ namespace AssistantBiblioCCAMLib.ViewModel
             {
                 int dateSoin = choixBase.DateSoin.GetDateLongueV3();
             }
+            if (choixBase == null)
+                return;
             choixBase.SpecialActionResult = bridges;
             choixBase.SpecialActionResultContent.Clear();
             double Tarif = 0;
@@ -2983,10 +2985,11 @@ namespace AssistantBiblioCCAMLib.ViewModel
 
                         foreach (var comp in nouveauChoix.ActesComplementaires)
                         {
-                            if (FActe != null && comp.DecisionPrise && comp.NbActesCyvelix > 0 && string.Compare(comp.ActesCyvelix[comp.IndexActeCyvelixSelection].RefActe.MinimalForm(), FActe.RefActeCyvelix.MinimalForm()) != 0)
+                            var elemC = FActe.ElementsComplementaires.Find(c => c.BiblioActeId == comp.ActeSelection?.ID);
+                            if (elemC != null && comp.DecisionPrise && comp.NbActesCyvelix > 0 && string.Compare(comp.ActesCyvelix[comp.IndexActeCyvelixSelection].RefActe.MinimalForm(), elemC.RefActeCyvelix.MinimalForm()) != 0)
                             {
                                 //Mettre à jour l'acte si conditions non satisfaites pour lequel il avait été saisi    
-                                var acteCond = comp.ActesCyvelix.ToList().Find(a => a.RefActe.MinimalForm() == FActe.RefActeCyvelix.MinimalForm());
+                                var acteCond = comp.ActesCyvelix.ToList().Find(a => a.RefActe.MinimalForm() == elemC.RefActeCyvelix.MinimalForm());
                                 if (acteCond != null)
                                 {
                                     comp.IndexActeCyvelixSelection = comp.ActesCyvelix.IndexOf(acteCond);
