@@ -1346,6 +1346,7 @@ namespace AssistantBiblioCCAMLib.ViewModel
         {
             if (string.IsNullOrWhiteSpace(SRecherche))
             {
+                CurrentSearchCancellationTokenSource?.Cancel();
                 ResultatRechercheActes.Clear();
                 return;
             }
