@@ -256,6 +256,8 @@ namespace AssistantBiblioCCAMLib.ViewModel
             // Removes the key-press registration so that a disposed instance no longer reacts to
             // keys.
             MessengerInstance.Unregister<KeyPressedNotificationMessage>(this, _context.ContextName);
+            MessengerInstance.Unregister<NotificationMessage>(this, _context.ContextName);
+            MessengerInstance.Unregister<NotificationMessage<bool>>(this, _context.ContextName);
         }
         #endregion
 
@@ -505,11 +507,15 @@ namespace AssistantBiblioCCAMLib.ViewModel
             // the whole IndexActeCyvelixSelection chain.
             set
             {
-                if (!Set(ref _ActesCyvelix, value))
+                bool listeChanged = Set(ref _ActesCyvelix, value);
+                if (!listeChanged)
                     RaisePropertyChanged(() => ActesCyvelix);
 
                 if (_ActesCyvelix.Count > 0)
+                {
                     IndexActeCyvelixSelection = 0;
+                    if (listeChanged) UpdateMontantActeCyvelixSelection();
+                }
                 RaisePropertyChanged(() => NbActesCyvelix);
             }
         }
@@ -1217,11 +1223,11 @@ namespace AssistantBiblioCCAMLib.ViewModel
 
                         bool edited = false;
                         // A decision is removed when its code is excluded, or when a precision
-                        // list is given and does not hold the direct code. The loop runs backwards
+                        // list is given and does not hold the decision's code. The loop runs backwards
                         // so removal does not shift the indexes still to visit.
                         for (int i = ActeC.Decisions.Count - 1; i >= 0; i--)
                         {
-                            if (actecomp.ExclusionCodesCCAM.Contains(ActeC.Decisions[i].Acte.Code) || actecomp.PrecisionCodesCCAM.Count() > 0 && !actecomp.PrecisionCodesCCAM.Contains(ActeC.ActeDirect.Code))
+                            if (actecomp.ExclusionCodesCCAM.Contains(ActeC.Decisions[i].Acte.Code) || actecomp.PrecisionCodesCCAM.Count() > 0 && !actecomp.PrecisionCodesCCAM.Contains(ActeC.Decisions[i].Acte.Code))
                             {
                                 ActeC.Decisions.RemoveAt(i);
                                 edited = true;
@@ -1572,8 +1578,12 @@ namespace AssistantBiblioCCAMLib.ViewModel
                             // and a maximum of 2, the selection 14,15,16 gives two sectors: 14–15
                             // fill the first and 16 opens the second.
                             if (CptSecteurs < NbDentMax)
+                            {
                                 //dents contigues : si nb max pas atteint on compte bien une dent de plus
                                 CptSecteurs++;
+                                if (CptSecteurs == NbDentMin)
+                                    nbSecteurs++;
+                            }
                             else//sinon on reset le compteur à 1, et on passe en secteur suivant
                             {
                                 CptSecteurs = 1;
