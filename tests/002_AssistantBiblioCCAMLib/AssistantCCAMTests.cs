@@ -111,6 +111,16 @@ namespace Tests.AssistantBiblioCCAMLibTests
             Assert.Equal(3, parent.Calls.Count);
         }
 
+        /// <summary>A spin criterion (a number between its bounds, no listed values) set by code,
+        /// as a favourite sets it, keeps its number.</summary>
+        [Fact]
+        public void SpinCriterionSetByCodeKeepsItsNumber()
+        {
+            var spin = new CritereViewModel(new DecisionParent(), new CritereDecisionnel { ID = 2, Type = CritereType.GenericSpin, ValeurMin = 1, ValeurMax = 8 }, _f.Logger, _f.Context);
+            Assert.True(spin.SelectValue(3));
+            Assert.Equal(3, spin.ValeurSelection);
+        }
+
         /// <summary>The chosen act, which tries the decision (its view model holds WPF types).</summary>
         private class DecisionParent : IChoixPraticien
         {

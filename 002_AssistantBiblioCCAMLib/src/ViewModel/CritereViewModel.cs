@@ -159,9 +159,9 @@ namespace AssistantBiblioCCAMLib.ViewModel
 								if (critval != null)
 									critval.IsSelected = true;
 							}
-							// A spin value with no matching entry in ValeursPossibles is dropped
-							// back to null, yet the call still returns true.
-							if (!ValeursPossibles.ToList().Exists(v => v.IsSelected))
+							// A spin value with no matching entry in a non-empty ValeursPossibles is
+							// dropped back to null, yet the call still returns true.
+							if (ValeursPossibles != null && ValeursPossibles.Count > 0 && !ValeursPossibles.ToList().Exists(v => v.IsSelected))
 								ValeurSelection = null;
 							return true;
 						}
