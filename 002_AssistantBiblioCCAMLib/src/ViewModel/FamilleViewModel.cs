@@ -42,7 +42,7 @@ namespace AssistantBiblioCCAMLib.ViewModel
 					// "A\r\nB\r\n" becomes "A\r\nB".
 					var endofstring = temp.LastIndexOf("\r\n");
 
-					if (endofstring == temp.Length - 2)
+					if (endofstring >= 0 && endofstring == temp.Length - 2)
 						temp = temp.Remove(endofstring, 2);
 
 					this.LibelleFull = temp;
