@@ -572,6 +572,7 @@ namespace AssistantBiblioCCAMLib.ViewModel
                             catch (Exception ex)
                         {
                             _logger?.Error("Erreur dans ValiderFavoriCommand - " + ex.Message);
+                            ValidateTaskResult(null);
                         }
                     }));
             }
