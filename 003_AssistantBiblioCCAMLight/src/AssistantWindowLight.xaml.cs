@@ -29,6 +29,9 @@ namespace AssistantBiblioCCAMLight
         /// <summary>Cette variable détermine si on doit fermer l'assistant ou on doit simplement le cacher.</summary>
         private bool ForceClose = false;
 
+        /// <summary>Indique si le traitement générique sur click gauche des ItemsControl est déjà en place.</summary>
+        private static bool itemsControlHandlerRegistered = false;
+
         #endregion
 
         #region Properties
@@ -59,7 +62,11 @@ namespace AssistantBiblioCCAMLight
             this.BiblioActesLight.OnActeSelection += this.OnActeSelection;
 
             //Mise en place d'un traitement générique sur click gauche pour tous les contrôles suivants nos contraintes. cf commentaire de la méthode
-            EventManager.RegisterClassHandler(typeof(ItemsControl), UIElement.PreviewMouseLeftButtonUpEvent, new RoutedEventHandler(OnItemsControlMouseLeftButtonUp));
+            if (!itemsControlHandlerRegistered)
+            {
+                itemsControlHandlerRegistered = true;
+                EventManager.RegisterClassHandler(typeof(ItemsControl), UIElement.PreviewMouseLeftButtonUpEvent, new RoutedEventHandler(OnItemsControlMouseLeftButtonUp));
+            }
 
             //Nous nous inscrivons aux réceptions de messages du type 'MINIMIZE' afin de détecter une éventuelle demande d'iconification de la fenêtre.
             Messenger.Default.Register<GalaSoft.MvvmLight.Messaging.NotificationMessage>(this, x =>
@@ -266,7 +273,7 @@ namespace AssistantBiblioCCAMLight
             // the process, not only those in this window.
             if (e.Source.GetType() == typeof(ItemsControl))
             {
-                if (((ItemsControl)e.Source).DataContext.GetType() == typeof(ChoixPratActeComplementaire))
+                if (((ItemsControl)e.Source).DataContext?.GetType() == typeof(ChoixPratActeComplementaire))
                 {
                     (((ItemsControl)e.Source).DataContext as ChoixPratActeComplementaire).AutoCheckCommand.Execute(null);
                 }
