@@ -608,10 +608,11 @@ namespace AssistantBiblioCCAMLight.ViewModel
 
                             foreach (ChoixPratActeComplementaire comp in chx.ActesComplementaires)
                             {
-                                if (FActe != null && comp.DecisionPrise && comp.NbActesCyvelix > 0 &&
-                                    String.Compare(comp.ActesCyvelix[comp.IndexActeCyvelixSelection].RefActe.MinimalForm(), FActe.RefActeCyvelix.MinimalForm()) != 0)
+                                FavoriElement favComp = FActe.ElementsComplementaires.Find(c => c.BiblioActeId == comp.ActeSelection?.ID);
+                                if (favComp != null && comp.DecisionPrise && comp.NbActesCyvelix > 0 &&
+                                    String.Compare(comp.ActesCyvelix[comp.IndexActeCyvelixSelection].RefActe.MinimalForm(), favComp.RefActeCyvelix.MinimalForm()) != 0)
                                 {
-                                    ActeParamViewModel act = comp.ActesCyvelix.ToList().Find(a => a.RefActe.MinimalForm() == FActe.RefActeCyvelix.MinimalForm());
+                                    ActeParamViewModel act = comp.ActesCyvelix.ToList().Find(a => a.RefActe.MinimalForm() == favComp.RefActeCyvelix.MinimalForm());
                                     if (act != null)
                                         comp.IndexActeCyvelixSelection = comp.ActesCyvelix.IndexOf(act);
                                 }
@@ -854,7 +855,11 @@ namespace AssistantBiblioCCAMLight.ViewModel
                 }
             }
             else
+            {
                 ActesChoisis.RemoveAt(index);
+                if (index < IndexChoixActif)
+                    IndexChoixActif--;
+            }
 
             // With no active choice left, the association view is reset.
             if (-1 == IndexChoixActif)
