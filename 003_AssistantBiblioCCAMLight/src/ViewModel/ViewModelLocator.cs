@@ -187,7 +187,7 @@ namespace AssistantBiblioCCAMLight.ViewModel
         {
             get
             {
-                return ServiceLocator.Current.GetInstance<SchemaDentaireViewModel>( "SchemaDEmbedded" );
+                return ServiceLocator.Current.GetInstance<SchemaDentaireViewModel>( "SchemaDEmbeddedLight" );
             }
         }
 
