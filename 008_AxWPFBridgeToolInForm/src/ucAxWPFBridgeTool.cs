@@ -178,9 +178,9 @@ namespace AxWPFBridgeToolInForm
                 isAlive = !(intReturn == -1);
                 Log.Logger.Debug(String.Format("ucAxWPFBridgeTool - Nombre de dents initialisées : {0}", intReturn));
             };
-            // The load runs on a thread-pool task that is not awaited, so this method returns
+            // The load starts on the calling thread and is not awaited, so this method can return
             // before any teeth are loaded. Its outcome is seen only in isAlive and in the log.
-            Task.Run(action);
+            action();
             Log.Logger.Debug("************************************************************************");
             Log.Logger.Debug("ucAxWPFBridgeTool - InitBridgeToolData - STOP");
             Log.Logger.Debug("************************************************************************");
