@@ -146,7 +146,7 @@ namespace BridgeToolLib.Data
         {
             // Case-insensitive match on the code; several entries may share one code, so a list is
             // returned. A null codeCCAM throws.
-            return (await GetDataActesAsync()).Where(acte => 
+            return ((await GetDataActesAsync()) ?? new List<ActeElementCCAM>()).Where(acte => 
             string.Compare(acte.CodeCCAMStr.ToLowerInvariant(), codeCCAM.ToLowerInvariant()) == 0).ToList();
         }
         #endregion
