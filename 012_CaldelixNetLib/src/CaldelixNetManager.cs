@@ -196,7 +196,8 @@ namespace CaldelixNetLib
         /// <returns></returns>
         public static List<byte[]> GetAllBinaryRecords(string filename)
         {
-            // A count of -1 is not checked here: the loop still runs once and adds a record.
+            // A count of -1 is not checked here: the loop still runs once, but a failed first step
+            // ends it without adding a record.
             int count = GetNumberRecords(filename);
             List<byte[]> results = new List<byte[]>(10000);
 
@@ -208,9 +209,9 @@ namespace CaldelixNetLib
                 int index = 0;
                 do
                 {
-                    // The step result is ignored, so a failed read still adds whatever is in the
-                    // buffer.
-                    GetNextData(caldelixFile!, index == 0 ? CaldelixOperationEnum.BSTEPFIRST : CaldelixOperationEnum.BSTEPNEXT, 0, null, ref data);
+                    // A failed step ends the loop without adding the buffer.
+                    if (!GetNextData(caldelixFile!, index == 0 ? CaldelixOperationEnum.BSTEPFIRST : CaldelixOperationEnum.BSTEPNEXT, 0, null, ref data))
+                        break;
 
                     // Only the first ReadRecordLength bytes are kept, so each copy has the length
                     // of the record read rather than the full 8192-byte buffer.

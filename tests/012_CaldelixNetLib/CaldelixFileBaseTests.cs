@@ -128,6 +128,15 @@ namespace Tests.CaldelixNetLib
         }
 
         [Fact]
+        public void Copy_of_an_empty_file_is_an_empty_file()
+        {
+            var path = CreateActs();
+            var clone = Path.Combine(Path.GetDirectoryName(path), "Soins.cpy");
+            Assert.True(global::CaldelixNetLib.CaldelixNetManager.CopyFile(path, clone));
+            Assert.Equal(0, global::CaldelixNetLib.CaldelixNetManager.GetNumberRecords(clone));
+        }
+
+        [Fact]
         public void Missing_file_is_reported_by_open()
         {
             var file = new CaldelixFileBase<caldelixSoinsData>(Path.Combine(BtrieveFiles.NewFolder(), "Soins.dat"));
