@@ -86,7 +86,7 @@ internal sealed class CaldelixConversion<T, W> where T : struct where W : class,
                             for (int nbColumn = 0; nbColumn < listCaldelix1.Count; nbColumn++)
                             {
                                 object element = null;
-                                if (obj.GetType().GetGenericArguments()[0].IsValueType /*simple*/)
+                                if (obj.GetType().GetGenericArguments()[0].IsValueType /*simple*/ || type == typeof(string))
                                     element = ConvertDataSimple(type, caldelixData, convAttr, nbColumn);
                                 else if (obj.GetType().GetGenericArguments()[0].IsClass)
                                     element = ConvertTypeClass(type, caldelixData, convAttr, nbColumn);
@@ -230,8 +230,20 @@ internal sealed class CaldelixConversion<T, W> where T : struct where W : class,
                 }
                 else if (properties[i].PropertyType.IsClass && !properties[i].PropertyType.IsGenericType)
                 {
-                    //C'est une classe, on fait un appel recursif pour intitiliser la sous classe
-                    obj = ConvertTypeClass(properties[i].PropertyType, caldelixData2, propAttrilist);
+                    //Surcharge pour les Array de byte.
+                    if (properties[i].PropertyType.Name == "Char[]" || properties[i].PropertyType.Name == "Byte[]")
+                    {
+                        var maxlength = properties[i].GetCustomAttributes(typeof(MaxLengthAttribute), false).Cast<MaxLengthAttribute>().SingleOrDefault();
+                        if (maxlength == null || maxlength.Length < 1)
+                            throw new Exception($"Erreur sur attribut MaxLength du Array {properties[i].Name}.");
+
+                        obj = ConvertTypeArrayCharByte(properties[i].PropertyType, caldelixData2, propAttrilist, maxlength.Length);
+                    }
+                    else
+                    {
+                        //C'est une classe, on fait un appel recursif pour intitiliser la sous classe
+                        obj = ConvertTypeClass(properties[i].PropertyType, caldelixData2, propAttrilist);
+                    }
                 }
                 else if (properties[i].PropertyType.IsGenericType && properties[i].PropertyType.GetGenericTypeDefinition() == typeof(List<>))
                 {
@@ -245,7 +257,7 @@ internal sealed class CaldelixConversion<T, W> where T : struct where W : class,
                         for (int nbColumn = 0; nbColumn < listCaldelix1.Count; nbColumn++)
                         {
                             object element = null;
-                            if (obj.GetType().GetGenericArguments()[0].IsValueType /*simple*/)
+                            if (obj.GetType().GetGenericArguments()[0].IsValueType /*simple*/ || type == typeof(string))
                                 element = ConvertDataSimple(type, caldelixData2, propAttrilist, nbColumn);
                             else if (obj.GetType().GetGenericArguments()[0].IsClass)
                                 element = ConvertTypeClass(type, caldelixData2, propAttrilist, nbColumn);
