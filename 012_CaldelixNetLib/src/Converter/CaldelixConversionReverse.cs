@@ -66,7 +66,7 @@ namespace CaldelixNetLib.Converter
             // For list properties the record field is an array of arrays, so the inner element
             // type is used.
             Type elementType = ((idx >= 0) ? fi.FieldType.GetElementType() : fi.FieldType);
-            _ = ((idx >= 0) ? pi.PropertyType.GetGenericArguments()[0] : pi.PropertyType);
+            Type propType = ((idx >= 0) ? pi.PropertyType.GetGenericArguments()[0] : pi.PropertyType);
             Array val = (Array)Activator.CreateInstance(elementType, length);
             Array? val2 = null;
             if (idx == -1)
@@ -82,19 +82,19 @@ namespace CaldelixNetLib.Converter
             {
                 val2 = (Array)Activator.CreateInstance(elementType, length);
             }
-            if ((pi.PropertyType.Name == "Char[]" && fi.FieldType.Name == "Char[]") || (pi.PropertyType.Name == "Byte[]" && fi.FieldType.Name == "Byte[]"))
+            if ((propType.Name == "Char[]" && elementType.Name == "Char[]") || (propType.Name == "Byte[]" && elementType.Name == "Byte[]"))
             {
                 // Same element type on both sides: copies exactly length items, so the source must
                 // hold at least length items or Array.Copy throws.
                 Array.Copy(val2, val, length);
             }
-            else if (pi.PropertyType.Name == "Byte[]" && fi.FieldType.Name == "Char[]")
+            else if (propType.Name == "Byte[]" && elementType.Name == "Char[]")
             {
                 // Byte to char and char to byte use ASCII and return an array as long as the
                 // source, not length. Non-ASCII characters become '?' on the way to bytes.
                 val = System.Text.Encoding.ASCII.GetChars((byte[])val2);
             }
-            else if (pi.PropertyType.Name == "Char[]" && fi.FieldType.Name == "Byte[]")
+            else if (propType.Name == "Char[]" && elementType.Name == "Byte[]")
             {
                 val = System.Text.Encoding.ASCII.GetBytes((char[])val2);
             }
@@ -110,10 +110,9 @@ namespace CaldelixNetLib.Converter
             MaxLengthAttribute maxLengthAttribute = (from c in pi.GetCustomAttributes(typeof(MaxLengthAttribute), inherit: false).Cast<MaxLengthAttribute>()
                                                      select c).SingleOrDefault();
             char[] array = new char[maxLengthAttribute.Length];
-            // For a list element (idx of zero or more) the array is returned all zero.
-            if (idx == -1)
+            // For a list element (idx of zero or more) the element at idx is read.
             {
-                object value = pi.GetValue(netData);
+                object? value = (idx == -1) ? pi.GetValue(netData) : ((System.Collections.IList?)pi.GetValue(netData))?[idx];
                 if (value != null)
                 {
                     string text = value.ToString();
@@ -142,11 +141,12 @@ namespace CaldelixNetLib.Converter
             CaldelixConversionReverseBooleanAttribute caldelixConversionReverseBooleanAttribute = (from c in pi.GetCustomAttributes(typeof(CaldelixConversionReverseBooleanAttribute), inherit: false).Cast<CaldelixConversionReverseBooleanAttribute>()
                                                                                          select c).SingleOrDefault();
             // A null property value is read as false.
-            bool flag = (bool?)pi.GetValue(netData) ?? false;
+            bool flag = (idx == -1) ? ((bool?)pi.GetValue(netData) ?? false) : ((bool?)((System.Collections.IList?)pi.GetValue(netData))?[idx] ?? false);
+            Type fieldType = ((idx >= 0) ? fi.FieldType.GetElementType() : fi.FieldType);
             if (caldelixConversionReverseBooleanAttribute != null)
             {
-                _ = Activator.CreateInstance(fi.FieldType);
-                string name = fi.FieldType.Name;
+                _ = Activator.CreateInstance(fieldType);
+                string name = fieldType.Name;
                 switch (name)
                 {
                     case "Char":
@@ -202,7 +202,7 @@ namespace CaldelixNetLib.Converter
                 }
                 throw new Exception("Type boolean incompatible: " + fi.FieldType.Name);
             }
-            string name2 = fi.FieldType.Name;
+            string name2 = fieldType.Name;
             switch (name2)
             {
                 // Without the attribute a char field holds 'O' for true and 'N' for false.
@@ -244,11 +244,12 @@ namespace CaldelixNetLib.Converter
         {
             CaldelixConversionReverseBooleanAttribute caldelixConversionReverseBooleanAttribute = (from c in pi.GetCustomAttributes(typeof(CaldelixConversionReverseBooleanAttribute), inherit: false).Cast<CaldelixConversionReverseBooleanAttribute>()
                                                                                          select c).SingleOrDefault();
-            bool? flag = (bool?)pi.GetValue(netData);
+            bool? flag = (idx == -1) ? (bool?)pi.GetValue(netData) : (bool?)((System.Collections.IList?)pi.GetValue(netData))?[idx];
+            Type fieldType = ((idx >= 0) ? fi.FieldType.GetElementType() : fi.FieldType);
             if (caldelixConversionReverseBooleanAttribute != null)
             {
-                _ = Activator.CreateInstance(fi.FieldType);
-                string name = fi.FieldType.Name;
+                _ = Activator.CreateInstance(fieldType);
+                string name = fieldType.Name;
                 // With the attribute, NoValue, TrueValue and FalseValue must all parse as bytes. A
                 // null NoValue throws when the flag is null.
                 if (name != null && name == "Byte")
@@ -265,7 +266,7 @@ namespace CaldelixNetLib.Converter
                 }
                 throw new Exception("Type boolean? incompatible: " + fi.FieldType.Name);
             }
-            string name2 = fi.FieldType.Name;
+            string name2 = fieldType.Name;
             if (name2 != null && name2 == "Byte")
             {
                 // Default three-state code: 0 for null, 1 for true, 2 for false.
@@ -497,13 +498,13 @@ namespace CaldelixNetLib.Converter
         /// <summary>
         /// Enums are read through an int cast, so an enum whose underlying type is not int throws
         /// on unboxing. The Convert.ToX calls throw OverflowException when the value does not fit
-        /// the field. Only the scalar property is read, even when idx is given.
+        /// the field. When idx is given, the list element at idx is read.
         /// </summary>
         private object? ConvertDataEnum(PropertyInfo pi, object? netData, FieldInfo fi, CaldelixConversionAttribute convAttr, int idx)
         {
             _ = ((idx >= 0) ? fi.FieldType.GetElementType() : fi.FieldType);
-            int num = (int?)pi.GetValue(netData) ?? 0;
-            Type fieldType = fi.FieldType;
+            int num = (idx == -1) ? ((int?)pi.GetValue(netData) ?? 0) : ((int?)((System.Collections.IList?)pi.GetValue(netData))?[idx] ?? 0);
+            Type fieldType = ((idx >= 0) ? fi.FieldType.GetElementType() : fi.FieldType);
             if (fieldType == typeof(byte))
             {
                 return Convert.ToByte(num);
