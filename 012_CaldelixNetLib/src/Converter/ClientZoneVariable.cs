@@ -78,7 +78,7 @@ namespace CaldelixNetLib.Converter
 
             if (taille > 0)
             {
-                var ch1 = Encoding.ASCII.GetString(record.arData, adresse - 716, taille - 1);
+                var ch1 = Encoding.GetEncoding("iso-8859-1").GetString(record.arData, adresse - 716, taille - 1);
 
                 return ch1.ToString();
             }
@@ -151,7 +151,7 @@ namespace CaldelixNetLib.Converter
 
             if (taille > 0)
             {
-                var ch1 = Encoding.ASCII.GetString(cli.ArrayData.ToArray(), adresse - 716, taille - 1);
+                var ch1 = Encoding.GetEncoding("iso-8859-1").GetString(cli.ArrayData.ToArray(), adresse - 716, taille - 1);
 
                 return ch1.ToString();
             }
@@ -234,10 +234,10 @@ namespace CaldelixNetLib.Converter
 
             if(taille > 0)
             {
-                var t = data.ToCharArray();
+                var t = Encoding.GetEncoding("iso-8859-1").GetBytes(data);
                 for (int i = 0; i < taille - 1; i++)
                 {
-                    cli.ArrayData[adresse - 716 + i] = (byte)t[i];
+                    cli.ArrayData[adresse - 716 + i] = t[i];
                 }
 
                 cli.ArrayData[adresse - 716 + taille - 1] = 0;
