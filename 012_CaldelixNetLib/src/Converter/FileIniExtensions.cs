@@ -94,9 +94,9 @@ namespace CaldelixNetLib.Converter
                                 else if (prop.PropertyType == typeof(long))
                                     prop.SetValue(serv, long.Parse(strValue));
                                 else if (prop.PropertyType == typeof(bool))
-                                    prop.SetValue(serv, int.Parse(strValue) > 0);
+                                    prop.SetValue(serv, bool.TryParse(strValue, out var b) ? b : int.Parse(strValue) > 0);
                                 else if (prop.PropertyType == typeof(TimeSpan))
-                                    prop.SetValue(serv, int.Parse(strValue));
+                                    prop.SetValue(serv, TimeSpan.Parse(strValue));
                             }
                             else
                                 throw new NotImplementedException("La conversion d'objet dans les fichiers ini n'est actuellement pas supportée");
