@@ -72,9 +72,9 @@ namespace CaldelixNetLib.Converter
             criteriaSearch.CriteriaCount = (short)s;
             criteriaSearch.RealSizeArray = (2 * criteriaSearch.Lines) + criteriaSearch.CriteriaCount * Marshal.SizeOf(typeof(InteropBtrieve.caldelixRMStruct));
 
-            if (criteriaSearch.ArrayData == null)
+            if (criteriaSearch.ArrayData == null || criteriaSearch.ArrayData.Length < criteriaSearch.RealSizeArray)
             {
-                criteriaSearch.ArrayData = new byte[16000];
+                criteriaSearch.ArrayData = new byte[Math.Max(16000, criteriaSearch.RealSizeArray)];
             }
 
             var h = GCHandle.Alloc(criteriaSearch.ArrayData, GCHandleType.Pinned);
