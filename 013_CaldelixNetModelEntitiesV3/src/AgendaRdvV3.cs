@@ -102,7 +102,7 @@ namespace CaldelixNetModel.EntitiesV3
             }
 
             // Setting this writes 0 to byte 0 and so switches the remark to the packed layout. The
-            // list must already hold at least 5 bytes; the constructor leaves it empty.
+            // list must already hold at least 5 bytes; the constructor fills it with 40 zeros.
             set
             {
                 DataRemarqueRdv[0] = 0;
@@ -219,12 +219,12 @@ namespace CaldelixNetModel.EntitiesV3
         }
 
         /// <summary>
-        /// The empty list makes the indexed remark, preview, SMS and phone accessors throw until
-        /// the list has been filled to 40 bytes.
+        /// The list starts as 40 zero bytes, so the indexed remark, preview, SMS and phone
+        /// accessors can be used at once.
         /// </summary>
         public AgendaRdvV3()
         {
-            DataRemarqueRdv = new List<byte>();
+            DataRemarqueRdv = new List<byte>(new byte[40]);
         }
     }
 }
