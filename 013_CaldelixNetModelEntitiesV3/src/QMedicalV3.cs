@@ -32,11 +32,10 @@ namespace CaldelixNetModel.EntitiesV3
         public bool? IsEnregistre { set; get; }
 
         /// <summary>
-        /// Maps the same legacy field, "dialyseRenal", as IsPbDialyseRenale below, so both
-        /// properties read and write one stored value. Changing either mapping changes what the
-        /// other sees.
+        /// Maps its own legacy field, "EtatImpr", separate from the dialysis answer
+        /// IsPbDialyseRenale below.
         /// </summary>
-        [CaldelixConversion("dialyseRenal")]
+        [CaldelixConversion("EtatImpr")]
         public byte EtatImpr { set; get; }
 
         [CaldelixConversion("EtatScan")]
