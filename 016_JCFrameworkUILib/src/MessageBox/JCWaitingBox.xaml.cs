@@ -17,6 +17,8 @@ namespace JCFrameworkUILib.MessageBox
         [ThreadStatic]
         private static JCWaitingBox ___WaitingBox;
 
+        private bool _endRequested;
+
         /// <summary>
         /// Token that a JCWaitingEndMessage must be sent with to reach this window; sends without
         /// this token are ignored.
@@ -26,13 +28,16 @@ namespace JCFrameworkUILib.MessageBox
         {
             InitializeComponent();
 
+            this.Loaded += (s, e) => { if (_endRequested) { this.Close(); } };
+
             // Every open waiting box registers on the same token, so a single end message closes
             // all of them.
             Messenger.Default.Register<JCWaitingEndMessage>(this, TARGET, (msg) =>
             {
-                // IsLoaded is checked so that a message arriving before the window loads or after
-                // it closes does not call Close.
+                // A message arriving before the window loads is remembered and applied on Loaded;
+                // one arriving after it closes does not call Close.
                 if (this.IsLoaded) { this.Close(); }
+                else { _endRequested = true; }
             });
         }
 
