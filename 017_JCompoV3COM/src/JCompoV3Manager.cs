@@ -68,6 +68,8 @@ namespace JCompoV3COM
         /// Static, so it is shared by every manager instance in the process.
         /// </summary>
         private static Application myApp;
+        private static int instanceCount = 0;
+        private bool isDisposed = false;
         private CyvelixPdfViewer wndPdfViewer;
         private bool IsClosedPdfViewer = false;
 
@@ -91,6 +93,7 @@ namespace JCompoV3COM
         /// </summary>
         public JCompoV3Manager()
         {
+            System.Threading.Interlocked.Increment(ref instanceCount);
             try
             {
                 // récupere la version de l'assembly
@@ -140,7 +143,7 @@ namespace JCompoV3COM
             catch (Exception ex)
             {
                 String sMessage = "Erreur sur la création du manager d'assistants.";
-                _logger.Error(sMessage, ex);
+                (_logger ?? Log.Logger).Error(ex, sMessage);
             }
         }
 
@@ -149,11 +152,14 @@ namespace JCompoV3COM
         /// </summary>
         public void Dispose()
         {
+            if (isDisposed)
+                return;
+            isDisposed = true;
             // arret de l'app offscreen
-            if (myApp != null)
+            if (System.Threading.Interlocked.Decrement(ref instanceCount) == 0 && myApp != null)
             {
-                // Shutting down the static application affects every manager instance in the
-                // process, since they all share it.
+                // The shared application is shut down only when the last manager instance is
+                // disposed.
                 myApp.Shutdown();
                 // Cleared so a later constructor call can create a new application.
                 myApp = null;
@@ -221,7 +227,7 @@ namespace JCompoV3COM
             catch (Exception ex)
             {
                 String sMessage = "Erreur sur le lancement de l'assiant radio.";
-                _logger.Error(sMessage, ex);
+                _logger.Error(ex, sMessage);
                 return listeActesRadio.ToArray();
             }
         }
@@ -243,7 +249,7 @@ namespace JCompoV3COM
             catch (Exception ex)
             {
                 String sMessage = "Erreur sur l'assistant de création de comptes .";
-                _logger.Error(sMessage, ex);
+                _logger.Error(ex, sMessage);
             }
         }
 
@@ -262,7 +268,7 @@ namespace JCompoV3COM
             catch (Exception ex)
             {
                 String sMessage = "Erreur sur la fenêtre de connexion à Cyvelix en ligne .";
-                _logger.Error(sMessage, ex);
+                _logger.Error(ex, sMessage);
             }
         }
 
@@ -291,7 +297,7 @@ namespace JCompoV3COM
             catch (Exception ex)
             {
                 String sMessage = "Erreur sur la fenêtre de notification du nouvel agenda.";
-                _logger.Error(sMessage, ex);
+                _logger.Error(ex, sMessage);
             }
         }
         #endregion //CyvelixNotification
@@ -304,9 +310,9 @@ namespace JCompoV3COM
             {
                 _logger.Information("ShowWelcomeNewAgenda");
 
-                // Runs on the dispatcher of the offscreen application; this needs myApp to be set,
-                // which it is not when another component created Application.Current first.
-                myApp.Dispatcher.Invoke(() =>
+                // Runs on the dispatcher of the offscreen application, or of the application
+                // another component created first.
+                (myApp ?? Application.Current).Dispatcher.Invoke(() =>
                 {
                     WelcomeNewAgendaWindow wndWNA = new WelcomeNewAgendaWindow(licence);
 
@@ -332,7 +338,7 @@ namespace JCompoV3COM
             catch (Exception ex)
             {
                 String sMessage = "Erreur sur la fenêtre de présentation du nouvel agenda.";
-                _logger.Error(sMessage, ex);
+                _logger.Error(ex, sMessage);
             }
         }
         #endregion //WelcomeNewAgendaWindow
@@ -365,7 +371,7 @@ namespace JCompoV3COM
             catch (Exception ex)
             {
                 String sMessage = "Erreur sur la fenêtre de présentation de l'assistant bridge.";
-                _logger.Error(sMessage, ex);
+                _logger.Error(ex, sMessage);
             }
         }
         #endregion // WelcomeAssistantBridge
@@ -403,7 +409,7 @@ namespace JCompoV3COM
             catch (Exception ex)
             {
                 String sMessage = "Erreur sur l'ouvertrure du PDF viewer.";
-                _logger.Error(sMessage, ex);
+                _logger.Error(ex, sMessage);
             }
         }
 
@@ -435,7 +441,7 @@ namespace JCompoV3COM
             catch (Exception ex)
             {
                 String sMessage = "Erreur sur la fermeture du PDF viewer.";
-                _logger.Error(sMessage, ex);
+                _logger.Error(ex, sMessage);
             }
         }
 
@@ -479,7 +485,7 @@ namespace JCompoV3COM
             catch (Exception ex)
             {
                 String sMessage = "Erreur sur la fenêtre de présentation du nouvel agenda.";
-                _logger.Error(sMessage, ex);
+                _logger.Error(ex, sMessage);
             }
 
         }
@@ -525,7 +531,7 @@ namespace JCompoV3COM
             catch (Exception ex)
             {
                 String sMessage = "Erreur sur la fenêtre de suivi des RSP580.";
-                _logger.Error(sMessage, ex);
+                _logger.Error(ex, sMessage);
             }
 
         }
@@ -582,7 +588,7 @@ namespace JCompoV3COM
             }
             catch(Exception e)
             {
-                _logger.Error("Erreur sur JCompoV3Manager_OnValidateVirementEventHandler", e);
+                _logger.Error(e, "Erreur sur JCompoV3Manager_OnValidateVirementEventHandler");
                 return false;
             }
         }
@@ -679,7 +685,7 @@ namespace JCompoV3COM
             catch (Exception ex)
             {
                 String sMessage = "Erreur sur la fenêtre du questionnaire médical.";
-                _logger.Error(sMessage, ex);
+                _logger.Error(ex, sMessage);
             }
         }
         #endregion // questionnaire médical réel
@@ -702,7 +708,7 @@ namespace JCompoV3COM
             catch(Exception e)
             {
                 String sMessage = "Erreur sur la fenêtre de notification d'un qm obsolete.";
-                _logger.Error(sMessage, e);
+                _logger.Error(e, sMessage);
             }
         }
 
@@ -715,8 +721,8 @@ namespace JCompoV3COM
             {
                 _logger.Information("ShowWelcomeNewQM");
 
-                // Also relies on myApp being the application created by this class.
-                myApp.Dispatcher.Invoke(() =>
+                // Also runs on the dispatcher of the shared WPF application.
+                (myApp ?? Application.Current).Dispatcher.Invoke(() =>
                 {
                     WelcomeNewQMWindow wndWNQM = new WelcomeNewQMWindow(cabinet);
 
@@ -742,7 +748,7 @@ namespace JCompoV3COM
             catch (Exception ex)
             {
                 String sMessage = "Erreur sur la fenêtre de présentation du nouveau QM.";
-                _logger.Error(sMessage, ex);
+                _logger.Error(ex, sMessage);
             }
         }
 
