@@ -447,32 +447,31 @@ namespace LorlaRex
                             newpatient.QM2_AllergieMedicaments = ConvertStringToNewQM(aForm.Data.QM2_AllergieMedicaments);
                             newpatient.QM2_AllergieMedicamentsTexte = aForm.Data.QM2_AllergieMedicamentsTexte;
                             newpatient.QM2_AutreAllergiesTexte = aForm.Data.QM2_AutreAllergiesTexte;
-                            // Each QM2 boolean field must be present in the received data, because
-                            // ToLower is called on a null value and throws. The comparison ignores
-                            // case, so "True" and "TRUE" both give true.
-                            newpatient.QM2_Cardiaque = aForm.Data.QM2_Cardiaque.ToLower() == "true" ? true : false;
-                            newpatient.QM2_RhumatismeArticulaire = aForm.Data.QM2_RhumatismeArticulaire.ToLower() == "true" ? true : false;
-                            newpatient.QM2_AccidentVasculaireCerebral = aForm.Data.QM2_AccidentVasculaireCerebral.ToLower() == "true" ? true : false;
-                            newpatient.QM2_Asthme = aForm.Data.QM2_Asthme.ToLower() == "true" ? true : false;
-                            newpatient.QM2_TransfusionSanguine = aForm.Data.QM2_TransfusionSanguine.ToLower() == "true" ? true : false;
-                            newpatient.QM2_Poumons = aForm.Data.QM2_Poumons.ToLower() == "true" ? true : false;
-                            newpatient.QM2_Sang = aForm.Data.QM2_Sang.ToLower() == "true" ? true : false;
-                            newpatient.QM2_Epilepsie = aForm.Data.QM2_Epilepsie.ToLower() == "true" ? true : false;
-                            newpatient.QM2_Hypertension = aForm.Data.QM2_Hypertension.ToLower() == "true" ? true : false;
-                            newpatient.QM2_Thyroide = aForm.Data.QM2_Thyroide.ToLower() == "true" ? true : false;
-                            newpatient.QM2_Reins = aForm.Data.QM2_Reins.ToLower() == "true" ? true : false;
-                            newpatient.QM2_Cancer = aForm.Data.QM2_Cancer.ToLower() == "true" ? true : false;
-                            newpatient.QM2_UlcereEstomac = aForm.Data.QM2_UlcereEstomac.ToLower() == "true" ? true : false;
-                            newpatient.QM2_Yeux = aForm.Data.QM2_Yeux.ToLower() == "true" ? true : false;
-                            newpatient.QM2_Diabete = aForm.Data.QM2_Diabete.ToLower() == "true" ? true : false;
-                            newpatient.QM2_HepatiteB = aForm.Data.QM2_HepatiteB.ToLower() == "true" ? true : false;
-                            newpatient.QM2_HepatiteC = aForm.Data.QM2_HepatiteC.ToLower() == "true" ? true : false;
-                            newpatient.QM2_Os = aForm.Data.QM2_Os.ToLower() == "true" ? true : false;
-                            newpatient.QM2_Osteoporose = aForm.Data.QM2_Osteoporose.ToLower() == "true" ? true : false;
-                            newpatient.QM2_DeficitImmunitaire = aForm.Data.QM2_DeficitImmunitaire.ToLower() == "true" ? true : false;
-                            // Unlike the other booleans, this comparison is case-sensitive, so
-                            // "True" gives 0.
-                            newpatient.QM2_Fumeur = (byte)(aForm.Data.QM2_Fumeur == "true" ? 1 : 0);
+                            // A QM2 boolean field missing from the received data gives false. The
+                            // comparison ignores case, so "True" and "TRUE" both give true.
+                            newpatient.QM2_Cardiaque = (aForm.Data.QM2_Cardiaque ?? "").ToLower() == "true" ? true : false;
+                            newpatient.QM2_RhumatismeArticulaire = (aForm.Data.QM2_RhumatismeArticulaire ?? "").ToLower() == "true" ? true : false;
+                            newpatient.QM2_AccidentVasculaireCerebral = (aForm.Data.QM2_AccidentVasculaireCerebral ?? "").ToLower() == "true" ? true : false;
+                            newpatient.QM2_Asthme = (aForm.Data.QM2_Asthme ?? "").ToLower() == "true" ? true : false;
+                            newpatient.QM2_TransfusionSanguine = (aForm.Data.QM2_TransfusionSanguine ?? "").ToLower() == "true" ? true : false;
+                            newpatient.QM2_Poumons = (aForm.Data.QM2_Poumons ?? "").ToLower() == "true" ? true : false;
+                            newpatient.QM2_Sang = (aForm.Data.QM2_Sang ?? "").ToLower() == "true" ? true : false;
+                            newpatient.QM2_Epilepsie = (aForm.Data.QM2_Epilepsie ?? "").ToLower() == "true" ? true : false;
+                            newpatient.QM2_Hypertension = (aForm.Data.QM2_Hypertension ?? "").ToLower() == "true" ? true : false;
+                            newpatient.QM2_Thyroide = (aForm.Data.QM2_Thyroide ?? "").ToLower() == "true" ? true : false;
+                            newpatient.QM2_Reins = (aForm.Data.QM2_Reins ?? "").ToLower() == "true" ? true : false;
+                            newpatient.QM2_Cancer = (aForm.Data.QM2_Cancer ?? "").ToLower() == "true" ? true : false;
+                            newpatient.QM2_UlcereEstomac = (aForm.Data.QM2_UlcereEstomac ?? "").ToLower() == "true" ? true : false;
+                            newpatient.QM2_Yeux = (aForm.Data.QM2_Yeux ?? "").ToLower() == "true" ? true : false;
+                            newpatient.QM2_Diabete = (aForm.Data.QM2_Diabete ?? "").ToLower() == "true" ? true : false;
+                            newpatient.QM2_HepatiteB = (aForm.Data.QM2_HepatiteB ?? "").ToLower() == "true" ? true : false;
+                            newpatient.QM2_HepatiteC = (aForm.Data.QM2_HepatiteC ?? "").ToLower() == "true" ? true : false;
+                            newpatient.QM2_Os = (aForm.Data.QM2_Os ?? "").ToLower() == "true" ? true : false;
+                            newpatient.QM2_Osteoporose = (aForm.Data.QM2_Osteoporose ?? "").ToLower() == "true" ? true : false;
+                            newpatient.QM2_DeficitImmunitaire = (aForm.Data.QM2_DeficitImmunitaire ?? "").ToLower() == "true" ? true : false;
+                            // Like the other booleans, this comparison ignores case, so
+                            // "True" gives 1.
+                            newpatient.QM2_Fumeur = (byte)((aForm.Data.QM2_Fumeur ?? "").ToLower() == "true" ? 1 : 0);
                             sh = 0;
                             Int16.TryParse(aForm.Data.QM2_NombreCigarettes, out sh);
                             newpatient.QM2_NombreCigarettes = sh;
@@ -489,12 +488,12 @@ namespace LorlaRex
                             // for this field.
                             newpatient.QM2_DateDernieresRegles = aForm.Data.QM2_DateDernieresRegles == null ? "" : aForm.Data.QM2_DateDernieresRegles;
                             // This reverses the escaping done in CreateFormQMedical2, where '"' is
-                            // sent as "&quot;". A null question throws here.
-                            newpatient.QM2_Question1 = aForm.Data.QM2_Question1.Replace("&quot;", "\"");
+                            // sent as "&quot;". A null question gives an empty string.
+                            newpatient.QM2_Question1 = (aForm.Data.QM2_Question1 ?? "").Replace("&quot;", "\"");
                             newpatient.QM2_Reponse1 = aForm.Data.QM2_Reponse1;
-                            newpatient.QM2_Question2 = aForm.Data.QM2_Question2.Replace("&quot;", "\"");
+                            newpatient.QM2_Question2 = (aForm.Data.QM2_Question2 ?? "").Replace("&quot;", "\"");
                             newpatient.QM2_Reponse2 = aForm.Data.QM2_Reponse2;
-                            newpatient.QM2_Question3 = aForm.Data.QM2_Question3.Replace("&quot;", "\"");
+                            newpatient.QM2_Question3 = (aForm.Data.QM2_Question3 ?? "").Replace("&quot;", "\"");
                             newpatient.QM2_Reponse3 = aForm.Data.QM2_Reponse3;
                         }
 
@@ -783,11 +782,10 @@ namespace LorlaRex
                     if (ret < 0)
                         return ret;
 
-                    // This logs every property of the patient, questionnaire answers included, at
-                    // Debug level.
+                    // This logs the name of every property of the patient at Debug level.
                     foreach (System.Reflection.PropertyInfo pi in new List<System.Reflection.PropertyInfo>(pat.GetType().GetProperties()))
                     {
-                        log.Debug(string.Format("{0} : {1}", pi.Name, pi.GetValue(pat, null)));
+                        log.Debug(pi.Name);
                     }
                 }
 
@@ -800,7 +798,7 @@ namespace LorlaRex
 
                     foreach (System.Reflection.PropertyInfo pi in new List<System.Reflection.PropertyInfo>(pat.GetType().GetProperties()))
                     {
-                        log.Debug(string.Format("{0} : {1}", pi.Name, pi.GetValue(pat, null)));
+                        log.Debug(pi.Name);
                     }
                 }
 
@@ -851,9 +849,9 @@ namespace LorlaRex
                             break;
                     }
 
-                    // The file name has one-second resolution. Two copies of the same form within
-                    // the same second get the same path, and the later one overwrites the earlier.
-                    string file = Path.Combine(Path.GetTempPath(), string.Format("{0}_{1}.pdf", fileName, DateTime.Now.ToString("yyyyMMdd_HHmmss")));
+                    // A unique suffix keeps two copies made within the same second on separate
+                    // paths.
+                    string file = Path.Combine(Path.GetTempPath(), string.Format("{0}_{1}_{2}.pdf", fileName, DateTime.Now.ToString("yyyyMMdd_HHmmss"), Guid.NewGuid().ToString("N")));
                     // File.OpenWrite does not truncate, so rewriting an existing longer file would
                     // leave its tail bytes in place. On exceptions the writer is not disposed.
                     BinaryWriter writer = new BinaryWriter(File.OpenWrite(file));

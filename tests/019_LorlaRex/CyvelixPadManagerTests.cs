@@ -106,6 +106,10 @@ namespace Tests.LorlaRexTests
             Assert.StartsWith("%PDF-", pdf);
             Assert.Contains("(PatientNomPrenom : MARTIN Jeanne) Tj", pdf);
             Assert.Contains("%CyvelixPad signature \"Signature du patient\" page 1 at (40,720) size 200x60 by MARTIN Jeanne on {" + Pad2 + "}", pdf);
+            // Fetched within the same second, the other patient's consent does not overwrite hers.
+            Assert.Equal(0, session.GetPdfPathCEclaire(18, out var paulPath));
+            Assert.Contains("by DURAND Paul on", System.IO.File.ReadAllText(paulPath));
+            Assert.Contains("by MARTIN Jeanne on", System.IO.File.ReadAllText(path));
 
             // A man's questionnaire is the "H" form: found under its name, signed by him.
             Assert.Equal(0, session.GetPdfPathQMedical(18, out path));
