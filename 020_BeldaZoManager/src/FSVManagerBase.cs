@@ -53,9 +53,13 @@ namespace BeldaZo.Manager
                         _pathFSVLib = Path.Combine(value.ToString(), "lib");
                         // Keeps the install path from "santesocial" onward and places it under the
                         // common application data folder to find the ini file.
-                        var path = value.ToString().Substring(value.ToString().IndexOf("santesocial"));
-                        path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), path);
-                        _pathSesamIni = Path.Combine(path, @"conf\sesam.ini");
+                        var index = value.ToString().IndexOf("santesocial", StringComparison.OrdinalIgnoreCase);
+                        if (index >= 0)
+                        {
+                            var path = value.ToString().Substring(index);
+                            path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), path);
+                            _pathSesamIni = Path.Combine(path, @"conf\sesam.ini");
+                        }
                     }
                 }
             }
