@@ -149,14 +149,18 @@ namespace BeldaZo.Manager
                 // this size only holds for a 32-bit process.
                 ptr = Marshal.AllocHGlobal(4);
 
-                // The copy below runs before resultCode is checked, so it relies on the library
-                // leaving a readable pointer and a consistent length even when the call fails.
+                // The copy below runs only when resultCode is 0, so the pointer and length are
+                // read only when the library reports success.
                 resultCode = InteropSSV.SSV_LireConfig(ptr, ref numBytes);
-                byte[] buffer = new byte[numBytes];
+                byte[] buffer = null;
+                if (resultCode == 0)
+                {
+                    buffer = new byte[numBytes];
                 // The library reports the buffer length through numBytes; the bytes are copied
                 // into managed memory before the holder block is freed, since only the managed
                 // copy is parsed afterwards.
-                Marshal.Copy(Marshal.ReadIntPtr(ptr), buffer, 0, numBytes);
+                    Marshal.Copy(Marshal.ReadIntPtr(ptr), buffer, 0, numBytes);
+                }
                 Marshal.FreeHGlobal(ptr);
 
 
