@@ -7,11 +7,11 @@ namespace PeltaTro.EntitySV
     public class ActeFSE
     {
         /// <summary>
-        /// IsIK checks the IFD group type and IsIFD checks the IK group type, the names crossed
-        /// against the types.
+        /// IsIK checks the IK group type and IsIFD checks the IFD group type, the names matching
+        /// the types.
         /// </summary>
-        public bool IsIK => GroupesActeFSE.Any(x => x is G1620_PrestationIFD);
-        public bool IsIFD => GroupesActeFSE.Any(x => x is G1630_PrestationIK);
+        public bool IsIK => GroupesActeFSE.Any(x => x is G1630_PrestationIK);
+        public bool IsIFD => GroupesActeFSE.Any(x => x is G1620_PrestationIFD);
         public bool IsCCAM => GroupesActeFSE.Any(x => x is G2100_CodeActeCCAM);
 
         /// <summary>
