@@ -114,7 +114,7 @@ namespace PeltaTro.Noemie
             {
                 // Scales the integer: size 8, precision 2, "00001250" gives 12.50. Any parse
                 // failure falls through and returns 0.
-                return (decimal)GetInteger(pos, size) / (decimal)Math.Pow(10, precision);
+                return (decimal)long.Parse(Datas.Substring(pos, size).Trim()) / (decimal)Math.Pow(10, precision);
             }
             catch(Exception)
             {
