@@ -93,15 +93,13 @@ namespace Tests.SelbeRaTests
         }
 
         [Fact]
-        public void BindingAnUnknownTabletFailsWithTheServerError()
+        public void BindingAnUnknownTabletReturnsFalse()
         {
             var session = new CyvelixTabSession();
             Assert.True(session.CreateSession(new CabinetPraticien { Name = "Cabinet" }, new System.Collections.Generic.List<PatientBase> { new PatientBase { ID = "1", LastName = "Martin" } }));
             Assert.NotEqual(0u, session.SessionId);
 
-            var error = Assert.Throws<AggregateException>(() => session.BindToDevice(Guid.NewGuid()));
-            var rest = Assert.IsType<JCFrameworkUILib.Web.CyvelixRestException>(error.InnerException);
-            Assert.Contains("Appareil inconnu", rest.GetErrorMessage());
+            Assert.False(session.BindToDevice(Guid.NewGuid()));
             Assert.Equal(Guid.Empty, session.DeviceBind);
         }
     }

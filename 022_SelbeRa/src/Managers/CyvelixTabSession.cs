@@ -11,7 +11,7 @@ namespace SelbeRa.Managers
 {
     /// <summary>
     /// Client-side handle for one session on the tablet server. SessionId 0 means "no session" and
-    /// makes most calls return false or empty without any request. Every request blocks on .Result,
+    /// makes most calls return false or empty without any request. Most requests block on the task,
     /// so calling these methods on the UI thread freezes it until the server answers.
     /// </summary>
     public class CyvelixTabSession
@@ -196,7 +196,7 @@ namespace SelbeRa.Managers
                                 this.SessionId,
                                 "{" + guidDevice.ToString() + "}"
                             }, new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore });
-                result = CyvelixRestClient.POST(ServerConfiguration.BaseURI + SESSION_METHOD + ".binddevice", data).Result;
+                result = CyvelixRestClient.POST(ServerConfiguration.BaseURI + SESSION_METHOD + ".binddevice", data).GetAwaiter().GetResult();
             }
             catch (CyvelixRestException jre)
             {
@@ -257,7 +257,7 @@ namespace SelbeRa.Managers
                             {
                                 "{" + guidDevice.ToString() + "}"
                             }, new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore });
-                result = CyvelixRestClient.POST(ServerConfiguration.BaseURI + SESSION_METHOD + ".unbinddevice", data).Result;
+                result = CyvelixRestClient.POST(ServerConfiguration.BaseURI + SESSION_METHOD + ".unbinddevice", data).GetAwaiter().GetResult();
             }
             catch (CyvelixRestException jre)
             {
@@ -402,7 +402,7 @@ namespace SelbeRa.Managers
             string url = ServerConfiguration.BaseURI + SESSION_METHOD + ".getdata?["+SessionId.ToString()+"]";
             try
             {
-                result = CyvelixRestClient.GET(url, null).Result;
+                result = CyvelixRestClient.GET(url, null).GetAwaiter().GetResult();
             }
             catch (CyvelixRestException jre)
             {
@@ -428,7 +428,7 @@ namespace SelbeRa.Managers
             string result = String.Empty;
             try
             {
-                result = CyvelixRestClient.POST(url, fileData).Result;
+                result = CyvelixRestClient.POST(url, fileData).GetAwaiter().GetResult();
             }
             catch (CyvelixRestException jre)
             {
@@ -486,7 +486,7 @@ namespace SelbeRa.Managers
                                 contentToAdd
                             }, new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore });
 
-                result = CyvelixRestClient.POST(ServerConfiguration.BaseURI + CONTENT_METHOD + ".addpdftosign", data).Result;
+                result = CyvelixRestClient.POST(ServerConfiguration.BaseURI + CONTENT_METHOD + ".addpdftosign", data).GetAwaiter().GetResult();
             }
             catch (CyvelixRestException jre)
             {
