@@ -232,6 +232,7 @@ namespace SelbeRa.Windows
             // Takes the first Page in the visual tree; with the single-page presenter this is the
             // page on screen.
             Telerik.Windows.Documents.Fixed.UI.Page currentPage = FindChild<Telerik.Windows.Documents.Fixed.UI.Page>(this, null);
+            if (currentPage == null) return;
             Point cPIviewerDown = this.PointToScreen(mouseDownPos);
             // Adds a fixed 25 pixels for the custom title bar before mapping into page
             // coordinates.
