@@ -149,7 +149,7 @@ namespace Cyvelix.WebApi.Client.Services
                 var uri = new Uri(path);
 
                 return JsonConvert.DeserializeObject<List<BridgeInfo>>(
-                    await _restClient.GET($"{_configuration.Uri.Combine(API_BRIDGE_SERVICE_BASE,"IsShortCutImage")}", "path="+ uri.AbsolutePath,2));
+                    await _restClient.GET($"{_configuration.Uri.Combine(API_BRIDGE_SERVICE_BASE,"IsShortCutImage")}", "path="+ Uri.EscapeDataString(Uri.UnescapeDataString(uri.AbsolutePath)),2));
             }
             catch (Exception e)
             {
@@ -187,9 +187,9 @@ namespace Cyvelix.WebApi.Client.Services
                 }
                 var uri = new Uri(strPath);
 
-                // The query is added inside the last Combine segment and the path is not escaped
-                // again, so characters such as & or # in it change how the URL is read.
-                strUri = $"{_configuration.Uri.Combine(API_BRIDGE_SERVICE_BASE,(bridgeKey?? ""),"Launch?path="+uri.AbsolutePath)}";
+                // The query is added inside the last Combine segment, so the path is escaped as a
+                // query value to keep characters such as & or # inside it.
+                strUri = $"{_configuration.Uri.Combine(API_BRIDGE_SERVICE_BASE,(bridgeKey?? ""),"Launch?path="+Uri.EscapeDataString(Uri.UnescapeDataString(uri.AbsolutePath)))}";
 
                 return JsonConvert.DeserializeObject<bool>(
                                 await _restClient.POST(strUri,
