@@ -60,10 +60,11 @@ namespace Cyvelix.WebApi.Client.Services
             IRestClient restClient, ILogManager manager) 
             : base(configuration, restClient, manager)
         {
-            // This replaces the process-wide Json.NET defaults each time a CcamSRTService is
-            // built, and it affects every JsonConvert call in the application that passes no
+            // This sets the process-wide Json.NET defaults only when none are set yet, and it
+            // affects every JsonConvert call in the application that passes no
             // settings of its own. Calls in this class pass jsonConvertSettings, and explicit
             // settings take precedence over these defaults.
+            if (JsonConvert.DefaultSettings == null)
             JsonConvert.DefaultSettings = () =>
                {
                    var settings = new JsonSerializerSettings();
