@@ -117,22 +117,20 @@ namespace Cyvelix.WebApi.Client.Services
                 List<string> parameters = new List<string>();
                 // The booking time is the local clock at the moment of saving, formatted to the
                 // minute.
-                parameters.Add($"PriseRdv=" + DateTime.Now.ToString("yyyy-MM-dd HH:mm"));
+                parameters.Add($"PriseRdv=" + Uri.EscapeDataString(DateTime.Now.ToString("yyyy-MM-dd HH:mm")));
                 // apt.start must parse as a date, or the exception ends the method with false. It
                 // is re-sent in sortable form, for example 2024-03-05T14:30:00.
-                parameters.Add($"StartRdv=" + DateTime.Parse(apt.start).ToString("s"));
+                parameters.Add($"StartRdv=" + Uri.EscapeDataString(DateTime.Parse(apt.start).ToString("s")));
                 parameters.Add($"statut={statut}");
                 parameters.Add($"duration=" + apt.duration);
-                // Values are concatenated as they are, so a null comment becomes an empty
-                // parameter.
-                parameters.Add($"comment=" + apt.comment);
+                // A null comment becomes an empty parameter.
+                parameters.Add($"comment=" + Uri.EscapeDataString(apt.comment ?? string.Empty));
                 parameters.Add($"id=" + apt.id);
                 parameters.Add($"ProviderId=" + apt.provider);
 
                 Logger.Info($"{nameof(CyvelixRdvService)}.Appointments - AddHistoriqueAppointement : Insertion d'un rendez-vous");
                 // The appointment fields travel in the query string and the body carries only
-                // apt.info. The values are joined without URL encoding, so a comment containing &
-                // or = would split into extra parameters.
+                // apt.info. Text values are URL encoded before being joined.
                 await RestClient.POST($"{Configuration.Uri.Combine(API_SERVICE_BASE, "HistoriqueRdvs?")}{string.Join("&", parameters)}", Newtonsoft.Json.JsonConvert.SerializeObject(apt.info, new Newtonsoft.Json.JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore }), 10, null, "Bearer");
                 return true;
             }
@@ -355,9 +353,8 @@ namespace Cyvelix.WebApi.Client.Services
             catch (Exception e)
             {
                 Logger.Error("CyvelixRDV", $"{nameof(CyvelixRdvService)}.Patients - AddPatientNot : Impossible d'enregistrer le patient indésirable.", e);
-                // On an exception this still returns true, as the update method below does, so a
-                // true result does not prove the server stored the patient.
-                return true;
+                // On an exception this returns false, as the update method below does.
+                return false;
             }
 
         }
@@ -383,7 +380,7 @@ namespace Cyvelix.WebApi.Client.Services
             catch (Exception e)
             {
                 Logger.Error("CyvelixRDV", $"{nameof(CyvelixRdvService)}.Patients - AddPatientNot : Impossible de modifier le patient indésirable.", e);
-                return true;
+                return false;
             }
 
         }
