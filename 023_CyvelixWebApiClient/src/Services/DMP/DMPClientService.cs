@@ -219,6 +219,22 @@ namespace Cyvelix.WebApi.Client.Services.DMP
 				prat = cabInf.Praticiens[nCab - 1];
 			}
 
+			if (prat == null)
+			{
+				_log.Error(string.Format("DMPClientService.CreateDmpConnector - Unable to find prat{0}", nCab));
+				return new ResultIC<bool>()
+				{
+					Err = new ErrorResultIC()
+					{
+						Status = PeltaTro.DMP.Status.ERROR,
+						Context = "Service client Cyvelix/DmpConnect",
+						Description = "Impossible de créer le connecteur DMP",
+						Details = "Impossible de trouver le praticien correspondant dans Cyvelix",
+						TypeDescription = "Software Error"
+					}
+				};
+			}
+
 			// The index of the practitioner's current situation is also sent as
 			// PracticeLocationIndex, so the two must refer to the same ordering.
 			int nIdxCourante = prat.PratW2V3.IdxCouranteSituation;
