@@ -362,6 +362,13 @@ namespace Cyvelix.WebApi.Client.Services.DMP
                         this._pratIndex = nCab;
 
                         // Watch the cps cards
+                        if (this._wsCPSCardWatcher != null)
+                        {
+                            this._wsCPSCardWatcher.WatcherAborted -= this._wsCPSCardWatcher_WatcherAborted;
+                            this._wsCPSCardWatcher.StatusChanged -= this._wsCPSCardWatcher_StatusChanged;
+
+                            this._wsCPSCardWatcher.Dispose();
+                        }
                         this._wsCPSCardWatcher = new WebSocketWatcher<WatcherCpsStateResultIC>(this._conf, this._log);
 
                         // The watcher polls every 30 000 ms (30 s) with a read frame length of 2.
