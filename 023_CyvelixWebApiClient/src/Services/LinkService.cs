@@ -256,14 +256,13 @@ namespace Cyvelix.WebApi.Client.Services
                 List<string> filtersUri = new List<string>();
                 if (from!=null)
                 {
-                    // The version bound is written with JsonConvert.ToString rather than
-                    // Version.ToString.
-                    filtersUri.Add("from=" + JsonConvert.ToString(from));
+                    // The version bound is written with Version.ToString.
+                    filtersUri.Add("from=" + from.ToString());
                 }
 
                 if (to != null)
                 {
-                    filtersUri.Add("to=" + JsonConvert.ToString(to));
+                    filtersUri.Add("to=" + to.ToString());
                 }
 
                 if (machineIds != null && machineIds.Any())
