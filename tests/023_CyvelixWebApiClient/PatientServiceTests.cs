@@ -56,5 +56,18 @@ namespace Tests.CyvelixWebApiClient
             Assert.Null(await down.Insert("M", "Jean", "Martin", null, null, null, null, null, null));
             Assert.False(await down.HasChanged());
         }
+
+        [Fact]
+        public async Task Phone_and_address_with_plus_or_ampersand_are_stored_as_typed()
+        {
+            var service = Service(_server.Uri);
+
+            var created = await service.Insert("M", "Paul", "Durand", "+33612345678", null, "1 rue Haute", null, "69001", "Lyon");
+            Assert.True(await service.Update((int)created.Id, null, null, "Bat. A & B, 2 rue Basse", null, null, null));
+
+            var read = await service.GetFullAsync((int)created.Id);
+            Assert.Equal("+33612345678", read.TelephoneSMS);
+            Assert.Equal("Bat. A & B, 2 rue Basse", read.Adresse1);
+        }
     }
 }

@@ -311,7 +311,7 @@ namespace Cyvelix.WebApi.Client.Services
         /// <summary>
         /// Only non-blank arguments become query parameters. So a blank value leaves that field out
         /// of the request and cannot be used to clear it. The first parameter added gets "?", the
-        /// rest get "&amp;". Values are appended without URL encoding. Returns the server's
+        /// rest get "&amp;". Values are URL-encoded before being appended. Returns the server's
         /// boolean, or null on failure or a null reply.
         /// </summary>
         public async Task<bool?> Update(int id, string numTelSms, string email, string adresse1, string adresse2, string cp, string ville)
@@ -323,12 +323,12 @@ namespace Cyvelix.WebApi.Client.Services
 
                 var url = Configuration.Uri.Combine(API_SERVICE_BASE, id.ToString(), "update");
                 string argz = string.Empty;
-                if (!string.IsNullOrWhiteSpace(numTelSms)) argz = argz + "?numTelSms=" + numTelSms;
-                if (!string.IsNullOrWhiteSpace(email)) argz = argz + (string.IsNullOrEmpty(argz) ? "?" : "&") + "email=" + email;
-                if (!string.IsNullOrWhiteSpace(adresse1)) argz = argz + (string.IsNullOrEmpty(argz) ? "?" : "&") + "adresse1=" + adresse1;
-                if (!string.IsNullOrWhiteSpace(adresse2)) argz = argz + (string.IsNullOrEmpty(argz) ? "?" : "&") + "adresse2=" + adresse2;
-                if (!string.IsNullOrWhiteSpace(cp)) argz = argz + (string.IsNullOrEmpty(argz) ? "?" : "&") + "cp=" + cp;
-                if (!string.IsNullOrWhiteSpace(ville)) argz = argz + (string.IsNullOrEmpty(argz) ? "?" : "&") + "ville=" + ville;
+                if (!string.IsNullOrWhiteSpace(numTelSms)) argz = argz + "?numTelSms=" + Uri.EscapeDataString(numTelSms);
+                if (!string.IsNullOrWhiteSpace(email)) argz = argz + (string.IsNullOrEmpty(argz) ? "?" : "&") + "email=" + Uri.EscapeDataString(email);
+                if (!string.IsNullOrWhiteSpace(adresse1)) argz = argz + (string.IsNullOrEmpty(argz) ? "?" : "&") + "adresse1=" + Uri.EscapeDataString(adresse1);
+                if (!string.IsNullOrWhiteSpace(adresse2)) argz = argz + (string.IsNullOrEmpty(argz) ? "?" : "&") + "adresse2=" + Uri.EscapeDataString(adresse2);
+                if (!string.IsNullOrWhiteSpace(cp)) argz = argz + (string.IsNullOrEmpty(argz) ? "?" : "&") + "cp=" + Uri.EscapeDataString(cp);
+                if (!string.IsNullOrWhiteSpace(ville)) argz = argz + (string.IsNullOrEmpty(argz) ? "?" : "&") + "ville=" + Uri.EscapeDataString(ville);
                 // If every argument is blank, argz is empty and the bare .../{id}/update path is
                 // posted.
                 url = url.Combine(argz);
@@ -384,15 +384,15 @@ namespace Cyvelix.WebApi.Client.Services
                 string argz = string.Empty;
                 // lastname is checked first, so when it is present it is always the parameter that
                 // opens the query with "?".
-                if (!string.IsNullOrWhiteSpace(lastname)) argz = argz + "?lastname=" + lastname;
-                if (!string.IsNullOrWhiteSpace(title)) argz = argz + (string.IsNullOrEmpty(argz) ? "?" : "&") + "title=" + title;
-                if (!string.IsNullOrWhiteSpace(firstname)) argz = argz + (string.IsNullOrEmpty(argz) ? "?" : "&") + "firstname=" + firstname;
-                if (!string.IsNullOrWhiteSpace(numTelSms)) argz = argz + (string.IsNullOrEmpty(argz) ? "?" : "&") + "numTelSms=" + numTelSms;
-                if (!string.IsNullOrWhiteSpace(email)) argz = argz + (string.IsNullOrEmpty(argz) ? "?" : "&") + "email=" + email;
-                if (!string.IsNullOrWhiteSpace(adresse1)) argz = argz + (string.IsNullOrEmpty(argz) ? "?" : "&") + "adresse1=" + adresse1;
-                if (!string.IsNullOrWhiteSpace(adresse2)) argz = argz + (string.IsNullOrEmpty(argz) ? "?" : "&") + "adresse2=" + adresse2;
-                if (!string.IsNullOrWhiteSpace(cp)) argz = argz + (string.IsNullOrEmpty(argz) ? "?" : "&") + "cp=" + cp;
-                if (!string.IsNullOrWhiteSpace(ville)) argz = argz + (string.IsNullOrEmpty(argz) ? "?" : "&") + "ville=" + ville;
+                if (!string.IsNullOrWhiteSpace(lastname)) argz = argz + "?lastname=" + Uri.EscapeDataString(lastname);
+                if (!string.IsNullOrWhiteSpace(title)) argz = argz + (string.IsNullOrEmpty(argz) ? "?" : "&") + "title=" + Uri.EscapeDataString(title);
+                if (!string.IsNullOrWhiteSpace(firstname)) argz = argz + (string.IsNullOrEmpty(argz) ? "?" : "&") + "firstname=" + Uri.EscapeDataString(firstname);
+                if (!string.IsNullOrWhiteSpace(numTelSms)) argz = argz + (string.IsNullOrEmpty(argz) ? "?" : "&") + "numTelSms=" + Uri.EscapeDataString(numTelSms);
+                if (!string.IsNullOrWhiteSpace(email)) argz = argz + (string.IsNullOrEmpty(argz) ? "?" : "&") + "email=" + Uri.EscapeDataString(email);
+                if (!string.IsNullOrWhiteSpace(adresse1)) argz = argz + (string.IsNullOrEmpty(argz) ? "?" : "&") + "adresse1=" + Uri.EscapeDataString(adresse1);
+                if (!string.IsNullOrWhiteSpace(adresse2)) argz = argz + (string.IsNullOrEmpty(argz) ? "?" : "&") + "adresse2=" + Uri.EscapeDataString(adresse2);
+                if (!string.IsNullOrWhiteSpace(cp)) argz = argz + (string.IsNullOrEmpty(argz) ? "?" : "&") + "cp=" + Uri.EscapeDataString(cp);
+                if (!string.IsNullOrWhiteSpace(ville)) argz = argz + (string.IsNullOrEmpty(argz) ? "?" : "&") + "ville=" + Uri.EscapeDataString(ville);
                 url = url.Combine(argz);
 
                 var json = await RestClient.PUT(
