@@ -198,7 +198,7 @@ namespace Cyvelix.WebApi.Client.Services
                     queryString += $"?status={status}";
 
                 if (!string.IsNullOrWhiteSpace(notes))
-                    queryString += (string.IsNullOrEmpty(queryString) ? "?" : "&") + "notes=" + notes;
+                    queryString += (string.IsNullOrEmpty(queryString) ? "?" : "&") + "notes=" + Uri.EscapeDataString(notes);
 
                 if (colors > 0)
                     queryString += (string.IsNullOrEmpty(queryString) ? "?" : "&") + $"colors={colors}";
@@ -445,8 +445,8 @@ namespace Cyvelix.WebApi.Client.Services
             Logger.Info("Récupération des smsclients sur une période pour le praticien POSITION " + practitionerPosition);
 
             List<string> qsparms = new List<string>();
-            if (from != null) qsparms.Add("from=" + from.Value.ToString("yyyy/MM/dd"));
-            if (to != null) qsparms.Add("to=" + to.Value.ToString("yyyy/MM/dd"));
+            if (from != null) qsparms.Add("from=" + from.Value.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
+            if (to != null) qsparms.Add("to=" + to.Value.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
 
             var json = await RestClient.GET($"{CalbeVo.Extensions.UriExtensions.Combine(Configuration.Uri, API_SERVICE_BASE, practitionerPosition.ToString(), "smsclient")}",
                                                             string.Join("&", qsparms),
