@@ -7,6 +7,7 @@ using Cyvelix.WebApi.Client.Converters;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 
@@ -134,10 +135,10 @@ namespace Cyvelix.WebApi.Client.Services
             // Paging is always sent; the other filters are added only when present, so an absent
             // filter means no restriction on the server.
             List<string> parameters = new List<string>(2) { $@"pageIndex={pageIndex}", $@"pageSize={pageSize}"};
-            // Slash-separated dates; with a culture whose date separator differs, "/" in a custom
-            // format is replaced by that separator, e.g. "2024.05.03".
-            if (from.HasValue) parameters.Add($"from={from.Value.ToString("yyyy/MM/dd")}");
-            if (to.HasValue) parameters.Add($"to={to.Value.ToString("yyyy/MM/dd")}");
+            // Slash-separated dates, formatted with the invariant culture so the separator is
+            // always "/", e.g. "2024/05/03".
+            if (from.HasValue) parameters.Add($"from={from.Value.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture)}");
+            if (to.HasValue) parameters.Add($"to={to.Value.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture)}");
             if (status != null)
             {
                 // Enum names, not numbers, are sent and repeated per value, e.g.
