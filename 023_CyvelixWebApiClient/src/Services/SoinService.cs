@@ -40,8 +40,8 @@ namespace Cyvelix.WebApi.Client.Services
         /// <returns>Liste des soins</returns>
         public async Task<List<SoinV3>> GetAllAsync(int id)
         {
-            // Reset before the call; if ReadSoinsAsync returns null without throwing, this empty
-            // list is what the caller gets.
+            // Reset before the call; if ReadSoinsAsync returns null without throwing, null
+            // is what the caller gets.
             this.soins = new List<SoinV3>();
             try
             {
@@ -63,7 +63,7 @@ namespace Cyvelix.WebApi.Client.Services
                 // callers can tell a failure from no treatments.
                 return null;
             }
-            return this.soins; // Retourne les soins
+            return null; // Retourne null
         }
 
         /// <summary>
@@ -103,9 +103,9 @@ namespace Cyvelix.WebApi.Client.Services
         /// <returns>Liste des soins</returns>
         private async Task<List<SoinV3>> ReadSoinsAsync(string path)
         {
-            // The shared field is rebuilt on each read, so concurrent calls on one instance
-            // overwrite each other's list.
-            this.soins = new List<SoinV3>();
+            // Each read builds its own list, so concurrent calls on one instance
+            // do not share results.
+            List<SoinV3> soins = new List<SoinV3>();
             try
             {
                 // Jeton d'accès
@@ -117,10 +117,10 @@ namespace Cyvelix.WebApi.Client.Services
                 {
                     this.Logger.Info($"Aucun soin trouvé");
                     // A JSON null body is reported as an empty list, not null.
-                    return this.soins;
+                    return soins;
                 }
                 // Il y a des soins
-                listeSoins.ForEach(s => this.soins.Add(s));
+                listeSoins.ForEach(s => soins.Add(s));
             }
             catch (System.Exception exc)
             {
@@ -129,7 +129,7 @@ namespace Cyvelix.WebApi.Client.Services
                 // Errors are logged and swallowed; null is the only failure signal to the callers.
                 return null; // Retourne null
             }
-            return this.soins; // Retourne les soins
+            return soins; // Retourne les soins
         }
 
     }
