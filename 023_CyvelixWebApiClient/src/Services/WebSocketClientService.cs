@@ -78,6 +78,7 @@ namespace Cyvelix.WebApi.Client.Services
                                 await _ws.SendAsync(buffer, WebSocketMessageType.Text, true, cts.Token);
                                    WebSocketReceiveResult rslt = null;
                                    var answer = new StringBuilder();
+                                   var decoder = Encoding.UTF8.GetDecoder();
                                     // Reads in 64 KiB chunks until EndOfMessage, so replies of any
                                     // length are joined; a Close or Binary frame ends the loop and
                                     // its bytes are not kept.
@@ -87,10 +88,12 @@ namespace Cyvelix.WebApi.Client.Services
                                             rslt = await _ws.ReceiveAsync(rBuffer, cts.Token);
                                             if(rslt != null && rslt.MessageType == WebSocketMessageType.Text)
                                             {
-                                                // Each chunk is decoded on its own; a multi-byte
-                                                // UTF-8 character split between two chunks would be
-                                                // garbled.
-                                                answer.Append(Encoding.UTF8.GetString(receivedBytes, 0, rslt.Count));
+                                                // One decoder spans all chunks, so a multi-byte
+                                                // UTF-8 character split between two chunks is kept
+                                                // whole.
+                                                var chars = new char[decoder.GetCharCount(receivedBytes, 0, rslt.Count, rslt.EndOfMessage)];
+                                                decoder.GetChars(receivedBytes, 0, rslt.Count, chars, 0, rslt.EndOfMessage);
+                                                answer.Append(chars);
                                             }
                                     }
                                     while (rslt != null && rslt.MessageType == WebSocketMessageType.Text && !rslt.EndOfMessage);
@@ -179,8 +182,19 @@ namespace Cyvelix.WebApi.Client.Services
                                                 TypeDescription = "Web socket client Error"
                                             };
                     }
-                    // With no exception, errCatched is still null here, so a failed parse returns
-                    // both Value and Err as null.
+                    // With no exception, errCatched is still null here, so an error describing the
+                    // invalid answer is set.
+                    if (errCatched == null)
+                    {
+                        errCatched = new ErrorResultIC
+                                            {
+                                                Context = "WebSocketClientService",
+                                                Description = "Invalid answer!",
+                                                Status = Status.ERROR,
+                                                Details = "error sending " + data,
+                                                TypeDescription = "Web socket client Error"
+                                            };
+                    }
                     return new ResultIC<T>
                     {
                         Value = default(T),
