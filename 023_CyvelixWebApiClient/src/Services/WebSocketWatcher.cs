@@ -126,10 +126,10 @@ namespace Cyvelix.WebApi.Client.Services
                                         if (_ws.State != WebSocketState.Connecting)
                                         {
 
-                                            // Each receive has its own 30000 ms timeout; a timeout
-                                            // or an error reply gives a null Value and is skipped,
-                                            // so the loop keeps going.
-                                            var r = await ReceiveAsync();
+                                            // Each receive waits without a timeout, since cancelling
+                                            // a receive aborts the socket; an error reply gives a
+                                            // null Value and is skipped, so the loop keeps going.
+                                            var r = await ReceiveAsync(Timeout.Infinite);
                                             if (r != null && r.Value != null)
                                                 StatusChanged?.Invoke(this, r.Value);
                                         }
