@@ -382,11 +382,13 @@ namespace Manager_Dynamik
                         //cas 2
                         if (HtmlContent.Contains("favorisYellow"))
                         {
-                            AjouterLocalDynamikActuFavoris(new DynamikActuLocal(da), IdPoste);
-                            DesactiverLocalDynamikActu(new DynamikActuLocal(da), IdPoste);
+                            var dynamikActuLocalFavoris = new DynamikActuLocal(da);
+                            AjouterLocalDynamikActuFavoris(dynamikActuLocalFavoris, IdPoste);
+                            DesactiverLocalDynamikActu(dynamikActuLocalFavoris, IdPoste);
                             // Not awaited, so the refresh runs on after this method returns and
                             // its exceptions are only logged inside it.
                             GetContenuWebDynamik(IdPoste);
+                            return true;
                         }
                     }
                     //cas 3
