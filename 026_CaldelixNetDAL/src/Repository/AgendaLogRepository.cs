@@ -177,7 +177,7 @@ namespace CaldelixNetDAL.Repository
 				}
 
 				//Boucle de lecture des logs
-				while (status == CaldelixErrorEnum.SUCCESS)
+				while (status == CaldelixErrorEnum.SUCCESS && (key == AgendaLogKey.AGENDALOG_JOUR ? CaldelixHelper.GetDateFromDateCourte(caldelixItem.JourLog) : CaldelixHelper.GetDateFromDateCourte(caldelixItem.JourRDV)) == day.Date)
 				{
 					items.Add(this.GetAgendaLogEntity(caldelixItem, numCab));
 					status = agendaLog.Index(CaldelixOperationEnum.GET_NEXT, (int)key, ref caldelixItem);
