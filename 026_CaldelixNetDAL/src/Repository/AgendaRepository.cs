@@ -293,16 +293,17 @@ namespace CaldelixNetDAL.Repository
             DateTime endAtComputed;
 
             // With no end date the range is the start day alone. With an end date the loop runs
-            // until one day past it.
+            // through the end day.
             if (endAt == null)
                 endAtComputed = startAt.Date; //Pas de précisions de fin --> 1j
             else
-                endAtComputed = ((DateTime)endAt).AddDays(1);//Fin de intervalle renseigné
+                endAtComputed = ((DateTime)endAt).Date;//Fin de intervalle renseigné
 
             if (startAt > endAt)
             {
                 DateTime tmp = startAt;
-                startAt = endAtComputed; endAt = tmp;
+                startAt = (DateTime)endAt; endAt = tmp;
+                endAtComputed = tmp.Date;
             }
 
             // Dates more than two calendar years away from the current year, in either direction,
@@ -326,16 +327,19 @@ namespace CaldelixNetDAL.Repository
             }
 
             //Ajout ou suppression des jours demandés
-            for (DateTime d = startAt; d <= endAtComputed; d = d.AddDays(1))
+            for (DateTime d = startAt.Date; d <= endAtComputed; d = d.AddDays(1))
             {
                 if (!removeOrAdd)
-                    existingDays.Add(d.Date);
+                {
+                    if (!existingDays.Contains(d.Date))
+                        existingDays.Add(d.Date);
+                }
                 else
                 {
-                    // Only dates already present are removed, and List.Remove drops a single
-                    // occurrence each time.
+                    // Only dates already present are removed, and every occurrence of the date
+                    // is dropped.
                     if (existingDays.Contains(d.Date))
-                        existingDays.Remove(d.Date);
+                        existingDays.RemoveAll(x => x == d.Date);
                 }
             }
 
@@ -805,10 +809,10 @@ namespace CaldelixNetDAL.Repository
                 }
             }
             caldelixAgenda.Close();
-            // The observation is removed only after the day has been written. Because
-            // removeObservation throws when the number is not found, an appointment with no
-            // observation ends in an exception even though it is already gone from the agenda.
-            if (!removeObservation(item.NumeroRemarque))
+            // The observation is removed only after the day has been written. An observation
+            // that cannot be found is skipped, since the appointment is already gone from the
+            // agenda.
+            if (getObservation(item.NumeroRemarque) != null && !removeObservation(item.NumeroRemarque))
             {
                 _logger?.Error("Erreur removeObservation: remove observation du rdv failed. " + caldelixErrorEnum.ToString());
                 throw CaldelixNetDALManager.GetCaldelixNetException(caldelixErrorEnum, "Erreur removeObservation: remove observation du rdv failed. " + caldelixErrorEnum.ToString());
