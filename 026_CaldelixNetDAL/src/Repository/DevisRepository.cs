@@ -113,6 +113,7 @@ namespace CaldelixNetDAL.Repository
                             resultDevisObs = getDevisObs(caldelixDevisQuery.cabinet, caldelixDevisQuery.numPatient, caldelixDevisQuery.numDev, caldelixDevisQuery.numProp, caldelixDevisQuery.date, caldelixDevisQuery.numLigne);
                         }
 
+                        if (devis1 == null) continue;
                         // Lines are grouped by NumeroProposition in the order they are read. A new
                         // proposition is created the first time a number is seen.
                         var devisProposition = devis.Propositions.Where(x => x.NumeroProposition == devis1.NumeroProposition).FirstOrDefault();
@@ -193,6 +194,7 @@ namespace CaldelixNetDAL.Repository
 
                             devis1 = CaldelixHelper.ConversionCaldelixToNet<InteropBtrieve.caldelixDevis, Devis1V3>(caldelixDevisQuery);
 
+                            if (devis1 == null) continue;
                             var devisProposition = devis.Propositions.Where(x => x.NumeroProposition == devis1.NumeroProposition).FirstOrDefault();
                             if (devis.Propositions.Count == 0 || devisProposition == null)
                             {
@@ -209,7 +211,7 @@ namespace CaldelixNetDAL.Repository
                     // or any non-success status.
                     result.Add(devis);
                 }
-                while (rep != CaldelixErrorEnum.EndOfFile);
+                while (rep == CaldelixErrorEnum.Success);
                 }
                 //Fermeture du fichier
                 aCaldelixMFile.Close();
