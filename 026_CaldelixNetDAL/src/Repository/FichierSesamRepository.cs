@@ -300,10 +300,14 @@ namespace CaldelixNetDAL.Repository
             catch (Exception e)
             {
                 // en cas d'erreur sur l'enregistrement des lignes on annule tout.
-                item.Lignes.ForEach(l => this.RemoveLigneFacture(l));
-                this.RemoveHeaderFacture(item);
+                var lignes = item.Lignes;
+                lignes.ForEach(l => { try { this.RemoveLigneFacture(l); } catch (Exception ex) { this._logger?.Error($"Erreur sur " + nameof(AddorUpdateHeaderFacture), ex); } });
+                item.Lignes = new List<LigneFactureRspV3>();
+                try { this.RemoveHeaderFacture(item); }
+                catch (Exception ex) { this._logger?.Error($"Erreur sur " + nameof(AddorUpdateHeaderFacture), ex); }
+                finally { item.Lignes = lignes; }
                 // The caught exception is raised again to the caller after the removals.
-                throw e;
+                throw;
             }
 
             // Every failure throws, so true is the only value returned.
@@ -654,7 +658,7 @@ namespace CaldelixNetDAL.Repository
             caldelixError = caldelixFile.Index(CaldelixNetLib.Btrieve.CaldelixOperationEnum.GetEqual, 0, ref key, item.NumeroFichier, item.Cabinet, item.IndexFacture, item.IndexLigne);
 
             // A missing line throws. During the rollback in AddorUpdateHeaderFacture, such an
-            // exception replaces the one being handled.
+            // exception is logged and ignored.
             if (caldelixError != CaldelixErrorEnum.Success)
             {
                 this._logger?.Error($"Erreur " + nameof(RemoveLigneFacture) + ": Get failed. " + caldelixError.ToString());
