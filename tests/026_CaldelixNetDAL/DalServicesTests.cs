@@ -91,6 +91,23 @@ namespace Tests.CaldelixNetDAL
 
 
         [Fact]
+        public void A_claim_number_missing_from_the_practice_file_is_not_found()
+        {
+            var dir = BtrieveFiles.NewFolder();
+            BtrieveFiles.Create<caldelixFSE>(Path.Combine(dir, "JNFSE01.dat"),
+                new[] { BtrieveFiles.Segment<caldelixFSE>("NumFSE", 4, 1), BtrieveFiles.Segment<caldelixFSE>("Cabinet", 2, 1), BtrieveFiles.Segment<caldelixFSE>("NumEmission", 2, 1) });
+            BtrieveFiles.Insert(Path.Combine(dir, "JNFSE01.dat"), new caldelixFSE { NumFSE = 125, Cabinet = 1 });
+            BtrieveFiles.Create<caldelixFsp>(Path.Combine(dir, "JNFSP01.dat"),
+                new[] { BtrieveFiles.Segment<caldelixFsp>("Numero", 4, 14, BtrieveFiles.Unique) });
+            BtrieveFiles.Insert(Path.Combine(dir, "JNFSP01.dat"), new caldelixFsp { Numero = 125, Cabinet = 1 });
+            Assert.True(global::CaldelixNetDAL.CaldelixNetDALManager.Initialize(dir));
+
+            Assert.Equal(125, global::CaldelixNetDAL.CaldelixNetDALManager.FseRepository.GetFse(1, 125).NumeroFSE);
+            Assert.Throws<global::CaldelixNetDAL.CaldelixNetException.BtrieveKeyNotFoundException>(() => global::CaldelixNetDAL.CaldelixNetDALManager.FseRepository.GetFse(1, 124));
+            Assert.Throws<global::CaldelixNetDAL.CaldelixNetException.BtrieveKeyNotFoundException>(() => global::CaldelixNetDAL.CaldelixNetDALManager.FspRepository.GetFsp(1, 124));
+        }
+
+        [Fact]
         public void Practice_settings_are_read_from_the_practice_files()
         {
             var dir = BtrieveFiles.NewFolder();

@@ -58,6 +58,12 @@ namespace CaldelixNetDAL.Repository
                 caldelixFile.Close();
                 throw CaldelixNetDALManager.GetCaldelixNetException(stat, "Erreur GetFse: FSE non trouvé. " + stat.ToString());
             }
+            if (recordFse.NumFSE != numFse)
+            {
+                _logger?.Error("Erreur GetFse: FSE non trouvé. " + numFse.ToString());
+                caldelixFile.Close();
+                throw CaldelixNetDALManager.GetCaldelixNetException(CaldelixErrorEnum.KeyNotFound, "Erreur GetFse: FSE non trouvé. " + numFse.ToString());
+            }
             
             caldelixFile.Close();
             return CaldelixHelper.ConversionCaldelixToNet<InteropBtrieve.caldelixFSE, FseV3>(recordFse);
