@@ -66,9 +66,9 @@ namespace CaldelixNetDAL.Repository
             }
 
             InteropBtrieve.caldelixFsp fspCaldelix = new InteropBtrieve.caldelixFsp();
-            // GetGreaterOrEqual on key 0 returns the first record whose key is at or above numFsp,
-            // so an absent number yields the next FSP rather than a not-found error.
-            successOpen = objFile.Index(CaldelixOperationEnum.GetGreaterOrEqual, 0, ref fspCaldelix, numFsp);
+            // GetEqual on key 0 returns only the record whose key matches numFsp,
+            // so an absent number yields a not-found error.
+            successOpen = objFile.Index(CaldelixOperationEnum.GetEqual, 0, ref fspCaldelix, numFsp);
             if (successOpen != CaldelixErrorEnum.OP_OK)
             {
                 this._logger?.Error("Erreur GetFsp: FSP non trouvé. " + successOpen);
