@@ -88,7 +88,10 @@ namespace CaldelixNetDAL.Repository
 
             var patient = this.getPatient(idPatient);
             // The care records are read separately, by patient number, after the patient files.
-            patient.Soins = CaldelixNetDALManager.SoinRepo.GetSoinsByPatientId(idPatient);
+            if (patient != null)
+            {
+                patient.Soins = CaldelixNetDALManager.SoinRepo.GetSoinsByPatientId(idPatient);
+            }
             return patient;
         }
 
@@ -195,6 +198,11 @@ namespace CaldelixNetDAL.Repository
                     isException = true;
                     return false;
                 }
+            }
+            catch (Exception)
+            {
+                isException = true;
+                throw;
             }
             finally
             {
@@ -1009,7 +1017,7 @@ namespace CaldelixNetDAL.Repository
                 // gives an empty string, and a failed open gives null.
                 if (caldelix.Index(CaldelixOperationEnum.GetLast, 2, ref client, 0) == CaldelixErrorEnum.NoError)
                 {
-                    result = client.numPerso.ToString();
+                    result = new string(client.numPerso);
                 }
 
                 caldelix.Close();
@@ -1669,7 +1677,7 @@ namespace CaldelixNetDAL.Repository
 
             // Recherche le patient à mettre a jour
             caldelixClientMutuelle clientData = default(caldelixClientMutuelle);
-            result = caldelixClientMut.Index(CaldelixOperationEnum.GetEqual, 0, ref clientData, patient.Client4.NumeroPatient);
+            result = caldelixClientMut.Index(CaldelixOperationEnum.GetEqual, 0, ref clientData, client.numero);
 
             if (result != CaldelixErrorEnum.NoError)
             {
@@ -1683,7 +1691,7 @@ namespace CaldelixNetDAL.Repository
             }
 
             // Mise a jour
-            result = caldelixClientMut.Index(CaldelixOperationEnum.Update, 0, ref client, patient.Client4.NumeroPatient);
+            result = caldelixClientMut.Index(CaldelixOperationEnum.Update, 0, ref client, client.numero);
 
             if (result != CaldelixErrorEnum.NoError)
             {
