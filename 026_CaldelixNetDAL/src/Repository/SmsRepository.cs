@@ -313,6 +313,10 @@ namespace CaldelixNetDAL.Repository
                 // Only records sharing the old appointment day are scanned, so the old day must be
                 // set correctly for a match.
                 successOpen = caldelixSmsClient.Index(CaldelixOperationEnum.GetEqual, 2, ref dataSmsClient, smsClientBefore.JourRDV);
+                if (successOpen != CaldelixErrorEnum.KeyValueNotFound && successOpen != CaldelixErrorEnum.OP_OK)
+                {
+                    throw CaldelixNetDALManager.GetCaldelixNetException(successOpen, "La lecture de smsclient a échoué");
+                }
 
                 // When no record has that day, the method returns quietly without updating
                 // anything.
@@ -377,6 +381,10 @@ namespace CaldelixNetDAL.Repository
                 // Only records with the given appointment day are scanned; if none match, nothing
                 // is deleted and no error is raised.
                 successOpen = caldelixSmsClient.Index(CaldelixOperationEnum.GetEqual, 2, ref dataSmsClient, smsClient.JourRDV);
+                if (successOpen != CaldelixErrorEnum.KeyValueNotFound && successOpen != CaldelixErrorEnum.OP_OK)
+                {
+                    throw CaldelixNetDALManager.GetCaldelixNetException(successOpen, "La lecture de smsclient a échoué");
+                }
 
                 if (successOpen != CaldelixErrorEnum.KeyValueNotFound)
                 {
