@@ -89,6 +89,28 @@ namespace Tests.CaldelixNetDAL
             Assert.Equal("C", list[1].CodeSecuActe.Trim());
         }
 
+        [Fact]
+        public void Acts_are_listed_once_and_only_within_the_dates_asked()
+        {
+            var dir = PatientFiles();
+            var soins = Path.Combine(dir, "soins.dat");
+            BtrieveFiles.Create<caldelixSoinsData>(soins,
+                new[] { BtrieveFiles.Segment<caldelixSoinsData>("client", 4, 14), BtrieveFiles.Segment<caldelixSoinsData>("date", 4, 1) },
+                new[] { BtrieveFiles.Segment<caldelixSoinsData>("date", 4, 1), BtrieveFiles.Segment<caldelixSoinsData>("numSoin", 4, 14) },
+                new[] { BtrieveFiles.Segment<caldelixSoinsData>("client", 4, 14), BtrieveFiles.Segment<caldelixSoinsData>("date", 4, 1), BtrieveFiles.Segment<caldelixSoinsData>("numSoin", 4, 14) });
+            BtrieveFiles.Create<caldelixSoins2Data>(Path.Combine(dir, "Soins2.dat"),
+                new[] { BtrieveFiles.Segment<caldelixSoins2Data>("Date", 4, 1, BtrieveFiles.Unique), BtrieveFiles.Segment<caldelixSoins2Data>("numSoin", 4, 14, BtrieveFiles.Unique) });
+            BtrieveFiles.Insert(soins,
+                new caldelixSoinsData { client = 3, date = 1151205, numSoin = 1, mntS = 2300 },
+                new caldelixSoinsData { client = 7, date = 1151206, numSoin = 1, mntS = 3000 });
+            Assert.True(global::CaldelixNetDAL.CaldelixNetDALManager.Initialize(dir));
+
+            // Patient 7's act is the last of the file on the patient key; patient 8 does not exist.
+            Assert.Single(global::CaldelixNetDAL.CaldelixNetDALManager.PatientRepo.GetPatientByIdWithSoins(7).Soins);
+            Assert.Null(global::CaldelixNetDAL.CaldelixNetDALManager.PatientRepo.GetPatientByIdWithSoins(8));
+            // The first act after the start lies past the end.
+            Assert.Empty(new Soin1Service(Dal(dir), null).GetSoins1List(new DateTime(2015, 12, 1), new DateTime(2015, 12, 3)));
+        }
 
         [Fact]
         public void A_claim_number_missing_from_the_practice_file_is_not_found()

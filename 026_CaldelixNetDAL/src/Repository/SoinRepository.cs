@@ -195,9 +195,8 @@ namespace CaldelixNetDAL.Repository
                     // date and number. Each later read uses the last record's date and number as
                     // the key, so GetGreater moves on to the next entry on key 2.
                     stat = caldelixFile.Index(CaldelixOperationEnum.GetGreater, 2, ref recordSoin, idPatient, recordSoin.date, recordSoin.numSoin);
-                    // The client is checked before stat, so the record is only added when the read
-                    // landed on this patient.
-                    if (recordSoin.client == idPatient)
+                    // The record is only added when the read succeeded and landed on this patient.
+                    if (stat == CaldelixErrorEnum.NoError && recordSoin.client == idPatient)
                     {
                         var soin = new SoinV3();
                         soin.Soin1 = CaldelixHelper.ConversionCaldelixToNet<InteropBtrieve.caldelixSoinsData, Soin1V3>(recordSoin);
@@ -348,7 +347,8 @@ namespace CaldelixNetDAL.Repository
                 throw CaldelixNetDALManager.GetCaldelixNetException((CaldelixErrorEnum)sReturn, "Erreur addSoin2: Open file " + CaldelixNetDALManager.FILE_SOINS2_DAT);
             }
             // Verification de l'existance de la soin2 pour savoir s'il faut une insertion ou une update
-            stat = caldelixFile.Index(CaldelixOperationEnum.GetEqual, 0, ref recordSoin2);
+            InteropBtrieve.caldelixSoins2Data recordSoin2Existant = new InteropBtrieve.caldelixSoins2Data();
+            stat = caldelixFile.Index(CaldelixOperationEnum.GetEqual, 0, ref recordSoin2Existant, recordSoin2.Date, recordSoin2.numSoin);
             if (stat == CaldelixErrorEnum.KeyValueNotFound)
             {
                 stat = caldelixFile.Index(CaldelixOperationEnum.Insert,  ref recordSoin2);
