@@ -304,6 +304,11 @@ namespace CaldelixNetDAL.Services
                     // With an empty array no removal runs and the result is true.
                     return !isErrorInTransaction;
                 }
+                catch
+                {
+                    isErrorInTransaction = true;
+                    throw;
+                }
                 finally
                 {
                     // StopTransaction receives the error flag so the deletions are rolled back on
