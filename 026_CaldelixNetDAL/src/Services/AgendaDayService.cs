@@ -266,13 +266,13 @@ namespace CaldelixNetDAL.Services
                     {
                         // On ajoute les RDV
                         lstRdvs.AddRange(
-                            d.Rdvs.Where(x => x.NumeroClient == idPatient)
+                            d.Rdvs.Where((x, idx) => idx < d.NombreRdv && x.NumeroClient == idPatient)
                                 .Select(
                                     x =>
                                         {
                                             // This rebuilds the full date from the day's date plus
                                             // the slot's hour and minute, as in GetAllRdvAsync.
-                                            // Here the filter is on the patient rather than on the
+                                            // Here the filter is on the patient as well as on the
                                             // NombreRdv count.
                                             x.DateRdv = d.DateRdv.AddHours(x.DateRdv.Hour).AddMinutes(x.DateRdv.Minute);
                                             return x;
