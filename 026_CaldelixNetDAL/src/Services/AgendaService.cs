@@ -100,11 +100,13 @@ namespace CaldelixNetDAL.Services
                         // hevauchement rdv existant
                         if (item.Duree != 0)
                         {
-                            // Only the new start is tested against the existing range [start,
+                            // The new range is tested against the existing range [start,
                             // start + Duree). For example, an existing 10:00 booking of 30 minutes
                             // rejects a 10:15 start, while a 10:30 start is accepted.
-                            if(item.DateRdv.Ticks >= x.DateRdv.Ticks 
-                                && item.DateRdv.Ticks < x.DateRdv.AddMinutes(x.Duree).Ticks) 
+                            if((item.DateRdv.Ticks >= x.DateRdv.Ticks 
+                                && item.DateRdv.Ticks < x.DateRdv.AddMinutes(x.Duree).Ticks)
+                                || (x.Duree != 0 && item.DateRdv.Ticks < x.DateRdv.Ticks
+                                    && item.DateRdv.AddMinutes(item.Duree).Ticks > x.DateRdv.Ticks)) 
                             {
                                 // The observation was stored before the checks, so it is removed
                                 // here before throwing, or it would stay behind with no
@@ -228,6 +230,7 @@ namespace CaldelixNetDAL.Services
             tmp.NumeroClient = item.NumeroClient;
             tmp.NomClient = item.NomClient;
             tmp.PrenomClient = item.PrenomClient;
+            tmp.RdvV3.NumeroRemarque = item.NumeroRemarque;
             // The remark bytes are copied into a fresh list so the stored appointment does not
             // share its list with the caller's item.
             tmp.RdvV3.DataRemarqueRdv = new List<byte>();
@@ -470,8 +473,9 @@ namespace CaldelixNetDAL.Services
             rdv.DelaiSMS = rdvV3.DelaiSMS;
             rdv.TelephoneSMS = rdvV3.TelephoneSMS;
 
-            // The remark number is read from rdv.RdvV3, which is the new object built in this
-            // method, not from the rdvV3 parameter.
+            // The remark number is copied from the rdvV3 parameter into rdv.RdvV3, then read
+            // from rdv.RdvV3.
+            rdv.RdvV3.NumeroRemarque = rdvV3.NumeroRemarque;
             if (rdv.RdvV3.NumeroRemarque > 0)
             {
                 rdv.RdvV3.Observation = this.GetObservation(rdv.RdvV3.NumeroRemarque);
