@@ -216,7 +216,7 @@ namespace CaldelixNetDAL.Services
         /// </summary>
         public virtual T GetSingleKey(int cle, int cabinet, params object[] keyValues)
         {
-            if (keyValues == null || keyValues.Length == 0 || !InfoFile.Keys.Any(x => x.NumKey == cle))
+            if (keyValues == null || keyValues.Length == 0 || InfoFile == null || !InfoFile.Keys.Any(x => x.NumKey == cle))
             {
                 return default(T);
             }
