@@ -31,9 +31,8 @@ namespace CaldelixNetDAL.Services
             // e.g. 100 used bytes give the struct size minus 924.
             var length = Marshal.SizeOf<caldelixClients2Data>() - 1024 + item.LongueurZoneVariable;
 
-            // Add always writes to the default cabinet file; the cabinet argument is not passed
-            // on.
-            return base.Add(item, length);
+            // The cabinet argument selects the cabinet file the record is written to.
+            return base.Add(item, length, cabinet);
         }
 
         public override bool Update(Client2V3 item, int cle = 0, int cabinet = 0)
@@ -132,7 +131,7 @@ namespace CaldelixNetDAL.Services
                     error = fileCaldelix.Index(CaldelixOperationEnum.GetGreaterOrEqual, 0, ref itemData, new object[] { startFromId });
                 }
                 else {
-                    error = fileCaldelix.Index(CaldelixOperationEnum.GetEqual, 0, ref itemData, new object[] { startFromId });
+                    error = fileCaldelix.Index(CaldelixOperationEnum.GetGreaterOrEqual, 0, ref itemData, new object[] { startFromId });
                     // When the start id exists it was already returned by the previous page, so
                     // reading continues after it.
                     if ((long)itemData.etCiv.numero == startFromId)
