@@ -37,12 +37,14 @@ namespace CaldelixNetDAL.Services
             {
                 file = CreateOpenCaldelixFile();
                 List<ClientV3> lstPatients = new List<ClientV3>();
-                // Clamps so a zero or negative size still yields one record and the start key is
+                // Clamps so a zero or negative size still yields one record and the skip count is
                 // never negative.
                 pageSize = Math.Max(1, pageSize);
                 pageIndex = Math.Max(0, pageIndex);
                 var client = new ClientV3();
-                client = CaldelixOperation(file, CaldelixOperationEnum.GetGreaterOrEqual, 0, client, pageIndex * pageSize);
+                client = CaldelixOperation(file, CaldelixOperationEnum.GetFirst, 0, client, pageIndex * pageSize);
+                for (int skip = pageIndex * pageSize; client != null && skip > 0; skip--)
+                    client = CaldelixOperation(file, CaldelixOperationEnum.GetNext, 0, client, pageIndex * pageSize);
                 while (client != null && lstPatients.Count < pageSize)
                 {
                     lstPatients.Add(client);
@@ -244,9 +246,9 @@ namespace CaldelixNetDAL.Services
                 CaldelixErrorEnum ret;
                 if (startFromId > 0)//Le client qui a cette id ne fait pas partie des patients récupérés.
                 {
-                    ret = file.Index(CaldelixOperationEnum.GetEqual, 0, ref record, startFromId);
+                    ret = file.Index(CaldelixOperationEnum.GetGreaterOrEqual, 0, ref record, startFromId);
                     // Skips the start record only if it really exists; otherwise the read stays on
-                    // the record GetEqual returned.
+                    // the record GetGreaterOrEqual returned.
                     if (record.etCiv.numero == startFromId)
                         ret = file.Index(CaldelixOperationEnum.GetNext, 0, ref record, startFromId);
                 }
