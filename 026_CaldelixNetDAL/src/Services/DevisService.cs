@@ -221,11 +221,11 @@ namespace CaldelixNetDAL.Services
                 {
                     foreach (DevisLigneV3 line in propo.Lignes)
                     {
-                        // A failed line is logged but the loop goes on, so the result can still be
-                        // true after partial failures.
+                        // A failed line is logged and the method then returns false.
                         if (!AddorUpdateLine(line))
                         {
                             _logger.Error("DevisService.AddorUpdate :  Erreur sur la mise à jour d'une ligne du devis.");
+                            return false;
                         }
                     }
                     
@@ -237,9 +237,8 @@ namespace CaldelixNetDAL.Services
                         foreach(DevisLigneV3 lgn in propo.Lignes)
                         {
                             // A stored line is deleted only if no new line has the same cabinet,
-                            // patient, quote, date and line number; the proposal number is not
-                            // compared.
-                            if(!lines.Any(x=>x.NumeroCabinet == lgn.NumeroCabinet && x.NumeroClient == lgn.NumeroClient && x.NumeroDevis == lgn.NumeroDevis && x.DateDevis == lgn.DateDevis && x.NumeroLigne == lgn.NumeroLigne) && !DeleteLine(lgn))
+                            // patient, quote, proposal, date and line number.
+                            if(!lines.Any(x=>x.NumeroCabinet == lgn.NumeroCabinet && x.NumeroClient == lgn.NumeroClient && x.NumeroDevis == lgn.NumeroDevis && x.NumeroProposition == lgn.NumeroProposition && x.DateDevis == lgn.DateDevis && x.NumeroLigne == lgn.NumeroLigne) && !DeleteLine(lgn))
                             {
                                 _logger.Error("DevisService.AddorUpdate :  Erreur sur la suppression d'une ligne du devis.");
                                 // The first failed deletion stops the method, leaving the
