@@ -152,6 +152,11 @@ namespace CaldelixNetDAL.Services
                     i++;
                 }
             }
+            catch
+            {
+                hasErrors = true;
+                throw;
+            }
             finally
             {
                 // cloture de la transaction Btrieve
@@ -288,6 +293,11 @@ namespace CaldelixNetDAL.Services
                         i++;
                     }
                     return retour;
+                }
+                catch
+                {
+                    hasErrors = true;
+                    throw;
                 }
                 finally
                 {
