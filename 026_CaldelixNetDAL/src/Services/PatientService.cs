@@ -427,13 +427,16 @@ namespace CaldelixNetDAL.Services
                 }
             }
 
-            // The interval may hold clients that are not on the page; the merge skips to matches
-            // only if those clients come in the same order, otherwise later entries fall into the
-            // entry-only branch.
+            // The interval may hold clients that are not on the page; the merge skips past those
+            // clients to reach each entry's match, both lists being in number order.
             var clients = _clientService.GetAllFromIdsInInterval(min, max).ToList();
             var intClient = 0;
             for (int intEtat = 0; intEtat < entries.Count(); intEtat++)
             {
+                while (intClient < clients.Count && clients[intClient].EtatCivil.Numero < entries[intEtat].Patient.Numero)
+                {
+                    intClient++;
+                }
                 if (intClient < clients.Count && entries[intEtat].Patient.Numero == clients[intClient].EtatCivil.Numero)
                 {
                     yield return new PatientV3
