@@ -181,7 +181,7 @@ namespace CaldelixNetDAL.Services
                 // date means nothing was found.
                 dbSoin = CaldelixOperation<InteropBtrieve.caldelixSoinsData>(caldelixFile, CaldelixOperationEnum.getGreaterOrEqual, 1, dbSoin, debutLong, 0);
 
-                if (dbSoin.date != 0)
+                if (dbSoin.date != 0 && (finLong == 0 || dbSoin.date <= finLong))
                 {
                     // Si pas de cabinet on le charge nimp par default
                     if (cabinet == 0 || dbSoin.cabin == (ushort)cabinet)
