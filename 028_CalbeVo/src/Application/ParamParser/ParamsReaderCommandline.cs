@@ -21,6 +21,8 @@ namespace CalbeVo.Application.ParamParser {
             string[] parts = null;
             for (int i = 0; i < inputs.Length; i++) {
                 parts = argSplitter.Split(inputs[i], 3);
+                if (parts.Length > 1 && parts[0].Length > 0)
+                    parts = new string[] { inputs[i] }; // no leading switch prefix: a value containing '='
                 switch (parts.Length) {
                     case 1: //valeur de parametre
                         if (curSwitch == null)
