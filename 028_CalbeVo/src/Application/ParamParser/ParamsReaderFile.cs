@@ -21,7 +21,7 @@ namespace CalbeVo.Application.ParamParser {
             string extension = finfo.Extension.ToLower().TrimStart('.');
             if (string.Compare(extension, xmlFileExt) == 0) {
                 try {
-                    using (FileStream fstream = new FileStream(inputs[0], FileMode.Open)) {
+                    using (FileStream fstream = new FileStream(inputs[0], FileMode.Open, FileAccess.Read, FileShare.Read)) {
                         // The attributes of the first child element with that name become the
                         // settings. A missing element throws, and the catch reports that as
                         // "unable to read xml".
