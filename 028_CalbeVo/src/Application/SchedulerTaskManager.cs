@@ -89,9 +89,9 @@ namespace CalbeVo.Application
 
                 string script = "";
                 // The escaped quotes wrap the executable path inside the /tr value so paths with
-                // spaces survive; the arguments here follow the closing quote with no space.
+                // spaces survive; the arguments follow the closing quote after a space.
                 if (AtSessionStartup)
-                    script = string.Format("/create /tn {0} /sc ONLOGON /tr \\\"\"{1}\\\"{2}\" /RU \"{3}\" /RL HIGHEST", TaskName, exe, (ProgramArguments ?? ""), (Environment.UserDomainName + "\\" + Environment.UserName));
+                    script = string.Format("/create /tn {0} /sc ONLOGON /tr \\\"\"{1}\\\" {2}\" /RU \"{3}\" /RL HIGHEST", TaskName, exe, (ProgramArguments ?? ""), (Environment.UserDomainName + "\\" + Environment.UserName));
                 else
                     script = string.Format("/create /tn {0} " + period + " " + startTime + " /mo {1} /tr \\\"\"{2}\\\" {3}\" /RU \"{4}\" /RL HIGHEST",
                     TaskName, Every, exe, (ProgramArguments ?? ""), Environment.UserDomainName + "\\" + Environment.UserName);
