@@ -67,6 +67,18 @@ namespace Tests.CalbeVoTests
         }
 
         [Fact]
+        public void Serialize_then_Extract_keeps_a_flag_and_leaves_out_an_unset_name()
+        {
+            var path = Path.Combine(_dir, "julieprf.ini");
+
+            Assert.True(new IniFile(path).Serialize(new CyvelixCarReaderInfo { IsPCSCMode = true }));
+            Assert.True(new IniFile(path).Extract<CyvelixCarReaderInfo>().IsPCSCMode);
+
+            Assert.True(new IniFile(path).Serialize(new PyxCarReaderInfo { VitaleReaderName = "Lecteur Vitale" }));
+            Assert.Equal("Lecteur Vitale", new IniFile(path).Extract<PyxCarReaderInfo>().VitaleReaderName);
+        }
+
+        [Fact]
         public void Juliew_reads_the_card_readers_from_julieprf_ini()
         {
             Assert.Null(Juliew.GetCardReaderInfo(_dir));

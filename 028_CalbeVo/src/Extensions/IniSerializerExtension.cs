@@ -304,14 +304,15 @@ namespace CalbeVo.Extensions {
                             }
                             else if ( memberInfo.PropertyType.IsValueType ) {
 
-                                // Value types are written with their own ToString output.
+                                // Value types are written with their own ToString output, except
+                                // flags, which are written as integers.
                                 var value = memberInfo.GetValue( obj );
 
                                 if ( value != null ) {
                                     file.IniWriteValue(
                                         attributes.SectionField,
                                         attributes.KeyField,
-                                        value.ToString()
+                                        value is bool ? ( ( bool ) value ? "1" : "0" ) : value.ToString()
                                     );
                                 }
                             }
@@ -320,6 +321,7 @@ namespace CalbeVo.Extensions {
                                 if ( memberInfo.PropertyType == typeof( string ) ) {
 
                                     // Sauvegarde la propriété dans le fichier ini
+                                    if ( memberInfo.GetValue( obj ) != null )
                                     file.IniWriteValue(
                                         attributes.SectionField,
                                         attributes.KeyField,
@@ -352,7 +354,9 @@ namespace CalbeVo.Extensions {
                                     file.IniWriteValue(
                                         attributes.SectionField,
                                         key,
-                                        collection[ key ].ToString()
+                                        collection[ key ] is IParseInvertForNoneValueTypeConvertHelper
+                                            ? ( ( IParseInvertForNoneValueTypeConvertHelper ) collection[ key ] ).ConvertToString()
+                                            : collection[ key ].ToString()
                                     );
                                 }
                             }
