@@ -153,6 +153,7 @@ namespace CalbeVo.Helpers
                                 {
                                     CyvelixLog.Error("Un objet de type " + typeof(T).Name + " n'a pas pu être construit dans l'assembly " + assembly.FullName, ex);
                                 }
+                                break;
                             }
                             ty = ty.BaseType;
                         } while (ty != null);
