@@ -13,6 +13,8 @@ using System.Threading.Tasks;
 using Microsoft.Win32;
 using System.Diagnostics;
 using System.Text;
+using System.Globalization;
+using System.Threading;
 
 namespace CalbeVo
 {
@@ -64,7 +66,7 @@ namespace CalbeVo
         // The value is "date practitioner time", e.g. 2024-03-05 14:30 for practitioner 2 gives
         // "20240305 2 02:30 PM"; "hh" is a 12-hour clock, so the AM/PM marker carries the half of
         // the day.
-        string str = string.Format("{0} {1} {2}", (object) localRdv.ToString("yyyyMMdd"), (object) nCabinet, (object) localRdv.ToString("hh:mm tt"));
+        string str = string.Format("{0} {1} {2}", (object) localRdv.ToString("yyyyMMdd", CultureInfo.InvariantCulture), (object) nCabinet, (object) localRdv.ToString("hh:mm tt", CultureInfo.InvariantCulture));
         // The file sits in the Windows folder and the section and key match the SectionAgenda and
         // KeyCurrentDay constants.
         new IniFile(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Windows), "julieprf.ini")).IniWriteValue("Agenda", "JOUR_COURANT", str);
@@ -236,16 +238,19 @@ namespace CalbeVo
       // for the main window to handle it.
       if (hWndAgenda == IntPtr.Zero && windowHandle != IntPtr.Zero)
         result = MessageWindowsHelper.SendMessage((int) windowHandle, 273, 108, 0);
-      // This polls with no delay and no timeout until an agenda window exists, so it never ends if
-      // the agenda never appears.
+      // This polls, yielding between attempts, until an agenda window exists or the main window
+      // is gone.
       if (result == 0)
         await Task.Factory.StartNew((Action) (() =>
         {
+          SpinWait spinner = new SpinWait();
           do
           {
             hWndAgenda = (IntPtr) (int) MessageWindowsHelper.FindWindow(CalbeVo.Juliew.CLASSAGENDA, (string) null);
+            if (hWndAgenda == IntPtr.Zero)
+              spinner.SpinOnce();
           }
-          while (hWndAgenda == IntPtr.Zero);
+          while (hWndAgenda == IntPtr.Zero && (IntPtr) (int) MessageWindowsHelper.FindWindow(CalbeVo.Juliew.CLASS, CalbeVo.Juliew.TITLE) != IntPtr.Zero);
           result = CalbeVo.Juliew.FillAgendaTampon(strJson);
         }));
       return result;
