@@ -74,8 +74,8 @@ namespace CalbeVo.Math
         private static readonly Dictionary<String, String> cTable = new Dictionary<String, String>
         {
             ["C"] = "K",
-            ["Q"] = "K",
             ["QU"] = "K",
+            ["Q"] = "K",
             ["GU"] = "K",
             ["GA"] = "KA",
             ["GO"] = "KO",
@@ -168,7 +168,7 @@ namespace CalbeVo.Math
                 word = word.Replace(entry.Key, entry.Value);
             }
             // This must run before cTable, which turns every remaining C into K.
-            word = word.ReplaceIf('C', 'S', (input, index) => index < input.Length - 2 && (input[index + 1] == 'E' || input[index + 1] == 'I'));
+            word = word.ReplaceIf('C', 'S', (input, index) => index < input.Length - 1 && (input[index + 1] == 'E' || input[index + 1] == 'I'));
             foreach (var entry in cTable)
             {
                 word = word.Replace(entry.Key, entry.Value);
