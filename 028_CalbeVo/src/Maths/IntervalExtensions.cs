@@ -36,7 +36,7 @@ namespace CalbeVo.Maths
             }
             else if (count == 1)
             {
-                yield return intervals.First();
+                yield break;
             }
         }
     }
