@@ -50,6 +50,20 @@ namespace CalbeVo.Maths
             {
                 T i_start = interval.Start;
                 T i_end = interval.End;
+                if (invert)
+                {
+                    T cur = i_start;
+                    foreach (var ra in b.Where(x => x.End.CompareTo(i_start) > 0 && x.Start.CompareTo(i_end) <= 0).OrderBy(x => x.Start))
+                    {
+                        if (ra.Start.CompareTo(cur) > 0)
+                            yield return new Interval<T>(cur, ra.Start);
+                        if (ra.End.CompareTo(cur) > 0)
+                            cur = ra.End;
+                    }
+                    if (cur.CompareTo(i_end) < 0)
+                        yield return new Interval<T>(cur, i_end);
+                    continue;
+                }
                 foreach (var ra in b.Where(x => x.End.CompareTo(i_start) > 0 && x.Start.CompareTo(i_end) <= 0))
                 {
                     yield return new Interval<T>(ra.Start.CompareTo(i_start) < 0 ? i_start : ra.Start, ra.End.CompareTo(i_end) < 0 ? ra.End : i_end);
