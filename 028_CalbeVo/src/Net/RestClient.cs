@@ -93,13 +93,13 @@ namespace CalbeVo.Net
         /// <param name="timeoutSeconds">the timeout in seconds</param>
         public async Task<string> GET(string uri, Dictionary<string, string> dicoParams, int timeoutSeconds = 10, string token = null, string tokenScheme = "Bearer")
         {
-            // Each pair is written as key=value& with no encoding, e.g. {a:1, b:2} gives
+            // Each pair is written as key=value& with key and value URL-encoded, e.g. {a:1, b:2} gives
             // "a=1&b=2&"; the trailing "&" is left in the query.
             string arguments = "";
             if (dicoParams != null)
             {
                 foreach (var p in dicoParams)
-                    arguments = arguments + p.Key + "=" + p.Value + "&";
+                    arguments = arguments + Uri.EscapeDataString(p.Key) + "=" + Uri.EscapeDataString(p.Value ?? "") + "&";
             }
             // A null or empty dictionary yields an empty string, so the GET overload adds no "?"
             // to the uri.
