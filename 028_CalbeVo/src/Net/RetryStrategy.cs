@@ -74,10 +74,11 @@ namespace CalbeVo.Net
         #region Methods
 
         /// <summary>
-        /// Returns a zero-delay unit for the current iteration and does not reset the counter.
+        /// Resets the counter and returns a zero-delay unit for the first iteration.
         /// </summary>
         public RetryUnit First()
         {
+            _currentIteration = 0;
             return new RetryUnit(true) { RetryCount = this._currentIteration, Delay_ms = 0 };
         }
 
