@@ -170,11 +170,11 @@ namespace CalbeVo.Net
             //arguments
             var args = (FindFromBroadCastArgs)ar.AsyncState;
 
-            //recupere les données envoyées dans EndPoint ep
-            var bytes = this.udpClient.EndReceive(ar, ref ep);
-
             try
             {
+                //recupere les données envoyées dans EndPoint ep
+                var bytes = this.udpClient.EndReceive(ar, ref ep);
+
                 //transforme les données en string
                 var uri = Encoding.ASCII.GetString(bytes);
                 try
@@ -200,11 +200,21 @@ namespace CalbeVo.Net
             {
                 //on relance l'écoute tant qu'elle n'est pas annulée
                 if(!args.ListeningToken.IsCancellationRequested)
-                    this.FindFromBroadcast(
-                        args.Service,
-                        args.OnCompleted,
-                        args.ListeningToken,
-                        args.Logger);
+                {
+                    try
+                    {
+                        this.FindFromBroadcast(
+                            args.Service,
+                            args.OnCompleted,
+                            args.ListeningToken,
+                            args.Logger);
+                    }
+                    catch (Exception ex)
+                    {
+                        if (args.Logger != null)
+                            args.Logger.Error($"Echec à la réception d'un message sur le port UDP {Juliew.Service.BroadcastingPort}", ex, false);
+                    }
+                }
             }
         }
 
@@ -301,7 +311,7 @@ namespace CalbeVo.Net
         #region "inner method"
         private string GetUriFromEndpoint(EndpointAddress address)
         {
-            return address?.Uri?.AbsolutePath;
+            return address?.Uri?.AbsoluteUri;
         }
 
         #endregion
