@@ -17,5 +17,15 @@ namespace Tests.CalbeVoTests
             Assert.Equal("Mot de passé 2024", CryptageAESRijndael.Décode(second));
             Assert.NotEqual(first, second); // a new key each time
         }
+
+        [Fact]
+        public void A_manager_keeps_its_own_key_when_another_is_created()
+        {
+            var zeroKey = new RijndaelCryptoManager(new byte[32], new byte[16]);
+            RijndaelCryptoManager.CreateWithRandomKeyAndId();
+            string sent = zeroKey.Encrypt("Mot de passe");
+
+            Assert.Equal("Mot de passe", new RijndaelCryptoManager(new byte[32], new byte[16]).Decrypt(sent));
+        }
     }
 }

@@ -28,7 +28,7 @@ namespace CalbeVo.Security
 			this.IV = iv;
 		}
 
-		private static RijndaelManaged rManaged = new RijndaelManaged
+		private readonly RijndaelManaged rManaged = new RijndaelManaged
 		{
 			// Mode de chiffrement par blocs CBC
 			Mode = CipherMode.CBC
