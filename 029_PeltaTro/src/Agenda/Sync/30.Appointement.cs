@@ -105,8 +105,8 @@ namespace PeltaTro.Agenda.Sync
                 {
                     intSync = new BigInteger(DateRv.Ticks); // 64 bits;
                     intSync = (intSync << 8) | (byte)FauteuilId; // 8 bits
-                    // Throws when PraticienId is null and RdvEvenementId is 0.
-                    intSync = (intSync << 8) | (byte)PraticienId.Value; // 8 bits
+                    // A null PraticienId is packed as 0.
+                    intSync = (intSync << 8) | (byte)(PraticienId.HasValue ? PraticienId.Value : 0); // 8 bits
                     intSync = (intSync << 1) | (byte)(EstUrgence ? 1 : 0); // 1 bit
                     // A negative PatientId sign-extends and overwrites the higher bits when
                     // combined with OR.
@@ -213,9 +213,11 @@ namespace PeltaTro.Agenda.Sync
                 PatientId = rdv.PatientId,
                 Nom = rdv.Nom,
                 Prenom = rdv.Prenom,
+                Telephone = rdv.Telephone,
                 DateRv = rdv.DateRv,
                 EndRv = rdv.EstUrgence ? (rdv.DateRv + new TimeSpan(0, 15, 0)) : rdv.EndRv,
                 Observation = rdv.Observation,
+                EstRappelSMS = rdv.EstRappelSMS,
                 ExterneId = rdv.ExterneId,
 
                 DateCreated = rdv.DateCreated,
