@@ -41,13 +41,14 @@ namespace PeltaTro.Agenda.Sync
                 {
                     // Without a patient id, the first 20 UTF-8 bytes of the last name and first
                     // name are prepended as two 160-bit blocks. The length is counted in
-                    // characters, so multi-byte text can exceed the 20-byte buffer.
+                    // bytes, so multi-byte text may be cut inside a character.
                     if (this.PatientId == null || this.PatientId == default(int))
                     {
                         var padding = new byte[20];
                         if (!String.IsNullOrEmpty(this.PatientLastName))
                         {
-                            Encoding.UTF8.GetBytes(this.PatientLastName, 0, Math.Min(this.PatientLastName.Length, 20), padding, 0);
+                            var lastNameBytes = Encoding.UTF8.GetBytes(this.PatientLastName);
+                            Array.Copy(lastNameBytes, padding, Math.Min(lastNameBytes.Length, 20));
                             id = new BigInteger(padding);
                             // The buffer is cleared so that a shorter first name does not keep
                             // trailing bytes from the last name.
@@ -55,7 +56,8 @@ namespace PeltaTro.Agenda.Sync
                         }
                         if (!String.IsNullOrEmpty(this.PatientFirstName))
                         {
-                            Encoding.UTF8.GetBytes(this.PatientFirstName, 0, Math.Min(this.PatientFirstName.Length, 20), padding, 0);
+                            var firstNameBytes = Encoding.UTF8.GetBytes(this.PatientFirstName);
+                            Array.Copy(firstNameBytes, padding, Math.Min(firstNameBytes.Length, 20));
                         }
                         id = (id << 160) | new BigInteger(padding);
                     }
