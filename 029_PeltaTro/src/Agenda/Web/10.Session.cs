@@ -52,8 +52,8 @@ namespace PeltaTro.Agenda.Web
             PraticienPosition = -1;
             ExpiresAt = "";
 
-            // The order matters: the position lookup reads the static Principal, so Principal has
-            // to be assigned before GetPraticienPositionFromClaims runs.
+            // The position lookup reads the principal passed in, not the static Principal, so it
+            // does not depend on when Principal is assigned.
             CabinetGuid = GetCabinetGuidFromClaim(claimsPrincipal);
             UserGuid = GetUserGuidFromClaim(claimsPrincipal);
             UserFriendlyName = GetUserFriendlyNameFromClaim(claimsPrincipal);
@@ -163,7 +163,7 @@ namespace PeltaTro.Agenda.Web
             Claim claim = claimsPrincipal.Claims.FirstOrDefault(c => c.Type == "role");
             if(claim != null && claim.Value == "Praticien")
             {
-                Claim claim2 = Principal.Claims.FirstOrDefault(c => c.Type == "position_prat");
+                Claim claim2 = claimsPrincipal.Claims.FirstOrDefault(c => c.Type == "position_prat");
                 if (claim2 != null)
                 {
                     Int16 pos;
