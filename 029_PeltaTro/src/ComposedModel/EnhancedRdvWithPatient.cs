@@ -74,8 +74,8 @@ namespace PeltaTro.ComposedModel
         }
 
         /// <summary>
-        /// Not the negation of ==: true only when the schedule, the patient number and a name all
-        /// differ.
+        /// Negation of ==: true when the schedule, the patient number or a name
+        /// differs.
         /// </summary>
         public static bool operator !=(EnhancedRdvWithPatient e1, EnhancedRdvWithPatient e2)
         {
@@ -85,15 +85,11 @@ namespace PeltaTro.ComposedModel
             var myRdv = e1.Rdv.GetRdvID();
             var tRdv = e2.Rdv.GetRdvID();
 
-            if (myRdv.DateRdv != tRdv.DateRdv || myRdv.NumeroCabinet != tRdv.NumeroCabinet || myRdv.NumeroFauteuil != tRdv.NumeroFauteuil)
-            {
-                if (myRdv.NumeroClient != tRdv.NumeroClient)
-                {
-                    if (!myRdv.NomClient.Equals(tRdv.NomClient, System.StringComparison.InvariantCultureIgnoreCase)
-                        || !myRdv.PrenomClient.Equals(tRdv.PrenomClient, System.StringComparison.InvariantCultureIgnoreCase))
-                        return true;
-                }
-            }
+            if (myRdv.DateRdv != tRdv.DateRdv || myRdv.NumeroCabinet != tRdv.NumeroCabinet || myRdv.NumeroFauteuil != tRdv.NumeroFauteuil
+                || myRdv.NumeroClient != tRdv.NumeroClient
+                || !myRdv.NomClient.Equals(tRdv.NomClient, System.StringComparison.InvariantCultureIgnoreCase)
+                || !myRdv.PrenomClient.Equals(tRdv.PrenomClient, System.StringComparison.InvariantCultureIgnoreCase))
+                return true;
 
             return false;
         }
