@@ -43,8 +43,21 @@ namespace PeltaTro.CyvelixRdv
         [NotMapped]
         public List<string> EMailRappel { get; set; }
 
+        private string _eMailRappelStrings;
+
         [DataMember]
-        public string EMailRappelStrings { get; set; }
+        public string EMailRappelStrings
+        {
+            get { return _eMailRappelStrings; }
+            set
+            {
+                _eMailRappelStrings = value;
+                if (value != null)
+                {
+                    EMailRappel = value.Split(';').ToList();
+                }
+            }
+        }
 
         [DataMember]
         public bool IsRappelPraticien { get; set; }
