@@ -25,7 +25,7 @@ namespace PeltaTro.DMP
                 return null;
 
             // Prefers the name from Client2; Client may be null there, but the later lines
-            // dereference Client and Client2 without checks.
+            // dereference Client without checks.
             string name = (p.Client2 != null
                 ? p.Client2.BeneficiaireSV.NomUsuel
                 : p.Client?.EtatCivil.Nom);
@@ -46,7 +46,7 @@ namespace PeltaTro.DMP
 
             // With no usable title and a certified NIR, sex is taken from the social security
             // number: leading "2" means female.
-            if (gender == Civ.Unknown && !string.IsNullOrWhiteSpace(p.Client2.BeneficiaireSV.NIRCertifie))
+            if (gender == Civ.Unknown && !string.IsNullOrWhiteSpace(p.Client2?.BeneficiaireSV.NIRCertifie))
             {
                 if (p.Client.NumeroSS.StartsWith("2"))
                     gender = Civ.Miss;
@@ -98,7 +98,7 @@ namespace PeltaTro.DMP
             string country = "";
 
             // Birth country is only derived when a certified NIR exists; otherwise it stays empty.
-            if (!string.IsNullOrWhiteSpace(p.Client2.BeneficiaireSV.NIRCertifie))
+            if (!string.IsNullOrWhiteSpace(p.Client2?.BeneficiaireSV.NIRCertifie))
             {
                 if (sex == DMPSex.Unknown)
                 {
