@@ -53,18 +53,18 @@ namespace PeltaTro.DynamikActu
         [NotMapped]
         public List<string> ListPosteId { get; set; }
         /// <summary>
-        /// Stored form of ListPosteId as a comma-separated string. Reading with ListPosteId null
-        /// throws, and setting null throws; setting an empty string yields one empty id.
+        /// Stored form of ListPosteId as a comma-separated string. A null ListPosteId reads as
+        /// null, and setting null clears it; setting an empty string yields one empty id.
         /// </summary>
         public string ListPosteString
         {
             get
             {
-                return string.Join(",",ListPosteId);
+                return ListPosteId == null ? null : string.Join(",",ListPosteId);
             }
             set
             {
-                ListPosteId = value.Split(',').ToList();
+                ListPosteId = value == null ? null : value.Split(',').ToList();
             }
         }
         /// <summary>
