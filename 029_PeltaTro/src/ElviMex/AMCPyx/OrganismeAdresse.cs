@@ -192,9 +192,9 @@ namespace PeltaTro.ElviMex.AMCPyx
         }
         private string GetData(int index)
         {
-            // Only 7 fields are required, yet address fields go up to index 13; a 7 to 13 field
-            // row throws IndexOutOfRangeException for those.
-            if (_splitDatas != null && _splitDatas.Length >= 7)
+            // Only 7 fields are required, yet address fields go up to index 13; fields past the
+            // end of a shorter row give null.
+            if (_splitDatas != null && _splitDatas.Length >= 7 && index < _splitDatas.Length)
             {
                 var data = _splitDatas[index];
                 // Index 1 here is the fund code, so a fund of "Néant" is kept as text and then
