@@ -160,8 +160,7 @@ namespace PeltaTro.EntitiesV3
 
     /// <summary>
     /// Each nested record is copied through its own DeepCopy, with null kept as null. The two
-    /// family-number lists are not in this list, so the clone shares the same List instances as the
-    /// original.
+    /// family-number lists are copied into new List instances, with null kept as null.
     /// </summary>
     public Client2FixeV3 DeepCopy()
     {
@@ -172,6 +171,8 @@ namespace PeltaTro.EntitiesV3
       ret.BeneficiaireSV = BeneficiaireSV?.DeepCopy();
       ret.AssureSV = AssureSV?.DeepCopy();
       ret.CadreRemboursement = CadreRemboursement?.DeepCopy();
+      ret.ListeFamillePatient = ListeFamillePatient == null ? null : new List<uint>(ListeFamillePatient);
+      ret.ListeFamilleSecu = ListeFamilleSecu == null ? null : new List<uint>(ListeFamilleSecu);
       return ret;
     }
   }
