@@ -517,10 +517,15 @@ namespace PeltaTro.EntitiesV3
 		public ClientV3 DeepCopy()
         {
             // MemberwiseClone copies every value-type field and shares every reference, including
-            // ListeDateHeureRV, CabinetRV, PlancheRadio and both famPat lists. Those lists stay
-            // shared with the source after the copy, so mutating them on the copy also changes the
+            // ListeDateHeureRV, CabinetRV, PlancheRadio and both famPat lists. Those lists are then
+            // copied into new lists (null stays null), so the copy no longer shares them with the
             // original.
             var clientV3 = (ClientV3)this.MemberwiseClone();
+            clientV3.ListeDateHeureRV = this.ListeDateHeureRV == null ? null : new List<DateTime>(this.ListeDateHeureRV);
+            clientV3.CabinetRV = this.CabinetRV == null ? null : new List<char>(this.CabinetRV);
+            clientV3.PlancheRadio = this.PlancheRadio == null ? null : new List<ushort>(this.PlancheRadio);
+            clientV3.ListeFamillePatient1 = this.ListeFamillePatient1 == null ? null : new List<uint>(this.ListeFamillePatient1);
+            clientV3.ListeFamillePatient2 = this.ListeFamillePatient2 == null ? null : new List<uint>(this.ListeFamillePatient2);
 
             // The null-conditional keeps a null civil status null instead of throwing; otherwise
             // the copy gets its own instance so edits to the name do not reach the source.
