@@ -55,5 +55,29 @@ namespace Tests.PeltaTro
             Assert.False(patient.IsDroitsAMO());
             Assert.False(patient.IsALD());
         }
+
+        [Fact]
+        public void CopyDroitsAMO_CopiesTheCardCodesBeyondFive_ToAPatientWithoutCard()
+        {
+            var card = ReadCard();
+            card.PeriodeDroits.NbCodeCouverture = 6;
+            card.CarteVitale.PeriodeCouv = new List<GroupeVitale106> { new GroupeVitale106 { CodeSituation = "0100" } };
+            var patient = new ClientCarteAdri();
+
+            patient.CopyDroitsAMO(card);
+
+            Assert.Equal("0100", Assert.Single(patient.CarteVitale.PeriodeCouv).CodeSituation);
+            Assert.Equal("1", patient.CarteVitale.AT.CodeAT);
+        }
+
+        [Fact]
+        public void SetSituationCourante_TakesTheSituationOfAPatientWithoutALD()
+        {
+            var card = ReadCard();
+
+            Assert.True(card.SetSituationCourante(new DateTime(2026, 6, 15)));
+
+            Assert.Equal("0002", card.Client2.BeneficiaireSV.CodeSituation);
+        }
     }
 }

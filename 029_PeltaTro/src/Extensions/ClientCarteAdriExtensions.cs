@@ -156,6 +156,8 @@ namespace PeltaTro.Extensions
                     // Beyond NB_CODES_COUV coverage codes, the extra periods live in the card's
                     // PeriodeCouv list, with index i - 5 for code i; they are copied here so that
                     // SetSituationCourante can still reach them on the target.
+                    if (cible.CarteVitale == null)
+                        cible.CarteVitale = new VitalePatientV3();
                     cible.CarteVitale.PeriodeCouv = new List<GroupeVitale106>();
                     foreach (var couv in source.CarteVitale.PeriodeCouv)
                         cible.CarteVitale.PeriodeCouv.Add(couv.DeepCopy());
@@ -331,7 +333,7 @@ namespace PeltaTro.Extensions
 
             // Only a client who has AMC rights on the reference date can be classed as AME; the
             // identifier prefix alone is not enough.
-            return !string.IsNullOrWhiteSpace(client.ClientMut.Mutuelle.IdentificationMutuelle) && client.ClientMut.Mutuelle.IdentificationMutuelle.StartsWith("75500017");
+            return !string.IsNullOrWhiteSpace(client.ClientMut?.Mutuelle?.IdentificationMutuelle) && client.ClientMut.Mutuelle.IdentificationMutuelle.StartsWith("75500017");
         }
 
         /// <summary>
@@ -421,10 +423,10 @@ namespace PeltaTro.Extensions
         /// <returns>Retourne le numéro d'attestation</returns>
         public static string GetNumeroAttestation(this ClientCarteAdri client)
         {
-            if (!client.IsAttestation()) { return default; }
+            if (!client.IsAttestation() || client.AttestationAMC == null) { return default; }
 
             // When NoAttestation is not 1, IsAttestation returns true without checking
-            // AttestationAMC, so this line reads it without a null check.
+            // AttestationAMC, so its presence is checked above.
             if (client.AttestationAMC.NumeroMutuelle == "99999997" || client.AttestationAMC.NumeroMutuelle == "88888888") { return "CSS"; }
             if (client.AttestationAMC.NumeroMutuelle == "55555551") { return "Sortant CSS"; }
             if (client.AttestationAMC.NumeroMutuelle == "11111119") { return "ACS-A"; }
@@ -611,8 +613,9 @@ namespace PeltaTro.Extensions
 
                                         // The Sesam code is the first character of the ALD code
                                         // followed by the situation code, for example "1" and
-                                        // "0100" give "10100"; an empty ALD code throws here.
-                                        string temp = client.PeriodeDroits.ListePeriodeDroitsCouv[i].CodeALD.Substring(0, 1);
+                                        // "0100" give "10100"; an empty ALD code gives the
+                                        // situation code alone.
+                                        string temp = string.IsNullOrEmpty(client.PeriodeDroits.ListePeriodeDroitsCouv[i].CodeALD) ? string.Empty : client.PeriodeDroits.ListePeriodeDroitsCouv[i].CodeALD.Substring(0, 1);
                                         temp += client.PeriodeDroits.ListePeriodeDroitsCouv[i].CodeSituation;
                                         client.Client2.AssureSV.CodeSesamSansVitale = temp;
 
@@ -622,7 +625,7 @@ namespace PeltaTro.Extensions
                                         client.Client2.BeneficiaireSV.CodeALD = client.CarteVitale.PeriodeCouv[i - NB_CODES_COUV].CodeALD;
                                         client.Client2.BeneficiaireSV.CodeSituation = client.CarteVitale.PeriodeCouv[i - NB_CODES_COUV].CodeSituation;
 
-                                        string temp = client.CarteVitale.PeriodeCouv[i - NB_CODES_COUV].CodeALD.Substring(0, 1);
+                                        string temp = string.IsNullOrEmpty(client.CarteVitale.PeriodeCouv[i - NB_CODES_COUV].CodeALD) ? string.Empty : client.CarteVitale.PeriodeCouv[i - NB_CODES_COUV].CodeALD.Substring(0, 1);
                                         temp += client.CarteVitale.PeriodeCouv[i - NB_CODES_COUV].CodeSituation;
                                         client.Client2.AssureSV.CodeSesamSansVitale = temp;
                                     }
