@@ -22,7 +22,9 @@ namespace PeltaTro.Extensions
             string department = sSSNumber.Substring(5, 2);
 
             int nDepartment;
-            // A non-numeric department returns null rather than a country.
+            // Corsica (2A, 2B) is French; any other non-numeric department returns null rather than a country.
+            if (department == "2A" || department == "2B")
+                return "FRANCE";
             if (!int.TryParse(department, out nDepartment))
                 return null;
 
