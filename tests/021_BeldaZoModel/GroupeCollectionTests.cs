@@ -83,5 +83,36 @@ namespace Tests.BeldaZoModel
             Assert.Equal(3, s.NumeroSituation);
             Assert.Equal("1", s.StatutExercice);
         }
+
+        [Fact]
+        public void InitFromBuffer_StopsAShortGroupAtItsEnd()
+        {
+            // The first group carries only its first three fields; the others must not be read
+            // from the group that follows.
+            byte[] buffer = Group(101, "0", "1234567890", "203001020304").Concat(Group(101, "1", "999")).ToArray();
+
+            var groupes = new GroupeCollection();
+            Assert.True(groupes.InitFromBuffer(buffer));
+
+            var assures = groupes.GetGroupes<G0101_Assure>();
+            Assert.Equal(new[] { "0", "1" }, assures.Select(a => a.TypeCarte));
+            Assert.Null(assures[0].DonneesAdminRUF1);
+            Assert.Equal("999", assures[1].NumeroSerieCarte);
+        }
+
+        [Fact]
+        public void ToByteArray_ThenInitFromBuffer_KeepsTextOf128CharactersOrMoreAndTrueFlags()
+        {
+            string longText = new string('R', 200);
+            var groupes = new GroupeCollection { new G0002_SituationPS { NumeroSituation = 1, RaisonSociale = longText, EstSignataireFacture = true } };
+
+            var read = new GroupeCollection();
+            Assert.True(read.InitFromBuffer(groupes.ToByteArray()));
+
+            var s = read.GetGroupe<G0002_SituationPS>();
+            Assert.Equal(longText, s.RaisonSociale);
+            Assert.True(s.EstSignataireFacture);
+            Assert.False(s.EstSignataireLot);
+        }
     }
 }

@@ -75,7 +75,7 @@ namespace PeltaTro.GroupeB2
 
         public bool InitFromBuffer(string dataBuffer)
         {
-            return InitFromBuffer(Encoding.ASCII.GetBytes(dataBuffer)); 
+            return InitFromBuffer(Encoding.GetEncoding(28591).GetBytes(dataBuffer)); 
         }
 
         /// <summary>
@@ -229,12 +229,11 @@ namespace PeltaTro.GroupeB2
             }
             else
             {
+                int finGroupe = offset + lenGroupe;
                 foreach (PropertyInfo pi in lstProp)
                 {
-                    // Fields past the end of the buffer keep their default values. The check is
-                    // against the whole buffer, not this group's end, so a short group could read
-                    // into the next one.
-                    if (offset >= bufferData.Length)
+                    // Fields past the end of the buffer or of this group keep their default values.
+                    if (offset >= bufferData.Length || offset >= finGroupe)
                         break;
 
                     int itmLen = GetLongueurBloc(bufferData, ref offset);
@@ -254,9 +253,9 @@ namespace PeltaTro.GroupeB2
                             {
                                 char[] value = new char[itmLen];
                                 System.Array.Copy(bufferData, offset, value, 0, itmLen);
-                                // Read accepts '1' or 'O' as true; WriteGroupe writes byte 1, not
-                                // '1', so a written true does not read back as true.
-                                pi.SetValue(grp, (value[0] == '1' || value[0] == 'O'));
+                                // Read accepts '1' or 'O' as true, and the byte 1 that WriteGroupe
+                                // writes.
+                                pi.SetValue(grp, (value[0] == '1' || value[0] == 'O' || value[0] == (char)1));
                             }
                         }
                         else if (pi.PropertyType == typeof(DateTime?))
@@ -452,7 +451,9 @@ namespace PeltaTro.GroupeB2
                         }
                         else
                         {
-                            // longueur
+                            // longueur, sur deux octets après 0x82 à partir de 128
+                            if (val.Length >= 0x80)
+                                lstBytes.AddRange(new byte[] { 0x82, (byte)(val.Length >> 8) });
                             lstBytes.Add((byte)val.Length);
 
                             // Valeurs

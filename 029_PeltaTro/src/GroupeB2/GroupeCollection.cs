@@ -116,9 +116,9 @@ namespace PeltaTro.GroupeB2
         /// <param name="dataBuffer"></param>
         public bool InitFromBuffer(string dataBuffer)
         {
-            // Each character becomes one ASCII byte; characters outside ASCII become '?', which
-            // changes lengths and values.
-            return InitFromBuffer(Encoding.ASCII.GetBytes(dataBuffer));
+            // Each character becomes one Latin-1 byte, matching how the decoder maps bytes to
+            // characters.
+            return InitFromBuffer(Encoding.GetEncoding(28591).GetBytes(dataBuffer));
         }
 
         /// <summary>
@@ -294,11 +294,11 @@ namespace PeltaTro.GroupeB2
                 return retVal;
             }
 
+            int finGroupe = offset + lenGroupe;
             foreach (PropertyInfo pi in lorderedByIndex)
             {
-                // Decoding stops at the end of the buffer, not at the end of the group, so a short
-                // group can read fields of the next group.
-                if (offset >= bufferData.Length)
+                // Decoding stops at the end of the buffer or at the end of the group.
+                if (offset >= bufferData.Length || offset >= finGroupe)
                     break;
 
                 int lenData = GetLongueurBloc(bufferData, ref offset);
@@ -325,13 +325,13 @@ namespace PeltaTro.GroupeB2
                 }
                 else if (pi.PropertyType == typeof(bool))
                 {
-                    // Any length other than 1 leaves the bool at false; true is read from '1' or
-                    // 'O', but writing produces the byte value 1, not the character '1'.
+                    // Any length other than 1 leaves the bool at false; true is read from '1',
+                    // 'O' or the byte value 1 that writing produces.
                     if (lenData == 1)
                     {
                         char[] buffer = new char[lenData];
                         Array.Copy(bufferData, offset, buffer, 0, lenData);
-                        pi.SetValue(retVal, buffer[0] == '1' || buffer[0] == 'O');
+                        pi.SetValue(retVal, buffer[0] == '1' || buffer[0] == 'O' || buffer[0] == (char)1);
                     }
                 }
                 else if (pi.PropertyType == typeof(DateTime?))
@@ -501,6 +501,23 @@ namespace PeltaTro.GroupeB2
             }
         }
 
+        private List<byte> EncodeLongueur(int longueur)
+        {
+            List<byte> ret = new List<byte>();
+            if (longueur < 0x80)
+            {
+                ret.Add((byte)longueur);
+                return ret;
+            }
+            do
+            {
+                ret.Insert(0, (byte)(longueur & 0xFF));
+                longueur >>= 8;
+            } while (longueur > 0);
+            ret.Insert(0, (byte)(0x80 | ret.Count));
+            return ret;
+        }
+
         private List<byte> WriteGroupe(GroupeBase groupe)
         {
             List<byte> lstBytes = new List<byte>();
@@ -544,9 +561,8 @@ namespace PeltaTro.GroupeB2
                     }
                     else
                     {
-                        // The length fits in one byte, so strings longer than 255 characters have
-                        // a wrong prefix, and characters above 255 lose their high bits.
-                        lstBytes.Add((byte)strVal.Length);
+                        // Characters above 255 lose their high bits.
+                        lstBytes.AddRange(EncodeLongueur(strVal.Length));
                         strVal.ToCharArray().ToList().ForEach(x => lstBytes.Add((byte)x));
                     }
                 }
@@ -603,7 +619,7 @@ namespace PeltaTro.GroupeB2
 
             int longeur = lstBytes.Count();
             //On regarde si un octet est suffisant pour la longueur
-            if ((longeur & 0x80) == 0)
+            if (longeur < 0x80)
             {
                 lstBytes.Insert(0, (byte)longeur);
             }
@@ -613,13 +629,12 @@ namespace PeltaTro.GroupeB2
                 byte i = 0;
                 do
                 {
-                    // This builds the long form without the 0x80-plus-count marker byte that
-                    // GetLongueurBloc needs, and inserting at rising positions places the low byte
-                    // first.
-                    lstBytes.Insert(i, (byte)(longeur & 0xFF));
+                    // Inserting at the front places the high byte first, as GetLongueurBloc reads it.
+                    lstBytes.Insert(0, (byte)(longeur & 0xFF));
                     i++;
                     longeur >>= 8;
-                } while (longeur / 0x100 > 0);
+                } while (longeur > 0);
+                lstBytes.Insert(0, (byte)(0x80 | i));
             }
 
             //Numéro de groupe
