@@ -108,6 +108,7 @@ namespace PeltaTro.INSi
         public INSiIdInfo(uint cyvelixPatientId, string origin, INSResultIC cmdResult)
             {
             Status = IdentityStatus.Provisional;
+            CyvelixPatientID = cyvelixPatientId;
 
             //On conserve quand meme l'ancien objet
             INS = (INSInf)cmdResult.Identity;
