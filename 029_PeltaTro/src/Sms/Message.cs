@@ -135,7 +135,7 @@ namespace PeltaTro.Sms
 			{
 				// The type text can be set only through the constructors and is not serialized, so
 				// after a round trip only the code still counts here.
-				return this.uCodePrédéfini > 0 || this.sTypePrédéfini != string.Empty;
+				return this.uCodePrédéfini > 0 || !string.IsNullOrEmpty(this.sTypePrédéfini);
 			}
 		}
 

@@ -464,9 +464,8 @@ namespace Online.Sms.Remotable
 
 		public bool MessagePrédéfini
 		{
-			// True when either a code or a type is set; a null type counts as set, because null
-			// differs from string.Empty.
-			get { return this.uCodePrédéfini > 0 || sTypePrédéfini != string.Empty; }
+			// True when either a code or a type is set; a null type counts as not set.
+			get { return this.uCodePrédéfini > 0 || !string.IsNullOrEmpty(sTypePrédéfini); }
 		}
 
 		[DataMember]
