@@ -782,7 +782,7 @@ namespace Ixrozo.Cyvelix.Configuration
                             }
 
 
-                            idPraticienUtilisateur = Convert.ToInt32(reader["IDUtilisateur"]);
+                            idPraticienUtilisateur = reader["IDUtilisateur"] == DBNull.Value ? (int?)null : Convert.ToInt32(reader["IDUtilisateur"]);
                             if (reader["IDPraticienExterne"] == null)
                             {
                                 idPraticienExterne = "";
@@ -830,6 +830,8 @@ namespace Ixrozo.Cyvelix.Configuration
                     civilitePatient = "";
                     nomPatient = "";
                     prenomPatient = "";
+                    numeroDossierPatient = "";
+                    idPatientExterne = "";
                 }
                 else
                 {
