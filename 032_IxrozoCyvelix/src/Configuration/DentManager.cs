@@ -39,7 +39,7 @@ namespace Ixrozo.Cyvelix.Configuration
                     string query = "SELECT DateNaissance FROM Patient WHERE IDPatient = " + IDPatient.ToString();
 
                     Database db = Data.DataManager.DataBaseFactory();
-                    IDataReader idr = db.ExecuteReader(CommandType.Text, query);
+                    using (IDataReader idr = db.ExecuteReader(CommandType.Text, query))
 
                     if (idr.Read())
                     {
@@ -104,8 +104,8 @@ namespace Ixrozo.Cyvelix.Configuration
         /// <returns>return a list of string like ";11;12;13;</returns>
         public static string GetDentPatientSchema(int idPatient, SchemaDentaireTypes schemaType)
         {
-            // Starts with ";" so each appended tooth gives a ";NN;" form, but the Trim at the end
-            // removes the outer separators.
+            // Starts with ";" so each appended tooth gives a ";NN;" form, and the outer
+            // separators are kept.
             string result = ";";
 
             //Default value like an empty patient
@@ -134,9 +134,9 @@ namespace Ixrozo.Cyvelix.Configuration
                     return defaultResult;
                 }
 
-                // Unlike the default, a found schema is returned with no leading or trailing ";",
-                // for example "11;12".
-                return result.Trim(';');
+                // Like the default, a found schema is returned with leading and trailing ";",
+                // for example ";11;12;".
+                return result;
             }
             catch (System.Exception exc)
             {
