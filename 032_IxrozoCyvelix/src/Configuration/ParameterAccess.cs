@@ -454,6 +454,8 @@ namespace Ixrozo.Cyvelix.Configuration
                 IDataReader read = null;
                 using (read = Data.DataManager.ExecuteReader(fullSql, CommandType.Text))
                 {
+                  try
+                  {
                     if (searchWithDefault)
                     {
                         // The cast assumes the data layer returns a SqlDataReader, since HasRows
@@ -474,7 +476,7 @@ namespace Ixrozo.Cyvelix.Configuration
                             read = null;
                             // Fallback to the global row with no user and no machine. The using
                             // block only disposes the first reader, so the fallback reader is
-                            // closed only on the success path.
+                            // disposed in the finally block.
                             fullSql = sql + " AND IDUtilisateur IS NULL AND Machine IS NULL ";
                             read = Data.DataManager.ExecuteReader(fullSql, CommandType.Text);
                         }
@@ -509,6 +511,14 @@ namespace Ixrozo.Cyvelix.Configuration
                         id_FormatPreDef, idUtilisateur);
                     read.Close();
                     return param;
+                  }
+                  finally
+                  {
+                    if (read != null)
+                    {
+                        read.Dispose();
+                    }
+                  }
                 }
             }
             catch (System.Exception exc)
@@ -543,8 +553,8 @@ namespace Ixrozo.Cyvelix.Configuration
                 if (version != "*")
                 {
                     // Unlike the other tests this checks a child element Version, not an
-                    // attribute, and leaves the value unquoted.
-                    path += " and Version=" + version;
+                    // attribute.
+                    path += " and Version='" + version + "'";
                 }
                 if (dateValidite != null)
                 {
