@@ -72,6 +72,22 @@ namespace Tests.IxrozoCyvelix
         }
 
         [Fact]
+        public void SupernumeraryCodesTheConversionsProduceAreValid()
+        {
+            Dent.DentNumerotationSystem = Dent.DentNumerotationSystems.FDI;
+            Assert.True(Dent.CheckValue("911", true));
+            Dent.DentNumerotationSystem = Dent.DentNumerotationSystems.Universel;
+            try
+            {
+                Assert.True(Dent.CheckValue(Dent.CodeFromFDI("951"), true));
+            }
+            finally
+            {
+                Dent.DentNumerotationSystem = Dent.DentNumerotationSystems.FDI;
+            }
+        }
+
+        [Fact]
         public void PatientTeethWithoutTheirRecordsAreTheFullSets()
         {
             ConfigApp.CyvelixConfigurationFile = WriteConfiguration();

@@ -678,13 +678,12 @@ namespace Ixrozo.Cyvelix.Format
             switch (dentNumerotationSystem)
             {
                 case DentNumerotationSystems.FDI:
-                    // Once input is complete, only the plain FDI list is accepted for FDI. A
-                    // supernumerary "9xx" value is rejected in this case and is accepted only
-                    // while typing.
+                    // Once input is complete, the value must be a listed FDI number or its
+                    // supernumerary "9xx" form.
                     if (complete)
                     {
                         //vérification dans l'éliste des dents du système FDI
-                        if (!CorrectFDIValues.Contains(value))
+                        if (!CorrectFDIToothNumber(value))
                         {
                             return false;
                         }
@@ -736,11 +735,10 @@ namespace Ixrozo.Cyvelix.Format
                         }
                         else
                         {
-                            // One letter A-T in either case, optionally followed by a lowercase
-                            // 's', is accepted as a deciduous tooth or its supernumerary form,
-                            // e.g. "E" or "es". An uppercase "S" suffix does not match this
-                            // pattern.
-                            rxChiffre = new System.Text.RegularExpressions.Regex("^[a-tA-T]{1}[s]?$");
+                            // One letter A-T in either case, optionally followed by an 's' in
+                            // either case, is accepted as a deciduous tooth or its supernumerary
+                            // form, e.g. "E", "es" or "ES".
+                            rxChiffre = new System.Text.RegularExpressions.Regex("^[a-tA-T]{1}[sS]?$");
                             if (rxChiffre.Match(value).Success)
                             {
                                 return true;
