@@ -221,6 +221,7 @@ namespace PdfViewerLib.Windows
             var vm = (MainWindowViewModel)this.DataContext;
             vm.EmailsSelected.Clear();
             vm.PrinterSelected = null;
+            vm.Subject = null;
             vm.ListeEmail.Clear();
             vm.ListeDocumentPdf.Clear();
         }
