@@ -118,8 +118,6 @@ namespace QMedicalLib
             // ShowDuration is in milliseconds, so 4000 keeps the alert up for 4 seconds.
             alert.ShowDuration = 4000;
             _manager.ShowAlert(alert);
-
-            alert.Loaded -= Alert_Loaded;
         }
 
         /// <summary>
@@ -129,6 +127,7 @@ namespace QMedicalLib
         /// <param name="e">Routed event.</param>
         private static void Alert_Loaded(object sender, RoutedEventArgs e)
         {
+            (sender as RadDesktopAlert).Loaded -= Alert_Loaded;
             // "txtPatient" and "txtDateQM" are looked up in the alert's visual children. They can
             // only be found after the alert has loaded.
             TextBlock txt = (sender as RadDesktopAlert).ChildrenOfType<TextBlock>().Where(x => x.Name == "txtPatient").FirstOrDefault();
