@@ -623,6 +623,8 @@ namespace QMedicalLib.ViewModel
             IsBusy = true;
             BusyIndicatorText = "Chargement ...";
 
+            try
+            {
             await Task.Run(() =>
             { 
                 ReadCustomQuestion();
@@ -689,6 +691,13 @@ namespace QMedicalLib.ViewModel
                     SelectedQM = null;
                 }
             });
+            }
+            catch (Exception e)
+            {
+                string msg = "Erreur sur le chargement des questionnaires médicaux du patient." + Environment.NewLine + e.Message;
+                _logger.Error(msg, e);
+                Messenger.Default.Send<JCDialogMessage>(new JCDialogErrorMessage(this, msg, TITLE_WINDOW, null), QMEDICAL_TOKEN);
+            }
             
             IsBusy = false;
         }
@@ -948,6 +957,7 @@ namespace QMedicalLib.ViewModel
                     SelectedQM.IsEnregistre = 1;
                     if (!_newqmService.Add(qm))
                     {
+                        SelectedQM.IsEnregistre = 0;
                         string msg = "Erreur sur l'enregistrement du nouveau questionnaire medical.";
                         _logger.Error(msg);
                         Messenger.Default.Send<JCDialogMessage>(new JCDialogErrorMessage(this, msg, TITLE_WINDOW, null), QMEDICAL_TOKEN);
@@ -1027,6 +1037,16 @@ namespace QMedicalLib.ViewModel
                             NewQMedicalV3 replacementQM = _newqmService.GetSingle(SelectedQM.NumeroPatient, SelectedQM.DateEnregistrement, SelectedQM.NumeroQM);
                             if (replacementQM != null)
                             {
+                                var med = _mediQMService.GetSingle(replacementQM.NumeroPatient, replacementQM.DateEnregistrement, replacementQM.NumeroQM);
+                                if (med != null)
+                                {
+                                    replacementQM.PriseMedicamentsTexte = med.Texte;
+                                }
+                                var itol = _intolQMService.GetSingle(replacementQM.NumeroPatient, replacementQM.DateEnregistrement, replacementQM.NumeroQM);
+                                if (itol != null)
+                                {
+                                    replacementQM.AllergieMedicamentsTexte = itol.Texte;
+                                }
                                 // The reloaded record takes the same list position, so the sort
                                 // order is preserved.
                                 ListeQM[ListeQM.IndexOf(SelectedQM)] = replacementQM;
@@ -1308,7 +1328,7 @@ namespace QMedicalLib.ViewModel
                 newCollection.AddRange(lnqm.Where(x => x.IsSupprime == false));
             }
 
-            ListeQM = new ObservableCollection<QMHeaderV3>();
+            var liste = new ObservableCollection<QMHeaderV3>();
 
             // Both formats are merged, newest registration date first, then the highest number.
             // All is used purely as a loop, and its lambda always returns true. Medication and
@@ -1328,9 +1348,11 @@ namespace QMedicalLib.ViewModel
                         (x as NewQMedicalV3).AllergieMedicamentsTexte = itol.Texte;
                     }
                 }
-                ListeQM.Add(x);
+                liste.Add(x);
                 return true;
             });
+
+            ListeQM = liste;
 
             IsQMInListe = ListeQM.Count > 0;
         }
