@@ -534,9 +534,12 @@ namespace SchemaDentaireVectoriel.Model
             get { return _YPosOffset; }
             set
             {
-                // YPosTop is raised because its getter adds this offset.
+                // YPosTop and YPosBottom are raised because their getters add this offset.
                 if (value > -20 && value < 20 && Set(ref _YPosOffset, value))
+                {
                     RaisePropertyChanged(() => YPosTop);
+                    RaisePropertyChanged(() => YPosBottom);
+                }
             }
         }
         #endregion
@@ -587,7 +590,7 @@ namespace SchemaDentaireVectoriel.Model
         /// </summary>
         public double YPosBottom
         {
-            get { return _YPosBottom + XPosOffset; }
+            get { return _YPosBottom + YPosOffset; }
             set
             {
                 Set(ref _YPosBottom, value);
@@ -648,6 +651,8 @@ namespace SchemaDentaireVectoriel.Model
         public Dent DeepCopy()
         {
             var other = ShallowCopy();
+            other._MouseOverCommand = null;
+            other._ActivateSelectionPartCommand = null;
             // Assigning through the setter rebuilds the copy's displayed list and crown and root
             // flags from the still-empty list. The displayed list is replaced just below.
             other.Actes = new ObservableCollection<DentActe>();
