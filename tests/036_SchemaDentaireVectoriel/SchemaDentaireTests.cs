@@ -86,5 +86,16 @@ namespace Tests.SchemaDentaireVectorielTests
             fixe.UpdateFlagsFaceIndicateurs(CodeZoneDentGraphique.O);
             Assert.Equal((ushort)0, fixe.FlagsFaceIndicateurs);
         }
+
+        [Fact]
+        public void FacesChosenOnACopyLeaveTheOriginalAct()
+        {
+            var acte = new DentActe(new Dent { Numero = 16 }, (ushort)CodeGraphique.COURONNE, true);
+            acte.ActivateSelectionPartCommand.Execute(CodeZoneDentGraphique.O);
+            var copy = acte.DeepCopy();
+            copy.ActivateSelectionPartCommand.Execute(CodeZoneDentGraphique.M);
+            Assert.Equal((ushort)CodeZoneDentGraphique.O, acte.FlagsFaceIndicateurs);
+            Assert.Equal((ushort)(CodeZoneDentGraphique.O | CodeZoneDentGraphique.M), copy.FlagsFaceIndicateurs);
+        }
     }
 }

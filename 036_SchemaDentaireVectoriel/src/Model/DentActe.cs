@@ -330,7 +330,9 @@ namespace SchemaDentaireVectoriel.Model
 		/// <returns></returns>
 		public DentActe DeepCopy()
 		{
-			return (DentActe) ShallowCopy();
+			var copy = (DentActe) ShallowCopy();
+			copy._ActivateSelectionPartCommand = null;
+			return copy;
 		}
 
 
