@@ -14,8 +14,8 @@ namespace SchemaDentaireVectoriel.UserControls
     {
         #region Dependency properties
         /// <summary>
-        /// The default objects in both metadata entries are created once and shared by every
-        /// instance of this control that never sets these properties.
+        /// The default objects in both metadata entries are created once. Each instance gives
+        /// itself its own configuration in the constructor; the default tooth stays shared.
         /// </summary>
         public static readonly DependencyProperty GlobalConfigurationProperty = DependencyProperty.Register("GlobalConfiguration", typeof(CodeGraphiqueConfiguration), typeof(CodeGraphiqueConfigurateur), new FrameworkPropertyMetadata(new CodeGraphiqueConfiguration(), FrameworkPropertyMetadataOptions.AffectsArrange | FrameworkPropertyMetadataOptions.AffectsRender | FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
         public static readonly DependencyProperty DentCouranteProperty = DependencyProperty.Register("DentCourante", typeof(Model.Dent), typeof(CodeGraphiqueConfigurateur), new FrameworkPropertyMetadata(new Model.Dent() { Numero = 11, Selectionnable = false }, FrameworkPropertyMetadataOptions.AffectsArrange | FrameworkPropertyMetadataOptions.AffectsRender | FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
@@ -24,6 +24,7 @@ namespace SchemaDentaireVectoriel.UserControls
         #region Constructor
         public CodeGraphiqueConfigurateur()
         {
+            SetCurrentValue(GlobalConfigurationProperty, new CodeGraphiqueConfiguration());
             InitializeComponent();
 
             Loaded += delegate
