@@ -874,7 +874,7 @@ namespace SchemaDentaireVectoriel.ViewModel
 
         private void CheckTransfoDents()
         {
-            List<int> selection = GetSelection();
+            List<int> selection = DentsSelection.ToList().Where(p => (p.Value & (byte)SelectionMode.Mode_1) != 0).Select(p => p.Key).ToList();
             List<Dent> sels = LDentsBouche.Where(d => selection.Contains(d.AbsNum)).ToList();
             bool selectionOK = selection.Count > 0;
             bool oneSelection = selection.Count == 1;
@@ -1039,7 +1039,7 @@ namespace SchemaDentaireVectoriel.ViewModel
                         return;
                     if (args.Key == Key.Escape)
                     {
-                        SetDentsSelectionnees(false, new List<int>());
+                        SetDentsSelectionnees(false, new List<int>(), true);
                     }
                     else
                     {
