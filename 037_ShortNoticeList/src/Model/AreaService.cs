@@ -119,9 +119,9 @@ namespace ShortNoticeList.Model
             {
                 // An Unspecified date is first treated as local time.
                 var refLocal = from_utc.Value.Kind == DateTimeKind.Unspecified ? DateTime.SpecifyKind(from_utc.Value, DateTimeKind.Local) : from_utc.Value;
-                // SpecifyKind only relabels the value and never converts it. A local 14:00 is
-                // therefore sent as 14:00 marked as UTC, not shifted by the offset.
-                var itemFrom = refLocal.Kind == DateTimeKind.Utc ? refLocal : DateTime.SpecifyKind(refLocal, DateTimeKind.Utc);
+                // ToUniversalTime converts the local value, so a local 14:00 is shifted by the
+                // offset before being sent.
+                var itemFrom = refLocal.Kind == DateTimeKind.Utc ? refLocal : refLocal.ToUniversalTime();
                 // The "s" format gives yyyy-MM-ddTHH:mm:ss with no zone suffix, for example
                 // 2024-03-05T14:00:00, followed here by a trailing space.
                 parameters.Add("from_utc", itemFrom.ToString("s") + " ");
@@ -130,7 +130,7 @@ namespace ShortNoticeList.Model
             {
                 // The same Kind handling as from_utc, applied to the upper bound.
                 var refLocal = to_utc.Value.Kind == DateTimeKind.Unspecified ? DateTime.SpecifyKind(to_utc.Value, DateTimeKind.Local) : to_utc.Value;
-                var itemTo = refLocal.Kind == DateTimeKind.Utc ? refLocal : DateTime.SpecifyKind(refLocal, DateTimeKind.Utc);
+                var itemTo = refLocal.Kind == DateTimeKind.Utc ? refLocal : refLocal.ToUniversalTime();
                 parameters.Add("to_utc", itemTo.ToString("s") + " ");
             }
             if (duration_min.HasValue)
