@@ -248,6 +248,7 @@ namespace ShortNoticeList.Presentation
                             }
                             catch (Exception ex)
                             {
+                                completeSuccess = false;
                                 Logger.Error($"Echec de la suppression de l'entrée ID {results.Current.EntryId}", ex, false);
                             }
                         };
@@ -258,6 +259,7 @@ namespace ShortNoticeList.Presentation
             }
             catch (Exception e)
             {
+                completeSuccess = false;
                 Logger.Error("API_RemoveEntry_1 a échoué.", e, false);
             }
             return completeSuccess;
@@ -389,8 +391,8 @@ namespace ShortNoticeList.Presentation
             {
                 // The date is first marked as local so the conversion to UTC always applies the
                 // machine's offset, whatever Kind the caller passed.
-                HubClient.CancellationArisenAsync(DateTime.SpecifyKind(appointementDate, DateTimeKind.Local).ToUniversalTime(), duration_minutes, practitionerPosition,
-                    fauteuilIndex, patientIndex.ToString(), patientName, patientFirstName, patientPhoneNumber, originId);
+                Task.Run(() => HubClient.CancellationArisenAsync(DateTime.SpecifyKind(appointementDate, DateTimeKind.Local).ToUniversalTime(), duration_minutes, practitionerPosition,
+                    fauteuilIndex, patientIndex.ToString(), patientName, patientFirstName, patientPhoneNumber, originId)).Wait();
                 responseCallback?.Invoke(true, null, "");
                 Logger.Info("Appel Ok");
                 if (responseCallback == null)
@@ -411,6 +413,12 @@ namespace ShortNoticeList.Presentation
         /// <param name="areaProcessId"></param>
         public void ShowAreaProcess(int areaProcessId)
         {
+            // Problème d'accès entre deux threads différents
+            if (WindowManager.HasNoAccess)
+            {
+                WindowManager.Dispatcher.Invoke(() => ShowAreaProcess(areaProcessId));
+                return;
+            }
             // The selected area is set on the shared view model before showing, so the window
             // binds to this id.
             ServiceLocator.Current.GetInstance<ProcessAreaViewModel>().SelectedArea = areaProcessId;
@@ -508,7 +516,7 @@ namespace ShortNoticeList.Presentation
             // have been left in selection mode.
             _windowMainShortNoticeList.ToInteractivMode();
 
-            if (bModal)
+            if (bModal && !_windowMainShortNoticeList.IsVisible)
                 _windowMainShortNoticeList.ShowDialog();
             else
                 _windowMainShortNoticeList.Show();
