@@ -209,6 +209,12 @@ namespace Tests.ShortNoticeList
         }
 
         [Fact]
+        public void Mobile_number_written_with_the_country_code_is_valid()
+        {
+            Assert.True("+33 6 12 34 56 78".IsMobilePhoneNumber());
+        }
+
+        [Fact]
         public async Task List_in_selection_mode_hands_the_chosen_entry_to_its_caller_and_closes()
         {
             var machine = new ShortNoticeListMachine(_server.Uri);

@@ -26,6 +26,8 @@ namespace ShortNoticeList.Presentation.Utils
 
             //numero brut avec uniquement les chiffres
             string phone = new Regex(@"[.\-\+\(\)\x20]*").Replace(phoneNumber, "");
+            if (phoneNumber.TrimStart().StartsWith("+"))
+                phone = "00" + phone;
 
             // Runs the stripped string back through IsPhoneNumber, so the 8–15 digit rule applies
             // first.
@@ -39,8 +41,8 @@ namespace ShortNoticeList.Presentation.Utils
                 if (phone.StartsWith("06") || phone.StartsWith("07"))
                     return phone.Length == 10;
 
-                // Any other "00" prefix is accepted without a mobile check. "33612345678" (from
-                // "+33…") starts with neither prefix and is rejected.
+                // Any other "00" prefix is accepted without a mobile check. A leading "+" (as in
+                // "+33…") was turned into "00" above.
                 if (phone.StartsWith("00"))
                     return true; // international
                 
