@@ -103,10 +103,9 @@ namespace ShortNoticeList.Uc
 
         private static bool ValidatePhone(string phone)
         {
-            // A null phone fails the first test and then reaches the second Regex.IsMatch, which
-            // throws ArgumentNullException.
+            // A null phone fails both tests and is reported invalid, like an empty phone.
             return (!string.IsNullOrEmpty(phone) && Regex.IsMatch(phone,
-        " ^ ([0-9]+\\.){3}[0-9]+$")) || Regex.IsMatch(phone, @"^(\([0-9]+\))?\s?([0-9]+(-|\s)*)*[0-9]+\s*$");
+        " ^ ([0-9]+\\.){3}[0-9]+$")) || (phone != null && Regex.IsMatch(phone, @"^(\([0-9]+\))?\s?([0-9]+(-|\s)*)*[0-9]+\s*$"));
         }
 
         private void MarkCell(Control cell, string validationText)
