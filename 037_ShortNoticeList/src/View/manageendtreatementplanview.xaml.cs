@@ -231,5 +231,11 @@ namespace ShortNoticeList.View
             DialogResult = operationSuccess;
             base.OnClosing(e);
         }
+
+        protected override void OnClosed(EventArgs e)
+        {
+            Messenger.Default.Unregister(this);
+            base.OnClosed(e);
+        }
     }
 }
