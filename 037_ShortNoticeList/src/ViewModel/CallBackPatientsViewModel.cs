@@ -119,9 +119,9 @@ namespace ShortNoticeList.ViewModel
             {
                 // A copy is sent so the bound item keeps its old state until the server confirms.
                 var newOne = new CallBackPatientResource(item);
-                // Toggles the recalled mark: an unset time is set to now in UTC, a set one is
-                // cleared.
-                if (!newOne.CallBackAt_local.HasValue) newOne.CallBackAt_local = DateTime.UtcNow; else newOne.CallBackAt_local = null;
+                // Toggles the recalled mark: an unset time is set to the current local time, a set
+                // one is cleared.
+                if (!newOne.CallBackAt_local.HasValue) newOne.CallBackAt_local = DateTime.Now; else newOne.CallBackAt_local = null;
                 try
                 {
                     await CallBackPatientService.UpdateCallBackPatientAsync(newOne);
@@ -221,9 +221,9 @@ namespace ShortNoticeList.ViewModel
         {
             Relay.PatientInCallBackListHasBeenUpdated += (object sender, CallBackPatient callbackPatient) =>
             {
-                if (callbackPatient != null)
+                if (callbackPatient != null && Items != null)
                 {
-                    // Items must already be loaded when an update arrives, or this throws on null.
+                    // Updates arriving before the list is loaded are ignored; the next read includes them.
                     var item = Items.FirstOrDefault(x => x.CallBackPatientId == callbackPatient.CallBackPatientId);
                     if (item != null)
                     {
@@ -241,7 +241,7 @@ namespace ShortNoticeList.ViewModel
             Relay.PatientInCallBackListHasBeenCreated += (object sender, CallBackPatient callbackPatient) =>
             {
                 // Skips duplicates so a creation already loaded by a read is not shown twice.
-                if (callbackPatient != null && Items.FirstOrDefault(x => x.CallBackPatientId == callbackPatient.CallBackPatientId) == null)
+                if (callbackPatient != null && Items != null && Items.FirstOrDefault(x => x.CallBackPatientId == callbackPatient.CallBackPatientId) == null)
                 {
                     _items.Add(ToViewModelCallBackPatient.ToResource(callbackPatient));
                     Items = new ObservableCollection<CallBackPatientResource>(_items.OrderByDescending(x => x.CreatedAt));
