@@ -252,8 +252,8 @@ namespace ShortNoticeList.ViewModel
             CanChangePatient = interactiv;
             if (CanChangePatient)
             {
-                // Only true turns off the new-patient mode; false or null also set it to false.
-                if (editSearchPatient.HasValue && editSearchPatient.Value)
+                // True turns off the new-patient mode and false turns it on; null sets it to false.
+                if (editSearchPatient.HasValue)
                     EditingNewPatient = !editSearchPatient.Value;
                 else EditingNewPatient = false;
             }
