@@ -136,7 +136,7 @@ namespace ShortNoticeList.ViewModel
 
         private async Task<List<Rdv>> LoadTodayAppointementsAndTryAssignementAsync()
         {
-            List<Rdv> rdv = new List<Rdv>();
+            List<Rdv> rdv = null;
 
             try
             {
@@ -167,6 +167,7 @@ namespace ShortNoticeList.ViewModel
                 // If any request faults, everything goes to the catch.
                 await Task.WhenAll(getRdvTasks);
 
+                rdv = new List<Rdv>();
                 getRdvTasks.ForEach(x => rdv.AddRange(x.Result));
 
                 var appToAssign = FindMatch(rdv);
@@ -195,8 +196,7 @@ namespace ShortNoticeList.ViewModel
                     _logger?.Error("AssignApp : Echec de l'assignation automatique", ex);
             }
 
-            // Returns whatever was gathered before a failure. An early failure returns an empty
-            // list, not null.
+            // Returns whatever was gathered before a failure. An early failure returns null.
             return rdv;
         }
 
