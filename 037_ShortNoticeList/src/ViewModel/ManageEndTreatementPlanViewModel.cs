@@ -567,9 +567,9 @@ namespace ShortNoticeList.ViewModel
 
         public void ReloadAppointements()
         {
-            // Starts from tomorrow, unlike the initial load that starts today, so TodayApp becomes
-            // null after any reload.
-            NotifyTaskCompletion<List<Rdv>> patientRdvTask = new NotifyTaskCompletion<List<Rdv>>(_patientService.GetAppointementsAsync(PatientId, null, DateTime.Now.Date.AddDays(1), null), null);
+            // Starts from today, like the initial load, so TodayApp is kept
+            // after any reload.
+            NotifyTaskCompletion<List<Rdv>> patientRdvTask = new NotifyTaskCompletion<List<Rdv>>(_patientService.GetAppointementsAsync(PatientId, null, DateTime.Now.Date, null), null);
             patientRdvTask.PropertyChanged += (o, e) =>
             {
                 if (e.PropertyName == "Status" && patientRdvTask.Status == TaskStatus.RanToCompletion)
