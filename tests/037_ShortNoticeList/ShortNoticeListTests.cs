@@ -209,6 +209,29 @@ namespace Tests.ShortNoticeList
         }
 
         [Fact]
+        public async Task Process_screen_switched_to_an_area_without_process_no_longer_shows_the_previous_entries()
+        {
+            var machine = new ShortNoticeListMachine(_server.Uri);
+            await Commit(machine.Editor(), new EntryResource { PractitionerId = 21, Name = "Perrin", FirstName = "Luc", PhoneNumber = "0655667788", Duration_minute = 30 });
+            var created = new TaskCompletionSource<Area>();
+            var warned = new TaskCompletionSource<Area>();
+            machine.Relay.AreaCreated += (sender, area, origin) => { if (origin.Name == "Blanc") created.TrySetResult(area); };
+            machine.Relay.WarnUnableToCreate += (sender, area, origin, warning) => { if (origin.Name == "Blanc") warned.TrySetResult(area); };
+            Assert.True(await machine.Hub.ConnectAsync(true));
+            var slot = new DateTime(2026, 7, 7, 10, 0, 0, DateTimeKind.Utc);
+            await machine.Hub.CancellationArisenAsync(slot, 30, 21, 1, "78", "Blanc", "Paul", "0600000001", "AGENDA");
+            var withProcess = await created.Task.TimeoutAfter(TimeSpan.FromSeconds(20));
+            await machine.Hub.CancellationArisenAsync(slot, 45, 22, 1, "78", "Blanc", "Paul", "0600000001", "AGENDA");
+            var withoutProcess = await warned.Task.TimeoutAfter(TimeSpan.FromSeconds(20));
+
+            var screen = machine.ProcessArea();
+            screen.SelectedArea = withProcess.AreaId;
+            Assert.True(await ShortNoticeListMachine.Eventually(() => screen.AreasProcessEntries != null && screen.AreasProcessEntries.Count > 0));
+            screen.SelectedArea = withoutProcess.AreaId;
+            Assert.True(await ShortNoticeListMachine.Eventually(() => screen.Duration == 45 && screen.AreasProcessEntries.Count == 0, 5));
+        }
+
+        [Fact]
         public void Mobile_number_written_with_the_country_code_is_valid()
         {
             Assert.True("+33 6 12 34 56 78".IsMobilePhoneNumber());

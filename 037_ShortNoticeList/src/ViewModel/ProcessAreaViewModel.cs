@@ -103,7 +103,7 @@ namespace ShortNoticeList.ViewModel
         public DateTime StartAt
         {
             get { return _startAt; }
-            private set { Set(() => StartAt, ref _startAt, value); RaisePropertyChanged(() => IsAppointementInfoPresent); }
+            private set { Set(() => StartAt, ref _startAt, value); RaisePropertyChanged(() => IsAppointementInfoPresent); _showAgendaCmd?.RaiseCanExecuteChanged(); }
         }
 
         int? _selectedArea;
@@ -116,7 +116,7 @@ namespace ShortNoticeList.ViewModel
                 if (_selectedArea.HasValue)
                 {
                     // The task is not awaited; UpdateAreaContextSatus applies its result when it
-                    // completes. Setting null keeps the last shown context.
+                    // completes, unless a later request has started. Setting null keeps the last shown context.
                     var area = _areaService.GetAreaContextAsync((int)_selectedArea);
                     UpdateAreaContextSatus(area);
                 }
@@ -241,11 +241,14 @@ namespace ShortNoticeList.ViewModel
 
         /// <summary>
         /// Results come through NotifyTaskCompletion property changes: a fault is only logged, and
-        /// a completed result fills the header, status and entries. The entries list is only
-        /// replaced when the process has some, so an empty process keeps the previous list.
+        /// a completed result of the latest request fills the header, status and entries. The
+        /// entries list is always replaced, and is emptied when the area has no process or entries.
         /// </summary>
+        Task<AreaResource> _latestAreaContext;
+
         public void UpdateAreaContextSatus(Task<AreaResource> areaContext)
         {
+            _latestAreaContext = areaContext;
             var syncTask = new NotifyTaskCompletion<AreaResource>(areaContext);
             syncTask.PropertyChanged += (o, e) =>
             {
@@ -253,7 +256,7 @@ namespace ShortNoticeList.ViewModel
                 {
                     Logger.Error("ProcessAreaViewModel-UpdateAreaContextSatus", syncTask.ErrorMessage, syncTask.Exception);
                 }
-                else if (e.PropertyName == "Status" && syncTask.Status == TaskStatus.RanToCompletion)
+                else if (e.PropertyName == "Status" && syncTask.Status == TaskStatus.RanToCompletion && areaContext == _latestAreaContext)
                 {
                     var t = syncTask.Result;
 
@@ -274,6 +277,15 @@ namespace ShortNoticeList.ViewModel
                             {
                                 AreasProcessEntries = new ObservableCollection<AreaProcessEntryResource>(aes);
                             }
+                            else
+                            {
+                                AreasProcessEntries = new ObservableCollection<AreaProcessEntryResource>();
+                            }
+                        }
+                        else
+                        {
+                            Status = default(EAreaProcessStatus);
+                            AreasProcessEntries = new ObservableCollection<AreaProcessEntryResource>();
                         }
                         // Not awaited; StackSize updates whenever the settings arrive.
                         UpdateSettings(t.PractitionerId);
@@ -356,13 +368,14 @@ namespace ShortNoticeList.ViewModel
 
             Relay.UpdateAreaProcessEntry += (object sender, AreaProcessEntry areaProcessEntry) =>
             {
-                // Here AreaProcessId is compared with the area id, and matching uses EntryId
-                // alone. Nothing is done while the list is empty, so the first entry can only come
+                // The entry belongs to the selected area when its AreaProcessId matches a listed
+                // entry, and matching uses both EntryId and AreaProcessId. Nothing is done while the list is empty, so the first entry can only come
                 // from UpdateAreaProcess or a reload.
-                if (SelectedArea != null && areaProcessEntry.AreaProcessId == SelectedArea && areaProcessEntry != null && AreasProcessEntries != null && AreasProcessEntries.Count > 0)
+                if (SelectedArea != null && areaProcessEntry != null && AreasProcessEntries != null && AreasProcessEntries.Count > 0
+                    && AreasProcessEntries.Any(x => x.AreaProcessId == areaProcessEntry.AreaProcessId))
                 {
                     AreaProcessEntryResource t = AreasProcessEntries
-                        .FirstOrDefault(x => x.EntryId == areaProcessEntry.EntryId);
+                        .FirstOrDefault(x => x.EntryId == areaProcessEntry.EntryId && x.AreaProcessId == areaProcessEntry.AreaProcessId);
                     if (t != null)
                     {
                         var i = AreasProcessEntries.IndexOf(t); // recupérer sa position
