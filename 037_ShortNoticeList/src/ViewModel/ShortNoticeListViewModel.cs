@@ -199,7 +199,8 @@ namespace ShortNoticeList.ViewModel
                         {
                             // Supprimer cette entrée
                             InProcessEntriesItems.Remove(apEntry);
-                            Items = new ObservableCollection<EntryResource>(_items);
+                            if (_items != null)
+                                Items = new ObservableCollection<EntryResource>(_items);
                             return;
                         }
                     }
@@ -210,7 +211,8 @@ namespace ShortNoticeList.ViewModel
                         {
                             // L'ajouter à la liste
                             InProcessEntriesItems.Add(AreaProcessEntryToViewModel.ToResource(areaProcessEntry));
-                            Items = new ObservableCollection<EntryResource>(_items);
+                            if (_items != null)
+                                Items = new ObservableCollection<EntryResource>(_items);
                         }
                     }
                 }
@@ -439,7 +441,14 @@ namespace ShortNoticeList.ViewModel
         private async void OpenPatientFolderInCyvelixAsync(EntryResource item)
         {
             // ExternalId is cast to uint without a check, so a negative value would wrap around.
-            await _cyvelixHubClient.ShowPatientFolderAsync((uint)item.ExternalId, CalbeVo.Security.FingerPrint.MachineId);
+            try
+            {
+                await _cyvelixHubClient.ShowPatientFolderAsync((uint)item.ExternalId, CalbeVo.Security.FingerPrint.MachineId);
+            }
+            catch (Exception x)
+            {
+                Logger.Error($"Echec de l'ouverture du dossier patient pour l'entrée ID {item.EntryId}", x);
+            }
         }
 
         /// <summary>
@@ -457,7 +466,7 @@ namespace ShortNoticeList.ViewModel
                 // Récupère valeurs par défaut par rapport à l'utilisation... on fait la demande au serveur mais si échec ici alors on utilise les dernière valeur
 
                 // D'abord une vérification dans le dernier item mis à jour (s'il y en a)
-                var lastUpdated = Items.OrderByDescending(x => x.UpdatedAt ?? x.CreatedAt).FirstOrDefault();
+                var lastUpdated = Items?.OrderByDescending(x => x.UpdatedAt ?? x.CreatedAt).FirstOrDefault();
                 if (lastUpdated == null)
                 {
                     //  Maintenant vérification par rapport au passé
