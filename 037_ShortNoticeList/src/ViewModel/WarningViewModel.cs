@@ -76,10 +76,10 @@ namespace ShortNoticeList.ViewModel
         protected void OnShowAgenda(object o)
         {
             // When the current thread has no access, the call is marshalled to the window
-            // dispatcher. From here it goes to the waiting list, not to the agenda.
+            // dispatcher. From here it goes to the agenda.
             if (WindowManager.HasNoAccess)
             {
-                WindowManager.Dispatcher.Invoke(() => OnShowShortNoticeList(o));
+                WindowManager.Dispatcher.Invoke(() => OnShowAgenda(o));
                 return;
             }
 
