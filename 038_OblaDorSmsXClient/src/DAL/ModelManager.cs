@@ -116,7 +116,7 @@ namespace OblaDor.Sms.XClient.DAL
 
             if (found == false)
             {
-                dsSMS.tbModèlesRow dlmRow = dsPractModel.tbModèles.FirstOrDefault(x => x.Name == m.Name) ?? (dsSMS.tbModèlesRow)dsPractModel.tbModèles.NewRow();
+                dsSMS.tbModèlesRow dlmRow = dsPractModel.tbModèles.FirstOrDefault(x => x.Name == m.Name && x.TypeModèle == m.Type.Id.Value && x.IsDeleted == false) ?? (dsSMS.tbModèlesRow)dsPractModel.tbModèles.NewRow();
                 dlmRow.IdEmetteur = m.IdEmetteur;
                 dlmRow.TypeModèle = m.Type.Id.Value;
                 dlmRow.Texte = m.Text;
@@ -133,7 +133,7 @@ namespace OblaDor.Sms.XClient.DAL
             }
             if (wasDefault || newDefault)
             {
-                var modelsOfType = dsPractModel.tbModèles.Where(x => x.TypeModèle == m.Type.Id.Value);
+                var modelsOfType = dsPractModel.tbModèles.Where(x => x.TypeModèle == m.Type.Id.Value && x.IsDeleted == false);
                 if (modelsOfType.Count() == 1)
                     modelsOfType.First().ParDéfaut = true;
                 else if (wasDefault)
@@ -200,9 +200,14 @@ namespace OblaDor.Sms.XClient.DAL
                         var jType = Types.Find(type => m.Type.Id == type.Id);
                         if (jType != null)
                         {
-                            var jModel = jType.Models.Find(model => model.Id == m.Id);
-                            jModel.Name = m.Name;
-                            jModel.Text = m.Text;
+                            var jModel = jType.Models != null ? jType.Models.Find(model => model.Id == m.Id) : null;
+                            if (jModel != null)
+                            {
+                                jModel.Name = m.Name;
+                                jModel.Text = m.Text;
+                            }
+                            else
+                                LoadDataSet();
                         }
                     }
 
