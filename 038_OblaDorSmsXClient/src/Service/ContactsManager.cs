@@ -11,7 +11,14 @@ namespace OblaDor.Sms.XClient.Service
     {
         static ContactsManager()
         {
-            LoadPublicDataSet();
+            try
+            {
+                LoadPublicDataSet();
+            }
+            catch (Exception ex)
+            {
+                SmsLogManager.Log.Error("Echec du chargement initial des contacts publics", ex);
+            }
             ShowDeleted = false;
         }
 
