@@ -163,11 +163,11 @@ namespace CaldelixNetDAL.Services
                 Client3V3 patient = new Client3V3();
                 if (startPatientId > 0)
                 {
-                    patient = CaldelixOperation(file, CaldelixOperationEnum.GetEqual, 0, patient, startPatientId);
-                    if (patient != null)
+                    patient = CaldelixOperation(file, CaldelixOperationEnum.GetGreaterOrEqual, 0, patient, startPatientId);
+                    if (patient != null && patient.Patient.Numero == startPatientId)
                     {
-                        // If the start id does not exist the result is empty rather than starting
-                        // from the next higher id.
+                        // The start id is skipped only if it still exists; otherwise the page
+                        // starts from the next higher id.
                         patient = CaldelixOperation(file, CaldelixOperationEnum.GetNext, 0, patient, startPatientId);
                     }
                 }
