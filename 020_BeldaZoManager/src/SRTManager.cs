@@ -99,9 +99,10 @@ namespace BeldaZo.Manager
 
                     var arr = new byte[ret];
 
-                    // The native buffer is copied before the return code is checked. This block is
-                    // therefore never skipped, even when iResult is non-zero.
-                    Marshal.Copy(Marshal.ReadIntPtr(pArg), arr, 0, ret);
+                    // The native buffer is copied only when iResult is 0, so the pointer and length
+                    // are read only when the library reports success.
+                    if (iResult == 0)
+                        Marshal.Copy(Marshal.ReadIntPtr(pArg), arr, 0, ret);
 
                     Marshal.FreeHGlobal(pArg);
 
