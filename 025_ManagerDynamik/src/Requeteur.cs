@@ -253,7 +253,8 @@ namespace Manager_Dynamik
         }
 
         /// <summary>
-        /// Unlike CreatePosteInfoAsync, this returns null on failure.
+        /// Unlike CreatePosteInfoAsync, this returns null for an unknown id (404) or a bad reply;
+        /// a failing network or server throws, so that InitPoste keeps the known id.
         /// </summary>
         public async Task<PosteInfo> UpdatePosteInfo(PosteInfo poste)
         {
@@ -302,6 +303,10 @@ namespace Manager_Dynamik
                 return responseFromServer;
             }
 
+            catch (WebException ex) when ((ex.Response as HttpWebResponse)?.StatusCode != HttpStatusCode.NotFound)
+            {
+                throw;
+            }
             catch (Exception ex)
             {
                 _logger.Error("Problème lors de la récupération de la liste des items:", ex);

@@ -131,6 +131,9 @@ namespace Tests.ManagerDynamik
                 Assert.True(id > created.id);
                 Assert.Equal(id, await postes.InitPoste(id));
                 Assert.Equal(0, await postes.InitPoste(id + 1000));
+                // A server that cannot be reached keeps the known post instead of giving 0.
+                Setting("DynamikHote", "http://127.0.0.1:1/");
+                Assert.Equal(id, await postes.InitPoste(id));
             }
             finally
             {
