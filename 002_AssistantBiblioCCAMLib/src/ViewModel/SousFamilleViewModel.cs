@@ -39,7 +39,7 @@ namespace AssistantBiblioCCAMLib.ViewModel
 
 					var endofstring = temp.LastIndexOf("\r\n");
 
-					if (endofstring == temp.Length - 2)
+					if (endofstring >= 0 && endofstring == temp.Length - 2)
 						temp = temp.Remove(endofstring, 2);
 
 					this.LibelleFull = temp;
