@@ -19,6 +19,8 @@ namespace AssistantBiblioCCAMLib
     {
         private bool ForceClose;
 
+        static bool ItemsControlClickHandlerRegistered = false;
+
         public AssistantWindow()
         {
             // Step records how far construction got, so the error message shows which stage
@@ -37,7 +39,11 @@ namespace AssistantBiblioCCAMLib
                 step = 2;
                 // Preview events let a click still register even when a child control later
                 // handles the up event.
-                EventManager.RegisterClassHandler(typeof(ItemsControl), PreviewMouseLeftButtonUpEvent, new RoutedEventHandler(OnItemsControlMouseLeftButtonUp));
+                if (!ItemsControlClickHandlerRegistered)
+                {
+                    ItemsControlClickHandlerRegistered = true;
+                    EventManager.RegisterClassHandler(typeof(ItemsControl), PreviewMouseLeftButtonUpEvent, new RoutedEventHandler(OnItemsControlMouseLeftButtonUp));
+                }
 
                 BiblioActes.OnActeSelection += OnBiblioActesSelection;
                 step = 3;
