@@ -131,22 +131,22 @@ namespace OblaDor.Sms.XClient.Service
                     if (_serverListener == null)
                     {
                         _serverListener = new Timer(_serviceListener_sec * 1000);
-                    }
 
-                    _serverListener.Elapsed += (object o, ElapsedEventArgs e) =>
-                    {
-                        if (RemotingAvailable())
+                        _serverListener.Elapsed += (object o, ElapsedEventArgs e) =>
                         {
-                            _serverListener.Stop();
-                            
-                            Mailer.SendConnectionEstablished("DataAccess", new OnConnectionEstablishedEventArgs(_lastConnectionLostId)
+                            if (RemotingAvailable())
                             {
-                                EstablishmentDate = DateTime.Now,
-                                LocalNetwork = true,
-                                Url = EnvoiSmsEndpoint.Uri.Host
-                            });
-                        }
-                    };
+                                _serverListener.Stop();
+                                
+                                Mailer.SendConnectionEstablished("DataAccess", new OnConnectionEstablishedEventArgs(_lastConnectionLostId)
+                                {
+                                    EstablishmentDate = DateTime.Now,
+                                    LocalNetwork = true,
+                                    Url = EnvoiSmsEndpoint.Uri.Host
+                                });
+                            }
+                        };
+                    }
 
                     Logger.Info("La connexion au serveur a été perdue, une écoute de la machine serveur va démarrer et aura lieu toutes les " + _serviceListener_sec + " secondes jusqu'à rétablissement");
                     _serverListener.Start();
