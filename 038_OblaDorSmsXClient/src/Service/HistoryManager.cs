@@ -12,7 +12,7 @@ namespace OblaDor.Sms.XClient.Service
     #region FIELDS
     private List<SmsOrigin> _fullDataHistory;
     private List<SmsOrigin> _recentActivity;
-    private static int IdCurrentSender;
+    private int IdCurrentSender;
     #endregion
 
     #region PROPERTIES
