@@ -43,6 +43,16 @@ namespace OblaDor.Sms.XClient.Service {
         }
         public void Connect() {
             try {
+                if(channelFactory != null) {
+                    channelFactory.Faulted -= OnFaulted;
+                    channelFactory.Closed -= OnClosed;
+                    channelFactory.Closing -= OnClosing;
+                    channelFactory.Opened -= OnOpened;
+                    channelFactory.Opening -= OnOpening;
+                    channelFactory.Abort();
+                    channelFactory = null;
+                    netResponsive = null;
+                }
                 Create();
                 channelFactory.Open();
                 netResponsive = channelFactory.CreateChannel();
