@@ -233,7 +233,7 @@ namespace OblaDor.Sms.XClient.Service
 
   public class OnConnectionLostEventArgs : GuiSendEventArgs
   {
-    private Guid _identifier;
+    private Guid _identifier = Guid.NewGuid();
     public Guid Identifier { get { return _identifier; } private set { _identifier = value; } }
     public bool LocalNetwork { get; set; }
     public string Url { get; set; }
