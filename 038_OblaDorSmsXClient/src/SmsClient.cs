@@ -55,8 +55,6 @@ namespace OblaDor.Sms.XClient
 
 			((ICommunicationObject)Proxy).Closed +=
 				new EventHandler(OnClosed);
-			((IChannel)Proxy).Closed +=
-				new EventHandler(OnClosed);
 			((ICommunicationObject)Proxy).Closing +=
 				new EventHandler(OnClosing);
 			((ICommunicationObject)Proxy).Faulted +=
