@@ -81,7 +81,7 @@ namespace OblaDor.Sms.Presentation
                 }
             }
 
-            return new SolidColorBrush(StyleColor.Black);
+            return "";
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
@@ -159,7 +159,7 @@ namespace OblaDor.Sms.Presentation
                 }
             }
 
-            return new SolidColorBrush(StyleColor.Black);
+            return "";
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
@@ -233,7 +233,7 @@ namespace OblaDor.Sms.Presentation
                 }
             }
 
-            return new SolidColorBrush(StyleColor.Black);
+            return "";
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
