@@ -104,6 +104,13 @@ namespace OblaDor.Sms.Presentation
                     // pass.
                     UpdateHandler("ForegroundHelper", null);
 
+                    // If the thread has already ended, the timer runs again so that a tick hides the
+                    // window once the dialog is open.
+                    if (!progression.IsEnabled)
+                    {
+                        progression.Start();
+                    }
+
                     // This blocks until UpdateHandler hides the window after the thread ends.
                     AttachedScreen.ShowDialog();
 
