@@ -91,9 +91,9 @@ namespace OblaDor.Sms.Presentation
 
 
 
-                // Each field value becomes a regex alternative; only | and * are escaped, so other
-                // regex characters act as pattern syntax.
-                String pattern = String.Join("|", FusionFields.Select(x => x.Value.Replace("|", "\\|").Replace("*", "\\*")));
+                // Each field value becomes a regex alternative, escaped so that it is matched
+                // literally.
+                String pattern = String.Join("|", FusionFields.Select(x => Regex.Escape(x.Value)));
 
                 if (start > end)
                 {
