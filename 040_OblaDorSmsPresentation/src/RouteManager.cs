@@ -449,7 +449,7 @@ namespace OblaDor.Sms.Presentation
 					{
 						if (e != null && e.Success)
 						{
-							Mailer.Navigate("RouteManager", new OnNavigateToUrlEventArgs() { Url = "url" });
+							Mailer.Navigate("RouteManager", new OnNavigateToUrlEventArgs() { Url = url });
 						}
 					};
 					// The web page is shown before navigation starts, so the navigator is visible
