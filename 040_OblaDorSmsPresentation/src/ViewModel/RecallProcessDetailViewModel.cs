@@ -88,6 +88,9 @@ namespace OblaDor.Sms.Presentation.ViewModel
                 RaisePropertyChanged(nameof(CanBeShown));
                 RaisePropertyChanged(nameof(CanBeCreated));
                 RaisePropertyChanged(nameof(CanBeRemoved));
+                RaisePropertyChanged(nameof(ContactPointStatus));
+                RaisePropertyChanged(nameof(MediaType));
+                RaisePropertyChanged(nameof(IsSelectable));
             }
         }
         public DateTime? AssignedAppointement
