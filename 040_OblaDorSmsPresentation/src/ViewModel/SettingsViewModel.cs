@@ -294,6 +294,8 @@ namespace OblaDor.Sms.Presentation.ViewModel
                     break;
             }
 
+            LastSender.ReminderDelay_hour = newSender.ReminderDelay_hour;
+
             /*
              * Attache d'un écran intercalaire
              */
