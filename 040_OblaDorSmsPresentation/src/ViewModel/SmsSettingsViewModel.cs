@@ -534,9 +534,12 @@ namespace OblaDor.Sms.Presentation.ViewModel
 
         private void ReloadReminderSettings()
         {
-            // Settings is replaced as a whole, which raises one "Settings" notification.
+            // Settings is replaced as a whole, then each bound setting property is notified.
             DataAccess.GetSettings(_senderId, out PractitionerSettings s);
             Settings = s;
+            Notify("FirstReminderDurationThreshold");
+            Notify("ActivConfirmation");
+            Notify("SecondReminderDelay");
         }
 
         private void SaveReminderSettings()
