@@ -81,9 +81,8 @@ namespace OblaDor.Sms.Presentation.ViewModel
             // parse affects every comparison, even between different groups.
             var xT = SmsType.Parse(x.Template.TxtType);
             var yT = SmsType.Parse(y.Template.TxtType);
-            // Templates from different groups compare as equal, so this comparer orders only
-            // within a group. Because List.Sort is not stable, templates of different groups keep
-            // no guaranteed relative order.
+            // Templates from different groups are ordered by group; within a group they are
+            // ordered by rank.
             if ( x.Groupment == y.Groupment )
             {
                 var curGrp = sortedType[x.Groupment];
@@ -98,7 +97,7 @@ namespace OblaDor.Sms.Presentation.ViewModel
                     return 0;
                 else return 1;
             }
-            return 0;
+            return x.Groupment.CompareTo(y.Groupment);
         }
     };
     public class SelectableTemplate : Notifier
