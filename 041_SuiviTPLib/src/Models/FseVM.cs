@@ -247,9 +247,9 @@ namespace SuiviTPLib.Models
         {
             get
             {
-                // Type, PartAMO and PartAMC must all be non-null here, since none of them is
-                // null-checked.
-                return Type.Code == "FD" && PartAMO.Statut == EnumStatutFSE.Rejete && PartAMC.Statut == EnumStatutFSE.Paye;
+                // Type and PartAMO must be non-null here, since neither is null-checked. A missing
+                // AMC part counts as not paid.
+                return Type.Code == "FD" && PartAMO.Statut == EnumStatutFSE.Rejete && PartAMC?.Statut == EnumStatutFSE.Paye;
             }
         }
         /// <summary>
