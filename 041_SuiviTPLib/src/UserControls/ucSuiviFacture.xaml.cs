@@ -170,7 +170,7 @@ namespace SuiviTPLib.UserControls {
 				var statuFactureVal = new FilterDescriptor() {
 					Member = nameof(FseVM.StatutFSE),
 					Operator = FilterOperator.IsEqualTo,
-					Value = statutCombo.SelectedIndex
+					Value = (EnumStatutFSE)statutCombo.SelectedValue
 				};
 
 				listeFseGridView.FilterDescriptors.Add(statuFactureVal);
