@@ -35,8 +35,9 @@ namespace SuiviTPLib.ViewModel
             List<VirementVM> listVirement = ListeVirement.Where(v => (param.Item1 == null || v.ReferenceVirement.DateEmissionVirement.Value >= param.Item1.Value) && (param.Item2 == null || v.ReferenceVirement.DateEmissionVirement <= param.Item2.Value) && v.ReferenceVirement.OrganismePayeur.StartsWith(param.Item3)).ToList();
             // Keeps each invoice that has at least one transfer passing the same filter.
             List<FseVM> lstFseExport = ListeFse.Where(f => f.VirementsFacture.Any((v => (param.Item1 == null || v.ReferenceVirement.DateEmissionVirement.Value >= param.Item1.Value) && (param.Item2 == null || v.ReferenceVirement.DateEmissionVirement <= param.Item2.Value) && v.ReferenceVirement.OrganismePayeur.StartsWith(param.Item3)))).ToList();
-            // This narrows each kept invoice's transfer list in place, so the exported view models
-            // keep the reduced list after the export.
+            // This narrows each kept invoice's transfer list in place for the export; the original
+            // lists are put back once the export ends.
+            var virementsOrigine = lstFseExport.Select(f => f.VirementsFacture).ToList();
             lstFseExport.ForEach((f) => {f.VirementsFacture = f.VirementsFacture.Where(v => (param.Item1 == null || v.ReferenceVirement.DateEmissionVirement.Value >= param.Item1.Value) && (param.Item2 == null || v.ReferenceVirement.DateEmissionVirement <= param.Item2.Value) && v.ReferenceVirement.OrganismePayeur.StartsWith(param.Item3)).ToList();});
             try
             {
@@ -73,11 +74,11 @@ namespace SuiviTPLib.ViewModel
                             if (rpAMO != null)
                                 csv +=  rpAMO.ReferenceDette + ";" + rpAMO.NatureOperation.Code + ";" + rpAMO.NatureOperation.Libelle + ";";
                             else
-                                csv += ";;";
+                                csv += ";;;";
                         }
                         else
                         {
-                            csv += ";;";
+                            csv += ";;;";
                         }
                         csv += f.RefVirementNonRapproche.ToString();
                     }
@@ -97,6 +98,11 @@ namespace SuiviTPLib.ViewModel
             {
                 var message = "Erreur sur l'enregistrement des fichiers d'exports : " + Environment.NewLine + exp.Message;
                 Messenger.Default.Send(new SuiviTPErrorMessage(this, SuiviTPLib.Helpers.MvvmMessengerHelper.SUIVITP_ERROR_MESSAGE) { ErrorMessage = message }, SUIVITP_VIREMENT_TOKEN);
+            }
+            finally
+            {
+                for (int i = 0; i < lstFseExport.Count; i++)
+                    lstFseExport[i].VirementsFacture = virementsOrigine[i];
             }
         }
         private void OnValidateVirement()
@@ -259,6 +265,11 @@ namespace SuiviTPLib.ViewModel
             // the expected amount minus the paid cents over 100, for example 50.00 - 3000/100 =
             // 20.00.
             var fiche = GetFichePatientMontantFacture(f);
+            if (fiche == null)
+            {
+                Logger.Error("OnInscritLitige : Fiche patient introuvable");
+                return;
+            }
 
             Soin1V3 newSoin = new Soin1V3()
             {
