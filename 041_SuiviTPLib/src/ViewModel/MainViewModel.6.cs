@@ -293,7 +293,7 @@ namespace SuiviTPLib.ViewModel
                     // 100 results, and needs both first name (case-insensitive) and NIR to match.
                     foreach (var patient in _client3Service.GetAllByNameOrFirstName(fct.NomBeneficiaire, 0, 100))
                     {
-                        if (!String.IsNullOrWhiteSpace(patient.Patient.Prenom) && patient.Patient.Prenom.ToUpper().Equals(fct.PrenomBeneficiaire.ToUpper()) &&
+                        if (!String.IsNullOrWhiteSpace(patient.Patient.Prenom) && patient.Patient.Prenom.ToUpper().Equals(fct.PrenomBeneficiaire?.ToUpper()) &&
                             !String.IsNullOrWhiteSpace(patient.NumeroSS) && patient.NumeroSS.Equals(fct.NIRBeneficiaire))
                         {
                             return new Tuple<int, int>((int)patient.Patient.Numero, (int)(fct.MontantPaye * 100));
