@@ -159,7 +159,7 @@ namespace SuiviTPLib.ViewModel
                                 fse.PartAMC.Statut = EnumStatutFSE.Annule;
                             else if (listeHeaderUneAnnee.Count > 0 && listeHeaderUneAnnee.All(r => r.PartAMC?.EtatPaiementAMC == "R"))
                                 fse.PartAMC.Statut = EnumStatutFSE.Rejete;
-                            else if (fse.Type.Code == "F" && fse.PartAMO.Statut == EnumStatutFSE.Rejete)
+                            else if (fse.Type.Code == "F" && fse.PartAMO?.Statut == EnumStatutFSE.Rejete)
                                 fse.PartAMC.Statut = EnumStatutFSE.Rejete;
                             else if (listeHeaderUneAnnee.Any(r => r.PartAMC?.EtatPaiementAMC == "P") && montantTotalPayeAMC < x.MontantTotalAMC)
                                 fse.PartAMC.Statut = EnumStatutFSE.EnAnomalie;
@@ -169,7 +169,7 @@ namespace SuiviTPLib.ViewModel
                                 fse.PartAMC.Statut = EnumStatutFSE.Paye;
                             else if (listeHeaderUneAnnee.Any(r => r.PartAMC?.EtatPaiementAMC == "R"))
                                 fse.PartAMC.Statut = EnumStatutFSE.Rejete;
-                            else if (fse.PartAMO.Statut != EnumStatutFSE.EnCours)
+                            else if (fse.PartAMO != null && fse.PartAMO.Statut != EnumStatutFSE.EnCours)
                                 fse.PartAMC.Statut = EnumStatutFSE.NonClassable;
                             else fse.PartAMC.Statut = EnumStatutFSE.EnCours;
                         }
