@@ -241,9 +241,9 @@ namespace SuiviTPLib.ViewModel
             }
             // Both updates finish before the statistics run, so the statistics read the updated
             // tables.
-            await Task.Run(() =>
+            await Task.Run(async () =>
             {
-                _fichierSesamComService.ComUpdateAllTCentrePaiementWithFichierSessamFromCabinetAsync(listeRspFile);
+                await _fichierSesamComService.ComUpdateAllTCentrePaiementWithFichierSessamFromCabinetAsync(listeRspFile);
                 _tPtCabinetNoSIRENService.ComAddTCabinetNoSIRENFromFichierSesam(listRsps);
             });
             var cabinetStatService = new RspCabinetStatService();
