@@ -532,12 +532,14 @@ namespace SuiviTPLib.ViewModel
         #region Events
 
         /// <summary>
-        /// This method is async void, so its exceptions are not seen by the caller. IsBusy is only
-        /// reset when the inner task finishes normally.
+        /// This method is async void, so its exceptions are not seen by the caller. Loading errors
+        /// are logged here, and IsBusy is reset however the inner task finishes.
         /// </summary>
         private async void OnGetDataAsync()
         {
             this.IsBusy = true;
+            try
+            {
             await Task.Run(() =>
             {
                 // All loading is skipped when the Btrieve database cannot be opened. In that case
@@ -625,9 +627,17 @@ namespace SuiviTPLib.ViewModel
                     CaldelixNetDALManager.DisposeBtrieve();
                 }
             });
-            // This line runs on whatever thread finished the inner task, not necessarily the UI
-            // thread.
-            this.IsBusy = false;
+            }
+            catch (Exception ex)
+            {
+                Logger.ErrorException("Erreur lors du chargement des données.", ex);
+            }
+            finally
+            {
+                // This line runs on whatever thread finished the inner task, not necessarily the UI
+                // thread.
+                this.IsBusy = false;
+            }
         }
         #endregion
     }
