@@ -351,11 +351,11 @@ namespace CybeNo
                 settings = await _assistantCCAMSettingsService.SaveAssistantCCAMPraticienSettingsAsync(settings);
                 if(settings != null)
                 {
-                    // The return value is the open-after-creation flag of the saved settings, not
-                    // the saved text. It is true when the save returns null.
-                    return settings.IsDevisExtraInfoSettingsToOpenAfterCreation;
+                    // The return value is true when the save returns the settings, and false when
+                    // the save returns null.
+                    return true;
                 }
-                return true;
+                return false;
             }
             catch (Exception ex)
             {
@@ -396,9 +396,9 @@ namespace CybeNo
                 settings = await _assistantCCAMSettingsService.SaveAssistantCCAMPraticienSettingsAsync(settings);
                 if(settings != null)
                 {
-                    return settings.IsDevisExtraInfoSettingsToOpenAfterCreation;
+                    return true;
                 }
-                return true;
+                return false;
             }
             catch (Exception ex)
             {
@@ -473,8 +473,8 @@ namespace CybeNo
                 // visited in the order of dataDevis.Propositions, not in the order of the
                 // requested numbers.
                 var propositionsToPrint = dataDevis.Propositions.Where(x => propositions.Contains((int)x.NumeroProposition));
-                // indexP advances once per printed proposition, so each title is read from the
-                // devis indexer at the position of the proposition among those selected.
+                // Each title is read from the devis indexer at the position of the proposition
+                // in dataDevis.Propositions.
                 int indexP = 0;
                 foreach (var proposition in propositionsToPrint)
                 {
@@ -486,7 +486,7 @@ namespace CybeNo
                     var devis2020 = new Devis2020()
                     {
                         Title = dataDevis.Title,
-                        PropositionTitle = dataDevis[indexP++].Title,
+                        PropositionTitle = dataDevis[dataDevis.Propositions.ToList().IndexOf(proposition)].Title,
                         CustomText = customText,
                         Signature = sign
                     };

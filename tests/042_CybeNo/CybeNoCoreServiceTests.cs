@@ -11,6 +11,7 @@ using Cyvelix.WebApi.Client.Services;
 using LordaLin.ViewModel;
 using Microsoft.Win32;
 using Newtonsoft.Json;
+using PeltaTro.AssistantCCAM.Settings;
 using PeltaTro.Link;
 using PeltaTro.OblaDor;
 using PeltaTro.ThirdParty;
@@ -241,6 +242,19 @@ namespace Tests.CybeNo
             Assert.True(await thirdParty.ActivateApplicationAsync(EThirdPartyApplication.FEEDJI, position, DateTime.Today.AddDays(-1), DateTime.Today.AddYears(1), "{}"));
 
             Assert.Equal(EXCyvelixResponseStatus.YES, service.IsFeedjiActiv(position).Code);
+        }
+
+        [Fact]
+        public async Task Custom_quote_text_of_a_practitioner_is_reported_saved_and_read_back()
+        {
+            var service = Started();
+            int position = new Random().Next(10, 100000);
+            // The practitioner chose not to open the quote naming screen after creation.
+            var settings = new AssistantCCAMSettingsService(new OblaDorProxyConfiguration { Uri = _server.Uri }, new RestClient(), new ConsoleLogManager());
+            Assert.NotNull(await settings.SaveAssistantCCAMPraticienSettingsAsync(new AssistantCCAMPraticienSettings { PraticienId = position, IsDevisExtraInfoSettingsToOpenAfterCreation = false }));
+
+            Assert.True(service.SetPractitionerCustomTextForDevis(position, "Devis valable trois mois"));
+            Assert.Equal("Devis valable trois mois", service.GetPractitionerCustomTextForDevis(position));
         }
 
         [Fact]
