@@ -70,6 +70,8 @@ namespace CybeNo
             {
                 //on retrouve la ligneDevis correspondante SANS alternative
                 ligneDevis = proposition.LignesDevis.Find(l => l.ID == LigneDevisWithAlternativeData.LigneDevisID);
+                if (ligneDevis == null)
+                    continue;
 
                 //on retrouve les lignes de devis dont on a détecté qu'elles faisaient partie d'un même groupe (inlays core sur une couronne coute que coute)
                 bridgeToInsert = proposition.LignesDevis.Where(ldev =>
@@ -92,8 +94,7 @@ namespace CybeNo
                 foreach (LigneDevis2020 ldevisAEnlever in bridgeToInsert)
                 {
                     // Removal is by reference. It relies on the matches having come from
-                    // proposition.LignesDevis itself, so the same instances are removed. If Find
-                    // returned null, Remove(null) removes nothing.
+                    // proposition.LignesDevis itself, so the same instances are removed.
                     proposition.LignesDevis.Remove(ldevisAEnlever);
                 }
 
@@ -177,7 +178,7 @@ namespace CybeNo
                     else
                     {
                         //si la ligne de devis avait un numéro de dent invalide, alors on refuse complétement l'intégration de cette ligne de devis dans le devis de Feedji
-                        proposition.LignesDevis.Remove(ldevis);
+                        proposition.LignesDevis.Remove(proposition.LignesDevis.Find(l => l.ID == ldevis.ID));
                     }
                 }
             }
@@ -247,7 +248,7 @@ namespace CybeNo
                     else
                     {
                         //si la ligne de devis avait un numéro de dent invalide, alors on refuse complétement l'intégration de cette ligne de devis dans le devis de Feedji
-                        proposition.LignesDevis.Remove(ldevis);
+                        proposition.LignesDevis.Remove(proposition.LignesDevis.Find(l => l.ID == ldevis.ID));
                     }
                 }
             }
