@@ -26,6 +26,7 @@ namespace CybeNo.Helpers
                 StartInfo = {
                     UseShellExecute = false,
                     FileName = path,
+                    Arguments = parameters ?? string.Empty,
                     CreateNoWindow = true
                 }
             };
