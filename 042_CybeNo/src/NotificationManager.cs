@@ -25,7 +25,7 @@ namespace CybeNo
     }
 
     /// <summary>
-    /// Set once, on the notification thread, by InitNotificationThread; null before then.
+    /// Set on the notification thread by InitNotificationThread; null before then.
     /// </summary>
     public static class NotificationDispatcherService
     {
@@ -194,12 +194,17 @@ namespace CybeNo
 
                         // Handlers are attached only here, so OnShutdown and OnShowAlert do
                         // nothing before initialisation.
-                        OnShutdown += new DelegateOnShutdownHandler(() =>
+                        DelegateOnShutdownHandler shutdownHandler = null;
+                        DelegateOnShowAlertHandler showAlertHandler = null;
+                        OnShutdown += shutdownHandler = new DelegateOnShutdownHandler(() =>
                         {
+                            OnShutdown -= shutdownHandler;
+                            OnShowAlert -= showAlertHandler;
+                            isInit = false;
                             NotificationDispatcherService.Dispatcher.BeginInvokeShutdown(DispatcherPriority.Background);
                         });
 
-                        OnShowAlert += new DelegateOnShowAlertHandler((s, e) =>
+                        OnShowAlert += showAlertHandler = new DelegateOnShowAlertHandler((s, e) =>
                         {
                             if (e != null)
                             {
@@ -229,7 +234,7 @@ namespace CybeNo
                     else
                         _logger?.Error("NotificationManager Le temps d'attente d'une réponse du thread UI a été dépassé. L'état peut être instable");
 
-                    // Set even after a timeout, so initialisation is never retried.
+                    // Set even after a timeout; only the shutdown handler clears it.
                     isInit = true;
                     response = true;
                 }
