@@ -32,7 +32,7 @@ namespace LordaLin.Helpers
                 }
                 return "01;02";
             }
-            else if ((devis1.Soin.bcodeEff & 16) == 1)
+            else if ((devis1.Soin.bcodeEff & 16) != 0)
             {
                 string result = "";
                 for (int i = 0; i < 32; i++)
@@ -42,11 +42,11 @@ namespace LordaLin.Helpers
                         if (i < 8)
                             result += string.Format("{0};", i + 11);
                         else if (i < 16)
-                            result += string.Format("{0};", i + 21);
+                            result += string.Format("{0};", i + 13);
                         else if (i < 24)
-                            result += string.Format("{0};", i + 31);
+                            result += string.Format("{0};", i + 15);
                         else
-                            result += string.Format("{0};", i + 41);
+                            result += string.Format("{0};", i + 17);
                     }
                 }
                 return result;
