@@ -157,6 +157,12 @@ namespace LordaLin.ViewModel
 
         private DateTime SavingTime { get; set; }
 
+        /// <summary>
+        /// Set when the procedure mappings failed to load, so the empty screen is not saved over
+        /// the stored configurations.
+        /// </summary>
+        private bool LoadFailed { get; set; }
+
         public AlternativesDevisViewModel(ILogManager logger,
                                     IContext context,
                                     IDataAccess dataAccessNomenclature,
@@ -224,7 +230,7 @@ namespace LordaLin.ViewModel
             {
                 // True once more than one second has passed since the last save attempt. Before
                 // any save, SavingTime is DateTime.MinValue, so this is true.
-                return (DateTime.Now - SavingTime).TotalSeconds > 1f;
+                return !LoadFailed && (DateTime.Now - SavingTime).TotalSeconds > 1f;
             }
         }
 
@@ -232,7 +238,7 @@ namespace LordaLin.ViewModel
         {
             // Refuses to save during a load or another save, and returns false so the caller knows
             // nothing was written.
-            if (SavingData || LoadingData)
+            if (SavingData || LoadingData || LoadFailed)
                 return false;
 
             try
@@ -247,6 +253,7 @@ namespace LordaLin.ViewModel
             catch (Exception ex)
             {
                 _logger.Error($"{LogPrefix} - SaveDataAsync", ex);
+                return false;
             }
             finally
             {
@@ -262,6 +269,7 @@ namespace LordaLin.ViewModel
         public async Task LoadDataAsync(CancellationToken cancellationToken, int? DevisID = null)
         {
             LoadingData = true;
+            LoadFailed = false;
 
             try
             {
@@ -387,6 +395,8 @@ namespace LordaLin.ViewModel
             catch (Exception ex)
             {
                 _logger.Error($"{LogPrefix} - LoadDataActesPaniersAsync", ex);
+                LoadFailed = true;
+                throw;
             }
         }
 
@@ -492,7 +502,7 @@ namespace LordaLin.ViewModel
                     string dents = DecryptDentsHelper.SoinToDentsV2(ldevis.Devis1, ldevis.Devis2);
                     // Codes are trimmed and upper-cased here so the filter can compare them
                     // ordinally against the base code normalised the same way.
-                    string codeCCAM = ldevis.Devis2.Soin.CodeCCAM.Trim().ToUpperInvariant();
+                    string codeCCAM = ldevis.Devis2.Soin.CodeCCAM?.Trim().ToUpperInvariant();
                     if (!string.IsNullOrWhiteSpace(codeCCAM) && SchemaDBase.GetDentsFullList(dents, out var listeDents))
                     {
                         // Only one-tooth or three-tooth lines are kept. For three teeth the middle
