@@ -1190,6 +1190,7 @@ namespace LordaLin.ViewModel
             // Zero means "nothing loaded", so the next selection always sends the patient file to
             // Cyvelix again.
             LastLoadedId = 0;
+            SelectedComparerIndex = -1;
             WindowWaitingForClose = false;
             WindowSavingPatient = false;
             SaveDataRequestCallbackAction = null;
