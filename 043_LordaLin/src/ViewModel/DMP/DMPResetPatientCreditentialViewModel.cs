@@ -63,12 +63,11 @@ namespace LordaLin.ViewModel.DMP
                                                                          // pending flag is cleared through the dispatcher; it
                                                                          // is cleared whether or not the call succeeded.
                                                                          GalaSoft.MvvmLight.Threading.DispatcherHelper.CheckBeginInvokeOnUI(() => DMPPending = false);
-                                                                         // A faulted task is dropped here with no dialog
-                                                                         // shown; only a completed task reaches the success
-                                                                         // or error handling.
-                                                                         if (tresult != null && tresult.Exception == null)
+                                                                         // A faulted or cancelled task has no result, so it
+                                                                         // reaches the error handling with the generic message.
+                                                                         if (tresult != null)
                                                                          {
-                                                                             var result = tresult.Result;
+                                                                             var result = tresult.Exception == null && !tresult.IsCanceled ? tresult.Result : null;
                                                                              if (result != null && result.Value != null && result.Value.Status == Status.OK)
                                                                              {
                                                                                  // On success the secrets document is opened by the
@@ -81,7 +80,7 @@ namespace LordaLin.ViewModel.DMP
                                                                                  // details when they are present, and otherwise a
                                                                                  // generic message.
                                                                                  var msg = new StringBuilder();
-                                                                                 if (result.Err != null)
+                                                                                 if (result?.Err != null)
                                                                                  {
                                                                                      msg.AppendLine(result.Err.Description);
                                                                                      msg.AppendLine(result.Err.Details);
