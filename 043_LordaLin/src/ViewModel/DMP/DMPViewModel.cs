@@ -243,6 +243,10 @@ namespace LordaLin.ViewModel.DMP
                                 Abstract = this.FriendlyName
                             });
                         }
+                        else
+                        {
+                            dmpautorisation.Context = this.DMPStateAndAuth;
+                        }
                     }
                     else
                     {
