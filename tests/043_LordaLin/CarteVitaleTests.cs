@@ -82,10 +82,9 @@ namespace Tests.LordaLin
             }
         }
 
-        [Fact]
-        public async Task Payer_chosen_in_the_card_window_is_the_only_folder_marked_payer()
+        /// <summary>The services a comparer's DMP part takes from the locator; the DMP middleware is not here.</summary>
+        private static void RegisterDmpServices()
         {
-            // The services a comparer's DMP part takes from the locator; the DMP middleware is not here.
             ServiceLocator.SetLocatorProvider(() => SimpleIoc.Default);
             if (!SimpleIoc.Default.IsRegistered<ILogManager>())
                 SimpleIoc.Default.Register<ILogManager>(() => new ConsoleLogManager());
@@ -93,6 +92,12 @@ namespace Tests.LordaLin
                 SimpleIoc.Default.Register<IDMPNotifyService, DMPErrorsService>();
             if (!SimpleIoc.Default.IsRegistered<IDMPSessionService>())
                 SimpleIoc.Default.Register<IDMPSessionService>(() => null);
+        }
+
+        [Fact]
+        public async Task Payer_chosen_in_the_card_window_is_the_only_folder_marked_payer()
+        {
+            RegisterDmpServices();
             using (var family = new FamillePayeurService(new ConsoleLogManager()))
             {
                 var payerChoice = new PayeurSelectionViewModel();
@@ -118,6 +123,32 @@ namespace Tests.LordaLin
                     payerChoice.Cleanup();
                     mother.Dispose();
                     child.Dispose();
+                }
+            }
+        }
+
+        [Fact]
+        public async Task Card_can_be_saved_again_after_a_save_refused_on_ADRi_rights()
+        {
+            RegisterDmpServices();
+            using (var family = new FamillePayeurService(new ConsoleLogManager()))
+            {
+                var comparer = new DataComparerViewModel(null, null, null, null, null, family, null, index: 0) { ApiIsOk = true };
+                try
+                {
+                    await comparer.SetDataAsync(Card("0", "MARTIN", 0), DataSelectionSource.CarteVitale);
+                    ClientCarteAdri adri = Card("0", "MARTIN", 0);   // ADRi's answer: rights with no period
+                    adri.Client2.BeneficiaireSV.JustificatifDroits = new JustificatifV3();
+                    await comparer.SetDataAsync(adri, DataSelectionSource.ADRi);
+                    comparer.ChoixAMO = DataSelectionSource.ADRi;
+
+                    // A new folder from the card with ADRi's rights: no current situation, the save is refused.
+                    comparer.CreateNewDossierCommand.Execute(null);
+                    Assert.False(comparer.Saving);
+                }
+                finally
+                {
+                    comparer.Dispose();
                 }
             }
         }

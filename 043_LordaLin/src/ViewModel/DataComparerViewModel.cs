@@ -552,9 +552,9 @@ namespace LordaLin.ViewModel
                 if (retry)
                 {
                     _logger?.Error(LogPrefix + " - CheckAndSaveData => CyvelixWebApi ne semble pas répondre. => Nouvelle tentative.");
-                    // The id sent with the test is 1 for a new file and the current file's id
-                    // otherwise.
-                    MessengerInstance.Send(new NotificationMessageAction<bool>(this, IsNew ? 1 : DossierPatient.IDDossier, MvvmMessengerHelper.TEST_APISTATE, (res) =>
+                    // The id sent with the test is 1 for a new file or when no file is loaded, and
+                    // the current file's id otherwise.
+                    MessengerInstance.Send(new NotificationMessageAction<bool>(this, (IsNew || DossierPatient == null) ? 1 : DossierPatient.IDDossier, MvvmMessengerHelper.TEST_APISTATE, (res) =>
                     {
                         if (res)
                         {
@@ -657,7 +657,8 @@ namespace LordaLin.ViewModel
 
         private bool SaveSelectedData(bool IsNew = false)
         {
-            // Saving blocks a second save until the send callback, or the catch, clears it.
+            // Saving blocks a second save until the send callback, a refusal below, or the catch,
+            // clears it.
             if (Saving)
                 return false;
 
@@ -678,7 +679,10 @@ namespace LordaLin.ViewModel
                 ClientCarteAdri dataCarte = (source == DataSelectionSource.BasePatient) ? DossierPatient.BaseCarte.DeepCopy() : ((source == DataSelectionSource.CarteVitale) ? CarteVitale.BaseCarte.DeepCopy() : null);
 
                 if (dataCarte == null)
+                {
+                    Saving = false;
                     return false;
+                }
 
 
                 dataCarte.Client2.SourceAMC = source == DataSelectionSource.CarteVitale ? ChoixCompareADRiCVBasePatient.CarteVitale : ChoixCompareADRiCVBasePatient.BasePatient;
@@ -714,7 +718,10 @@ namespace LordaLin.ViewModel
 
                         dataCarte.Client2.DateReferenceLecture = sysDate;
                         if (!ClientCarteAdriExtensions.SetSituationCourante(dataCarte, sysDate))
+                        {
+                            Saving = false;
                             return false;
+                        }
                         break;
                 }
 
@@ -1862,17 +1869,19 @@ namespace LordaLin.ViewModel
                                 P = await _patientService.GetAsync(record.DossierId);
                                 if (P != null)
                                 {
-                                    itemfound = (PatientResourceViewModel)(PatientResource)P;
-                                    itemfound.SetMatchLevel(CarteVitale);
-                                    if (itemfound.Match != PatientMatchLevel.NoMatch)
+                                    PatientResourceViewModel candidate = (PatientResourceViewModel)(PatientResource)P;
+                                    candidate.SetMatchLevel(CarteVitale);
+                                    bool loaded = false;
+                                    if (candidate.Match != PatientMatchLevel.NoMatch)
                                     {
-                                        Found = await FillDossierPatientAsync(itemfound);
+                                        loaded = await FillDossierPatientAsync(candidate);
                                     }
                                     // A later success keeps overwriting itemfound and
                                     // SavedDossier. The record read last that still matches is the
                                     // one returned.
-                                    if (Found)
+                                    if (loaded)
                                     {
+                                        itemfound = candidate;
                                         SavedDossier = record;
                                         Found = true;
                                     }
