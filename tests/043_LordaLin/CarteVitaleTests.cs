@@ -8,6 +8,7 @@ using GalaSoft.MvvmLight.Ioc;
 using LordaLin;
 using LordaLin.Services;
 using LordaLin.ViewModel;
+using LordaLin.ViewModel.DMP;
 using PeltaTro.EntitiesV3;
 using Xunit;
 
@@ -151,6 +152,19 @@ namespace Tests.LordaLin
                     comparer.Dispose();
                 }
             }
+        }
+
+        [Fact]
+        public void Patient_email_whose_domain_has_a_hyphen_and_a_subdomain_is_accepted_for_the_DMP()
+        {
+            RegisterDmpServices();
+            if (!SimpleIoc.Default.IsRegistered<IValidationService>())
+                SimpleIoc.Default.Register<IValidationService, AttributeValidationService>();
+            if (!SimpleIoc.Default.IsRegistered<IWindowInteropHelperService>())
+                SimpleIoc.Default.Register<IWindowInteropHelperService>(() => null);
+            var form = new DMPCreateViewModel { Email = "claire.martin@mail.ac-lyon.fr" };
+
+            Assert.True(new AttributeValidationService().Validate(form, nameof(form.Email)));
         }
     }
 }

@@ -232,7 +232,7 @@ namespace LordaLin.ViewModel.DMP
         /// Mail
         /// </summary>
         [VMPropertyValidation(ValidationKind.RegEx | ValidationKind.Size,
-            MaxCount = 64, RegEx = @"^[a-zA-Z0-9.!#$%&'*+/=?^_`{|}~-]+@[a-zA-Z0-9]{1,61}\.[a-zA-Z0-9]{1,61}$")]
+            MaxCount = 64, RegEx = @"^[a-zA-Z0-9.!#$%&'*+/=?^_`{|}~-]+@[a-zA-Z0-9](?:[a-zA-Z0-9-]{0,61}[a-zA-Z0-9])?(?:\.[a-zA-Z0-9](?:[a-zA-Z0-9-]{0,61}[a-zA-Z0-9])?)+$")]
         [ValidationText(ValidationKind.RegEx, "Format de l'email erroné.")]
         public string Email
         {
@@ -361,6 +361,16 @@ namespace LordaLin.ViewModel.DMP
                     _dmpServ?.CreateDMP((DMPAdministrativeData)this, (VitaleData)this).ContinueWith(tresult =>
                     {
                         //Warning!! multithread exécution
+                        if (tresult.IsFaulted || tresult.IsCanceled)
+                        {
+                            string errMsg = tresult.Exception?.GetBaseException().Message ?? "Echec lors de la création du DMP";
+                            DispatcherHelper.CheckBeginInvokeOnUI(() =>
+                            {
+                                DMPPending = false;
+                                MessageControlManager.ShowJDialog(_windowInteropHelperService?.GetWindowHandle(WindowName.CarteVitaleWindow) ?? IntPtr.Zero, "Erreur DMP", errMsg, MsgType.Normal, new[] { MsgResponse.OK }, MsgResponse.OK);
+                            });
+                            return;
+                        }
                         var res = tresult.Result;
                         // When activation is chained and creation succeeded, the pending flag is
                         // left set here and cleared only after the credential request returns, so
