@@ -176,16 +176,17 @@ namespace OblaDor.Sms.XClient
 					// The event is set before Dispatcher.Run because Run blocks until shutdown,
 					// and setting it afterwards would make the caller wait the full 60 s.
 					mre.Set();
-					// Dispatcher.Run blocks this thread until its dispatcher shuts down. The
-					// statements after it run only once the message loop has exited.
-					Dispatcher.Run();
-
-					// This subscription is reached only after Dispatcher.Run returns.
+					// The shutdown handler is subscribed before the message loop starts and targets
+					// this thread's dispatcher.
+					var uiDispatcher = Dispatcher.CurrentDispatcher;
 					Mailer.OnShutdown += (object o, OnShutdownEventArgs e) =>
 					{
 						logger.Info("Signal d'arrêt du programme reçu");
-						Dispatcher.CurrentDispatcher.BeginInvokeShutdown(DispatcherPriority.Background);
+						uiDispatcher.BeginInvokeShutdown(DispatcherPriority.Background);
 					};
+					// Dispatcher.Run blocks this thread until its dispatcher shuts down. The
+					// statements after it run only once the message loop has exited.
+					Dispatcher.Run();
 					
 				}
 				catch (Exception ex) 
@@ -1434,11 +1435,11 @@ namespace OblaDor.Sms.XClient
 		    {
 				if (e != null && e.Message != null)
 				{
-					// An empty message only sets a validation error. Processing continues, and the
-					// empty content is still sent.
+					// An empty message sets a validation error and stops processing.
 					if (string.IsNullOrWhiteSpace(e.Message))
 				    {
 					    messageResponse.Validator = new ValidationError("message", "Le message broadcast ne peut pas être vide");
+					    return;
 				    }
 
 				    if (e.Receivers == null || e.Receivers.Length == 0)
@@ -2704,6 +2705,10 @@ namespace OblaDor.Sms.XClient
 			{
 				return new SmsServiceResponse { Code = EServiceStatus.NOT_AUTHENTICATE, Message = "Le praticien (idjulie) " + message.IdSender + " ne s'est pas encore identifié" };
 			}
+			// A rejected account (5) sets no context: the message's sender is used, as a pooled
+			// deletion does, and its account is checked again at the next load.
+			if (res == 5)
+				_currentSenderContext = new Sender { IdCyvelix = message.IdSender };
 			if (res == 3)
 			{
 				return new SmsServiceResponse { Code = EServiceStatus.DELETED_PRAT, Message = "Le praticien (idjulie) " + message.IdSender + " a été supprimé" };
@@ -3632,6 +3637,15 @@ namespace OblaDor.Sms.XClient
 			if (res == 3)
 			{
 				return new SmsServiceResponse { Code = EServiceStatus.DELETED_PRAT, Message = "L'émetteur (idjulie) " + sender.IdCyvelix + " a déjà été supprimé" };
+			}
+			if (res == 5)
+			{
+				PeltaTro.Sms.dsSMS.tbPraticiensDataTable dtPraticien;
+				if (SenderExists(sender.IdCyvelix, out dtPraticien) != 0)
+				{
+					return new SmsServiceResponse { Code = EServiceStatus.MAIN_FAILURE, Message = "Erreur lors de la création du contexte émetteur" };
+				}
+				SetSenderContext(sender, dtPraticien[0]);
 			}
 			if (ActOnSenderContext(enumAction.DELETE, _currentSenderContext))
 			{
