@@ -30,7 +30,7 @@ namespace OblaDor.Sms.XClient
 
         /// <summary>
         /// Returns false without throwing if an argument is missing or the send throws. The file
-        /// has already been emptied by then, so the request is lost.
+        /// then gets its content back, so the request is replayed later.
         /// </summary>
         public bool DoIt()
         {

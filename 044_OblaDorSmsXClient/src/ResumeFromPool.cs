@@ -180,9 +180,9 @@ namespace OblaDor.Sms.XClient
                         using (StreamReader sr = new StreamReader(fs))
                         {
                             string content = sr.ReadToEnd();
-                            // The file is emptied before the action runs. The finally block
-                            // deletes only empty files, so a file that was read is removed even if
-                            // the action fails, and it is never replayed.
+                            // The file is emptied before the action runs, and its content is
+                            // written back if the action fails. The finally block deletes only
+                            // empty files, so only a handled file is removed.
                             fs.SetLength(0);
 
                             // Counted once the content has been read, whether or not it can be
@@ -194,7 +194,21 @@ namespace OblaDor.Sms.XClient
                             {
                                 action = pool.Action;
                                 SmsLogManager.Log.Info("PoolProcess : Une action a été trouvé dans le fichier " + file + ". Type : " + pool.GetType().ToString());
-                                return pool.DoIt();
+                                bool done = false;
+                                try
+                                {
+                                    done = pool.DoIt();
+                                }
+                                finally
+                                {
+                                    if (!done)
+                                    {
+                                        byte[] data = sr.CurrentEncoding.GetBytes(content);
+                                        fs.Position = 0;
+                                        fs.Write(data, 0, data.Length);
+                                    }
+                                }
+                                return done;
                             }
                             else
                             {

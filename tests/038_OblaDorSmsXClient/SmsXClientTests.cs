@@ -100,13 +100,15 @@ namespace Tests.SmsXClientTests
             Assert.True(pool.PoolDeleteAction(message, receiver));
             Assert.Equal(1, pool.StackSize);
 
-            // The file is read back as a delete action and taken out of the pool, even though the
-            // server still does not answer.
+            // The file is read back as a delete action; the server still does not answer, so the
+            // request stays in the pool, whole, for the next replay.
             Assert.True(pool.Unstack(out ERegisteredAction action, out bool success));
             Assert.Equal(ERegisteredAction.Delete, action);
             Assert.False(success);
-            Assert.Equal(0, pool.StackSize);
-            Assert.False(pool.Unstack(out action, out success));
+            Assert.Equal(1, pool.StackSize);
+            Assert.True(pool.Unstack(out action, out success));
+            Assert.Equal(ERegisteredAction.Delete, action);
+            foreach (var f in Directory.GetFiles(pool.WorkingFolder, "*.sms")) File.Delete(f);
         }
 
         [Theory]
