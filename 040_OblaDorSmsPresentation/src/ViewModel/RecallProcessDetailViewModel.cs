@@ -78,8 +78,9 @@ namespace OblaDor.Sms.Presentation.ViewModel
         public virtual ICollection<RecallContactPoint> RecallContactPoints
         {
             get { return Entity.RecallContactPoints; }
-            // The status and the create, show and remove flags all depend on the contact points,
-            // so they are re-notified here; the other setters notify only themselves.
+            // The next point, its media and status, and the create, show, remove and select flags all
+            // depend on the contact points, so they are re-notified here; the other setters notify
+            // only themselves.
             set
             {
                 Entity.RecallContactPoints = value;
@@ -91,6 +92,7 @@ namespace OblaDor.Sms.Presentation.ViewModel
                 RaisePropertyChanged(nameof(ContactPointStatus));
                 RaisePropertyChanged(nameof(MediaType));
                 RaisePropertyChanged(nameof(IsSelectable));
+                RaisePropertyChanged(nameof(NextContactPoint));
             }
         }
         public DateTime? AssignedAppointement
