@@ -90,9 +90,13 @@ namespace Tests.SmsPresentationTests
                 foreach (var row in vm.Details)
                     row.IsSelected = true;
                 Assert.Equal(true, selection);
+                var martin = vm.Details[0];
+                var raised = new List<string>();
+                martin.PropertyChanged += (o, e) => raised.Add(e.PropertyName);
                 await vm.CreateAllMissingContactPointsAsync(vm.Details.Where(x => x.CanBeCreated && x.IsSelected));
 
-                var martin = vm.Details[0];
+                // The row's next send, media and status columns are told of the new points.
+                Assert.Subset(new HashSet<string>(raised), new HashSet<string> { "NextContactPoint", "MediaType", "ContactPointStatus", "IsSelectable" });
                 Assert.Equal(EMediaWithNone.Sms, martin.MediaType);
                 Assert.Equal(EMediaStatus.NOT_CREATED_YET, martin.ContactPointStatus);
                 Assert.False(martin.CanBeCreated);
