@@ -86,7 +86,7 @@ namespace SuiviTPLib.ViewModel
                     {
                         // Keeps the same column count as the detailed branch so every row lines up
                         // with the header.
-                        csv += "0;;;" + f.MontantPaye.ToString() + ";;;" + f.RefVirementNonRapproche.ToString();
+                        csv += "0;;;" + f.MontantPaye.ToString() + ";;;;" + f.RefVirementNonRapproche.ToString();
                     }
                     csv += System.Environment.NewLine;
                 });
