@@ -247,9 +247,9 @@ namespace SuiviTPLib.Models
         {
             get
             {
-                // Type and PartAMO must be non-null here, since neither is null-checked. A missing
-                // AMC part counts as not paid.
-                return Type.Code == "FD" && PartAMO.Statut == EnumStatutFSE.Rejete && PartAMC?.Statut == EnumStatutFSE.Paye;
+                // Type must be non-null here, since it is not null-checked. A missing AMO part
+                // counts as not rejected, a missing AMC part as not paid.
+                return Type.Code == "FD" && PartAMO?.Statut == EnumStatutFSE.Rejete && PartAMC?.Statut == EnumStatutFSE.Paye;
             }
         }
         /// <summary>
