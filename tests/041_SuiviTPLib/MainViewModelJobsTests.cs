@@ -162,6 +162,30 @@ namespace Tests.SuiviTPLib
         }
 
         [Fact]
+        public void Exporting_one_payer_leaves_the_invoices_their_other_transfers()
+        {
+            using (var data = new SuiviTPData())
+            {
+                data.AddFse(123, 7, "MARTIN", "LUC", "185017512345612", Date, 20.00m, 0m);
+                data.AddRsp(1, Date.AddDays(10), 10.00m, "CPAM PARIS");
+                data.AddFactureRsp(1, 0, 123, Date, "MARTIN", "LUC", "185017512345612", "P", 10.00m, 10.00m);
+                data.AddRsp(2, Date.AddDays(20), 10.00m, "MSA LYON");
+                data.AddFactureRsp(2, 0, 123, Date, "MARTIN", "LUC", "185017512345612", "P", 10.00m, 10.00m);
+                var vm = SuiviTPData.NewViewModel();
+                SuiviTPData.Load(vm);
+                var facture = vm.ListeFse.Single();
+                Assert.Equal(2, facture.VirementsFacture.Count);
+
+                vm.ExportCommand.Execute(Tuple.Create((DateTime?)null, (DateTime?)null, "CPAM", data.Dir));
+
+                var csv = System.IO.File.ReadAllText(System.IO.Path.Combine(data.Dir, "PartAmoAmc.csv"));
+                Assert.Contains("CPAM PARIS", csv);
+                Assert.DoesNotContain("MSA LYON", csv);
+                Assert.Equal(new[] { "CPAM PARIS", "MSA LYON" }, facture.VirementsFacture.Select(v => v.ReferenceVirement.OrganismePayeur).OrderBy(o => o));
+            }
+        }
+
+        [Fact]
         public void Forcing_an_awaited_invoice_to_cashed_posts_it_and_stores_the_forced_state()
         {
             using (var data = Practice())
