@@ -1,5 +1,7 @@
 using System;
 using System.Linq;
+using CalbeVo;
+using Microsoft.Win32;
 using SuiviTPLib.Models;
 using Xunit;
 
@@ -44,6 +46,22 @@ namespace Tests.SuiviTPLib
                 Assert.Equal(20.00m, virement.ReferenceVirement.MontantVirementSigne);
                 Assert.Same(virement.ReferenceVirement, paid.VirementsFacture.Single().ReferenceVirement);
                 Assert.Equal(EnumStatutFSE.Rejete, vm.ListeFse.Single(f => f.Numero == 124).StatutFSE);
+            }
+        }
+
+        [Fact]
+        public void A_load_that_fails_on_a_missing_setting_still_ends()
+        {
+            using (Practice())
+            {
+                // The pyx tables folder is read from this key after the DRE and paper claims.
+                using (var rk = Registry.LocalMachine.CreateSubKey(Juliew.Registries.KRoot))
+                    rk.DeleteValue("Datas", false);
+                var vm = SuiviTPData.NewViewModel();
+
+                SuiviTPData.Load(vm);
+
+                Assert.False(vm.IsBusy);
             }
         }
     }
