@@ -434,9 +434,9 @@ namespace CybeNo
                 settings = await _assistantCCAMSettingsService.SaveAssistantCCAMPraticienSettingsAsync(settings);
                 if(settings != null)
                 {
-                    return settings.IsDevisExtraInfoSettingsToOpenAfterCreation;
+                    return true;
                 }
-                return true;
+                return false;
             }
             catch (Exception ex)
             {
