@@ -416,11 +416,11 @@ namespace LordaLin.ViewModel.DMP
                                         DMPPending = false;
                                     });
 
-                                    // A faulted credential task shows no dialog, only the pending
-                                    // flag is cleared.
-                                    if (tresultCredit != null && tresultCredit.Exception == null)
+                                    // A faulted or cancelled credential task has no result, so it
+                                    // reaches the error dialog with the generic message.
+                                    if (tresultCredit != null)
                                     {
-                                        var result = tresultCredit.Result;
+                                        var result = tresultCredit.Exception == null && !tresultCredit.IsCanceled ? tresultCredit.Result : null;
                                         if (result != null && result.Value != null && result.Value.Status == Status.OK)
                                         {
                                             // The credentials document is opened with the shell's
