@@ -123,11 +123,7 @@ namespace LordaLin.ViewModel.DMP
             }
         }
 
-        /// <summary>
-        /// The pattern allows a single dot after the at sign, so a domain with two labels such as
-        /// a.example is rejected.
-        /// </summary>
-        [VMPropertyValidation(ValidationKind.RegEx, RegEx = @"^[a-zA-Z0-9.!#$%&'*+/=?^_`{|}~-]+@[a-zA-Z0-9]{1,61}\.[a-zA-Z0-9]{1,61}$")]
+        [VMPropertyValidation(ValidationKind.RegEx, RegEx = @"^[a-zA-Z0-9.!#$%&'*+/=?^_`{|}~-]+@[a-zA-Z0-9](?:[a-zA-Z0-9-]{0,61}[a-zA-Z0-9])?(?:\.[a-zA-Z0-9](?:[a-zA-Z0-9-]{0,61}[a-zA-Z0-9])?)+$")]
         [ValidationText(ValidationKind.RegEx, "Format de l'email erroné.")]
         public string Email
         {
