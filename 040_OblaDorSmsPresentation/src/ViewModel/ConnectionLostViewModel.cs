@@ -23,8 +23,8 @@ namespace OblaDor.Sms.Presentation.ViewModel
                     // DateTime.MaxValue means no fault date was given, so the loss is timed from
                     // now.
                     _dateWhenConnectionHasBeenLost = (e.FaultDate == DateTime.MaxValue) ? DateTime.Now : e.FaultDate;
-                    // A new timer is created on every loss event without stopping a previous one,
-                    // so repeated losses leave older timers running.
+                    // A previous loss's timer is stopped before a new one is created.
+                    timer?.Stop();
                     timer = new Timer();
                     // Ticks every 1000 ms, so the elapsed time updates once per second, e.g. 90
                     // ticks shows 00:01:30.
