@@ -475,7 +475,6 @@ namespace CybeNo
                 var propositionsToPrint = dataDevis.Propositions.Where(x => propositions.Contains((int)x.NumeroProposition));
                 // Each title is read from the devis indexer at the position of the proposition
                 // in dataDevis.Propositions.
-                int indexP = 0;
                 foreach (var proposition in propositionsToPrint)
                 {
                     List<ActeParam2V3> dataActeParam2 = await this._acteParamService.GetActesParam2ByCyvelixCodesAsync((ushort)praticienId, proposition.Lignes.Select(y => y.Devis1.Soin.CodeActe).ToArray());
