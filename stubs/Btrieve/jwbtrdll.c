@@ -12,8 +12,8 @@
  * 12 file not found, 22 data buffer too short, 30 not an engine file, 59 file exists,
  * 1016 engine already started). Begin, end and abort transaction: an abort puts back the
  * files changed since the begin.
- * Own code written from the callers in 012_CaldelixNetLib; not the vendor's engine.
- * Built by 012_CaldelixNetLib.csproj before it compiles (gcc -O2 -Wall -fPIC -shared -o
+ * Own code written from the callers in CaldelixNetLib; not the vendor's engine.
+ * Built by CaldelixNetLib.csproj before it compiles (gcc -O2 -Wall -fPIC -shared -o
  * libjwbtrdll.so jwbtrdll.c) and copied beside CaldelixNetLib.dll.
  */
 #include <stdio.h>

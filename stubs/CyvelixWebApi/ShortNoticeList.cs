@@ -1,5 +1,5 @@
 // Stand-in for the short-notice list part of the product's web API and of its "OblaDorProcessHub"
-// (called by 037_ShortNoticeList's services and by OblaDorHubClient): entries of the list, the
+// (called by ShortNoticeListPresentation's services and by OblaDorHubClient): entries of the list, the
 // areas (freed appointment slots), the processes run on them with their entries and settings, and
 // the patients to call back, kept in memory; the practitioners' settings of the list come from the
 // practice's file ("ShortNoticeSettings" by practitioner position, Practice.cs). Every change of

@@ -1,5 +1,5 @@
 // Stand-in for DevExpress.LookAndFeel (DevExpress is not served by NuGet). Written from the calls in
-// 032_IxrozoCyvelix ConfigApp.ApplyStyle: the application's look and feel is a style, or a skin
+// Ixrozo.Cyvelix ConfigApp.ApplyStyle: the application's look and feel is a style, or a skin
 // chosen by name. The stand-in keeps what it is set to; it draws nothing.
 namespace DevExpress.LookAndFeel
 {

@@ -1,7 +1,7 @@
 /*
  * Stand-in for the two Win32 profile functions of kernel32 that JCFrameworkUILib.Helpers.FileINI
  * calls (GetPrivateProfileString, WritePrivateProfileString), for Mono on Linux: reads and writes
- * real INI files ([section] then key=value lines). Mapped by the dllmap that 016_JCFrameworkUILib.csproj writes beside JCFrameworkUILib.dll.
+ * real INI files ([section] then key=value lines). Mapped by the dllmap that JCFrameworkUILib.csproj writes beside JCFrameworkUILib.dll.
  * Section and key names compare without case, as on Windows; backslashes in paths become '/'.
  * Also LoadLibrary and FreeLibrary (QMedicalLib probes an optional DLL with them): the library is
  * loaded with dlopen, so a DLL that is not there gives a null handle, as on Windows.

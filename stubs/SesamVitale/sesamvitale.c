@@ -4,7 +4,7 @@
  * Linux. A plain device stand-in: the libraries start and stop, the reader keeps a clock that can
  * be read and set (yyyyMMddHHmm), and no card is ever inserted and no CCAM table is installed, so
  * every card read, configuration read and table query answers STANDIN_NO_DEVICE. Built with gcc
- * and mapped by the dllmap that 020_BeldaZoManager.csproj writes beside BeldaZo.Manager.dll.
+ * and mapped by the dllmap that BeldaZo.Manager.csproj writes beside BeldaZo.Manager.dll.
  */
 #include <stdio.h>
 #include <string.h>

@@ -1,5 +1,5 @@
 // Stand-in for Xceed.Wpf.Toolkit.ColorPicker (Extended WPF Toolkit, not served by the package
-// registry). Only the members 036_SchemaDentaireVectoriel uses: the SelectedColor property and
+// registry). Only the members SchemaDentaireVectoriel uses: the SelectedColor property and
 // its SelectedColorChanged event, raised whenever the selected colour changes.
 using System.Windows;
 using System.Windows.Controls;
