@@ -50,13 +50,13 @@ namespace CalbeVo
     {
       // The machine name is cut to its first 8 characters to build the file name, e.g.
       // "RECEPTION01" looks for "RECEPTIO.cfg" in the configuration folder.
-      string str1 = Environment.MachineName;
-      if (str1.Length > 8)
-        str1 = str1.Substring(0, 8);
-      string str2 = Path.Combine(configBasePath, str1 + ".cfg");
+      string machineName = Environment.MachineName;
+      if (machineName.Length > 8)
+        machineName = machineName.Substring(0, 8);
+      string path = Path.Combine(configBasePath, machineName + ".cfg");
       // Returns null when the file does not exist, so callers must handle a missing image
       // configuration.
-      return !string.IsNullOrEmpty(str2) && System.IO.File.Exists(str2) ? new IniFile(str2).Extract<CyvelixImgPathConfig>() : (CyvelixImgPathConfig) null;
+      return !string.IsNullOrEmpty(path) && System.IO.File.Exists(path) ? new IniFile(path).Extract<CyvelixImgPathConfig>() : null;
     }
 
     public static bool SetPointingRdv(int nCabinet, DateTime localRdv)
@@ -89,11 +89,11 @@ namespace CalbeVo
         string key = "CABINET";
         // Without a default, "-1" stands for a missing key and makes the read fail below.
         string defaultValue = valueByDefault.HasValue ? valueByDefault.GetValueOrDefault().ToString() : null;
-        string str2 = iniFile.GetStringValue(section, key, defaultValue ?? "-1");
-        if (str2 == "-1")
+        string value = iniFile.GetStringValue(section, key, defaultValue ?? "-1");
+        if (value == "-1")
           throw new Exception("Le champ est invalide");
         uint position;
-        if (uint.TryParse(str2, out position))
+        if (uint.TryParse(value, out position))
           return position;
         throw new InvalidCastException("Le numéro de cabinet initial a un format non pris en charge");
       }
@@ -166,7 +166,7 @@ namespace CalbeVo
     public static int SendBidmap(Bitmap data, IntPtr hWndfrom, IntPtr hWndClient)
     {
       // Returns 0 when no target window is found, otherwise the result of WM_COPYDATA.
-      int num = 0;
+      int result = 0;
       if (hWndClient == IntPtr.Zero)
         hWndClient = (IntPtr) (int) MessageWindowsHelper.FindWindow(CalbeVo.Juliew.CLASS, CalbeVo.Juliew.TITLE);
       if (hWndClient != IntPtr.Zero)
@@ -179,18 +179,18 @@ namespace CalbeVo
           int length = (int) memoryStream.Length;
           // WM_COPYDATA is synchronous, so the unmanaged buffer can be freed as soon as
           // SendMessage returns.
-          IntPtr num1 = Marshal.AllocHGlobal(length);
-          Marshal.Copy(memoryStream.ToArray(), 0, num1, length);
+          IntPtr buffer = Marshal.AllocHGlobal(length);
+          Marshal.Copy(memoryStream.ToArray(), 0, buffer, length);
           MessageWindowsHelper.COPYDATASTRUCT copyData;
           copyData.dwData = data.PixelFormat != PixelFormat.Format8bppIndexed && data.PixelFormat != PixelFormat.Format4bppIndexed ? (IntPtr) 17186U : (IntPtr) 17185U;
-          copyData.lpData = num1;
+          copyData.lpData = buffer;
           copyData.cbData = length;
           // 74 is WM_COPYDATA.
-          num = MessageWindowsHelper.SendMessage((int) hWndClient, 74, (int) hWndfrom, ref copyData);
-          Marshal.FreeHGlobal(num1);
+          result = MessageWindowsHelper.SendMessage((int) hWndClient, 74, (int) hWndfrom, ref copyData);
+          Marshal.FreeHGlobal(buffer);
         }
       }
-      return num;
+      return result;
     }
 
     public static int OpenAgenda(int nCabinet = 0, DateTime? localRdv = null)
@@ -199,16 +199,16 @@ namespace CalbeVo
       // so it opens on that slot.
       if (nCabinet > 0 && localRdv.HasValue)
         CalbeVo.Juliew.SetPointingRdv(nCabinet, localRdv.Value);
-      int num = 0;
+      int result = 0;
       IntPtr hwnd = (IntPtr) (int) MessageWindowsHelper.FindWindow(CalbeVo.Juliew.CLASS, CalbeVo.Juliew.TITLE);
       if (hwnd != IntPtr.Zero)
-        num = MessageWindowsHelper.PostMessage((int) hwnd, 273, 108, 0);
-      return num;
+        result = MessageWindowsHelper.PostMessage((int) hwnd, 273, 108, 0);
+      return result;
     }
 
     public static int FillAgendaTampon(string strJson)
     {
-      int num = 0;
+      int result = 0;
       // The agenda window is found by class only, since its title is not fixed.
       IntPtr hwnd = (IntPtr) (int) MessageWindowsHelper.FindWindow(CalbeVo.Juliew.CLASSAGENDA, (string) null);
       if (hwnd != IntPtr.Zero)
@@ -216,15 +216,15 @@ namespace CalbeVo
         // cbData counts UTF-16 bytes of the string plus one, and the data is passed as a BSTR;
         // dwData 1 tags it as JSON.
         int length = Encoding.Unicode.GetBytes(strJson).Length;
-        IntPtr num1 = Marshal.StringToBSTR(strJson);
+        IntPtr bstr = Marshal.StringToBSTR(strJson);
         MessageWindowsHelper.COPYDATASTRUCT copyData;
         copyData.dwData = (IntPtr) 1U;
-        copyData.lpData = num1;
+        copyData.lpData = bstr;
         copyData.cbData = length + 1;
-        num = MessageWindowsHelper.SendMessage((int) hwnd, 74, 0, ref copyData);
-        Marshal.FreeBSTR(num1);
+        result = MessageWindowsHelper.SendMessage((int) hwnd, 74, 0, ref copyData);
+        Marshal.FreeBSTR(bstr);
       }
-      return num;
+      return result;
     }
 
     public static async Task<int> OpenAgendaFillTampon(string strJson, int nCabinet = 0, DateTime? localRdv = null)
