@@ -66,10 +66,9 @@ namespace CalbeVo
         // The value is "date practitioner time", e.g. 2024-03-05 14:30 for practitioner 2 gives
         // "20240305 2 02:30 PM"; "hh" is a 12-hour clock, so the AM/PM marker carries the half of
         // the day.
-        string str = string.Format("{0} {1} {2}", (object) localRdv.ToString("yyyyMMdd", CultureInfo.InvariantCulture), (object) nCabinet, (object) localRdv.ToString("hh:mm tt", CultureInfo.InvariantCulture));
-        // The file sits in the Windows folder and the section and key match the SectionAgenda and
-        // KeyCurrentDay constants.
-        new IniFile(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Windows), "julieprf.ini")).IniWriteValue("Agenda", "JOUR_COURANT", str);
+        string str = string.Format("{0} {1} {2}", localRdv.ToString("yyyyMMdd", CultureInfo.InvariantCulture), nCabinet, localRdv.ToString("hh:mm tt", CultureInfo.InvariantCulture));
+        // The file sits in the Windows folder.
+        new IniFile(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Windows), julieprf)).IniWriteValue(SectionAgenda, KeyCurrentDay, str);
         return true;
       }
       catch (Exception ex)
@@ -84,9 +83,9 @@ namespace CalbeVo
     {
       try
       {
-        IniFile iniFile = new IniFile(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Windows), "julieprf.ini"));
-        string section = "CABINET";
-        string key = "CABINET";
+        IniFile iniFile = new IniFile(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Windows), julieprf));
+        string section = SectionCabinet;
+        string key = KeyCurrentPractitionerPosition;
         // Without a default, "-1" stands for a missing key and makes the read fail below.
         string defaultValue = valueByDefault.HasValue ? valueByDefault.GetValueOrDefault().ToString() : null;
         string value = iniFile.GetStringValue(section, key, defaultValue ?? "-1");
@@ -109,7 +108,7 @@ namespace CalbeVo
 
     public static void SetInitialPractitionerPosition(uint practitionerPosition)
     {
-      new IniFile(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Windows), "julieprf.ini")).IniWriteValue("CABINET", "CABINET", string.Format("{0}", (object) practitionerPosition));
+      new IniFile(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Windows), julieprf)).IniWriteValue(SectionCabinet, KeyCurrentPractitionerPosition, string.Format("{0}", practitionerPosition));
     }
 
     /// <summary>
@@ -122,7 +121,7 @@ namespace CalbeVo
       {
         string localDataPath;
         if (Juliew.Configuration.ReadLocalDatasPath(out localDataPath) || Juliew.Configuration.ReadDatasPath(out localDataPath))
-          return uint.Parse(new IniFile(Path.Combine(localDataPath, string.Format("Cabinet{0}.ini", (object) practitionerPosition))).GetStringValue("Agenda", "Nb fauteuil", "1"));
+          return uint.Parse(new IniFile(Path.Combine(localDataPath, string.Format("Cabinet{0}.ini", practitionerPosition))).GetStringValue("Agenda", "Nb fauteuil", "1"));
         return 1;
       }
       catch
@@ -143,7 +142,7 @@ namespace CalbeVo
       // order as the read.
       if (!Juliew.Configuration.ReadLocalDatasPath(out localDataPath) && !Juliew.Configuration.ReadDatasPath(out localDataPath))
         throw new InvalidOperationException("Le chemin des données de cyvelix est introuvable");
-      new IniFile(Path.Combine(localDataPath, string.Format("Cabinet{0}.ini", (object) practitionerPosition))).IniWriteValue("Agenda", "Nb fauteuil", string.Format("{0}", (object) nbFauteuils));
+      new IniFile(Path.Combine(localDataPath, string.Format("Cabinet{0}.ini", practitionerPosition))).IniWriteValue("Agenda", "Nb fauteuil", string.Format("{0}", nbFauteuils));
     }
 
     /// <summary>
@@ -153,8 +152,8 @@ namespace CalbeVo
 
     public static CyvelixCarReaderInfo GetCardReaderInfo(string configBasePath)
     {
-      string path = Path.Combine(configBasePath, "julieprf.ini");
-      return !string.IsNullOrEmpty(path) && System.IO.File.Exists(path) ? new IniFile(path).Extract<CyvelixCarReaderInfo>() : (CyvelixCarReaderInfo) null;
+      string path = Path.Combine(configBasePath, julieprf);
+      return !string.IsNullOrEmpty(path) && System.IO.File.Exists(path) ? new IniFile(path).Extract<CyvelixCarReaderInfo>() : null;
     }
 
     /// <summary>
@@ -168,25 +167,24 @@ namespace CalbeVo
       // Returns 0 when no target window is found, otherwise the result of WM_COPYDATA.
       int result = 0;
       if (hWndClient == IntPtr.Zero)
-        hWndClient = (IntPtr) (int) MessageWindowsHelper.FindWindow(CalbeVo.Juliew.CLASS, CalbeVo.Juliew.TITLE);
+        hWndClient = (IntPtr) MessageWindowsHelper.FindWindow(CalbeVo.Juliew.CLASS, CalbeVo.Juliew.TITLE);
       if (hWndClient != IntPtr.Zero)
       {
         using (MemoryStream memoryStream = new MemoryStream())
         {
           // The image is always sent as BMP bytes; only the message tag tells the receiver whether
           // it was 4/8-bit indexed or not.
-          data.Save((Stream) memoryStream, ImageFormat.Bmp);
+          data.Save(memoryStream, ImageFormat.Bmp);
           int length = (int) memoryStream.Length;
           // WM_COPYDATA is synchronous, so the unmanaged buffer can be freed as soon as
           // SendMessage returns.
           IntPtr buffer = Marshal.AllocHGlobal(length);
           Marshal.Copy(memoryStream.ToArray(), 0, buffer, length);
           MessageWindowsHelper.COPYDATASTRUCT copyData;
-          copyData.dwData = data.PixelFormat != PixelFormat.Format8bppIndexed && data.PixelFormat != PixelFormat.Format4bppIndexed ? (IntPtr) 17186U : (IntPtr) 17185U;
+          copyData.dwData = data.PixelFormat != PixelFormat.Format8bppIndexed && data.PixelFormat != PixelFormat.Format4bppIndexed ? (IntPtr) SEND_16 : (IntPtr) SEND_8;
           copyData.lpData = buffer;
           copyData.cbData = length;
-          // 74 is WM_COPYDATA.
-          result = MessageWindowsHelper.SendMessage((int) hWndClient, 74, (int) hWndfrom, ref copyData);
+          result = MessageWindowsHelper.SendMessage((int) hWndClient, MessageWindowsHelper.WM_COPYDATA, (int) hWndfrom, ref copyData);
           Marshal.FreeHGlobal(buffer);
         }
       }
@@ -200,9 +198,9 @@ namespace CalbeVo
       if (nCabinet > 0 && localRdv.HasValue)
         CalbeVo.Juliew.SetPointingRdv(nCabinet, localRdv.Value);
       int result = 0;
-      IntPtr hwnd = (IntPtr) (int) MessageWindowsHelper.FindWindow(CalbeVo.Juliew.CLASS, CalbeVo.Juliew.TITLE);
+      IntPtr hwnd = (IntPtr) MessageWindowsHelper.FindWindow(CalbeVo.Juliew.CLASS, CalbeVo.Juliew.TITLE);
       if (hwnd != IntPtr.Zero)
-        result = MessageWindowsHelper.PostMessage((int) hwnd, 273, 108, 0);
+        result = MessageWindowsHelper.PostMessage((int) hwnd, 273, IDCMDAGENDA, 0);
       return result;
     }
 
@@ -210,7 +208,7 @@ namespace CalbeVo
     {
       int result = 0;
       // The agenda window is found by class only, since its title is not fixed.
-      IntPtr hwnd = (IntPtr) (int) MessageWindowsHelper.FindWindow(CalbeVo.Juliew.CLASSAGENDA, (string) null);
+      IntPtr hwnd = (IntPtr) MessageWindowsHelper.FindWindow(CalbeVo.Juliew.CLASSAGENDA, null);
       if (hwnd != IntPtr.Zero)
       {
         // cbData counts UTF-16 bytes of the string plus one, and the data is passed as a BSTR;
@@ -218,10 +216,10 @@ namespace CalbeVo
         int length = Encoding.Unicode.GetBytes(strJson).Length;
         IntPtr bstr = Marshal.StringToBSTR(strJson);
         MessageWindowsHelper.COPYDATASTRUCT copyData;
-        copyData.dwData = (IntPtr) 1U;
+        copyData.dwData = (IntPtr) JSON;
         copyData.lpData = bstr;
         copyData.cbData = length + 1;
-        result = MessageWindowsHelper.SendMessage((int) hwnd, 74, 0, ref copyData);
+        result = MessageWindowsHelper.SendMessage((int) hwnd, MessageWindowsHelper.WM_COPYDATA, 0, ref copyData);
         Marshal.FreeBSTR(bstr);
       }
       return result;
@@ -232,27 +230,27 @@ namespace CalbeVo
       if (nCabinet > 0 && localRdv.HasValue)
         CalbeVo.Juliew.SetPointingRdv(nCabinet, localRdv.Value);
       int result = 0;
-      IntPtr windowHandle = (IntPtr) (int) MessageWindowsHelper.FindWindow(CalbeVo.Juliew.CLASS, CalbeVo.Juliew.TITLE);
-      IntPtr hWndAgenda = (IntPtr) (int) MessageWindowsHelper.FindWindow(CalbeVo.Juliew.CLASSAGENDA, (string) null);
+      IntPtr windowHandle = (IntPtr) MessageWindowsHelper.FindWindow(CalbeVo.Juliew.CLASS, CalbeVo.Juliew.TITLE);
+      IntPtr hWndAgenda = (IntPtr) MessageWindowsHelper.FindWindow(CalbeVo.Juliew.CLASSAGENDA, null);
       // The open command is sent only when the agenda is not already up; SendMessage here waits
       // for the main window to handle it.
       if (hWndAgenda == IntPtr.Zero && windowHandle != IntPtr.Zero)
-        result = MessageWindowsHelper.SendMessage((int) windowHandle, 273, 108, 0);
+        result = MessageWindowsHelper.SendMessage((int) windowHandle, 273, IDCMDAGENDA, 0);
       // This polls, yielding between attempts, until an agenda window exists or the main window
       // is gone.
       if (result == 0)
-        await Task.Factory.StartNew((Action) (() =>
+        await Task.Factory.StartNew(() =>
         {
           SpinWait spinner = new SpinWait();
           do
           {
-            hWndAgenda = (IntPtr) (int) MessageWindowsHelper.FindWindow(CalbeVo.Juliew.CLASSAGENDA, (string) null);
+            hWndAgenda = (IntPtr) MessageWindowsHelper.FindWindow(CalbeVo.Juliew.CLASSAGENDA, null);
             if (hWndAgenda == IntPtr.Zero)
               spinner.SpinOnce();
           }
-          while (hWndAgenda == IntPtr.Zero && (IntPtr) (int) MessageWindowsHelper.FindWindow(CalbeVo.Juliew.CLASS, CalbeVo.Juliew.TITLE) != IntPtr.Zero);
+          while (hWndAgenda == IntPtr.Zero && (IntPtr) MessageWindowsHelper.FindWindow(CalbeVo.Juliew.CLASS, CalbeVo.Juliew.TITLE) != IntPtr.Zero);
           result = CalbeVo.Juliew.FillAgendaTampon(strJson);
-        }));
+        });
       return result;
     }
 
@@ -522,7 +520,7 @@ namespace CalbeVo
         {
           string prgPath;
           // Reads the file version of JWVer.dll in the program folder; any failure gives null.
-          return !config.ReadPrgPath(out prgPath) ? (Version) null : new Version(FileVersionInfo.GetVersionInfo(Path.Combine(prgPath, "JWVer.dll")).FileVersion);
+          return !config.ReadPrgPath(out prgPath) ? null : new Version(FileVersionInfo.GetVersionInfo(Path.Combine(prgPath, "JWVer.dll")).FileVersion);
         }
         catch
         {
