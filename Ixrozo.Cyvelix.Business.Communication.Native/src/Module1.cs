@@ -31,8 +31,8 @@ internal class Module1
 		{
 			disposable.Dispose();
 		}
-		IntPtr intPtr = Marshal.StringToHGlobalUni(message);
-		return (char*)intPtr.ToPointer();
+		IntPtr messageCopy = Marshal.StringToHGlobalUni(message);
+		return (char*)messageCopy.ToPointer();
 	}
 
 	/// <summary>
@@ -42,8 +42,8 @@ internal class Module1
 	{
 		if (ErrorMessage != null)
 		{
-			IntPtr intPtr = new IntPtr((void*)ErrorMessage);
-			Marshal.FreeHGlobal(intPtr);
+			IntPtr messageCopy = new IntPtr((void*)ErrorMessage);
+			Marshal.FreeHGlobal(messageCopy);
 		}
 	}
 
@@ -68,8 +68,8 @@ internal class Module1
 		int i;
 		for (i = 0; i < StringArray.Length; i++)
 		{
-			IntPtr intPtr = Marshal.StringToHGlobalUni(StringArray[i]);
-			ptr[i] = (char*)intPtr.ToPointer();
+			IntPtr stringCopy = Marshal.StringToHGlobalUni(StringArray[i]);
+			ptr[i] = (char*)stringCopy.ToPointer();
 		}
 		// The terminator is what lets OWFreeStringArray find the end, since the length is not
 		// passed back.
@@ -96,8 +96,8 @@ internal class Module1
 				uint current = first;
 				do
 				{
-					IntPtr intPtr = new IntPtr(current);
-					Marshal.FreeHGlobal(intPtr);
+					IntPtr stringCopy = new IntPtr(current);
+					Marshal.FreeHGlobal(stringCopy);
 					index++;
 					current = (uint)Array[index];
 				}
