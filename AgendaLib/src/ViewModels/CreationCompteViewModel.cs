@@ -423,14 +423,14 @@ namespace AgendaLib.ViewModels
                   if (this.IsAckConnexionOk)
                   {
                      string msg3 = "Connexion réussie.";
-                     Messenger.Default.Send((JCDialogMessage)new JCDialogMessage(msg3, TitleConnexionAccount, (JCMessageBoxResult x) =>
+                     Messenger.Default.Send(new JCDialogMessage(msg3, TitleConnexionAccount, (JCMessageBoxResult x) =>
                      {
-                        Messenger.Default.Send((JCloseMessage)new JCloseMessage(true, null), target);
+                        Messenger.Default.Send(new JCloseMessage(true, null), target);
                      }), target);
                   }
                   else
                   {
-                     Messenger.Default.Send((JCloseMessage)new JCloseMessage(true, null), target);
+                     Messenger.Default.Send(new JCloseMessage(true, null), target);
                   }
                }
                else
@@ -718,7 +718,7 @@ namespace AgendaLib.ViewModels
             if (await accountManager.ForgetPassword(email))
             {
                string msg = "Un email vient de vous être envoyé pour réinitialiser votre mot de passe.";
-               Messenger.Default.Send((JCDialogMessage)new JCDialogMessage(msg, TitleConnexionAccount, null), WindowMessageTarget.CONNEXION_WINDOW.ToString());
+               Messenger.Default.Send(new JCDialogMessage(msg, TitleConnexionAccount, null), WindowMessageTarget.CONNEXION_WINDOW.ToString());
             }
          }
          catch (AggregateException ex)
