@@ -302,12 +302,12 @@ namespace AgendaLib.ViewModels
       /// </summary>
       private bool CanExecuteCreateAccount(IPasswordControl pwdCtrl)
       {
-         bool b = false;
+         bool canExecute = false;
          if (pwdCtrl != null && !String.IsNullOrEmpty(this.EmailCabinet) && !String.IsNullOrEmpty(this.Nom) && !String.IsNullOrEmpty(this.Prenom) && pwdCtrl.IsPasswordValidatorIsValid() && !String.IsNullOrEmpty(this.LicenceCyvelix))
          {
-            b = true;
+            canExecute = true;
          }
-         return b;
+         return canExecute;
       }
 
       private void OnCreateAccount(IPasswordControl pwdCtrl)
