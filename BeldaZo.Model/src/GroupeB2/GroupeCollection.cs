@@ -363,8 +363,7 @@ namespace PeltaTro.GroupeB2
         {
             if (offset + 2 <= bufferData.Length)
             {
-                ushort retVal = (ushort)(bufferData[offset++] * 256 + bufferData[offset++]);
-                return retVal;
+                return (ushort)(bufferData[offset++] * 256 + bufferData[offset++]);
             }
             else
                 return 0xFFFF;
