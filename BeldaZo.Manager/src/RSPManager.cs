@@ -333,16 +333,16 @@ namespace BeldaZo.Manager
         {
             // An identifier missing from DicoTypeLine throws KeyNotFoundException, which ends
             // Convert for the rest of the buffer.
-            Type objType = DicoTypeLine[(EnumTypeLine)ident];
-            SizeLineRSPAttribut sizeLine = (SizeLineRSPAttribut)objType.GetCustomAttributes(typeof(SizeLineRSPAttribut), false)[0];
-            LineRSPBase obj = (LineRSPBase)Activator.CreateInstance(objType);
-            obj.Rsp = rsp;
-            obj.Datas = GetDatasLine(position, sizeLine.SizeLine);
+            Type lineType = DicoTypeLine[(EnumTypeLine)ident];
+            SizeLineRSPAttribut sizeLine = (SizeLineRSPAttribut)lineType.GetCustomAttributes(typeof(SizeLineRSPAttribut), false)[0];
+            LineRSPBase line = (LineRSPBase)Activator.CreateInstance(lineType);
+            line.Rsp = rsp;
+            line.Datas = GetDatasLine(position, sizeLine.SizeLine);
             // Moves the cursor by exactly the record's declared size; records have no separators
             // between them.
             position += (uint)sizeLine.SizeLine;
 
-            return obj;
+            return line;
 
         }
 

@@ -90,19 +90,19 @@ namespace BeldaZo.Manager
                 if (InitLibSRT())
                 {
                     var ptr = IntPtr.Zero;
-                    var ret = 0;
-                    // These four bytes receive a pointer from the native side, and ret receives
+                    var bufferLength = 0;
+                    // These four bytes receive a pointer from the native side, and bufferLength receives
                     // the length of the buffer that pointer refers to.
                     var pArg = Marshal.AllocHGlobal(4);
 
-                    var iResult = InteropSRT.SRT_LireVersion(pArg, ref ret);
+                    var iResult = InteropSRT.SRT_LireVersion(pArg, ref bufferLength);
 
-                    var arr = new byte[ret];
+                    var arr = new byte[bufferLength];
 
                     // The native buffer is copied only when iResult is 0, so the pointer and length
                     // are read only when the library reports success.
                     if (iResult == 0)
-                        Marshal.Copy(Marshal.ReadIntPtr(pArg), arr, 0, ret);
+                        Marshal.Copy(Marshal.ReadIntPtr(pArg), arr, 0, bufferLength);
 
                     Marshal.FreeHGlobal(pArg);
 
