@@ -2973,10 +2973,10 @@ namespace BeldaZo.Manager
         {
             if (grps != null && grps.Any())
             {
-                var tmp = grps.FirstOrDefault(x => x.GetType() == typeof(G3110_Type_Code));
-                if (tmp != null)
+                var groupe = grps.FirstOrDefault(x => x.GetType() == typeof(G3110_Type_Code));
+                if (groupe != null)
                 {
-                    var item = (G3110_Type_Code)tmp;
+                    var item = (G3110_Type_Code)groupe;
                     return item.Code;
                 }
             }
@@ -2987,13 +2987,13 @@ namespace BeldaZo.Manager
         {
             if (grps != null && grps.Any())
             {
-                var tmp = grps
+                var groupes = grps
                     .Where(x => x.GetType() == typeof(G3110_Type_Code))
                     .ToList();
 
-                if (tmp != null && tmp.Any())
+                if (groupes != null && groupes.Any())
                 {
-                    return tmp
+                    return groupes
                         .Cast<G3110_Type_Code>()
                         .Select(x => x.Code)
                         .ToList();
@@ -3006,10 +3006,10 @@ namespace BeldaZo.Manager
         {
             if (grps != null && grps.Any())
             {
-                var tmp = grps.FirstOrDefault(x => x.GetType() == typeof(G3111_Type_Nombre));
-                if (tmp != null)
+                var groupe = grps.FirstOrDefault(x => x.GetType() == typeof(G3111_Type_Nombre));
+                if (groupe != null)
                 {
-                    var item = (G3111_Type_Nombre)tmp;
+                    var item = (G3111_Type_Nombre)groupe;
                     return item.Nombre;
                 }
             }
@@ -3020,10 +3020,10 @@ namespace BeldaZo.Manager
         {
             if (grps != null && grps.Any())
             {
-                var tmp = grps.FirstOrDefault(x => x.GetType() == typeof(G3112_Type_Texte));
-                if (tmp != null)
+                var groupe = grps.FirstOrDefault(x => x.GetType() == typeof(G3112_Type_Texte));
+                if (groupe != null)
                 {
-                    var item = (G3112_Type_Texte)tmp;
+                    var item = (G3112_Type_Texte)groupe;
                     return item.Texte;
                 }
             }
@@ -3034,10 +3034,10 @@ namespace BeldaZo.Manager
         {
             if (grps != null && grps.Any())
             {
-                var tmp = grps.FirstOrDefault(x => x.GetType() == typeof(G3113_Type_Date));
-                if (tmp != null)
+                var groupe = grps.FirstOrDefault(x => x.GetType() == typeof(G3113_Type_Date));
+                if (groupe != null)
                 {
-                    var item = (G3113_Type_Date)tmp;
+                    var item = (G3113_Type_Date)groupe;
                     return item.Date;
                 }
             }
@@ -3048,10 +3048,10 @@ namespace BeldaZo.Manager
         {
             if (grps != null && grps.Any())
             {
-                var tmp = grps.FirstOrDefault(x => x.GetType() == typeof(G3114_Type_Coefficient));
-                if (tmp != null)
+                var groupe = grps.FirstOrDefault(x => x.GetType() == typeof(G3114_Type_Coefficient));
+                if (groupe != null)
                 {
-                    var item = (G3114_Type_Coefficient)tmp;
+                    var item = (G3114_Type_Coefficient)groupe;
                     return item.Coefficient;
                 }
             }
@@ -3062,10 +3062,10 @@ namespace BeldaZo.Manager
         {
             if (grps != null && grps.Any())
             {
-                var tmp = grps.FirstOrDefault(x => x.GetType() == typeof(G3115_Type_Age));
-                if (tmp != null)
+                var groupe = grps.FirstOrDefault(x => x.GetType() == typeof(G3115_Type_Age));
+                if (groupe != null)
                 {
-                    var item = (G3115_Type_Age)tmp;
+                    var item = (G3115_Type_Age)groupe;
                     return new Tuple<int, int>(item.Annees, item.Jours);
                 }
             }
@@ -3076,10 +3076,10 @@ namespace BeldaZo.Manager
         {
             if (grps != null && grps.Any())
             {
-                var tmp = grps.FirstOrDefault(x => x.GetType() == typeof(G3116_Type_Boolean));
-                if (tmp != null)
+                var groupe = grps.FirstOrDefault(x => x.GetType() == typeof(G3116_Type_Boolean));
+                if (groupe != null)
                 {
-                    var item = (G3116_Type_Boolean)tmp;
+                    var item = (G3116_Type_Boolean)groupe;
                     return item.TopTrue;
                 }
             }
@@ -3090,10 +3090,10 @@ namespace BeldaZo.Manager
         {
             if (grps != null && grps.Any())
             {
-                var tmp = grps.FirstOrDefault(x => x.GetType() == typeof(G3117_Type_Montant));
-                if (tmp != null)
+                var groupe = grps.FirstOrDefault(x => x.GetType() == typeof(G3117_Type_Montant));
+                if (groupe != null)
                 {
-                    var item = (G3117_Type_Montant)tmp;
+                    var item = (G3117_Type_Montant)groupe;
                     return item.Montant;
                 }
             }
@@ -3104,10 +3104,10 @@ namespace BeldaZo.Manager
         {
             if (grps != null && grps.Any())
             {
-                var tmp = grps.FirstOrDefault(x => x.GetType() == typeof(G3118_Type_Code_Qualifie));
-                if (tmp != null)
+                var groupe = grps.FirstOrDefault(x => x.GetType() == typeof(G3118_Type_Code_Qualifie));
+                if (groupe != null)
                 {
-                    var item = (G3118_Type_Code_Qualifie)tmp;
+                    var item = (G3118_Type_Code_Qualifie)groupe;
                     return new CodeLibelleBase()
                     {
                         Code = item.Code,
@@ -3123,15 +3123,15 @@ namespace BeldaZo.Manager
         {
             if (grps != null && grps.Any())
             {
-                var tmp = grps
+                var groupes = grps
                     .Where(x => x.GetType() == typeof(G3118_Type_Code_Qualifie))
                     .ToList();
 
-                if (tmp != null && tmp.Any())
+                if (groupes != null && groupes.Any())
                 {
                     var result = new List<CodeLibelleBase>();
 
-                    foreach (var item in tmp)
+                    foreach (var item in groupes)
                     {
                         var literale = (G3118_Type_Code_Qualifie)item;
                         result.Add(new CodeLibelleBase()
@@ -3152,10 +3152,10 @@ namespace BeldaZo.Manager
         {
             if (grps != null && grps.Any())
             {
-                var tmp = grps.FirstOrDefault(x => x.GetType() == typeof(G3119_Liste_Textes));
-                if (tmp != null)
+                var groupe = grps.FirstOrDefault(x => x.GetType() == typeof(G3119_Liste_Textes));
+                if (groupe != null)
                 {
-                    var item = (G3119_Liste_Textes)tmp;
+                    var item = (G3119_Liste_Textes)groupe;
                     return item.ListeTextes;
                 }
             }
@@ -3171,10 +3171,10 @@ namespace BeldaZo.Manager
         {
             if (grps != null && grps.Any())
             {
-                var tmp = grps.FirstOrDefault(x => x.GetType() == typeof(G3130_Date_Modification));
-                if (tmp != null)
+                var groupe = grps.FirstOrDefault(x => x.GetType() == typeof(G3130_Date_Modification));
+                if (groupe != null)
                 {
-                    var item = (G3130_Date_Modification)tmp;
+                    var item = (G3130_Date_Modification)groupe;
                     return item.DateModification;
                 }
                 return null;
