@@ -350,15 +350,15 @@ namespace Ixrozo.Cyvelix.Configuration
             {
                 if (courrierEditeurType == null || ((int)courrierEditeurType) <= 0)
                 {
-                    int temp = 1;
-                    string value = ParameterAccess.GetParamValue(Parameter.RangeParameter.User, "Courrier", "EditorType", temp.ToString());
+                    int defaultEditorType = 1;
+                    string value = ParameterAccess.GetParamValue(Parameter.RangeParameter.User, "Courrier", "EditorType", defaultEditorType.ToString());
                     try
                     {
                         courrierEditeurType = Convert.ToInt32(value);
                     }
                     catch
                     {
-                        courrierEditeurType = temp;
+                        courrierEditeurType = defaultEditorType;
                     }
                 }
 
