@@ -341,12 +341,12 @@ namespace SchemaDentaireVectoriel
             {
                 // Whole mouth is returned whatever the selection holds, even if it is empty.
                 case ZoneType.Bouche:
-                    SDZoneSelector.Zone zz = SDZoneSelector.Zone.Bouche;
-                    dentsFullList = GetDentsListFromZone(zz);
-                    return SDZoneSelector.GetZoneSelectionString(zz);
+                    SDZoneSelector.Zone wholeMouth = SDZoneSelector.Zone.Bouche;
+                    dentsFullList = GetDentsListFromZone(wholeMouth);
+                    return SDZoneSelector.GetZoneSelectionString(wholeMouth);
 
                 case ZoneType.Arcade:
-                    SDZoneSelector.Zone za = SDZoneSelector.Zone.Indefini;
+                    SDZoneSelector.Zone arcadeZone = SDZoneSelector.Zone.Indefini;
 
                     // One tooth in each jaw is enough to turn the result into the whole mouth. One
                     // jaw alone gives that jaw.
@@ -355,15 +355,15 @@ namespace SchemaDentaireVectoriel
 
 
                     if (avoirArcadeMax)
-                        za = SDZoneSelector.Zone.ArcadeMax;
+                        arcadeZone = SDZoneSelector.Zone.ArcadeMax;
 
                     if (avoirArcadeMan)
-                        za = avoirArcadeMax ? SDZoneSelector.Zone.Bouche : SDZoneSelector.Zone.ArcadeMan;
+                        arcadeZone = avoirArcadeMax ? SDZoneSelector.Zone.Bouche : SDZoneSelector.Zone.ArcadeMan;
 
-                    if (SDZoneSelector.Zone.Indefini != za)
+                    if (SDZoneSelector.Zone.Indefini != arcadeZone)
                     {
-                        dentsFullList = GetDentsListFromZone(za);
-                        return SDZoneSelector.GetZoneSelectionString(za);
+                        dentsFullList = GetDentsListFromZone(arcadeZone);
+                        return SDZoneSelector.GetZoneSelectionString(arcadeZone);
                     }
                     // No selected tooth belongs to either jaw, so the method returns an empty
                     // string.
