@@ -638,10 +638,10 @@ namespace SchemaDentaireVectoriel.ViewModel
 
             // Baby teeth are reported under AbsNum + 40, the permanent Lacteale teeth under their
             // Numero.
-            var dL = LDentsBouche.Where(d => d.DentDeLait)?.Select(d => d.AbsNum + 40)?.ToList(); //temporaire
-            var dLP = LDentsBouche.Where(d => d.Lacteale)?.Select(d => d.Numero)?.ToList(); //permanent
-            if (dLP != null)
-                MessengerInstance.Send(new SchemaDMessageArgs(SchemaDMessengerAction.InfosDentsLacteales) { DentsNumeros_2 = dL, DentsNumeros = dLP, SenderIdentifier = sender }, _context.ContextName);
+            var dentsDeLait = LDentsBouche.Where(d => d.DentDeLait)?.Select(d => d.AbsNum + 40)?.ToList(); //temporaire
+            var dentsLacteales = LDentsBouche.Where(d => d.Lacteale)?.Select(d => d.Numero)?.ToList(); //permanent
+            if (dentsLacteales != null)
+                MessengerInstance.Send(new SchemaDMessageArgs(SchemaDMessengerAction.InfosDentsLacteales) { DentsNumeros_2 = dentsDeLait, DentsNumeros = dentsLacteales, SenderIdentifier = sender }, _context.ContextName);
 
             MessengerInstance.Send(new SchemaDMessageArgs(SchemaDMessengerAction.InfosDentsAbsentes) { DentsNumeros = LDentsBouche.Where(d => d.Absente)?.Select(d => d.Numero)?.ToList(), SenderIdentifier = sender }, _context.ContextName);
         }
