@@ -6,7 +6,7 @@ namespace PeltaTro.GroupeB2
     /// <summary>
     /// Interface présentant un groupe
     /// </summary>
-    public interface IGroupeSV
+    public partial interface IGroupeSV
     {
     }
 

@@ -7,7 +7,7 @@ namespace PeltaTro.GroupeB2
     /// Défini une structure de traitement d'un GroupeB2
     /// Group d'information permettant de situer un acte ou une prestation par rapport à des règles dAGN ou de tarification
     /// </summary>
-    public interface IGroupeSV
+    public partial interface IGroupeSV
     {
         /// <summary>
         /// Type test used in place of casting at call sites.
