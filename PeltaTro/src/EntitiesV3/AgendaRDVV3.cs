@@ -128,7 +128,7 @@ namespace PeltaTro.EntitiesV3
 				// (low byte first), 5-20 the preview, 21 the SMS delay and 22-39 the phone. Any
 				// other first byte is read as old plain text.
 				if ( DataRemarqueRdv[0] == 0x00 )
-					return (uint)( DataRemarqueRdv[1] + ( ( (uint)DataRemarqueRdv[2] ) << 8 ) +
+					return ( DataRemarqueRdv[1] + ( ( (uint)DataRemarqueRdv[2] ) << 8 ) +
 						( ( (uint)DataRemarqueRdv[3] ) << 16 ) + ( ( (uint)DataRemarqueRdv[4] ) << 24 ) );
 				return 0;
 			}

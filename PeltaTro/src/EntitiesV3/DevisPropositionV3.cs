@@ -14,7 +14,7 @@ namespace PeltaTro.EntitiesV3
         /// With no lines, each getter returns 0, or DateTime.MinValue for the date.
         /// </summary>
         public short NumeroCabinet { get { return isEmpty() ? (short)0 : _lignes[0].Devis1.NumeroCabinet; } }
-        public uint NumeroClient { get { return isEmpty() ? (uint)0 : _lignes[0].Devis1.NumeroClient; } }
+        public uint NumeroClient { get { return isEmpty() ? 0 : _lignes[0].Devis1.NumeroClient; } }
         public short NumeroDevis { get { return isEmpty() ? (short)0 : _lignes[0].Devis1.NumeroDevis; } }
         public DateTime DateDevis { get { return isEmpty() ? DateTime.MinValue : _lignes[0].Devis1.DateDevis; } }
         public short NumeroProposition { get { return isEmpty() ? (short)0 : _lignes[0].Devis1.NumeroProposition; } }

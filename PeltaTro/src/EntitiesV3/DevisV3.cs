@@ -10,7 +10,7 @@ namespace PeltaTro.EntitiesV3
     {
         protected List<DevisPropositionV3> _propositions = new List<DevisPropositionV3>();
         public short NumeroCabinet { get { return isEmpty() ? (short)0 : _propositions[0].Lignes[0].Devis1.NumeroCabinet; } }
-        public uint NumeroClient { get { return isEmpty() ? (uint)0 : _propositions[0].Lignes[0].Devis1.NumeroClient; } }
+        public uint NumeroClient { get { return isEmpty() ? 0 : _propositions[0].Lignes[0].Devis1.NumeroClient; } }
         public short NumeroDevis { get { return isEmpty() ? (short)0 : _propositions[0].Lignes[0].Devis1.NumeroDevis; } }
         public DateTime DateDevis { get { return isEmpty() ? DateTime.MinValue : _propositions[0].Lignes[0].Devis1.DateDevis; } }
         public List<DevisPropositionV3> Propositions { get { return _propositions; } }

@@ -301,7 +301,7 @@ namespace PeltaTro.Extensions
         }
 
         /// <summary>
-        /// Duree is read as whole minutes; the cast to int drops any fraction.
+        /// Builds the id of an appointment; Duree is read as whole minutes.
         /// </summary>
         public static AgendaRdvComposedId GetRdvID(this Rdv rdv)
         {
@@ -313,7 +313,7 @@ namespace PeltaTro.Extensions
                 NumeroClient = rdv.NumeroClient,
                 NumeroFauteuil = rdv.NumeroFauteuil,
                 PrenomClient = rdv.PrenomClient,
-                Duration = new TimeSpan(0, (int) rdv.Duree, 0)
+                Duration = new TimeSpan(0, rdv.Duree, 0)
             };
         }
     }

@@ -11,7 +11,7 @@ namespace PeltaTro.Agenda.Sync
     /// <summary>
     /// Special working hours or a closing in replicated form, with a SyncId built from its content.
     /// </summary>
-    [WSFSchema(0, (System.Type)null, (string)null, RequiredReplicaMajor: 5)]
+    [WSFSchema(0, null, null, RequiredReplicaMajor: 5)]
     [DataContract]
     [RestSyncSourceRoute("api/SpecialEvents")]
     [MetaReplicaName("Business.Data.Sync.Helpers.RdvExtraWorkTimeChannelProvider")]

@@ -15,7 +15,7 @@ namespace PeltaTro.Agenda.Sync
     /// Appointment in replicated form, with compact field conversions and a SyncId built from the
     /// appointment's content when it has no database id.
     /// </summary>
-    [WSFSchema(0, (System.Type)null, (string)null, RequiredReplicaMajor: 13)]
+    [WSFSchema(0, null, null, RequiredReplicaMajor: 13)]
     [DataContract]
     [RestSyncSourceRoute("api/Rdvs")]
     [MetaReplicaName("Business.Data.Sync.Helpers.RdvDataChannelProvider")]

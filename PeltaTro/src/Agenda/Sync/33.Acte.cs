@@ -11,7 +11,7 @@ namespace PeltaTro.Agenda.Sync
     /// Treatment type in replicated form. The colour travels as its registered name, and the
     /// compact SyncId combines the practitioner index and that colour name.
     /// </summary>
-    [WSFSchema(0, (System.Type)null, (string)null, RequiredReplicaMajor: 4)]
+    [WSFSchema(0, null, null, RequiredReplicaMajor: 4)]
     [DataContract]
     [RestSyncSourceRoute("api/Actes")]
     [MetaReplicaName("Business.Data.Sync.Helpers.RdvTypeDataChannelProvider")]

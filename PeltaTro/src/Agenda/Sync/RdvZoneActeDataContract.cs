@@ -62,7 +62,7 @@ namespace PeltaTro.Agenda.Sync
         {
             get
             {
-                BigInteger myid = new BigInteger((int)((byte)PraticienId));
+                BigInteger myid = new BigInteger((byte)PraticienId);
                 myid = (myid << 8) | WeekApplicationKind;
                 myid = (myid << 8) | (byte)FauteuilId;
                 myid = (myid << 8) | (byte)DayOfWeek;

@@ -18,7 +18,7 @@ namespace PeltaTro.CaldelixNetModel.Extensions
                 patientData.EtatCivilPatient = new EtatCivil2V3()
                 {
                     Civilite = patientV3.Civ,
-                    Numero = (uint)(patientV3.Id ?? 0),
+                    Numero = patientV3.Id ?? 0,
                     Nom = patientV3.Nom,
                     Prenom = patientV3.Prenom
                 };
