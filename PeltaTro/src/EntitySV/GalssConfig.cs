@@ -22,13 +22,11 @@ namespace PeltaTro.EntitySV
         public string GetNomRessourcePS(int canal, int pad)
         {
             // Lad index 2 holds the practitioner card resource, index 1 the reader.
-            string nom = NomSesam(canal, pad, 2);
-            return nom;
+            return NomSesam(canal, pad, 2);
         }
         public string GetNomRessourceLecteur(int canal, int pad)
         {
-            string nom = NomSesam(canal, pad, 1);
-            return nom;
+            return NomSesam(canal, pad, 1);
         }
 
         private string NomSesam(int canal, int pad, int lad)
