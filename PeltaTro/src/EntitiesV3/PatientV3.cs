@@ -419,31 +419,25 @@ namespace PeltaTro.EntitiesV3
                 switch (Client.EnvoiSMS)
                 {
                     case '\u0001':
-                        var CliV3_1 = Client3 ?? new Client3V3();
-                        Client3 = CliV3_1;
-                        CliV3_1.Telephone1 = value;
+                        Client3 = Client3 ?? new Client3V3();
+                        Client3.Telephone1 = value;
 
-                        var Client_1 = Client ?? new ClientV3();
-                        Client = Client_1;
-                        Client_1.TelephonePerso = value;
+                        Client = Client ?? new ClientV3();
+                        Client.TelephonePerso = value;
                         break;
                     case '\u0002':
-                        var CliV3_2 = Client3 ?? new Client3V3();
-                        Client3 = CliV3_2;
-                        CliV3_2.Telephone2 = value;
+                        Client3 = Client3 ?? new Client3V3();
+                        Client3.Telephone2 = value;
 
-                        var Client_2 = Client ?? new ClientV3();
-                        Client = Client_2;
-                        Client_2.TelephoneProf = value;
+                        Client = Client ?? new ClientV3();
+                        Client.TelephoneProf = value;
                         break;
                     case '\u0003':
-                        var CliV3_3 = Client3 ?? new Client3V3();
-                        Client3 = CliV3_3;
-                        CliV3_3.Telephone3 = value;
+                        Client3 = Client3 ?? new Client3V3();
+                        Client3.Telephone3 = value;
 
-                        var Client_32 = Client2 ?? new Client2V3();
-                        Client2 = Client_32;
-                        Client_32.Tel3 = value;
+                        Client2 = Client2 ?? new Client2V3();
+                        Client2.Tel3 = value;
                         break;
                     // With no slot chosen, the setter writes to the first slot that already holds
                     // a mobile number, then records that slot.
@@ -451,37 +445,31 @@ namespace PeltaTro.EntitiesV3
                         if (SimpleTelMobileTesterHelper.IsMobilePhone(Client3 != null ? Client3.Telephone1 : Client.TelephonePerso))
                         {
                             Client.EnvoiSMS = '\u0001';
-                            var CliV3_4 = Client3 ?? new Client3V3();
-                            Client3 = CliV3_4;
-                            CliV3_4.Telephone1 = value;
+                            Client3 = Client3 ?? new Client3V3();
+                            Client3.Telephone1 = value;
 
-                            var Client_4 = Client ?? new ClientV3();
-                            Client = Client_4;
-                            Client_4.TelephonePerso = value;
+                            Client = Client ?? new ClientV3();
+                            Client.TelephonePerso = value;
 
                         }
                         else if (SimpleTelMobileTesterHelper.IsMobilePhone(Client3 != null ? Client3.Telephone2 : Client.TelephoneProf))
                         {
                             Client.EnvoiSMS = '\u0002';
-                            var CliV3_5 = Client3 ?? new Client3V3();
-                            Client3 = CliV3_5;
-                            CliV3_5.Telephone2 = value;
+                            Client3 = Client3 ?? new Client3V3();
+                            Client3.Telephone2 = value;
 
-                            var Client_5 = Client ?? new ClientV3();
-                            Client = Client_5;
-                            Client_5.TelephoneProf = value;
+                            Client = Client ?? new ClientV3();
+                            Client.TelephoneProf = value;
 
                         }
                         else if (SimpleTelMobileTesterHelper.IsMobilePhone(Client3 != null ? Client3.Telephone3 : (Client2?.Tel3)))
                         {
                             Client.EnvoiSMS = '\u0003';
-                            var CliV3_6 = Client3 ?? new Client3V3();
-                            Client3 = CliV3_6;
-                            CliV3_6.Telephone3 = value;
+                            Client3 = Client3 ?? new Client3V3();
+                            Client3.Telephone3 = value;
 
-                            var Client_6 = Client2 ?? new Client2V3();
-                            Client2 = Client_6;
-                            Client_6.Tel3 = value;
+                            Client2 = Client2 ?? new Client2V3();
+                            Client2.Tel3 = value;
                         }
                         else
                         {
@@ -491,46 +479,37 @@ namespace PeltaTro.EntitiesV3
                             if (Client == null || Client3 == null || (string.IsNullOrWhiteSpace(Client.TelephoneProf) && string.IsNullOrWhiteSpace(Client3.Telephone2)))
                             {
                                 // on set le telephone professionnel si c'est le cas ou si les deux n'ont pas remplis
-                                var CliV3_7 = Client3 ?? new Client3V3();
-                                Client3 = CliV3_7;
-                                CliV3_7.Telephone2 = value;
+                                Client3 = Client3 ?? new Client3V3();
+                                Client3.Telephone2 = value;
 
-                                var Client_7 = Client ?? new ClientV3();
-                                Client = Client_7;
-                                Client_7.TelephoneProf = value;
+                                Client = Client ?? new ClientV3();
+                                Client.TelephoneProf = value;
 
-                                var Client_8 = Client ?? new ClientV3();
-                                Client = Client_8;
-                                Client_8.EnvoiSMS = '\u0002';
+                                Client = Client ?? new ClientV3();
+                                Client.EnvoiSMS = '\u0002';
                             }
                             else if (Client == null || Client3 == null || (string.IsNullOrWhiteSpace(Client.TelephonePerso) && string.IsNullOrWhiteSpace(Client3.Telephone1)))
                             {//si c'est le telephone perso ou bien si les deux n'ont pas remplis
-                                var CliV3_9 = Client3 ?? new Client3V3();
-                                Client3 = CliV3_9;
-                                CliV3_9.Telephone1 = value;
+                                Client3 = Client3 ?? new Client3V3();
+                                Client3.Telephone1 = value;
 
-                                var Client_9 = Client ?? new ClientV3();
-                                Client = Client_9;
-                                Client_9.TelephonePerso = value;
+                                Client = Client ?? new ClientV3();
+                                Client.TelephonePerso = value;
 
-                                var Client_10 = Client ?? new ClientV3();
-                                Client = Client_10;
-                                Client_10.EnvoiSMS = '\u0001';
+                                Client = Client ?? new ClientV3();
+                                Client.EnvoiSMS = '\u0001';
 
                             }
                             else//uniquement l'autre
                             {
-                                var CliV3_11 = Client3 ?? new Client3V3();
-                                Client3 = CliV3_11;
-                                CliV3_11.Telephone3 = value;
+                                Client3 = Client3 ?? new Client3V3();
+                                Client3.Telephone3 = value;
 
-                                var Client_11 = Client2 ?? new Client2V3();
-                                Client2 = Client_11;
-                                Client_11.Tel3 = value;
+                                Client2 = Client2 ?? new Client2V3();
+                                Client2.Tel3 = value;
 
-                                var Client_12 = Client ?? new ClientV3();
-                                Client = Client_12;
-                                Client_12.EnvoiSMS = '\u0003';
+                                Client = Client ?? new ClientV3();
+                                Client.EnvoiSMS = '\u0003';
                             }
                         }
                         break;
