@@ -128,8 +128,8 @@ namespace PeltaTro.Agenda.Sync
                 var panel = new CyvelixTypeActe();
                 foreach (var rt in rdv.RdvTypes)
                 {
-                    var index_Plus1 = CyvelixColor.CyvelixRegisteredColors.Where(jc => jc.Value == rt.Couleur).Select(jc => jc.Index).FirstOrDefault();
-                    panel.AddColor(new CyvelixColor() { Value = rt.Couleur, Index = index_Plus1 });
+                    var colorIndex = CyvelixColor.CyvelixRegisteredColors.Where(jc => jc.Value == rt.Couleur).Select(jc => jc.Index).FirstOrDefault();
+                    panel.AddColor(new CyvelixColor() { Value = rt.Couleur, Index = colorIndex });
                 }
                 colCode = panel.ToCode();
             }

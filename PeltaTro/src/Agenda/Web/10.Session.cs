@@ -124,10 +124,10 @@ namespace PeltaTro.Agenda.Web
             if (claim != null)
             {
                 friendlyName = claim.Value;
-                Claim claim2 = claimsPrincipal.Claims.FirstOrDefault(c => c.Type == "family_name");
-                if (claim2 != null)
+                Claim familyNameClaim = claimsPrincipal.Claims.FirstOrDefault(c => c.Type == "family_name");
+                if (familyNameClaim != null)
                 {
-                    friendlyName = friendlyName + " " + claim2.Value;
+                    friendlyName = friendlyName + " " + familyNameClaim.Value;
 
                 }
             }
@@ -163,11 +163,11 @@ namespace PeltaTro.Agenda.Web
             Claim claim = claimsPrincipal.Claims.FirstOrDefault(c => c.Type == "role");
             if(claim != null && claim.Value == "Praticien")
             {
-                Claim claim2 = claimsPrincipal.Claims.FirstOrDefault(c => c.Type == "position_prat");
-                if (claim2 != null)
+                Claim positionClaim = claimsPrincipal.Claims.FirstOrDefault(c => c.Type == "position_prat");
+                if (positionClaim != null)
                 {
                     Int16 pos;
-                    if (Int16.TryParse(claim2.Value, out pos))
+                    if (Int16.TryParse(positionClaim.Value, out pos))
                     {
                         return pos;
                     }
