@@ -26,7 +26,7 @@ namespace PeltaTro.EntitiesV3
 
         const int WINTIE_NOMPRA_SIZE = 30;
 
-        [MaxLength(30)]
+        [MaxLength(WINTIE_NOMPRA_SIZE)]
         [CaldelixConversion("nom")]
         public List<byte> _nomPraticien
         {

@@ -413,7 +413,7 @@ namespace PeltaTro.Sms
         {
             get
             {
-                return "CONFIRMATION";
+                return RemindService.CONFIRMATION;
             }
         }
 
@@ -443,7 +443,7 @@ namespace PeltaTro.Sms
         {
             get
             {
-                return "FIRST_REMINDER";
+                return RemindService.FIRST_REMINDER;
             }
         }
 
@@ -474,7 +474,7 @@ namespace PeltaTro.Sms
         {
             get
             {
-                return "LAST_REMINDER";
+                return RemindService.LAST_REMINDER;
             }
         }
 
