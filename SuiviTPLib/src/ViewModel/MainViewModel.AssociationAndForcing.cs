@@ -160,7 +160,7 @@ namespace SuiviTPLib.ViewModel
                         return;
                     }
 
-                    decimal montantAMo = 0M;
+                    decimal montantForce = 0M;
                     bool isAmoEncaisse = false;
                     bool isAmcEncaisse = false;
                     var lstEcrituresCyvelix = new List<Tuple<int, string, string, int>>();
@@ -168,7 +168,7 @@ namespace SuiviTPLib.ViewModel
                     {
                         if(f.MontantAMOForceEncaisse > 0)
                         {
-                            montantAMo += f.MontantAMOForceEncaisse.GetValueOrDefault();
+                            montantForce += f.MontantAMOForceEncaisse.GetValueOrDefault();
                             isAmoEncaisse = true;
                             lstEcrituresCyvelix.Add(new Tuple<int, string, string, int>(f.Numero,
                                 f.NomBeneficiaire + " " + f.PrenomBeneficiaire, "AMO",
@@ -185,10 +185,10 @@ namespace SuiviTPLib.ViewModel
                         (f.PartAMC.Statut == EnumStatutFSE.Paye && f.IsPartAmcForce == true)) && 
                         f.MontantAMCForceEncaisse > 0)
                     {
-                        // Despite its name, montantAMo accumulates both shares, so the patient
+                        // montantForce accumulates both shares, so the patient
                         // entry and the accounting total carry AMO plus AMC; e.g. AMO 12.50 and
                         // AMC 7.30 give 19.80, sent as 1980 cents.
-                        montantAMo += f.MontantAMCForceEncaisse.GetValueOrDefault();
+                        montantForce += f.MontantAMCForceEncaisse.GetValueOrDefault();
                         isAmcEncaisse = true;
                         lstEcrituresCyvelix.Add(new Tuple<int, string, string, int>(f.Numero,
                                 f.NomBeneficiaire + " " + f.PrenomBeneficiaire, "AMC",
@@ -197,12 +197,12 @@ namespace SuiviTPLib.ViewModel
 
                     List<Tuple<int, int>> lstEnvoiCompta = new List<Tuple<int, int>>();
 
-                    Tuple<int, int> fichePatinet = GetFichePatientMontantFacture(f);
-                    if (fichePatinet != null)
+                    Tuple<int, int> fichePatient = GetFichePatientMontantFacture(f);
+                    if (fichePatient != null)
                     {
                         // The patient ledger line uses only Item1 of the looked-up pair and the
                         // combined forced amount, not the invoice amount from the pair.
-                        lstEnvoiCompta.Add(new Tuple<int, int>(fichePatinet.Item1, (int)(montantAMo * 100)));
+                        lstEnvoiCompta.Add(new Tuple<int, int>(fichePatient.Item1, (int)(montantForce * 100)));
                     }
 
                     // Without a forced date the entry is dated today with no time part.
@@ -210,7 +210,7 @@ namespace SuiviTPLib.ViewModel
 
                     // A missing handler counts as failure through the null fallback, so nothing is
                     // written to the files and the invoice state is left unchanged.
-                    if (!(OnValidateVirementEventHandler?.Invoke((int)(montantAMo * 100), f.NomBeneficiaire + " " + f.PrenomBeneficiaire,
+                    if (!(OnValidateVirementEventHandler?.Invoke((int)(montantForce * 100), f.NomBeneficiaire + " " + f.PrenomBeneficiaire,
                         CaldelixHelper.GetDateLongueV3(dateFacture), "Règlement TP manuel", lstEnvoiCompta, lstEcrituresCyvelix,
                                      Banque.Numero) ?? false))
                     {

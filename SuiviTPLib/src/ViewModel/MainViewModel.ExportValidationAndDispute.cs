@@ -148,14 +148,14 @@ namespace SuiviTPLib.ViewModel
                             List<Tuple<int, string, string, int>> lstCodeOp = new List<Tuple<int, string, string, int>>();
                             foreach (var f in virement.ListFact102AvecPart)
                             {
-                                int num = f.Numero;
+                                int numero = f.Numero;
                                 var client = f.NomBeneficiaire + " " + f.PrenomBeneficiaire;
                                 // One accounting line per non-zero AMO or AMC share, so an invoice
                                 // can yield zero, one or two lines.
                                 if (f.PartAMO != null && f.PartAMO.MontantPaye != null && f.PartAMO.MontantPaye != 0.0m)
-                                    lstCodeOp.Add(new Tuple<int, string, string, int>(num, client, "AMO", (int)(f.PartAMO.MontantPaye.Value * 100m)));
+                                    lstCodeOp.Add(new Tuple<int, string, string, int>(numero, client, "AMO", (int)(f.PartAMO.MontantPaye.Value * 100m)));
                                 if (f.PartAMC != null && f.PartAMC.MontantPaye != null && f.PartAMC.MontantPaye != 0.0m)
-                                    lstCodeOp.Add(new Tuple<int, string, string, int>(num, client, "AMC", (int)(f.PartAMC.MontantPaye.Value * 100m)));
+                                    lstCodeOp.Add(new Tuple<int, string, string, int>(numero, client, "AMC", (int)(f.PartAMC.MontantPaye.Value * 100m)));
                             }
                             if (virement.IsPaiementsPonctuels)
                             {

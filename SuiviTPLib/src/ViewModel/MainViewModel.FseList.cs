@@ -213,7 +213,7 @@ namespace SuiviTPLib.ViewModel
                     // no returns gives 0.
                     var montantTotalPayeAMC = listeHeaderUneAnnee.Sum(s => s.PartAMC?.MontantPayeAMCSigne);
 
-                    FseVM @fse =  new FseVM
+                    FseVM fse =  new FseVM
                     {
                         Numero = f.NumeroFacture,
                         DateFacture = f.DateFacture,
@@ -234,56 +234,54 @@ namespace SuiviTPLib.ViewModel
                         Type = BeldaZo.Manager.ParamSVRepository.TypeFactureRSPs.Where(p => p.Code == "D").FirstOrDefault()
                     };
 
-                    var fseFake = @fse;
-
-                    var fseDelaDre = this._lstFichierDreCaldelix.Where(z => z.NumeroFSE == fseFake.Numero).FirstOrDefault();
+                    var fseDelaDre = this._lstFichierDreCaldelix.Where(z => z.NumeroFSE == fse.Numero).FirstOrDefault();
 
                     if (fseDelaDre != null)
                     {
-                        fseFake.IsEtatEncaisseForce = fseDelaDre.IsForceEtatEncaisse;
+                        fse.IsEtatEncaisseForce = fseDelaDre.IsForceEtatEncaisse;
                         if (fseDelaDre.IsForceEtatEncaisse)
                         {
-                            fseFake.DateForcageEncaisse = fseDelaDre.DateForceEtatEncaisse == DateTime.MinValue ? DateTime.Now.Date : fseDelaDre.DateForceEtatEncaisse;
-                            fseFake.MontantAMOForceEncaisse = fseDelaDre.MontantAMOForce == 0 ? (decimal?)null : fseDelaDre.MontantAMOForce;
-                            fseFake.MontantAMCForceEncaisse = fseDelaDre.MontantAMCForce == 0 ? (decimal?)null : fseDelaDre.MontantAMCForce;
+                            fse.DateForcageEncaisse = fseDelaDre.DateForceEtatEncaisse == DateTime.MinValue ? DateTime.Now.Date : fseDelaDre.DateForceEtatEncaisse;
+                            fse.MontantAMOForceEncaisse = fseDelaDre.MontantAMOForce == 0 ? (decimal?)null : fseDelaDre.MontantAMOForce;
+                            fse.MontantAMCForceEncaisse = fseDelaDre.MontantAMCForce == 0 ? (decimal?)null : fseDelaDre.MontantAMCForce;
 
                             // PartAMO is always null here, so only the AMC forced amount is
                             // applied.
-                            if (fseFake.PartAMO != null)
-                                fseFake.PartAMO.MontantPaye = fseDelaDre.MontantAMOForce;
-                            if (fseFake.PartAMC != null)
-                                fseFake.PartAMC.MontantPaye = fseDelaDre.MontantAMCForce;
+                            if (fse.PartAMO != null)
+                                fse.PartAMO.MontantPaye = fseDelaDre.MontantAMOForce;
+                            if (fse.PartAMC != null)
+                                fse.PartAMC.MontantPaye = fseDelaDre.MontantAMCForce;
                         }
-                        fseFake.IsFactureEnLitige = fseDelaDre.IsInscritLitige;
+                        fse.IsFactureEnLitige = fseDelaDre.IsInscritLitige;
                     }
 
                     // Rentre dans ce traitement s'il y a une de facture AMC associé à la DRE
 
-                    if (fseFake.PartAMC != null)
+                    if (fse.PartAMC != null)
                     {
-                        fseFake.IsPartAmcForce = fseDelaDre?.IsForcePartAMCPaye;
+                        fse.IsPartAmcForce = fseDelaDre?.IsForcePartAMCPaye;
 
-                        if (fseFake.IsEtatEncaisseForce == true)
-                            fseFake.PartAMC.Statut = EnumStatutFSE.Encaisse;
-                        else if (fseFake.IsPartAmcForce == true)
+                        if (fse.IsEtatEncaisseForce == true)
+                            fse.PartAMC.Statut = EnumStatutFSE.Encaisse;
+                        else if (fse.IsPartAmcForce == true)
                         {
-                            fseFake.PartAMC.Statut = EnumStatutFSE.Paye;
-                            fseFake.PartAMC.MontantPaye = f.MontantTotalAMC;
+                            fse.PartAMC.Statut = EnumStatutFSE.Paye;
+                            fse.PartAMC.MontantPaye = f.MontantTotalAMC;
                         }
                         else if (listeHeaderUneAnnee.Count > 0 && listeHeaderUneAnnee.All(r => r.PartAMC?.EtatPaiementAMC == "R"))
-                            fseFake.PartAMC.Statut = EnumStatutFSE.Rejete;
+                            fse.PartAMC.Statut = EnumStatutFSE.Rejete;
                         else if (listeHeaderUneAnnee.Any(r => r.PartAMC?.EtatPaiementAMC == "P") && montantTotalPayeAMC < f.MontantTotalAMC)
-                            fseFake.PartAMC.Statut = EnumStatutFSE.EnAnomalie;
+                            fse.PartAMC.Statut = EnumStatutFSE.EnAnomalie;
                         else if (listeHeaderUneAnnee.Count > 0 && listeHeaderUneAnnee.All(r => r.PartAMC?.EtatPaiementAMC == "D"))
-                            fseFake.PartAMC.Statut = EnumStatutFSE.Differe;
+                            fse.PartAMC.Statut = EnumStatutFSE.Differe;
                         else if (montantTotalPayeAMC >= f.MontantTotalAMC)
-                            fseFake.PartAMC.Statut = EnumStatutFSE.Paye;
+                            fse.PartAMC.Statut = EnumStatutFSE.Paye;
                         else if (listeHeaderUneAnnee.Any(r => r.PartAMC?.EtatPaiementAMC == "R"))
-                            fseFake.PartAMC.Statut = EnumStatutFSE.Rejete;
+                            fse.PartAMC.Statut = EnumStatutFSE.Rejete;
                         else
-                            fseFake.PartAMC.Statut = EnumStatutFSE.EnCours;
+                            fse.PartAMC.Statut = EnumStatutFSE.EnCours;
                     }
-                    lstFseVM.Add(fseFake);
+                    lstFseVM.Add(fse);
                 }
                 catch (Exception ex)
                 {

@@ -74,11 +74,11 @@ namespace SuiviTPLib.ViewModel
                     fact.OrganismeAMC = null;
                 }
 
-                int num = 0;
+                int numero = 0;
                 // A non-numeric invoice number leaves Numero at 0, which then matches any FSE
                 // numbered 0 in the lookup below.
-                int.TryParse(fact.NumeroString, out num);
-                fact.Numero = num;
+                int.TryParse(fact.NumeroString, out numero);
+                fact.Numero = numero;
 
                 // The fallback copies only names from the FSE file; NIR values built above from
                 // the return file are kept.
@@ -210,17 +210,17 @@ namespace SuiviTPLib.ViewModel
                 // The "#" in the configured FSE directory is replaced by the practitioner number;
                 // the file name is the FSE number padded to nine digits, e.g. 1234 gives
                 // File000001234.ssv.
-                string f = Path.Combine(pathFSEDRE.Replace("#", NumeroPS), string.Format("File" + "{0:000000000}.ssv", d.NumeroFSE));
-                if (File.Exists(f))
+                string cheminFichier = Path.Combine(pathFSEDRE.Replace("#", NumeroPS), string.Format("File" + "{0:000000000}.ssv", d.NumeroFSE));
+                if (File.Exists(cheminFichier))
                 {
                     try
                     {
-                        using (BinaryReader fs = new BinaryReader(File.OpenRead(f)))
+                        using (BinaryReader fs = new BinaryReader(File.OpenRead(cheminFichier)))
                         {
-                            FseFileSV fle = _fseManager.Convert(fs.ReadBytes((int)fs.BaseStream.Length), Path.GetFileName(f));
-                            if (fle != null)
+                            FseFileSV fichierDre = _fseManager.Convert(fs.ReadBytes((int)fs.BaseStream.Length), Path.GetFileName(cheminFichier));
+                            if (fichierDre != null)
                             {
-                                string dataG1321 = fle.Groupes.GetGroupe<G1321_AMC>()?.DonneesComplZone2;
+                                string dataG1321 = fichierDre.Groupes.GetGroupe<G1321_AMC>()?.DonneesComplZone2;
                                 // The fourth character of the G1321 complementary zone set to '2'
                                 // marks the DRE as a cancellation; a zone shorter than four
                                 // characters throws and is reported by the outer catch.

@@ -108,8 +108,8 @@ namespace SuiviTPLib.ViewModel
                     var rspPath = $@"{CaldelixNetDAL.CaldelixNetDALManager.PathBtrieve}\IRIS\cab{CabinetId}\rsp\{numFichier}00.rsp";
                     rspFiles.Add(rspPath);
                 });
-                var rspNoWS = Task.Run(async () => { return await _rspManager.ConvertListFilesAsync(rspFiles, CancellationToken.None, _progressHandler); });
-                rspNoWS.Wait();
+                var rspTask = Task.Run(async () => { return await _rspManager.ConvertListFilesAsync(rspFiles, CancellationToken.None, _progressHandler); });
+                rspTask.Wait();
                 int i = 0;
                 int total = lstFichierRspCaldelix.Count;
                 void SetProgress(int value)
@@ -120,7 +120,7 @@ namespace SuiviTPLib.ViewModel
                     _progressHandler?.Report((int)(((double)++i / (double)total) * 100));
                 }
 
-                var lstRsp = rspNoWS.Result;
+                var lstRsp = rspTask.Result;
                 lstFichierRspCaldelix.ForEach(r => {
                     RspFileSV fichierCourantSv = null;
                     try

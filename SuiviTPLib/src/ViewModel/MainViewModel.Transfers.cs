@@ -75,12 +75,12 @@ namespace SuiviTPLib.ViewModel
                                         NumeroFichierRsp = x.ReferenceVirement.NumeroFichierRsp,
                                         DateReceptionVirement = x.ReferenceVirement.DateReceptionVirement
                                     };
-                                    HeaderFactureVM iVm = lstVir.FirstOrDefault<HeaderFactureVM>();
+                                    HeaderFactureVM premiereFacture = lstVir.FirstOrDefault<HeaderFactureVM>();
                                     // The label and signed amount come from the first invoice of
                                     // this transfer; a transfer with no invoice gets an empty
                                     // label and a zero amount.
-                                    v.ReferenceVirement.LibelleVirement = ((iVm != null) ? (iVm.LibelleVirement1 + iVm.LibelleVirement2) : string.Empty);
-                                    v.ReferenceVirement.MontantVirementSigne = ((iVm != null) ? iVm.MontantVirement : 0m);
+                                    v.ReferenceVirement.LibelleVirement = ((premiereFacture != null) ? (premiereFacture.LibelleVirement1 + premiereFacture.LibelleVirement2) : string.Empty);
+                                    v.ReferenceVirement.MontantVirementSigne = ((premiereFacture != null) ? premiereFacture.MontantVirement : 0m);
                                 }
                                 lst.Add(v);
                             }
@@ -164,18 +164,18 @@ namespace SuiviTPLib.ViewModel
                                 }
                             }
                         }
-                        List<VirementFactureVM> vctAMOEncaisse = (from v in x.VirementsFacture
+                        List<VirementFactureVM> lignesPartPayee = (from v in x.VirementsFacture
                                                                   where v.Facture102.TPAMO && v.Facture102.PartAMO.Statut == EnumStatutFSE.Paye
                                                                   select v).ToList<VirementFactureVM>();
                         // A part counts as cashed in only when every paid line for it is on a
                         // transfer that is cashed in or has a zero signed amount, so a zero-amount
                         // transfer never holds the status back. No paid line at all means not
                         // cashed in.
-                        bool amoEncaisse = vctAMOEncaisse.Count > 0 && vctAMOEncaisse.All((VirementFactureVM v) => v.ReferenceVirement.MontantVirementSigne == decimal.Zero || v.VirementEncaisse);
-                        vctAMOEncaisse = (from v in x.VirementsFacture
+                        bool amoEncaisse = lignesPartPayee.Count > 0 && lignesPartPayee.All((VirementFactureVM v) => v.ReferenceVirement.MontantVirementSigne == decimal.Zero || v.VirementEncaisse);
+                        lignesPartPayee = (from v in x.VirementsFacture
                                           where v.Facture102.TPAMC && v.Facture102.PartAMC.Statut == EnumStatutFSE.Paye
                                           select v).ToList<VirementFactureVM>();
-                        bool amcEncaisse = vctAMOEncaisse.Count > 0 && vctAMOEncaisse.All((VirementFactureVM v) => v.ReferenceVirement.MontantVirementSigne == decimal.Zero || v.VirementEncaisse);
+                        bool amcEncaisse = lignesPartPayee.Count > 0 && lignesPartPayee.All((VirementFactureVM v) => v.ReferenceVirement.MontantVirementSigne == decimal.Zero || v.VirementEncaisse);
                         if (amoEncaisse || amcEncaisse)
                         {
                             if (amoEncaisse && x.PartAMO?.Statut == EnumStatutFSE.Paye)
@@ -258,24 +258,24 @@ namespace SuiviTPLib.ViewModel
                          if (matchScore == (EnumMathFacture.NumeroSS | EnumMathFacture.NomPatient | EnumMathFacture.PrenomPatient))
                          {
                              DateTime? dateFacture = f.DateFacture;
-                             DateTime? dateFacture2 = x.DateFacture;
+                             DateTime? dateFactureLigne = x.DateFacture;
                              // Dates match when both are missing or both hold the same value.
-                             if (dateFacture.HasValue == dateFacture2.HasValue && (!dateFacture.HasValue || dateFacture.GetValueOrDefault() == dateFacture2.GetValueOrDefault()))
+                             if (dateFacture.HasValue == dateFactureLigne.HasValue && (!dateFacture.HasValue || dateFacture.GetValueOrDefault() == dateFactureLigne.GetValueOrDefault()))
                              {
                                  matchScore |= EnumMathFacture.DateFacture;
                              }
                              decimal montantAMOAttendu = f.MontantAMOAttendu;
-                             decimal? num = x.PartAMO?.MontantPaye;
+                             decimal? montantPaye = x.PartAMO?.MontantPaye;
                              // A missing paid part compares as null and never equals the expected
                              // amount, so that flag stays off; an expected 12.50 against a paid
                              // 12.50 sets it.
-                             if (montantAMOAttendu == num)
+                             if (montantAMOAttendu == montantPaye)
                              {
                                  matchScore |= EnumMathFacture.MontantAMO;
                              }
                              decimal montantAMCAttendu = f.MontantAMCAttendu;
-                             num = x.PartAMC?.MontantPaye;
-                             if (montantAMCAttendu == num)
+                             montantPaye = x.PartAMC?.MontantPaye;
+                             if (montantAMCAttendu == montantPaye)
                              {
                                  matchScore |= EnumMathFacture.MontantAMC;
                              }

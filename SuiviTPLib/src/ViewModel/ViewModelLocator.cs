@@ -68,9 +68,9 @@ namespace SuiviTPLib.ViewModel
         /// </summary>
         public static void Cleanup()
         {
-            var c = SimpleIoc.Default.GetInstance<IBtrieveService>();
-            if(c!=null)
-                c.DisposeBtrieve();
+            var btrieveService = SimpleIoc.Default.GetInstance<IBtrieveService>();
+            if(btrieveService!=null)
+                btrieveService.DisposeBtrieve();
             
             SimpleIoc.Default.Unregister<MainViewModel>();
         }
