@@ -97,8 +97,8 @@ namespace SuiviTPLib.UserControls
         {
             // CellLoaded also fires for rows whose DataContext is not a FseMatchDictionaryVM and
             // for cells without a data column; those are left uncoloured.
-            var tmp = e.Cell.ParentRow.DataContext as FseMatchDictionaryVM;
-            if (tmp != null && e.Cell.DataColumn != null)
+            var candidat = e.Cell.ParentRow.DataContext as FseMatchDictionaryVM;
+            if (candidat != null && e.Cell.DataColumn != null)
             {
                 // UniqueName must match the column's binding path exactly, or the cell keeps its
                 // default background.
@@ -108,22 +108,22 @@ namespace SuiviTPLib.UserControls
                     case "Facture.DateFacture":
                         // Each field is green only when its own flag is set in MatchScore; a
                         // missing flag, including a MatchScore of zero, turns it red.
-                        e.Cell.Background = (tmp.MatchScore & EnumMathFacture.DateFacture) == EnumMathFacture.DateFacture ? Brushes.PaleGreen : Brushes.Tomato;
+                        e.Cell.Background = (candidat.MatchScore & EnumMathFacture.DateFacture) == EnumMathFacture.DateFacture ? Brushes.PaleGreen : Brushes.Tomato;
                         break;
                     case "Facture.NIRBeneficiaire":
-                        e.Cell.Background = (tmp.MatchScore & EnumMathFacture.NumeroSS) == EnumMathFacture.NumeroSS ? Brushes.PaleGreen : Brushes.Tomato;
+                        e.Cell.Background = (candidat.MatchScore & EnumMathFacture.NumeroSS) == EnumMathFacture.NumeroSS ? Brushes.PaleGreen : Brushes.Tomato;
                         break;
                     case "Facture.NomBeneficiaire":
-                        e.Cell.Background = (tmp.MatchScore & EnumMathFacture.NomPatient) == EnumMathFacture.NomPatient ? Brushes.PaleGreen : Brushes.Tomato;
+                        e.Cell.Background = (candidat.MatchScore & EnumMathFacture.NomPatient) == EnumMathFacture.NomPatient ? Brushes.PaleGreen : Brushes.Tomato;
                         break;
                     case "Facture.PrenomBeneficiaire":
-                        e.Cell.Background = (tmp.MatchScore & EnumMathFacture.PrenomPatient) == EnumMathFacture.PrenomPatient ? Brushes.PaleGreen : Brushes.Tomato;
+                        e.Cell.Background = (candidat.MatchScore & EnumMathFacture.PrenomPatient) == EnumMathFacture.PrenomPatient ? Brushes.PaleGreen : Brushes.Tomato;
                         break;
                     case "Facture.MontantAttendu":
                         // The expected amount is green only when both the AMO and the AMC flags
                         // are set; either one missing turns the cell red.
-                        e.Cell.Background = ((tmp.MatchScore & EnumMathFacture.MontantAMO) == EnumMathFacture.MontantAMO 
-                            && (tmp.MatchScore & EnumMathFacture.MontantAMC) == EnumMathFacture.MontantAMC)? Brushes.PaleGreen : Brushes.Tomato;
+                        e.Cell.Background = ((candidat.MatchScore & EnumMathFacture.MontantAMO) == EnumMathFacture.MontantAMO 
+                            && (candidat.MatchScore & EnumMathFacture.MontantAMC) == EnumMathFacture.MontantAMC)? Brushes.PaleGreen : Brushes.Tomato;
                         break;
                     default:
                         break;
@@ -139,13 +139,13 @@ namespace SuiviTPLib.UserControls
             var detail = (sender as Button).ParentOfType<GridViewRow>();
             if (detail != null)
             {
-                var tmp = detail.DataContext as FseMatchDictionaryVM;
-                if (tmp != null)
+                var candidat = detail.DataContext as FseMatchDictionaryVM;
+                if (candidat != null)
                 {
-                    var mtch = detail.ParentOfType<GridViewRow>();
+                    var rowARapprocher = detail.ParentOfType<GridViewRow>();
 
-                    Console.WriteLine(tmp.Facture.Numero);
-                    (this.DataContext as MainViewModel)?.AssociateCommand?.Execute(new AssociateCommandParameterVM { FactureARapproche = mtch?.DataContext as FseVM, FactureQuiMacth = tmp });
+                    Console.WriteLine(candidat.Facture.Numero);
+                    (this.DataContext as MainViewModel)?.AssociateCommand?.Execute(new AssociateCommandParameterVM { FactureARapproche = rowARapprocher?.DataContext as FseVM, FactureQuiMacth = candidat });
                 }
             }
         }
