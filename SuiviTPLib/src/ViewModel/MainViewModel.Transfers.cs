@@ -36,7 +36,7 @@ namespace SuiviTPLib.ViewModel
                                 // Type "03" returns are left out of the transfer; only returns
                                 // tagged with the current transfer index are kept, so a file with
                                 // N transfers splits its invoices into N groups.
-                                List<HeaderFactureVM> lstVir = x.FacturesRsp.Where((HeaderFactureVM f) => f.Retour.TypeRSP != "03" && f.IndexVirementDansRSP == idxVir).ToList<HeaderFactureVM>();
+                                List<HeaderFactureVM> lstVir = x.FacturesRsp.Where(f => f.Retour.TypeRSP != "03" && f.IndexVirementDansRSP == idxVir).ToList();
 
                                 VirementVM v = new VirementVM
                                 {
@@ -44,19 +44,19 @@ namespace SuiviTPLib.ViewModel
                                     VirementEncaisse = x.VirementEncaisse
                                 };
                                 v.ListFact102 = (from f in lstVir
-                                                 select this.GetFseVirementFromL102(f, x.ReferenceVirement)).ToList<FseVM>();
+                                                 select this.GetFseVirementFromL102(f, x.ReferenceVirement)).ToList();
                                 // One-off payments and deductions are attached per file number,
                                 // not per transfer index, so every transfer of a multi-transfer
                                 // file receives the same lists.
-                                if (v.ListFact102.Where((FseVM f102) => f102.IsPaiements).Any<FseVM>())
+                                if (v.ListFact102.Where(f102 => f102.IsPaiements).Any())
                                 {
-                                    v.ListPaiementsPonctuels = ListePaiementsPonctuels.Where((PaiementPonctuelVM p) => p.ReferenceVirement.NumeroFichierRsp == x.ReferenceVirement.NumeroFichierRsp).ToList<PaiementPonctuelVM>();
+                                    v.ListPaiementsPonctuels = ListePaiementsPonctuels.Where(p => p.ReferenceVirement.NumeroFichierRsp == x.ReferenceVirement.NumeroFichierRsp).ToList();
                                 }
                                 (from f102 in v.ListFact102
-                                 select f102.Retenues).SelectMany((IEnumerable<RetenuePonctuelleVM> z) => z).ToList<RetenuePonctuelleVM>();
-                                if (v.ListFact102.Where((FseVM f102) => f102.IsRetenues).Any<FseVM>())
+                                 select f102.Retenues).SelectMany(z => z).ToList();
+                                if (v.ListFact102.Where(f102 => f102.IsRetenues).Any())
                                 {
-                                    v.ListRetenuesPonctuelles = ListeRetenues.Where((RetenuePonctuelleVM p) => p.ReferenceVirement.NumeroFichierRsp == x.ReferenceVirement.NumeroFichierRsp).ToList<RetenuePonctuelleVM>();
+                                    v.ListRetenuesPonctuelles = ListeRetenues.Where(p => p.ReferenceVirement.NumeroFichierRsp == x.ReferenceVirement.NumeroFichierRsp).ToList();
                                 }
                                 // With several transfers in one file, each transfer gets its own
                                 // reference copy so the label and signed amount below do not
@@ -75,7 +75,7 @@ namespace SuiviTPLib.ViewModel
                                         NumeroFichierRsp = x.ReferenceVirement.NumeroFichierRsp,
                                         DateReceptionVirement = x.ReferenceVirement.DateReceptionVirement
                                     };
-                                    HeaderFactureVM premiereFacture = lstVir.FirstOrDefault<HeaderFactureVM>();
+                                    HeaderFactureVM premiereFacture = lstVir.FirstOrDefault();
                                     // The label and signed amount come from the first invoice of
                                     // this transfer; a transfer with no invoice gets an empty
                                     // label and a zero amount.
@@ -90,7 +90,7 @@ namespace SuiviTPLib.ViewModel
                     {
                         // A failing file is logged and skipped so the other files still produce
                         // their transfers.
-                        LogExtensions.ErrorException(Logger, string.Format("Erreur sur la gestion du virement du fichier '{0}'.", x.NumeroFichier), ex, Array.Empty<object>());
+                        Logger.ErrorException(string.Format("Erreur sur la gestion du virement du fichier '{0}'.", x.NumeroFichier), ex);
                     }
                 });
                 // Newest emission date first, then highest RSP file number among transfers issued
@@ -98,7 +98,7 @@ namespace SuiviTPLib.ViewModel
                 ObservableCollection<VirementVM> lstVirement = new ObservableCollection<VirementVM>();
                 (from x in lst
                  orderby x.ReferenceVirement.DateEmissionVirement descending, x.ReferenceVirement.NumeroFichierRsp descending
-                 select x).ToList<VirementVM>().ForEach(delegate (VirementVM x)
+                 select x).ToList().ForEach(delegate (VirementVM x)
                  {
                      lstVirement.Add(x);
                  });
@@ -106,7 +106,7 @@ namespace SuiviTPLib.ViewModel
             }
             catch (Exception e)
             {
-                LogExtensions.ErrorException(Logger, "Erreur sur la gestion des virements.", e, Array.Empty<object>());
+                Logger.ErrorException("Erreur sur la gestion des virements.", e);
             }
             // Any failure outside a single file returns an empty collection instead of a partial
             // one.
@@ -124,17 +124,17 @@ namespace SuiviTPLib.ViewModel
                     // Only lines whose mandatory or complementary part is paid are kept, so
                     // transfers that carry only rejections give no insured details and no cashing.
                     x.VirementsFacture = (from v in this.ListeVirement
-                                          where v.ListFact102.Any((FseVM f) => f.Numero == x.Numero)
-                                          select v).SelectMany((VirementVM vir) => (from z in vir.ListFact102
+                                          where v.ListFact102.Any(f => f.Numero == x.Numero)
+                                          select v).SelectMany(vir => (from z in vir.ListFact102
                                                                                     where z.Numero == x.Numero
                                                                                     select new VirementFactureVM
                                                                                     {
                                                                                         ReferenceVirement = vir.ReferenceVirement,
                                                                                         Facture102 = z,
                                                                                         VirementEncaisse = vir.VirementEncaisse
-                                                                                    }).ToList<VirementFactureVM>())
-                                          .Where((VirementFactureVM f) => (f.Facture102.PartAMO != null && f.Facture102.PartAMO.Statut == EnumStatutFSE.Paye) || (f.Facture102.PartAMC != null && f.Facture102.PartAMC.Statut == EnumStatutFSE.Paye))
-                                          .ToList<VirementFactureVM>();
+                                                                                    }).ToList())
+                                          .Where(f => (f.Facture102.PartAMO != null && f.Facture102.PartAMO.Statut == EnumStatutFSE.Paye) || (f.Facture102.PartAMC != null && f.Facture102.PartAMC.Statut == EnumStatutFSE.Paye))
+                                          .ToList();
                     if (x.VirementsFacture != null && x.VirementsFacture.Count > 0)
                     {
                         // Insured identity is taken from the first paid line; it overwrites
@@ -147,7 +147,7 @@ namespace SuiviTPLib.ViewModel
                         // nonzero complementary amount.
                         fse102 = (from f in x.VirementsFacture
                                   where (f.Facture102.PartAMC != null) && f.Facture102.PartAMC.MontantPaye != 0
-                                  select f).FirstOrDefault<VirementFactureVM>()?.Facture102;
+                                  select f).FirstOrDefault()?.Facture102;
                         if (fse102 != null)
                         {
                             x.OrganismeAMC = fse102.OrganismeAMC;
@@ -166,16 +166,16 @@ namespace SuiviTPLib.ViewModel
                         }
                         List<VirementFactureVM> lignesPartPayee = (from v in x.VirementsFacture
                                                                   where v.Facture102.TPAMO && v.Facture102.PartAMO.Statut == EnumStatutFSE.Paye
-                                                                  select v).ToList<VirementFactureVM>();
+                                                                  select v).ToList();
                         // A part counts as cashed in only when every paid line for it is on a
                         // transfer that is cashed in or has a zero signed amount, so a zero-amount
                         // transfer never holds the status back. No paid line at all means not
                         // cashed in.
-                        bool amoEncaisse = lignesPartPayee.Count > 0 && lignesPartPayee.All((VirementFactureVM v) => v.ReferenceVirement.MontantVirementSigne == decimal.Zero || v.VirementEncaisse);
+                        bool amoEncaisse = lignesPartPayee.Count > 0 && lignesPartPayee.All(v => v.ReferenceVirement.MontantVirementSigne == decimal.Zero || v.VirementEncaisse);
                         lignesPartPayee = (from v in x.VirementsFacture
                                           where v.Facture102.TPAMC && v.Facture102.PartAMC.Statut == EnumStatutFSE.Paye
-                                          select v).ToList<VirementFactureVM>();
-                        bool amcEncaisse = lignesPartPayee.Count > 0 && lignesPartPayee.All((VirementFactureVM v) => v.ReferenceVirement.MontantVirementSigne == decimal.Zero || v.VirementEncaisse);
+                                          select v).ToList();
+                        bool amcEncaisse = lignesPartPayee.Count > 0 && lignesPartPayee.All(v => v.ReferenceVirement.MontantVirementSigne == decimal.Zero || v.VirementEncaisse);
                         if (amoEncaisse || amcEncaisse)
                         {
                             if (amoEncaisse && x.PartAMO?.Statut == EnumStatutFSE.Paye)
@@ -203,17 +203,17 @@ namespace SuiviTPLib.ViewModel
                     // runs do not pile up entries.
                     x.Rejets = new List<RejetVM>();
                     x.Rejets = (from v in this.ListeVirement
-                                where v.ListFact102.Any((FseVM f) => f.Numero == x.Numero && f.IsRejets)
-                                select v).SelectMany((VirementVM vir) => vir.ListFact102.Where((FseVM f) => f.Numero == x.Numero).SelectMany((FseVM f) => f.Rejets)).ToList<RejetVM>();
+                                where v.ListFact102.Any(f => f.Numero == x.Numero && f.IsRejets)
+                                select v).SelectMany(vir => vir.ListFact102.Where(f => f.Numero == x.Numero).SelectMany(f => f.Rejets)).ToList();
 
                     x.Retenues = new List<RetenuePonctuelleVM>();
                     x.Retenues = (from v in this.ListeVirement
-                                  where v.ListFact102.Any((FseVM f) => f.Numero == x.Numero && f.IsRetenues)
-                                  select v).SelectMany((VirementVM vir) => vir.ListFact102.Where((FseVM f) => f.Numero == x.Numero).SelectMany((FseVM f) => f.Retenues)).ToList<RetenuePonctuelleVM>();
+                                  where v.ListFact102.Any(f => f.Numero == x.Numero && f.IsRetenues)
+                                  select v).SelectMany(vir => vir.ListFact102.Where(f => f.Numero == x.Numero).SelectMany(f => f.Retenues)).ToList();
                 }
                 catch (Exception ex)
                 {
-                    LogExtensions.ErrorException(Logger, string.Format("Erreur sur le traitement de la Facture '{0}' avec les Rsp recus.", x.Numero), ex, Array.Empty<object>());
+                    Logger.ErrorException(string.Format("Erreur sur le traitement de la Facture '{0}' avec les Rsp recus.", x.Numero), ex);
                 }
             }
         }
@@ -230,12 +230,12 @@ namespace SuiviTPLib.ViewModel
                 // Only invoices still in progress or waiting for an RSP are offered as candidates.
                 List<FseVM> lstFseEnCours = (from x in this.ListeFse
                                              where x.StatutFSE == EnumStatutFSE.EnCours || x.StatutFSE == EnumStatutFSE.EnAttenteRSP
-                                             select x).ToList<FseVM>();
+                                             select x).ToList();
                 (from v in this.ListeVirement
                  from f in v.ListFact102AvecPart
-                 where f.Numero == 0U || !this.ListeFse.Any((FseVM x) => x.Numero == f.Numero)
+                 where f.Numero == 0U || !this.ListeFse.Any(x => x.Numero == f.Numero)
                  orderby f.NumeroFichier descending, f.NomBeneficiaire, f.PrenomBeneficiaire
-                 select f).ToList<FseVM>().ForEach(delegate (FseVM x)
+                 select f).ToList().ForEach(delegate (FseVM x)
                  {
                      x.ListeFactureMatchScore = new List<FseMatchDictionaryVM>();
                      lstFseEnCours.ForEach(delegate (FseVM f)
@@ -293,7 +293,7 @@ namespace SuiviTPLib.ViewModel
             }
             catch (Exception e)
             {
-                LogExtensions.ErrorException(Logger, "Erreur sur la gestion des factures non rapprochées.", e, Array.Empty<object>());
+                Logger.ErrorException("Erreur sur la gestion des factures non rapprochées.", e);
             }
             return new ObservableCollection<FseVM>();
         }
