@@ -277,7 +277,7 @@ namespace SuiviTPLib.ViewModel
                 NumeroClient = (UInt32)fiche.Item1,
                 DateDuSoin = DateTime.Now.Date,
                 StatutPaiement = ' ',
-                LibelleActe = string.Format("Litige TP {0:C}", f.MontantAttendu - ((decimal)fiche.Item2 / 100m)),
+                LibelleActe = string.Format("Litige TP {0:C}", f.MontantAttendu - (fiche.Item2 / 100m)),
                 IsEuro = true
             };
             // The note and the litigation flags are written only after the care entry has been

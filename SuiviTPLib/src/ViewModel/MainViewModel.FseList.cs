@@ -30,7 +30,7 @@ namespace SuiviTPLib.ViewModel
                     // can appear in several returns, so everything below works on the whole list.
                     var listeHeaderUneAnnee = this._listeFichierRSP580
                         .SelectMany(fa => fa.FacturesRsp.Where(f => f.Retour.TypeRSP != "03"))
-                        .Where(fa => (long)fa.Facture.NumeroFacture == x.NumeroFacture).ToList();
+                        .Where(fa => fa.Facture.NumeroFacture == x.NumeroFacture).ToList();
 
                     // The paid totals add up the signed amounts, so reversals cancel earlier
                     // payments. For example, +50 and -20 give 30. Returns with no AMO or AMC part
@@ -207,7 +207,7 @@ namespace SuiviTPLib.ViewModel
                 {
                     var listeHeaderUneAnnee = this._listeFichierRSP580
                         .SelectMany(fa => fa.FacturesRsp.Where(fac => fac.Retour.TypeRSP != "03"))
-                        .Where(fa => (long)fa.Facture.NumeroFacture == f.NumeroFacture).ToList();
+                        .Where(fa => fa.Facture.NumeroFacture == f.NumeroFacture).ToList();
 
                     // These use the same matching and signed sums as for invoices. An invoice with
                     // no returns gives 0.

@@ -117,7 +117,7 @@ namespace SuiviTPLib.ViewModel
                     // The counter is incremented before the division, so after the last file it
                     // reads total/total and the bar reaches 100. The argument is ignored. With an
                     // empty list the lambda never runs, so there is no division by zero.
-                    _progressHandler?.Report((int)(((double)++i / (double)total) * 100));
+                    _progressHandler?.Report((int)(((double)++i / total) * 100));
                 }
 
                 var lstRsp = rspTask.Result;
