@@ -31,18 +31,18 @@ namespace OblaDor.Sms.Framework
 		{
 			// Counts length in units where each character of _charDouble takes two, so "a€" counts
 			// as 3.
-			var m = countMessageLength();
-			if (m > 160)
+			var length = countMessageLength();
+			if (length > 160)
 			{
 				// Past 160 units each part holds 153; e.g. 200 units gives 3 parts and (153 - 47)
 				// % 153 = 106 remaining, and an exact multiple gives 0.
-				RemainingChars = (153 - m % 153) % 153;                                // Longueur instantanée du sms    
-				NbOfSms = (m + 152) / 153;
+				RemainingChars = (153 - length % 153) % 153;                                // Longueur instantanée du sms    
+				NbOfSms = (length + 152) / 153;
 			}
 			else
 			{
-				RemainingChars = 160 - m;
-				NbOfSms = m > 0 ? 1 : 0;
+				RemainingChars = 160 - length;
+				NbOfSms = length > 0 ? 1 : 0;
 			}
 		}
 

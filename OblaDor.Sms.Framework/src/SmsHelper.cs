@@ -9,23 +9,23 @@ namespace OblaDor.Sms.Framework
 		/// </summary>
 		public static string NettoieNumTel(string NumTel)
 		{
-			string s = "";
+			string digits = "";
 
 			if (NumTel.Length > 0)
 			{
 				// Keeps digits only, so "+33 6-12" gives "33612"; an empty input returns empty.
-				for (int prefixeCounter = 0; prefixeCounter < NumTel.Length; prefixeCounter++)
+				for (int index = 0; index < NumTel.Length; index++)
 				{
-					char prefixeLetter = NumTel[prefixeCounter];
+					char character = NumTel[index];
 
-					if (char.IsDigit(prefixeLetter))
+					if (char.IsDigit(character))
 					{
-						s += prefixeLetter.ToString();
+						digits += character.ToString();
 					}
 				}
 			}
 
-			return s;
+			return digits;
 		}
 
 		#endregion
