@@ -166,7 +166,7 @@ namespace OblaDor.Sms.XClient
 			// this failure response.
 			SmsServiceResponse res = new SmsServiceResponse {Code = EServiceStatus.MAIN_FAILURE, Message = "Echec de l'exécution"};
 
-			var s = new Thread(() => { 
+			var uiThread = new Thread(() => { 
 
 				try 
 				{
@@ -197,11 +197,11 @@ namespace OblaDor.Sms.XClient
 			);
 			// WPF windows require a single-threaded apartment. Without STA, creating HomeWindow
 			// throws InvalidOperationException.
-			s.SetApartmentState(ApartmentState.STA);
+			uiThread.SetApartmentState(ApartmentState.STA);
 			// As a background thread, the UI loop does not keep the host process alive once the
 			// COM client exits.
-			s.IsBackground = true;
-			s.Start();
+			uiThread.IsBackground = true;
+			uiThread.Start();
 			// A timeout does not cancel the UI thread. Building may still finish later, while res
 			// is returned as it stands at this moment.
 			if (mre.WaitOne(timeout_ms))
@@ -1052,10 +1052,10 @@ namespace OblaDor.Sms.XClient
 				QueryName = message.SearchQuery,
 				IdReceivers = idReceivers
 			};
-			// b1 reports whether the user confirmed, and b2 whether the broadcast succeeded. A
-			// cancelled editor returns USER_CANCELATION whatever b2 holds.
-			RouteManager.ShowBroadcastEditor(msg, out var b1, out var b2);
-			if (!b1)
+			// done reports whether the user confirmed, and success whether the broadcast succeeded. A
+			// cancelled editor returns USER_CANCELATION whatever success holds.
+			RouteManager.ShowBroadcastEditor(msg, out var done, out var success);
+			if (!done)
 			{
 				return new SmsServiceResponse
 				{
@@ -1064,7 +1064,7 @@ namespace OblaDor.Sms.XClient
 				};
 			}
 			return new SmsServiceResponse {
-				Code = (b2 ? EServiceStatus.SUCCESSFUL : EServiceStatus.BROADCAST_FAILED),
+				Code = (success ? EServiceStatus.SUCCESSFUL : EServiceStatus.BROADCAST_FAILED),
 				Message = ""
 			};
 		}
@@ -1786,13 +1786,13 @@ namespace OblaDor.Sms.XClient
 		{
 			if (this._currentSenderContext != null)
 			{
-				string ta = "SMSANSWER";
+				string adCode = "SMSANSWER";
 				// Each pending ad is marked as shown before it is displayed, so it does not appear
 				// again even if displaying it fails.
-				if (DataAccess.HasPendingAd(this._currentSenderContext.IdCyvelix, ta))
+				if (DataAccess.HasPendingAd(this._currentSenderContext.IdCyvelix, adCode))
 				{
 					string end = "";
-					DataAccess.UpdateAds(ta, this._currentSenderContext.IdCyvelix, true);
+					DataAccess.UpdateAds(adCode, this._currentSenderContext.IdCyvelix, true);
 					PeltaTro.Sms.dsSMS ds = DataAccess.ChargeModèles(this._currentSenderContext.IdCyvelix, ref end);
 					// A non-empty error string counts as a failure even when templates were
 					// returned.
@@ -1810,21 +1810,21 @@ namespace OblaDor.Sms.XClient
 							Out = outRouteEvent
 						};
 
-						RouteManager.ShowAds(ta, route);
+						RouteManager.ShowAds(adCode, route);
 					}
 				}
 
-				ta = "SMSCONTACTS";
-				if (DataAccess.HasPendingAd(this._currentSenderContext.IdCyvelix, ta))
+				adCode = "SMSCONTACTS";
+				if (DataAccess.HasPendingAd(this._currentSenderContext.IdCyvelix, adCode))
 				{
-					DataAccess.UpdateAds(ta, this._currentSenderContext.IdCyvelix, true);
+					DataAccess.UpdateAds(adCode, this._currentSenderContext.IdCyvelix, true);
 					var route = new RouteInOut
 					{
 						In = null,
 						Out = null
 					};
 
-					RouteManager.ShowAds(ta, route);
+					RouteManager.ShowAds(adCode, route);
 				}
 			}
 		}
@@ -2387,8 +2387,8 @@ namespace OblaDor.Sms.XClient
 				{
 					// Reminder templates are deleted with a direct call that returns the reminders
 					// still left. An empty list means everything was removed.
-					var l = DataAccess.DropReminders(message.EventDate, message.IdSender, message.FauteuilIndex, receiver.IdCyvelix, receiver.Name, receiver.FirstName, receiver.PhoneNumber);
-					if (l == null)
+					var remainingReminders = DataAccess.DropReminders(message.EventDate, message.IdSender, message.FauteuilIndex, receiver.IdCyvelix, receiver.Name, receiver.FirstName, receiver.PhoneNumber);
+					if (remainingReminders == null)
 					{
 						logger.Warning("La suppression du message pour le destinataire " + ((receiver.IdCyvelix > 0) ? receiver.IdCyvelix.ToString() : receiver.Name) + " a échoué");
 						return new SmsServiceResponse { Code = EServiceStatus.MESSAGE_NOT_DELETABLE, Message = "Le message n'a pas pu être supprimé" };
@@ -2398,9 +2398,9 @@ namespace OblaDor.Sms.XClient
 						logger.Info("Suppression des rappels sms réussie pour le destinataire " + ((receiver.IdCyvelix > 0) ? receiver.IdCyvelix.ToString() : receiver.Name));
 						// Deletions that leave reminders behind are still reported as SUCCESSFUL,
 						// with the count in the message.
-						if (l.Count != 0)
+						if (remainingReminders.Count != 0)
 						{
-							string str = $"{l.Count} message(s) de rappels n'a(ont) pas pu être supprimé(s)";
+							string str = $"{remainingReminders.Count} message(s) de rappels n'a(ont) pas pu être supprimé(s)";
 							logger.Warning(str);
 							return new SmsServiceResponse { Code = EServiceStatus.SUCCESSFUL, Message = str };
 						}
@@ -2507,20 +2507,20 @@ namespace OblaDor.Sms.XClient
 				// Tri des messages
 				// ToArray est extrêmement gourmand peu importe la solution
 				// Dictionary1 : par IdCyvelix
-				var dict1 = new Dictionary<int, Dictionary<IReceiver, List<IMessage>>>();
+				var messagesBySender = new Dictionary<int, Dictionary<IReceiver, List<IMessage>>>();
 				// The first level groups by sender IdCyvelix, and the second groups messages by
 				// receiver.
 				for (int i=0; i < messages.Length; i++)
 				{
 					var m = messages[i];
 					var r = receivers[i];
-					var dict2 = dict1[m.IdSender] =
-						dict1.ContainsKey(m.IdSender)
-							? dict1[m.IdSender]
+					var messagesByReceiver = messagesBySender[m.IdSender] =
+						messagesBySender.ContainsKey(m.IdSender)
+							? messagesBySender[m.IdSender]
 							: new Dictionary<IReceiver, List<IMessage>>();
 					// Dictionary2 : Par IReceiver
-					// Dict1 est la modifié dans les opérations suivantes
-					var matchingReceiver = dict2.Keys.FirstOrDefault((x) => x.IdCyvelix > 0
+					// messagesBySender est la modifié dans les opérations suivantes
+					var matchingReceiver = messagesByReceiver.Keys.FirstOrDefault((x) => x.IdCyvelix > 0
 																? x.IdCyvelix == r.IdCyvelix
 																: x.Name.ToUpper() == r.Name.ToUpper() 
 																  && x.FirstName.ToUpper() == r.FirstName.ToUpper() 
@@ -2529,14 +2529,14 @@ namespace OblaDor.Sms.XClient
 					if (matchingReceiver == null)
 					{
 						matchingReceiver = r;
-						dict2[matchingReceiver] = new List<IMessage>();
+						messagesByReceiver[matchingReceiver] = new List<IMessage>();
 					}
-					dict2[matchingReceiver].Add(m);
+					messagesByReceiver[matchingReceiver].Add(m);
 				}
 
 				// Bloc distinct principal (roulement)
 				var arrTemporaryReceivers = new List<IReceiver>();
-				foreach (var kpv in dict1)
+				foreach (var kpv in messagesBySender)
 				{
 					int idSender = kpv.Key;
 
