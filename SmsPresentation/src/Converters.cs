@@ -338,7 +338,7 @@ namespace OblaDor.Sms.Presentation
                 double converted = (double)value;
                 // Each case compares the double exactly. A tick of 0.5 matches no case and falls
                 // through to the formatted text, giving "0.5 mois après".
-                switch ((double)converted)
+                switch (converted)
                 {
                     case -1:
                         return "Le mois précédent";
@@ -352,9 +352,9 @@ namespace OblaDor.Sms.Presentation
                 {
                     // The number is formatted with the thread's current culture, not the culture
                     // argument, so -2.5 shows a decimal separator that follows the thread.
-                    return string.Format("{0} mois avant", (double)-converted);
+                    return string.Format("{0} mois avant", -converted);
                 }
-                return string.Format("{0} mois après", (double)converted);
+                return string.Format("{0} mois après", converted);
             }
             catch
             {
@@ -380,7 +380,7 @@ namespace OblaDor.Sms.Presentation
                 double converted = (double)value;
                 // Only ticks -1, 0, 1, 6 and 12 get a header. Every other tick returns an empty
                 // string, so the slider is labelled only at those five points.
-                switch ((double)converted)
+                switch (converted)
                 {
                     case -1:
                         return "-1M";

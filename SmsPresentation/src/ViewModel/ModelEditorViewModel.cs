@@ -523,7 +523,7 @@ namespace OblaDor.Sms.Presentation.ViewModel
                     string insertion = "";
                     // The field is followed by a space and the rest of the text, except at the
                     // end. Example: "Hello world" at 5 with "|*X|" gives "Hello |*X| world".
-                    insertion = (string)cr + ((position == ModelContent.Length) ? "" : (" " + ModelContent.Substring(position)));
+                    insertion = cr + ((position == ModelContent.Length) ? "" : (" " + ModelContent.Substring(position)));
 
                     // A space is put before the field when the preceding character is not already
                     // a space.
