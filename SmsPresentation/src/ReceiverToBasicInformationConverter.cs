@@ -23,8 +23,8 @@ namespace OblaDor.Sms.Presentation {
                 } else {
                     // With no usable name, the formatted phone number is shown instead.
                     try {
-                        var tt = (string)new PhoneNumberConverter().Convert(val.PhoneNumber, typeof(string), null, culture);
-                        result += tt;
+                        var formattedPhoneNumber = (string)new PhoneNumberConverter().Convert(val.PhoneNumber, typeof(string), null, culture);
+                        result += formattedPhoneNumber;
                     } catch (Exception e) {
                         // A formatting failure is logged and the result stays empty rather than
                         // throwing into the binding.

@@ -25,9 +25,9 @@ namespace OblaDor.Sms.Presentation {
             if (!String.IsNullOrWhiteSpace(val)) {
                 // Dots are stripped from the displayed phone format before testing, e.g.
                 // "06.12.34" becomes "061234".
-                string b = val.Replace(".", "");
-                if (ApplicationHelper.IsDigitsOnly(b)) {
-                    return b;
+                string digits = val.Replace(".", "");
+                if (ApplicationHelper.IsDigitsOnly(digits)) {
+                    return digits;
                 }
             }
             // Text that is not a number after stripping dots is returned unchanged.

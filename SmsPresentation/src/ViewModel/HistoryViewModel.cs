@@ -376,7 +376,7 @@ namespace OblaDor.Sms.Presentation.ViewModel
             // does nothing.
             ChosenMaxSize = ResultSizes[2];
 
-            Mailer.OnSenderChanged += (arg1, eventArgs) =>
+            Mailer.OnSenderChanged += (origin, eventArgs) =>
             {
                 // The sender context is switched first, so the check inside RereadAllHistory
                 // accepts the new id.
@@ -387,7 +387,7 @@ namespace OblaDor.Sms.Presentation.ViewModel
                 }
             };
 
-            Mailer.OnMessagePoolChanged += (arg1, omec) =>
+            Mailer.OnMessagePoolChanged += (origin, omec) =>
             {
                 RereadAllHistory(omec.Messages.IdSender);
             };

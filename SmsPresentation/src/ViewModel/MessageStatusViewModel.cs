@@ -107,9 +107,9 @@ namespace OblaDor.Sms.Presentation.ViewModel
 
         List<IConversationTreeItem> SortConversation(SmsOrigin sms)
         {
-            List<IConversationTreeItem> tmp = new List<IConversationTreeItem>();
-            SortConversation(tmp, sms);
-            return tmp;
+            List<IConversationTreeItem> items = new List<IConversationTreeItem>();
+            SortConversation(items, sms);
+            return items;
         }
 
         // recursivité sur l'arbre de message pour construire une liste pour la vue WPF
