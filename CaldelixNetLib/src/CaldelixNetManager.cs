@@ -111,7 +111,7 @@ namespace CaldelixNetLib
                 else
                     status = caldelixFile.Index(operation, cle, ref data);
 
-                if ((int)status == 0)
+                if (status == CaldelixErrorEnum.NO_ERROR)
                     return true;
             }
             catch (Exception ex)
@@ -135,7 +135,7 @@ namespace CaldelixNetLib
                 var status = caldelixFile.Open();
                 if ((short)status == 0)
                 {
-                    if ((int)caldelixFile.Index(CaldelixOperationEnum.BSTAT, ref dataFile) == 0)
+                    if (caldelixFile.Index(CaldelixOperationEnum.BSTAT, ref dataFile) == CaldelixErrorEnum.NO_ERROR)
                         return dataFile.NumberRecords;
                 }
             }
@@ -272,7 +272,7 @@ namespace CaldelixNetLib
                     // the insert, so leftover bytes from a longer earlier record are not written.
                     Array.Copy(l[i], data.dataBuffer, l[i].Length);
                     CaldelixErrorEnum e = caldelixFileClone.Index(CaldelixOperationEnum.BINSERT, 0, l[i].Length, ref data, 0);
-                    if ((int)e != 0)
+                    if (e != CaldelixErrorEnum.NO_ERROR)
                     {
                         Console.WriteLine();
                         Console.WriteLine(e.ToString());
@@ -313,7 +313,7 @@ namespace CaldelixNetLib
             {
                 eStat = caldelixFile.Index(CaldelixOperationEnum.BSTAT, ref dataFile);
                 caldelixFile.Close();
-                if ((int)eStat != 0)
+                if (eStat != CaldelixErrorEnum.NO_ERROR)
                     return false;
             }
             else
@@ -329,7 +329,7 @@ namespace CaldelixNetLib
             // restored so the caller can compare counts.
             dataFile.NumberRecords = 0;
             eStat = caldelixFileClone.Index(CaldelixOperationEnum.BCREATE, 0, ref dataFile, fileClone);
-            if ((int)eStat != 0)
+            if (eStat != CaldelixErrorEnum.NO_ERROR)
                 return false;
 
             dataFile.NumberRecords = nbRecord;

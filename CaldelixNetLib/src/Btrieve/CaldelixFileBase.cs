@@ -164,10 +164,10 @@ namespace CaldelixNetLib.Btrieve
             ErrorCaldelix = this.CaldelixCall(CaldelixOperationEnum.BOPEN, cle, FileName);
             this.caldelixCurKey = cle;
             // en cas de conflit on réessai pendant +- 15s
-            if (ErrorCaldelix >= 80 && ErrorCaldelix <= 85) {
+            if (ErrorCaldelix >= (int)CaldelixErrorEnum.CONFLICT && ErrorCaldelix <= (int)CaldelixErrorEnum.FILE_INUSE) {
                 var now = DateTime.Now;
                 // 150,000,000 ticks of 100 ns each is 15 seconds.
-                while (((DateTime.Now.Ticks - now.Ticks) < 150000000) && (ErrorCaldelix >= 80 && ErrorCaldelix <= 85))
+                while (((DateTime.Now.Ticks - now.Ticks) < 150000000) && (ErrorCaldelix >= (int)CaldelixErrorEnum.CONFLICT && ErrorCaldelix <= (int)CaldelixErrorEnum.FILE_INUSE))
                     ErrorCaldelix = this.CaldelixCall(CaldelixOperationEnum.BOPEN, cle, FileName);
             }
 
@@ -291,9 +291,9 @@ namespace CaldelixNetLib.Btrieve
             caldelixCurKey = numeroCle;
 
             //en cas de conflit on réessai pendant +- 15s
-            if ((int)operation > 200 && ErrorCaldelix >= 80 && ErrorCaldelix <= 85) {
+            if ((int)operation > 200 && ErrorCaldelix >= (int)CaldelixErrorEnum.CONFLICT && ErrorCaldelix <= (int)CaldelixErrorEnum.FILE_INUSE) {
                 var now = DateTime.Now;
-                while (((DateTime.Now.Ticks - now.Ticks) < 150000000) && (ErrorCaldelix >= 80 && ErrorCaldelix <= 85))
+                while (((DateTime.Now.Ticks - now.Ticks) < 150000000) && (ErrorCaldelix >= (int)CaldelixErrorEnum.CONFLICT && ErrorCaldelix <= (int)CaldelixErrorEnum.FILE_INUSE))
                     if (paramsKey == null || paramsKey.Count() == 0)
                         ErrorCaldelix = CaldelixCall(operation, numeroCle, lenghtBuffer);
                     else
