@@ -57,7 +57,7 @@ namespace CaldelixNetLib.Btrieve
         }
 
         internal static short StopTransaction(bool abort) {
-            Logger?.Info($"##### StopTransaction {(CaldelixOperationEnum)(abort ? (int)CaldelixOperationEnum.BABORT : (int)CaldelixOperationEnum.BEND)} #####");
+            Logger?.Info($"##### StopTransaction {(abort ? CaldelixOperationEnum.BABORT : CaldelixOperationEnum.BEND)} #####");
             IntPtr ptrDataLen = Marshal.AllocHGlobal(2);
             try {
                 return InteropBtrieve.caldelixCall(abort ? (short)CaldelixOperationEnum.BABORT : (short)CaldelixOperationEnum.BEND, IntPtr.Zero, IntPtr.Zero, ptrDataLen, IntPtr.Zero, 0, (char)0);

@@ -36,8 +36,6 @@ internal sealed class CaldelixConversion<T, W> where T : struct where W : class,
             PropertyInfo[] properties = typeof(W).GetProperties();
             for (int i = 0; i < properties.Count(); i++)
             {
-                var p = properties[i].Name;
-
                 object obj = null;
                 CaldelixConversionAttribute convAttr = null;
 
@@ -310,13 +308,13 @@ internal sealed class CaldelixConversion<T, W> where T : struct where W : class,
         {
             // Cross-type conversion replaces the presized array, so the result takes the source
             // length rather than MaxLength.
-            result = (byte[])System.Text.Encoding.ASCII.GetBytes((char[])caldelixD);
+            result = System.Text.Encoding.ASCII.GetBytes((char[])caldelixD);
         }
 
         //Cas Char[] vers Byte[]
         else if (piType.Name == "Char[]" && caldelixD.GetType().Name == "Byte[]")
         {
-            result = (char[])System.Text.Encoding.ASCII.GetChars((byte[])caldelixD);
+            result = System.Text.Encoding.ASCII.GetChars((byte[])caldelixD);
         }
 
         return result;
@@ -561,7 +559,6 @@ internal sealed class CaldelixConversion<T, W> where T : struct where W : class,
             else
             {
                 var listTemp = (IList)propertyInfo.GetValue(caldelixData);
-                var test = listTemp[idx].GetType().GetFields();
                 type = listTemp[idx].GetType();
             }
 
@@ -662,7 +659,6 @@ internal sealed class CaldelixConversion<T, W> where T : struct where W : class,
                 else
                 {
                     var listTemp = (IList)propertyInfo.GetValue(caldelixData);
-                    var test = listTemp[idx].GetType().GetFields();
                     type = listTemp[idx].GetType();
                 }
 
@@ -726,7 +722,6 @@ internal sealed class CaldelixConversion<T, W> where T : struct where W : class,
             else
             {
                 var listTemp = (IList)propertyInfo.GetValue(caldelixData);
-                var test = listTemp[idx].GetType().GetFields();
                 type = listTemp[idx].GetType();
             }
 

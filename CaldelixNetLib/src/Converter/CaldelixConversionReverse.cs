@@ -158,7 +158,7 @@ namespace CaldelixNetLib.Converter
                                 // no FalseValue the field gets a space.
                                 c = caldelixConversionReverseBooleanAttribute.TrueValue.ToString()[0];
                             }
-                            else if (!string.IsNullOrEmpty((string?)(object?)caldelixConversionReverseBooleanAttribute.FalseValue))
+                            else if (!string.IsNullOrEmpty((string?)caldelixConversionReverseBooleanAttribute.FalseValue))
                             {
                                 c = caldelixConversionReverseBooleanAttribute.FalseValue.ToString()[0];
                             }
@@ -293,13 +293,11 @@ namespace CaldelixNetLib.Converter
             object? obj = null;
             decimal d = default(decimal);
             Type type = ((idx >= 0) ? fi.FieldType.GetElementType() : fi.FieldType);
-            string caldelixTypeV = convAttr.CaldelixTypeV3;
-            switch (caldelixTypeV)
+            switch (convAttr.CaldelixTypeV3)
             {
                 // Rate and coefficient codes go to a uint. A null property is stored as 0.
                 case "JTAUX":
                 case "JCOEF":
-                    obj = Activator.CreateInstance(typeof(uint));
                     if (idx == -1)
                     {
                         d = (decimal?)pi.GetValue(netData) ?? 0m;
@@ -319,7 +317,6 @@ namespace CaldelixNetLib.Converter
                     obj = (uint)(d * 100m);
                     return obj;
                 case "JMONT":
-                    obj = Activator.CreateInstance(typeof(int));
                     if (idx == -1)
                     {
                         d = (decimal?)pi.GetValue(netData) ?? 0m;
@@ -340,7 +337,6 @@ namespace CaldelixNetLib.Converter
             }
             // When the code is unknown the record field type decides: int or uint get hundredths,
             // decimal is copied as is, and any other type returns null.
-            obj = Activator.CreateInstance(typeof(float));
             if (idx == -1)
             {
                 d = (decimal?)pi.GetValue(netData) ?? 0m;
@@ -386,11 +382,9 @@ namespace CaldelixNetLib.Converter
             object? obj = null;
             DateTime d;
             Type type = ((idx >= 0) ? fi.FieldType.GetElementType() : fi.FieldType);
-            string caldelixTypeV = convAttr.CaldelixTypeV3;
-            switch (caldelixTypeV)
+            switch (convAttr.CaldelixTypeV3)
             {
                 case "JDATL":
-                    obj = Activator.CreateInstance(typeof(int));
                     if (idx == -1)
                     {
                         d = (DateTime?)pi.GetValue(netData) ?? DateTime.MinValue;
@@ -403,7 +397,6 @@ namespace CaldelixNetLib.Converter
                     obj = CaldelixHelper.GetDateLongueV3(d);
                     return obj;
                 case "JDATC":
-                    obj = Activator.CreateInstance(typeof(ushort));
                     if (idx == -1)
                     {
                         d = (DateTime?)pi.GetValue(netData) ?? DateTime.MinValue;
@@ -416,7 +409,6 @@ namespace CaldelixNetLib.Converter
                     obj = CaldelixHelper.GetDateCourteV3(d);
                     return obj;
                 case "JHEURC":
-                    obj = Activator.CreateInstance(typeof(ushort));
                     if (idx == -1)
                     {
                         d = (DateTime?)pi.GetValue(netData) ?? DateTime.MinValue;
@@ -470,22 +462,18 @@ namespace CaldelixNetLib.Converter
             // get the HHMM time, and anything else gets the DateTime itself.
             if (type == typeof(int))
             {
-                obj = Activator.CreateInstance(typeof(int));
                 obj = CaldelixHelper.GetDateLongueV3(d);
             }
             else if (type == typeof(uint))
             {
-                obj = Activator.CreateInstance(typeof(uint));
                 obj = (uint)CaldelixHelper.GetDateLongueV3(d);
             }
             else if (type == typeof(ushort))
             {
-                obj = Activator.CreateInstance(typeof(ushort));
                 obj = CaldelixHelper.GetHeureCourteV3(d);
             }
             else if (type == typeof(short))
             {
-                obj = Activator.CreateInstance(typeof(short));
                 obj = (short)CaldelixHelper.GetHeureCourteV3(d);
             }
             else
@@ -502,7 +490,6 @@ namespace CaldelixNetLib.Converter
         /// </summary>
         private object? ConvertDataEnum(PropertyInfo pi, object? netData, FieldInfo fi, CaldelixConversionAttribute convAttr, int idx)
         {
-            _ = ((idx >= 0) ? fi.FieldType.GetElementType() : fi.FieldType);
             int num = (idx == -1) ? ((int?)pi.GetValue(netData) ?? 0) : ((int?)((System.Collections.IList?)pi.GetValue(netData))?[idx] ?? 0);
             Type fieldType = ((idx >= 0) ? fi.FieldType.GetElementType() : fi.FieldType);
             if (fieldType == typeof(byte))

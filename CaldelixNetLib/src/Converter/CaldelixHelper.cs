@@ -124,8 +124,7 @@ namespace CaldelixNetLib.Converter
             // Long date is the number (year-1900)*10000 + month*100 + day. For example 2023-07-14
             // gives 1230714. Years before 1900 give 0.
             if (dt.Year < 1900) return 0;
-            int Ret = (dt.Year - 1900) * 10000 + dt.Month * 100 + dt.Day;
-            return Ret;
+            return (dt.Year - 1900) * 10000 + dt.Month * 100 + dt.Day;
         }
         /// <summary>
         /// Convertit une date écrite jj/mm/aaaa en type Caldelix Long
@@ -147,8 +146,7 @@ namespace CaldelixNetLib.Converter
             // Earlier dates give 0, and more than 65535 days wraps in the ushort cast.
             DateTime dEpo = new DateTime(1980, 1, 1);
             if (dt < dEpo) return 0;
-            int diff = (dt - dEpo).Days;
-            return (ushort)diff;
+            return (ushort)(dt - dEpo).Days;
         }
         /// <summary>
         /// Convertit une DateTime en type btrieve HHMM
@@ -162,7 +160,7 @@ namespace CaldelixNetLib.Converter
             int Rp = 0;
             if (dt.Hour >= 10)
             {
-                Rp = (int)(dt.Hour / 10);
+                Rp = dt.Hour / 10;
                 Rp <<= 4;
                 Rp += dt.Hour - ((dt.Hour / 10) * 10);
             }
@@ -175,7 +173,7 @@ namespace CaldelixNetLib.Converter
 
             if (dt.Minute >= 10)
             {
-                Rp += (int)(dt.Minute / 10);
+                Rp += dt.Minute / 10;
                 Rp <<= 4;
                 Rp += dt.Minute - ((dt.Minute / 10) * 10);
             }

@@ -43,7 +43,7 @@ namespace CaldelixNetLib.Converter
         {
             var t = GetDataZoneVariable(record, ChampVariable.Tel3) as string;
 
-            if (t is string) return t as string;
+            if (t is string) return t;
 
             return null;
         }
@@ -52,7 +52,7 @@ namespace CaldelixNetLib.Converter
         {
             var m = GetDataZoneVariable(record, ChampVariable.Email) as string;
 
-            if (m is string) return m as string;
+            if (m is string) return m;
 
             return null;
         }
@@ -78,9 +78,7 @@ namespace CaldelixNetLib.Converter
 
             if (taille > 0)
             {
-                var ch1 = Encoding.GetEncoding("iso-8859-1").GetString(record.arData, adresse - 716, taille - 1);
-
-                return ch1.ToString();
+                return Encoding.GetEncoding("iso-8859-1").GetString(record.arData, adresse - 716, taille - 1);
             }
 
             return null;
@@ -133,8 +131,8 @@ namespace CaldelixNetLib.Converter
             SetDataString(cli, ChampVariable.Tel3, cli.Tel3);
             SetDataString(cli, ChampVariable.Email, cli.Email);
             SetDataPds(cli, ChampVariable.Parcours, cli.ParcoursDeSoin);
-            var Len1 = (int)cli.ArrayData[48] + (int)cli.ArrayData[49] * 256;
-            var Len2 = (int)cli.ArrayData[50] + (int)cli.ArrayData[51] * 256;
+            var Len1 = cli.ArrayData[48] + cli.ArrayData[49] * 256;
+            var Len2 = cli.ArrayData[50] + cli.ArrayData[51] * 256;
             
             cli.LongueurZoneVariable = (short)(Len1 + Len2);
         }
@@ -151,9 +149,7 @@ namespace CaldelixNetLib.Converter
 
             if (taille > 0)
             {
-                var ch1 = Encoding.GetEncoding("iso-8859-1").GetString(cli.ArrayData.ToArray(), adresse - 716, taille - 1);
-
-                return ch1.ToString();
+                return Encoding.GetEncoding("iso-8859-1").GetString(cli.ArrayData.ToArray(), adresse - 716, taille - 1);
             }
 
             return null;
