@@ -215,9 +215,9 @@ namespace CaldelixNetLib
 
                     // Only the first ReadRecordLength bytes are kept, so each copy has the length
                     // of the record read rather than the full 8192-byte buffer.
-                    byte[] b = data.dataBuffer.Take(caldelixFile.ReadRecordLength).ToArray();
+                    byte[] record = data.dataBuffer.Take(caldelixFile.ReadRecordLength).ToArray();
 
-                    results.Add(b);
+                    results.Add(record);
                     index++;
                 } while (!EqualityComparer<InteropBtrieve.caldelixGeneric8Ko>.Default.Equals(data, new InteropBtrieve.caldelixGeneric8Ko()) && index < count);
             }
@@ -255,7 +255,7 @@ namespace CaldelixNetLib
 
             var caldelixFileClone = new CaldelixFileBase<InteropBtrieve.caldelixGeneric8Ko>(fileClone, Logger);
             // Every source record is loaded into memory before any insert takes place.
-            List<byte[]> l = GetAllBinaryRecords(fileSource);
+            List<byte[]> records = GetAllBinaryRecords(fileSource);
             var status = caldelixFileClone.Open();
             if ((short)status != 0)
                 throw new Exception("Erreur Open file: " + fileClone);
@@ -266,17 +266,17 @@ namespace CaldelixNetLib
             try
             {
                 // Lecture du fichier source et ecriture dans la copie
-                for (int i = 0; i < l.Count; i++)
+                for (int i = 0; i < records.Count; i++)
                 {
-                    // The buffer is reused between records. Only l[i].Length bytes are passed to
+                    // The buffer is reused between records. Only records[i].Length bytes are passed to
                     // the insert, so leftover bytes from a longer earlier record are not written.
-                    Array.Copy(l[i], data.dataBuffer, l[i].Length);
-                    CaldelixErrorEnum e = caldelixFileClone.Index(CaldelixOperationEnum.BINSERT, 0, l[i].Length, ref data, 0);
-                    if (e != CaldelixErrorEnum.NO_ERROR)
+                    Array.Copy(records[i], data.dataBuffer, records[i].Length);
+                    CaldelixErrorEnum insertStatus = caldelixFileClone.Index(CaldelixOperationEnum.BINSERT, 0, records[i].Length, ref data, 0);
+                    if (insertStatus != CaldelixErrorEnum.NO_ERROR)
                     {
                         Console.WriteLine();
-                        Console.WriteLine(e.ToString());
-                        throw new Exception(e.ToString());
+                        Console.WriteLine(insertStatus.ToString());
+                        throw new Exception(insertStatus.ToString());
                     }
 
                     // Cancellation is checked after each insert, so records already inserted

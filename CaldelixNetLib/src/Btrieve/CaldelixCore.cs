@@ -39,13 +39,13 @@ namespace CaldelixNetLib.Btrieve
         {
             // The transaction type is added to the BBEGIN code, so for example a lock bias of 200
             // gives operation 219.
-            short retour = (short)((short)CaldelixOperationEnum.BBEGIN + transactionType);
-            Logger?.Info($"##### BeginTransaction {retour} #####");
+            short operation = (short)((short)CaldelixOperationEnum.BBEGIN + transactionType);
+            Logger?.Info($"##### BeginTransaction {operation} #####");
             IntPtr ptrDataLen = Marshal.AllocHGlobal(2);
 
             try {
                 // Transaction calls use no file, data or key buffer; only a length cell is passed.
-                return InteropBtrieve.caldelixCall(retour, IntPtr.Zero, IntPtr.Zero, ptrDataLen, IntPtr.Zero, 0, (char)0);
+                return InteropBtrieve.caldelixCall(operation, IntPtr.Zero, IntPtr.Zero, ptrDataLen, IntPtr.Zero, 0, (char)0);
             }
             catch (Exception ex) {
                 Logger?.Error(@"Erreur sur BeginTransaction", ex);
@@ -77,10 +77,10 @@ namespace CaldelixNetLib.Btrieve
             MKDEId = 0;
 
             // The version reply is read into a 15-byte buffer.
-            int l = 15;
+            int versionLength = 15;
             IntPtr ptrDataLen = System.Runtime.InteropServices.Marshal.AllocHGlobal(4);
-            System.Runtime.InteropServices.Marshal.WriteInt32(ptrDataLen, l);
-            IntPtr ptrBuffer = Marshal.AllocHGlobal(l);
+            System.Runtime.InteropServices.Marshal.WriteInt32(ptrDataLen, versionLength);
+            IntPtr ptrBuffer = Marshal.AllocHGlobal(versionLength);
 
             try {
                 var retour = InteropBtrieve.caldelixCall((short)CaldelixOperationEnum.BVERS, IntPtr.Zero, ptrBuffer, ptrDataLen, IntPtr.Zero, 0, (char)0);

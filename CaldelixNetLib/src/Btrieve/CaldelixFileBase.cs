@@ -190,10 +190,10 @@ namespace CaldelixNetLib.Btrieve
 
             // BCLOSE needs no record data, but the Index overload requires a T, so a default
             // instance is passed.
-            var index = new T();
+            var emptyRecord = new T();
             var retour = 0;
             if (IsOpen) {
-                retour = (int)Index(CaldelixOperationEnum.BCLOSE, 0, ref index);
+                retour = (int)Index(CaldelixOperationEnum.BCLOSE, 0, ref emptyRecord);
                 // If the close fails the handle stays marked open, yet the unmanaged buffers below
                 // are freed anyway.
                 this.IsOpen = retour == 0 ? false : true;
@@ -388,10 +388,10 @@ namespace CaldelixNetLib.Btrieve
                 var type = param.GetType();
                 if (type == typeof(string)) {
                     ptrBufferVar = System.Runtime.InteropServices.Marshal.StringToHGlobalAnsi((string)param);
-                    var p = ptrBufferVar;
+                    var ptrBufferVarRead = ptrBufferVar;
                     for (i = 0; i <= ((string)param).Length; i++) {
-                        System.Runtime.InteropServices.Marshal.WriteByte(ptrBufferVarWrite, System.Runtime.InteropServices.Marshal.ReadByte(p));
-                        p = System.IntPtr.Add(p, 1);
+                        System.Runtime.InteropServices.Marshal.WriteByte(ptrBufferVarWrite, System.Runtime.InteropServices.Marshal.ReadByte(ptrBufferVarRead));
+                        ptrBufferVarRead = System.IntPtr.Add(ptrBufferVarRead, 1);
                         ptrBufferVarWrite = System.IntPtr.Add(ptrBufferVarWrite, 1);
                         lengthKey++;
                     }

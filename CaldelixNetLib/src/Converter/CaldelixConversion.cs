@@ -581,9 +581,9 @@ internal sealed class CaldelixConversion<T, W> where T : struct where W : class,
                     // Packed BCD time: each nibble is one decimal digit, HHMM. Example: 0x1430
                     // gives 1*10+4 = 14 hours and 3*10+0 = 30 minutes. A zero value leaves the
                     // time at midnight.
-                    int nh = (newhour >> 12) * 10 + ((newhour >> 8) & 0x0f);
-                    int nm = ((newhour >> 4) & 0x0F) * 10 + (newhour & 0x0F);
-                    result = result.AddHours(nh).AddMinutes(nm);
+                    int hours = (newhour >> 12) * 10 + ((newhour >> 8) & 0x0f);
+                    int minutes = ((newhour >> 4) & 0x0F) * 10 + (newhour & 0x0F);
+                    result = result.AddHours(hours).AddMinutes(minutes);
                 }
             }
             else if (type == typeof(ushort)) // Date Dorretix
@@ -678,9 +678,9 @@ internal sealed class CaldelixConversion<T, W> where T : struct where W : class,
 
                     if (newhour > 0)
                     {
-                        int nh = (newhour >> 12) * 10 + ((newhour >> 8) & 0x0f);
-                        int nm = ((newhour >> 4) & 0x0F) * 10 + (newhour & 0x0F);
-                        result = result.AddHours(nh).AddMinutes(nm);
+                        int hours = (newhour >> 12) * 10 + ((newhour >> 8) & 0x0f);
+                        int minutes = ((newhour >> 4) & 0x0F) * 10 + (newhour & 0x0F);
+                        result = result.AddHours(hours).AddMinutes(minutes);
                     }
                 }
             }
@@ -847,16 +847,16 @@ internal sealed class CaldelixConversion<T, W> where T : struct where W : class,
             _total = listeStruct.Count;
 
             // Pour de meilleurs performances on prend le nombre de processeur courrant.
-            int _numThreads = Environment.ProcessorCount;
+            int numThreads = Environment.ProcessorCount;
 
             // Calcul de la longueur de chaque plage.
-            int rangeSize = _total / _numThreads;
+            int rangeSize = _total / numThreads;
 
-            var tasks = new Task<List<W>>[_numThreads];
-            for (int i = 0; i < _numThreads; i++)
+            var tasks = new Task<List<W>>[numThreads];
+            for (int i = 0; i < numThreads; i++)
             {
                 int start = i * rangeSize;
-                int end = (i + 1 == _numThreads) ? _total : (i + 1) * rangeSize;
+                int end = (i + 1 == numThreads) ? _total : (i + 1) * rangeSize;
                 tasks[i] = ReadRangeAsync(listeStruct, i, start, end, progress, cancellationToken);
             }
             var results = await Task.WhenAll(tasks);

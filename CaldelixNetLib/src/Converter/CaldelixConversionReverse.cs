@@ -67,38 +67,38 @@ namespace CaldelixNetLib.Converter
             // type is used.
             Type elementType = ((idx >= 0) ? fi.FieldType.GetElementType() : fi.FieldType);
             Type propType = ((idx >= 0) ? pi.PropertyType.GetGenericArguments()[0] : pi.PropertyType);
-            Array val = (Array)Activator.CreateInstance(elementType, length);
-            Array? val2 = null;
+            Array result = (Array)Activator.CreateInstance(elementType, length);
+            Array? source = null;
             if (idx == -1)
             {
-                val2 = (Array?)pi.GetValue(netData);
+                source = (Array?)pi.GetValue(netData);
             }
             else
             {
-                System.Collections.IList? val3 = (System.Collections.IList?)pi.GetValue(netData);
-                val2 = (Array?)val3[idx];
+                System.Collections.IList? list = (System.Collections.IList?)pi.GetValue(netData);
+                source = (Array?)list[idx];
             }
-            if (val2 == null)
+            if (source == null)
             {
-                val2 = (Array)Activator.CreateInstance(elementType, length);
+                source = (Array)Activator.CreateInstance(elementType, length);
             }
             if ((propType.Name == "Char[]" && elementType.Name == "Char[]") || (propType.Name == "Byte[]" && elementType.Name == "Byte[]"))
             {
                 // Same element type on both sides: copies exactly length items, so the source must
                 // hold at least length items or Array.Copy throws.
-                Array.Copy(val2, val, length);
+                Array.Copy(source, result, length);
             }
             else if (propType.Name == "Byte[]" && elementType.Name == "Char[]")
             {
                 // Byte to char and char to byte use ASCII and return an array as long as the
                 // source, not length. Non-ASCII characters become '?' on the way to bytes.
-                val = System.Text.Encoding.ASCII.GetChars((byte[])val2);
+                result = System.Text.Encoding.ASCII.GetChars((byte[])source);
             }
             else if (propType.Name == "Char[]" && elementType.Name == "Byte[]")
             {
-                val = System.Text.Encoding.ASCII.GetBytes((char[])val2);
+                result = System.Text.Encoding.ASCII.GetBytes((char[])source);
             }
-            return val;
+            return result;
         }
 
         /// <summary>
@@ -141,7 +141,7 @@ namespace CaldelixNetLib.Converter
             CaldelixConversionReverseBooleanAttribute caldelixConversionReverseBooleanAttribute = (from c in pi.GetCustomAttributes(typeof(CaldelixConversionReverseBooleanAttribute), inherit: false).Cast<CaldelixConversionReverseBooleanAttribute>()
                                                                                          select c).SingleOrDefault();
             // A null property value is read as false.
-            bool flag = (idx == -1) ? ((bool?)pi.GetValue(netData) ?? false) : ((bool?)((System.Collections.IList?)pi.GetValue(netData))?[idx] ?? false);
+            bool boolValue = (idx == -1) ? ((bool?)pi.GetValue(netData) ?? false) : ((bool?)((System.Collections.IList?)pi.GetValue(netData))?[idx] ?? false);
             Type fieldType = ((idx >= 0) ? fi.FieldType.GetElementType() : fi.FieldType);
             if (caldelixConversionReverseBooleanAttribute != null)
             {
@@ -152,7 +152,7 @@ namespace CaldelixNetLib.Converter
                     case "Char":
                         {
                             char c = ' ';
-                            if (flag)
+                            if (boolValue)
                             {
                                 // Only the first character of TrueValue is stored. When false has
                                 // no FalseValue the field gets a space.
@@ -165,7 +165,7 @@ namespace CaldelixNetLib.Converter
                             return c;
                         }
                     case "Byte":
-                        if (flag)
+                        if (boolValue)
                         {
                             // TrueValue and FalseValue must parse as a byte (0 to 255) or
                             // byte.Parse throws. An empty FalseValue gives 0.
@@ -179,7 +179,7 @@ namespace CaldelixNetLib.Converter
                     // Type.Name is never "int", so only "Int32" matches here.
                     case "int":
                     case "Int32":
-                        if (flag)
+                        if (boolValue)
                         {
                             return int.Parse(caldelixConversionReverseBooleanAttribute.TrueValue.ToString());
                         }
@@ -193,7 +193,7 @@ namespace CaldelixNetLib.Converter
                     case "Boolean":
                         {
                             byte b = 0;
-                            if (flag)
+                            if (boolValue)
                             {
                                 b = 1;
                             }
@@ -202,14 +202,14 @@ namespace CaldelixNetLib.Converter
                 }
                 throw new Exception("Type boolean incompatible: " + fi.FieldType.Name);
             }
-            string name2 = fieldType.Name;
-            switch (name2)
+            string typeName = fieldType.Name;
+            switch (typeName)
             {
                 // Without the attribute a char field holds 'O' for true and 'N' for false.
                 case "Char":
                     {
                         char c = 'O';
-                        if (!flag)
+                        if (!boolValue)
                         {
                             c = 'N';
                         }
@@ -218,7 +218,7 @@ namespace CaldelixNetLib.Converter
                 case "Byte":
                     {
                         byte b = 0;
-                        if (flag)
+                        if (boolValue)
                         {
                             b = 1;
                         }
@@ -226,13 +226,13 @@ namespace CaldelixNetLib.Converter
                     }
                 case "int":
                 case "Int32":
-                    if (flag)
+                    if (boolValue)
                     {
                         return 1;
                     }
                     return 0;
                 case "Boolean":
-                    return flag;
+                    return boolValue;
             }
             throw new Exception("Type boolean incompatible: " + fi.FieldType.Name);
         }
@@ -244,21 +244,21 @@ namespace CaldelixNetLib.Converter
         {
             CaldelixConversionReverseBooleanAttribute caldelixConversionReverseBooleanAttribute = (from c in pi.GetCustomAttributes(typeof(CaldelixConversionReverseBooleanAttribute), inherit: false).Cast<CaldelixConversionReverseBooleanAttribute>()
                                                                                          select c).SingleOrDefault();
-            bool? flag = (idx == -1) ? (bool?)pi.GetValue(netData) : (bool?)((System.Collections.IList?)pi.GetValue(netData))?[idx];
+            bool? boolValue = (idx == -1) ? (bool?)pi.GetValue(netData) : (bool?)((System.Collections.IList?)pi.GetValue(netData))?[idx];
             Type fieldType = ((idx >= 0) ? fi.FieldType.GetElementType() : fi.FieldType);
             if (caldelixConversionReverseBooleanAttribute != null)
             {
                 _ = Activator.CreateInstance(fieldType);
                 string name = fieldType.Name;
                 // With the attribute, NoValue, TrueValue and FalseValue must all parse as bytes. A
-                // null NoValue throws when the flag is null.
+                // null NoValue throws when the value is null.
                 if (name != null && name == "Byte")
                 {
-                    if (!flag.HasValue)
+                    if (!boolValue.HasValue)
                     {
                         return byte.Parse(caldelixConversionReverseBooleanAttribute.NoValue.ToString());
                     }
-                    if (flag.Value)
+                    if (boolValue.Value)
                     {
                         return byte.Parse(caldelixConversionReverseBooleanAttribute.TrueValue.ToString());
                     }
@@ -266,15 +266,15 @@ namespace CaldelixNetLib.Converter
                 }
                 throw new Exception("Type boolean? incompatible: " + fi.FieldType.Name);
             }
-            string name2 = fieldType.Name;
-            if (name2 != null && name2 == "Byte")
+            string typeName = fieldType.Name;
+            if (typeName != null && typeName == "Byte")
             {
                 // Default three-state code: 0 for null, 1 for true, 2 for false.
-                if (!flag.HasValue)
+                if (!boolValue.HasValue)
                 {
                     return (byte)0;
                 }
-                if (flag.Value)
+                if (boolValue.Value)
                 {
                     return (byte)1;
                 }
@@ -291,7 +291,7 @@ namespace CaldelixNetLib.Converter
         private object? ConvertDataDecimal(PropertyInfo pi, object? netData, FieldInfo fi, CaldelixConversionAttribute convAttr, int idx)
         {
             object? obj = null;
-            decimal d = default(decimal);
+            decimal amount = default(decimal);
             Type type = ((idx >= 0) ? fi.FieldType.GetElementType() : fi.FieldType);
             switch (convAttr.CaldelixTypeV3)
             {
@@ -300,71 +300,71 @@ namespace CaldelixNetLib.Converter
                 case "JCOEF":
                     if (idx == -1)
                     {
-                        d = (decimal?)pi.GetValue(netData) ?? 0m;
+                        amount = (decimal?)pi.GetValue(netData) ?? 0m;
                     }
                     else
                     {
-                        System.Collections.IList? val2 = (System.Collections.IList?)pi.GetValue(netData);
-                        d = (decimal)val2[idx];
+                        System.Collections.IList? list = (System.Collections.IList?)pi.GetValue(netData);
+                        amount = (decimal)list[idx];
                     }
-                    // The check bounds d itself, not d*100. A value above 42949672.95 passes this
+                    // The check bounds amount itself, not amount*100. A value above 42949672.95 passes this
                     // check but overflows the uint cast; in an unchecked context it wraps
                     // silently.
-                    if (d > 4294967295m || d < 0m)
+                    if (amount > 4294967295m || amount < 0m)
                     {
                         throw new ArgumentOutOfRangeException(pi.Name);
                     }
-                    obj = (uint)(d * 100m);
+                    obj = (uint)(amount * 100m);
                     return obj;
                 case "JMONT":
                     if (idx == -1)
                     {
-                        d = (decimal?)pi.GetValue(netData) ?? 0m;
+                        amount = (decimal?)pi.GetValue(netData) ?? 0m;
                     }
                     else
                     {
-                        System.Collections.IList? val = (System.Collections.IList?)pi.GetValue(netData);
-                        d = (decimal)val[idx];
+                        System.Collections.IList? list = (System.Collections.IList?)pi.GetValue(netData);
+                        amount = (decimal)list[idx];
                     }
                     // As above, the range is tested before the x100 scaling. Amounts beyond about
                     // ±21474836.47 wrap or throw in the cast, depending on the checked setting.
-                    if (d > 2147483647m || d < -2147483648m)
+                    if (amount > 2147483647m || amount < -2147483648m)
                     {
                         throw new ArgumentOutOfRangeException(pi.Name);
                     }
-                    obj = (int)(d * 100m);
+                    obj = (int)(amount * 100m);
                     return obj;
             }
             // When the code is unknown the record field type decides: int or uint get hundredths,
             // decimal is copied as is, and any other type returns null.
             if (idx == -1)
             {
-                d = (decimal?)pi.GetValue(netData) ?? 0m;
+                amount = (decimal?)pi.GetValue(netData) ?? 0m;
             }
             else
             {
-                System.Collections.IList? val3 = (System.Collections.IList?)pi.GetValue(netData);
-                d = (decimal)val3[idx];
+                System.Collections.IList? list = (System.Collections.IList?)pi.GetValue(netData);
+                amount = (decimal)list[idx];
             }
             if (type == typeof(int))
             {
-                if (d > 2147483647m || d < -2147483648m)
+                if (amount > 2147483647m || amount < -2147483648m)
                 {
                     throw new ArgumentOutOfRangeException(pi.Name);
                 }
-                obj = (int)(d * 100m);
+                obj = (int)(amount * 100m);
             }
             else if (type == typeof(uint))
             {
-                if (d > 4294967295m || d < 0m)
+                if (amount > 4294967295m || amount < 0m)
                 {
                     throw new ArgumentOutOfRangeException(pi.Name);
                 }
-                obj = (uint)(d * 100m);
+                obj = (uint)(amount * 100m);
             }
             else if (type == typeof(decimal))
             {
-                obj = d;
+                obj = amount;
             }
             else
             {
@@ -380,105 +380,105 @@ namespace CaldelixNetLib.Converter
         private object? ConvertDataDateTime(PropertyInfo pi, object? netData, FieldInfo fi, CaldelixConversionAttribute convAttr, int idx)
         {
             object? obj = null;
-            DateTime d;
+            DateTime date;
             Type type = ((idx >= 0) ? fi.FieldType.GetElementType() : fi.FieldType);
             switch (convAttr.CaldelixTypeV3)
             {
                 case "JDATL":
                     if (idx == -1)
                     {
-                        d = (DateTime?)pi.GetValue(netData) ?? DateTime.MinValue;
+                        date = (DateTime?)pi.GetValue(netData) ?? DateTime.MinValue;
                     }
                     else
                     {
-                        System.Collections.IList? val = (System.Collections.IList?)pi.GetValue(netData);
-                        d = (DateTime)val[idx];
+                        System.Collections.IList? list = (System.Collections.IList?)pi.GetValue(netData);
+                        date = (DateTime)list[idx];
                     }
-                    obj = CaldelixHelper.GetDateLongueV3(d);
+                    obj = CaldelixHelper.GetDateLongueV3(date);
                     return obj;
                 case "JDATC":
                     if (idx == -1)
                     {
-                        d = (DateTime?)pi.GetValue(netData) ?? DateTime.MinValue;
+                        date = (DateTime?)pi.GetValue(netData) ?? DateTime.MinValue;
                     }
                     else
                     {
-                        System.Collections.IList? val5 = (System.Collections.IList?)pi.GetValue(netData);
-                        d = (DateTime)val5[idx];
+                        System.Collections.IList? list = (System.Collections.IList?)pi.GetValue(netData);
+                        date = (DateTime)list[idx];
                     }
-                    obj = CaldelixHelper.GetDateCourteV3(d);
+                    obj = CaldelixHelper.GetDateCourteV3(date);
                     return obj;
                 case "JHEURC":
                     if (idx == -1)
                     {
-                        d = (DateTime?)pi.GetValue(netData) ?? DateTime.MinValue;
+                        date = (DateTime?)pi.GetValue(netData) ?? DateTime.MinValue;
                     }
                     else
                     {
-                        System.Collections.IList? val4 = (System.Collections.IList?)pi.GetValue(netData);
-                        d = (DateTime)val4[idx];
+                        System.Collections.IList? list = (System.Collections.IList?)pi.GetValue(netData);
+                        date = (DateTime)list[idx];
                     }
-                    obj = CaldelixHelper.GetHeureCourteV3(d);
+                    obj = CaldelixHelper.GetHeureCourteV3(date);
                     return obj;
                 case "DATEL_HEURE":
                     if (idx == -1)
                     {
-                        d = (DateTime?)pi.GetValue(netData) ?? DateTime.MinValue;
+                        date = (DateTime?)pi.GetValue(netData) ?? DateTime.MinValue;
                     }
                     else
                     {
-                        System.Collections.IList? val2 = (System.Collections.IList?)pi.GetValue(netData);
-                        d = (DateTime)val2[idx];
+                        System.Collections.IList? list = (System.Collections.IList?)pi.GetValue(netData);
+                        date = (DateTime)list[idx];
                     }
                     // A date-and-time pair is split over two record fields. The field named
                     // CaldelixField1 receives the long date, any other field receives the HHMM time.
-                    obj = ((!(fi.Name == convAttr.CaldelixField1)) ? (object)CaldelixHelper.GetHeureCourteV3(d) : CaldelixHelper.GetDateLongueV3(d));
+                    obj = ((!(fi.Name == convAttr.CaldelixField1)) ? (object)CaldelixHelper.GetHeureCourteV3(date) : CaldelixHelper.GetDateLongueV3(date));
                     return obj;
                 case "DATE_HEURE_RV":
                     if (idx == -1)
                     {
-                        d = (DateTime?)pi.GetValue(netData) ?? DateTime.MinValue;
+                        date = (DateTime?)pi.GetValue(netData) ?? DateTime.MinValue;
                     }
                     else
                     {
-                        System.Collections.IList? val3 = (System.Collections.IList?)pi.GetValue(netData);
-                        d = (DateTime)val3[idx];
+                        System.Collections.IList? list = (System.Collections.IList?)pi.GetValue(netData);
+                        date = (DateTime)list[idx];
                     }
                     // Same split but with the day-count short date. Both branches are ushort, so
                     // no cast to object is needed.
-                    obj = ((!(fi.Name == convAttr.CaldelixField1)) ? CaldelixHelper.GetHeureCourteV3(d) : CaldelixHelper.GetDateCourteV3(d));
+                    obj = ((!(fi.Name == convAttr.CaldelixField1)) ? CaldelixHelper.GetHeureCourteV3(date) : CaldelixHelper.GetDateCourteV3(date));
                     return obj;
             }
             if (idx == -1)
             {
-                d = (DateTime?)pi.GetValue(netData) ?? DateTime.MinValue;
+                date = (DateTime?)pi.GetValue(netData) ?? DateTime.MinValue;
             }
             else
             {
-                System.Collections.IList? val6 = (System.Collections.IList?)pi.GetValue(netData);
-                d = (DateTime)val6[idx];
+                System.Collections.IList? list = (System.Collections.IList?)pi.GetValue(netData);
+                date = (DateTime)list[idx];
             }
             // Unknown code: the record field type decides. Ints get the long date, 16-bit fields
             // get the HHMM time, and anything else gets the DateTime itself.
             if (type == typeof(int))
             {
-                obj = CaldelixHelper.GetDateLongueV3(d);
+                obj = CaldelixHelper.GetDateLongueV3(date);
             }
             else if (type == typeof(uint))
             {
-                obj = (uint)CaldelixHelper.GetDateLongueV3(d);
+                obj = (uint)CaldelixHelper.GetDateLongueV3(date);
             }
             else if (type == typeof(ushort))
             {
-                obj = CaldelixHelper.GetHeureCourteV3(d);
+                obj = CaldelixHelper.GetHeureCourteV3(date);
             }
             else if (type == typeof(short))
             {
-                obj = (short)CaldelixHelper.GetHeureCourteV3(d);
+                obj = (short)CaldelixHelper.GetHeureCourteV3(date);
             }
             else
             {
-                obj = d;
+                obj = date;
             }
             return obj;
         }
@@ -490,29 +490,29 @@ namespace CaldelixNetLib.Converter
         /// </summary>
         private object? ConvertDataEnum(PropertyInfo pi, object? netData, FieldInfo fi, CaldelixConversionAttribute convAttr, int idx)
         {
-            int num = (idx == -1) ? ((int?)pi.GetValue(netData) ?? 0) : ((int?)((System.Collections.IList?)pi.GetValue(netData))?[idx] ?? 0);
+            int enumValue = (idx == -1) ? ((int?)pi.GetValue(netData) ?? 0) : ((int?)((System.Collections.IList?)pi.GetValue(netData))?[idx] ?? 0);
             Type fieldType = ((idx >= 0) ? fi.FieldType.GetElementType() : fi.FieldType);
             if (fieldType == typeof(byte))
             {
-                return Convert.ToByte(num);
+                return Convert.ToByte(enumValue);
             }
             if (fieldType == typeof(short))
             {
-                return Convert.ToInt16(num);
+                return Convert.ToInt16(enumValue);
             }
             if (fieldType == typeof(ushort))
             {
-                return Convert.ToUInt16(num);
+                return Convert.ToUInt16(enumValue);
             }
             if (fieldType == typeof(int))
             {
-                return Convert.ToInt32(num);
+                return Convert.ToInt32(enumValue);
             }
             if (fieldType == typeof(uint))
             {
-                return Convert.ToUInt32(num);
+                return Convert.ToUInt32(enumValue);
             }
-            return num;
+            return enumValue;
         }
 
         /// <summary>
@@ -530,8 +530,8 @@ namespace CaldelixNetLib.Converter
                 }
                 else
                 {
-                    System.Collections.IList? val = (System.Collections.IList?)pi.GetValue(netData);
-                    obj = val[idx];
+                    System.Collections.IList? list = (System.Collections.IList?)pi.GetValue(netData);
+                    obj = list[idx];
                 }
                 return obj;
             }

@@ -26,13 +26,13 @@ namespace CaldelixNetLib.Converter
                 // Text stops at the first '\0' because fixed fields are zero-padded. For example
                 // "AB\0\0" gives "AB". Any exception, such as a null array, returns null.
                 string? result = new string(charArray);
-                int num = result.IndexOf('\0');
-                if (num < 0)
+                int nulIndex = result.IndexOf('\0');
+                if (nulIndex < 0)
                 {
-                    num = result.Length;
+                    nulIndex = result.Length;
                 }
 
-                result = result.Substring(0, num);
+                result = result.Substring(0, nulIndex);
                 if (withTrim && !bBypassStrTrim)
                 {
                     result = result.Trim();
@@ -157,33 +157,33 @@ namespace CaldelixNetLib.Converter
         {
             // Time is packed as four BCD nibbles H H M M. For example 14:35 gives 0x1435 and 09:05
             // gives 0x0905. Seconds are dropped.
-            int Rp = 0;
+            int packedTime = 0;
             if (dt.Hour >= 10)
             {
-                Rp = dt.Hour / 10;
-                Rp <<= 4;
-                Rp += dt.Hour - ((dt.Hour / 10) * 10);
+                packedTime = dt.Hour / 10;
+                packedTime <<= 4;
+                packedTime += dt.Hour - ((dt.Hour / 10) * 10);
             }
             else
             {
-                Rp = dt.Hour;
+                packedTime = dt.Hour;
             }
 
-            Rp <<= 4;
+            packedTime <<= 4;
 
             if (dt.Minute >= 10)
             {
-                Rp += dt.Minute / 10;
-                Rp <<= 4;
-                Rp += dt.Minute - ((dt.Minute / 10) * 10);
+                packedTime += dt.Minute / 10;
+                packedTime <<= 4;
+                packedTime += dt.Minute - ((dt.Minute / 10) * 10);
             }
             else
             {
-                Rp <<= 4;
-                Rp += dt.Minute;
+                packedTime <<= 4;
+                packedTime += dt.Minute;
             }
 
-            return (ushort)Rp;
+            return (ushort)packedTime;
         }
         /// <summary>
         /// Ajoute une heure HHMM au DateTime
@@ -197,9 +197,9 @@ namespace CaldelixNetLib.Converter
             // gives the same result.
             if (val > 0)
             {
-                int i4 = (val >> 12) * 10 + ((val >> 8) & 0xF);
-                int min4 = ((val >> 4) & 0xF) * 10 + (val & 0xF);
-                date = date.AddHours(i4).AddMinutes(min4);
+                int hours = (val >> 12) * 10 + ((val >> 8) & 0xF);
+                int minutes = ((val >> 4) & 0xF) * 10 + (val & 0xF);
+                date = date.AddHours(hours).AddMinutes(minutes);
             }
 
             return date;

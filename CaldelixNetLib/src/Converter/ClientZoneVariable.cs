@@ -41,18 +41,18 @@ namespace CaldelixNetLib.Converter
 
         public static string GetTel3(InteropBtrieve.caldelixClients2Data record)
         {
-            var t = GetDataZoneVariable(record, ChampVariable.Tel3) as string;
+            var tel = GetDataZoneVariable(record, ChampVariable.Tel3) as string;
 
-            if (t is string) return t;
+            if (tel is string) return tel;
 
             return null;
         }
 
         public static string GetMail(InteropBtrieve.caldelixClients2Data record)
         {
-            var m = GetDataZoneVariable(record, ChampVariable.Email) as string;
+            var mail = GetDataZoneVariable(record, ChampVariable.Email) as string;
 
-            if (m is string) return m;
+            if (mail is string) return mail;
 
             return null;
         }
@@ -230,10 +230,10 @@ namespace CaldelixNetLib.Converter
 
             if(taille > 0)
             {
-                var t = Encoding.GetEncoding("iso-8859-1").GetBytes(data);
+                var bytes = Encoding.GetEncoding("iso-8859-1").GetBytes(data);
                 for (int i = 0; i < taille - 1; i++)
                 {
-                    cli.ArrayData[adresse - 716 + i] = t[i];
+                    cli.ArrayData[adresse - 716 + i] = bytes[i];
                 }
 
                 cli.ArrayData[adresse - 716 + taille - 1] = 0;

@@ -17,12 +17,12 @@ namespace CaldelixNetLib.Converter
 
             try
             {
-                var d = strCouleurActe!.Split(new char[] { ',' });
+                var parts = strCouleurActe!.Split(new char[] { ',' });
                 couleurActe = new AgendaCouleurActe()
                 {
                     Color = AgendaCouleurV3.FromColor(strColor)!.Name,
-                    Acte = d[0].Trim(),
-                    Duration_minute = int.Parse(d[1].Trim())
+                    Acte = parts[0].Trim(),
+                    Duration_minute = int.Parse(parts[1].Trim())
                 };
 
                 return true;

@@ -21,7 +21,7 @@ namespace CaldelixNetLib.Converter
                 int longueur = criteriaSearch.ArrayData == null ? 0 : criteriaSearch.ArrayData.Length;
                 int tailleCritere = Marshal.SizeOf(typeof(InteropBtrieve.caldelixRMStruct));
                 int offset = 0;
-                for (int b = 0; b < criteriaSearch.Lines; b++)
+                for (int line = 0; line < criteriaSearch.Lines; line++)
                 {
                     if (offset + 2 > longueur)
                     {
@@ -63,13 +63,13 @@ namespace CaldelixNetLib.Converter
         public static void SetDataZoneVariable(this MultiCriteriaSearch criteriaSearch)
         {
             criteriaSearch.Lines = (short)criteriaSearch.LinesCriterias.Count;
-            int s = 0;
+            int criteriaTotal = 0;
             foreach (LineCriteria lc in criteriaSearch.LinesCriterias)
             {
                 lc.CriteriaCount = (ushort)lc.SearchCriterias.Count;
-                s += lc.CriteriaCount;
+                criteriaTotal += lc.CriteriaCount;
             }
-            criteriaSearch.CriteriaCount = (short)s;
+            criteriaSearch.CriteriaCount = (short)criteriaTotal;
             criteriaSearch.RealSizeArray = (2 * criteriaSearch.Lines) + criteriaSearch.CriteriaCount * Marshal.SizeOf(typeof(InteropBtrieve.caldelixRMStruct));
 
             if (criteriaSearch.ArrayData == null || criteriaSearch.ArrayData.Length < criteriaSearch.RealSizeArray)

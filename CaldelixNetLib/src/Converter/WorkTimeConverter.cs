@@ -21,16 +21,16 @@ namespace CaldelixNetLib.Converter
 
             try
             {
-                string[] str = strWorkday.Split(',');
+                string[] fields = strWorkday.Split(',');
                 
                 workDay = new AgendaWorkDay()
                 {
-                    OpenAtAM = DateTime.ParseExact(str[0].Trim(), "H\\hmm", CultureInfo.InvariantCulture).TimeOfDay,
-                    CloseAtAM = DateTime.ParseExact(str[2].Trim(), "H\\hmm", CultureInfo.InvariantCulture).TimeOfDay,
-                    IsOpenAM = OpenOrCloseStr(str[1]),
-                    OpenAtPM = DateTime.ParseExact(str[3].Trim(), "H\\hmm", CultureInfo.InvariantCulture).TimeOfDay,
-                    CloseAtPM = DateTime.ParseExact(str[5].Trim(), "H\\hmm", CultureInfo.InvariantCulture).TimeOfDay,
-                    IsOpenPM = OpenOrCloseStr(str[4])
+                    OpenAtAM = DateTime.ParseExact(fields[0].Trim(), "H\\hmm", CultureInfo.InvariantCulture).TimeOfDay,
+                    CloseAtAM = DateTime.ParseExact(fields[2].Trim(), "H\\hmm", CultureInfo.InvariantCulture).TimeOfDay,
+                    IsOpenAM = OpenOrCloseStr(fields[1]),
+                    OpenAtPM = DateTime.ParseExact(fields[3].Trim(), "H\\hmm", CultureInfo.InvariantCulture).TimeOfDay,
+                    CloseAtPM = DateTime.ParseExact(fields[5].Trim(), "H\\hmm", CultureInfo.InvariantCulture).TimeOfDay,
+                    IsOpenPM = OpenOrCloseStr(fields[4])
                 };
                 
                 return true;
@@ -100,11 +100,11 @@ namespace CaldelixNetLib.Converter
             }
         }
 
-        private static DateTime SpecialDayToDateTime(string d)
+        private static DateTime SpecialDayToDateTime(string specialDay)
         {
-            int year = int.Parse(d.Substring(d.Length - 2));
+            int year = int.Parse(specialDay.Substring(specialDay.Length - 2));
             int realYear = (year > 80 ? 1900 : 2000) + year;
-            int dayOfYear = int.Parse(d.Substring(0, d.Length - 2));
+            int dayOfYear = int.Parse(specialDay.Substring(0, specialDay.Length - 2));
 
             return new DateTime(realYear, 1, 1).AddDays(dayOfYear - 1);
         }
