@@ -61,9 +61,9 @@ namespace CaldelixNetModel.EntitiesV3
                     // therefore never shrinks, and the setter itself does not cap the length at
                     // 65.
                     if (i < _nomPraticien.Count)
-                        _nomPraticien[i] = (byte)b;
+                        _nomPraticien[i] = b;
                     else
-                        _nomPraticien.Add((byte)b);
+                        _nomPraticien.Add(b);
                 }
             }
         }
