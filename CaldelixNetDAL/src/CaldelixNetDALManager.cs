@@ -448,15 +448,15 @@ namespace CaldelixNetDAL
 
             try
             {
-                RegistryKey rk = Registry.LocalMachine;
-                RegistryKey sk1 = rk.OpenSubKey("SOFTWARE\\Cyvelix\\Cyvelix");
+                RegistryKey localMachine = Registry.LocalMachine;
+                RegistryKey cyvelixKey = localMachine.OpenSubKey("SOFTWARE\\Cyvelix\\Cyvelix");
 
-                if (sk1 == null)
+                if (cyvelixKey == null)
                 {
                     throw new Exception("Clé de registre Cyvelix non trouvée.");
                 }
 
-                PathBtrieve = (string)sk1.GetValue("Datas", "");
+                PathBtrieve = (string)cyvelixKey.GetValue("Datas", "");
 
                 if (String.IsNullOrEmpty(PathBtrieve))
                 {
@@ -644,22 +644,22 @@ namespace CaldelixNetDAL
             try
             {
                 BtrieveFileInfo result = null;
-                InteropBtrieve.caldelixFileSpec fs = new InteropBtrieve.caldelixFileSpec();
+                InteropBtrieve.caldelixFileSpec fileSpec = new InteropBtrieve.caldelixFileSpec();
 
-                using (CaldelixFileBase<InteropBtrieve.caldelixFileSpec> file1 = new CaldelixFileBase<InteropBtrieve.caldelixFileSpec>(fileFullName, Logger))
+                using (CaldelixFileBase<InteropBtrieve.caldelixFileSpec> file = new CaldelixFileBase<InteropBtrieve.caldelixFileSpec>(fileFullName, Logger))
                 {
-                    short status = (short)file1.Open();
+                    short status = (short)file.Open();
                     if (status == (int)CaldelixErrorEnum.NO_ERROR)
                     {
                         // Key number -1 together with GetFileSpec asks the engine for the file
                         // spec instead of a record.
-                        status = (short)file1.Index(CaldelixOperationEnum.GetFileSpec, -1, ref fs);
+                        status = (short)file.Index(CaldelixOperationEnum.GetFileSpec, -1, ref fileSpec);
                         if (status == (int)CaldelixErrorEnum.NO_ERROR)
                         {
                             // This instance is replaced at once by the converted result on the
                             // next line.
                             result = new BtrieveFileInfo();
-                            result = CaldelixHelper.ConversionCaldelixToNet<InteropBtrieve.caldelixFileSpec, BtrieveFileInfo>(fs);
+                            result = CaldelixHelper.ConversionCaldelixToNet<InteropBtrieve.caldelixFileSpec, BtrieveFileInfo>(fileSpec);
                         }
                     }
                 }

@@ -156,9 +156,9 @@ namespace CaldelixNetDAL.Repository
 			CaldelixFileBase<InteropBtrieve.caldelixAgendaLog> agendaLog = new CaldelixFileBase<InteropBtrieve.caldelixAgendaLog>(string.Format(CaldelixNetDALManager.FILE_AGENDALOG_DAT, numCab), this._logger);
 			try
 			{
-				var status2 = agendaLog.Open(0);
+				var openStatus = agendaLog.Open(0);
 				// A file that cannot be opened gives an empty list, not an error.
-				if (status2 != (int)CaldelixErrorEnum.SUCCESS)
+				if (openStatus != (int)CaldelixErrorEnum.SUCCESS)
 				{
 					return items;
 				}
@@ -253,8 +253,8 @@ namespace CaldelixNetDAL.Repository
 			// without it open.
 			using (CaldelixFileBase<InteropBtrieve.caldelixAgendaLog> agendaLog = new CaldelixFileBase<InteropBtrieve.caldelixAgendaLog>(String.Format(CaldelixNetDALManager.FILE_AGENDALOG_DAT, numCab), this._logger))
 			{
-				var status2 = agendaLog.Open(0);
-				if (status2 == (int)CaldelixErrorEnum.SUCCESS)
+				var openStatus = agendaLog.Open(0);
+				if (openStatus == (int)CaldelixErrorEnum.SUCCESS)
 				{
 					var searchDate = CaldelixHelper.GetDateCourteV3(from);
 					InteropBtrieve.caldelixAgendaLog caldelixItem = new InteropBtrieve.caldelixAgendaLog();
@@ -407,10 +407,10 @@ namespace CaldelixNetDAL.Repository
 
 				agendaLogFile = new CaldelixFileBase<InteropBtrieve.caldelixAgendaLog>(String.Format(CaldelixNetDALManager.FILE_AGENDALOG_DAT, item.NumeroCabinet), this._logger);
 
-				var status2 = agendaLogFile.Open(0);
-				if (status2 != 0)
+				var openStatus = agendaLogFile.Open(0);
+				if (openStatus != 0)
 				{
-					throw CaldelixNetDALManager.GetCaldelixNetException((CaldelixErrorEnum)status2, "Erreur addRdv: Open file " + String.Format(CaldelixNetDALManager.FILE_AGENDALOG_DAT, item.NumeroCabinet));
+					throw CaldelixNetDALManager.GetCaldelixNetException((CaldelixErrorEnum)openStatus, "Erreur addRdv: Open file " + String.Format(CaldelixNetDALManager.FILE_AGENDALOG_DAT, item.NumeroCabinet));
 				}
 
 				openned = true;

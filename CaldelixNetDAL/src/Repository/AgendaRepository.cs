@@ -462,18 +462,18 @@ namespace CaldelixNetDAL.Repository
                     throw new Exception("Erreur Open file:" + string.Format(CaldelixNetDALManager.FILE_AGENDA_DAT, numCab));
                 }
                 caldelixAgendaDay dataGet = default(caldelixAgendaDay);
-                ushort num = (ushort)(startingFrom.HasValue ? startingFrom.Value.GetDateCourteV3() : 0);
-                caldelixErrorEnum = caldelixFileBase.Index(CaldelixOperationEnum.CaldelixOpGetGreaterOrEqual, 0, ref dataGet, num);
-                ushort num2 = (ushort)(endingAt.HasValue ? endingAt.Value.GetDateCourteV3() : 0);
+                ushort startDay = (ushort)(startingFrom.HasValue ? startingFrom.Value.GetDateCourteV3() : 0);
+                caldelixErrorEnum = caldelixFileBase.Index(CaldelixOperationEnum.CaldelixOpGetGreaterOrEqual, 0, ref dataGet, startDay);
+                ushort endDay = (ushort)(endingAt.HasValue ? endingAt.Value.GetDateCourteV3() : 0);
                 // An end day before the start day is raised to the start day, so only the start
                 // day is read.
-                if (startingFrom.HasValue && endingAt.HasValue && num > num2)
+                if (startingFrom.HasValue && endingAt.HasValue && startDay > endDay)
                 {
-                    num2 = num;
+                    endDay = startDay;
                 }
                 // Reading stops on the first day past the end bound or on any Btrieve status other
                 // than Success, including end of file.
-                while (caldelixErrorEnum == CaldelixErrorEnum.Success && (num2 <= 0 || dataGet.Jour <= num2))
+                while (caldelixErrorEnum == CaldelixErrorEnum.Success && (endDay <= 0 || dataGet.Jour <= endDay))
                 {
                     list.AddRange(getRdv(numCab, dataGet));
                     caldelixErrorEnum = caldelixFileBase.Index(CaldelixOperationEnum.CaldelixOpGetNext, 0, ref dataGet);
@@ -562,9 +562,9 @@ namespace CaldelixNetDAL.Repository
             CaldelixErrorEnum caldelixErrorEnum = CaldelixErrorEnum.Success;
             caldelixAgendaDay dataGet = default(caldelixAgendaDay);
             CaldelixFileBase<caldelixAgendaDay> caldelixFileBase = new CaldelixFileBase<caldelixAgendaDay>(string.Format(CaldelixNetDALManager.FILE_AGENDA_DAT, numCab), _logger);
-            short num = (short)caldelixFileBase.Open();
-            if (num != 0)
-                throw CaldelixNetDALManager.GetCaldelixNetException((CaldelixErrorEnum)num, "Erreur getAgendaDay: Open file " + string.Format(CaldelixNetDALManager.FILE_AGENDA_DAT, numCab));
+            short openStatus = (short)caldelixFileBase.Open();
+            if (openStatus != 0)
+                throw CaldelixNetDALManager.GetCaldelixNetException((CaldelixErrorEnum)openStatus, "Erreur getAgendaDay: Open file " + string.Format(CaldelixNetDALManager.FILE_AGENDA_DAT, numCab));
             ushort dateCourteV = date.GetDateCourteV3();
             caldelixErrorEnum = caldelixFileBase.Index(CaldelixOperationEnum.CaldelixOpGetEqual, 0, ref dataGet, dateCourteV);
             if (caldelixErrorEnum == CaldelixErrorEnum.KeyNotFound)
@@ -621,9 +621,9 @@ namespace CaldelixNetDAL.Repository
             CaldelixErrorEnum caldelixErrorEnum = CaldelixErrorEnum.Success;
             caldelixAgendaDay dataGet = default(caldelixAgendaDay);
             CaldelixFileBase<caldelixAgendaDay> caldelixAgenda = new CaldelixFileBase<caldelixAgendaDay>(string.Format(CaldelixNetDALManager.FILE_AGENDA_DAT, item.NumeroCabinet), _logger);
-            short num = (short)caldelixAgenda.Open();
-            if (num != 0)
-                throw CaldelixNetDALManager.GetCaldelixNetException((CaldelixErrorEnum)num, "Erreur getAgendaDay: Open file " + string.Format(CaldelixNetDALManager.FILE_AGENDA_DAT, item.NumeroCabinet));
+            short openStatus = (short)caldelixAgenda.Open();
+            if (openStatus != 0)
+                throw CaldelixNetDALManager.GetCaldelixNetException((CaldelixErrorEnum)openStatus, "Erreur getAgendaDay: Open file " + string.Format(CaldelixNetDALManager.FILE_AGENDA_DAT, item.NumeroCabinet));
             ushort dateCourteV = item.DateRdv.GetDateCourteV3();
             // A day not present in the file is handled as a new, empty day. Its Jour of 0 is what
             // selects the insert branch below.
@@ -752,9 +752,9 @@ namespace CaldelixNetDAL.Repository
             CaldelixErrorEnum caldelixErrorEnum = CaldelixErrorEnum.Success;
             caldelixAgendaDay dataGet = default(caldelixAgendaDay);
             CaldelixFileBase<caldelixAgendaDay> caldelixAgenda = new CaldelixFileBase<caldelixAgendaDay>(string.Format(CaldelixNetDALManager.FILE_AGENDA_DAT, item.NumeroCabinet));
-            short num = (short)caldelixAgenda.Open();
-            if (num != 0)
-                throw CaldelixNetDALManager.GetCaldelixNetException((CaldelixErrorEnum)num, "Erreur removeRdv: Open file " + string.Format(CaldelixNetDALManager.FILE_AGENDA_DAT, item.NumeroCabinet));
+            short openStatus = (short)caldelixAgenda.Open();
+            if (openStatus != 0)
+                throw CaldelixNetDALManager.GetCaldelixNetException((CaldelixErrorEnum)openStatus, "Erreur removeRdv: Open file " + string.Format(CaldelixNetDALManager.FILE_AGENDA_DAT, item.NumeroCabinet));
             ushort dateCourteV = item.DateRdv.GetDateCourteV3();
             caldelixErrorEnum = caldelixAgenda.Index(CaldelixOperationEnum.CaldelixOpGetFirstEqual, 0, ref dataGet, dateCourteV);
             if (caldelixErrorEnum == CaldelixErrorEnum.KeyNotFound)
@@ -834,9 +834,9 @@ namespace CaldelixNetDAL.Repository
             CaldelixErrorEnum caldelixErrorEnum = CaldelixErrorEnum.Success;
             caldelixAgendaDay dataGet = default(caldelixAgendaDay);
             CaldelixFileBase<caldelixAgendaDay> caldelixAgenda = new CaldelixFileBase<caldelixAgendaDay>(string.Format(CaldelixNetDALManager.FILE_AGENDA_DAT, item.NumeroCabinet), _logger);
-            short num = (short)caldelixAgenda.Open();
-            if (num != 0)
-                throw CaldelixNetDALManager.GetCaldelixNetException((CaldelixErrorEnum)num, "Erreur removeRdv: Open file " + string.Format(CaldelixNetDALManager.FILE_AGENDA_DAT, item.NumeroCabinet));
+            short openStatus = (short)caldelixAgenda.Open();
+            if (openStatus != 0)
+                throw CaldelixNetDALManager.GetCaldelixNetException((CaldelixErrorEnum)openStatus, "Erreur removeRdv: Open file " + string.Format(CaldelixNetDALManager.FILE_AGENDA_DAT, item.NumeroCabinet));
             ushort dateCourteV = item.DateRdv.GetDateCourteV3();
             caldelixErrorEnum = caldelixAgenda.Index(CaldelixOperationEnum.CaldelixOpGetFirstEqual, 0, ref dataGet, dateCourteV);
             if (caldelixErrorEnum == CaldelixErrorEnum.KeyNotFound)
@@ -952,9 +952,9 @@ namespace CaldelixNetDAL.Repository
             CaldelixErrorEnum caldelixErrorEnum = CaldelixErrorEnum.Success;
             caldelixAgendaObs dataGet = default(caldelixAgendaObs);
             CaldelixFileBase<caldelixAgendaObs> caldelixObs = new CaldelixFileBase<caldelixAgendaObs>(CaldelixNetDALManager.FILE_AGENDAOBS_DAT, _logger);
-            short num = (short)caldelixObs.Open();
-            if (num != 0)
-                throw CaldelixNetDALManager.GetCaldelixNetException((CaldelixErrorEnum)num, "Erreur addObservation: Open file " + CaldelixNetDALManager.FILE_AGENDAOBS_DAT);
+            short openStatus = (short)caldelixObs.Open();
+            if (openStatus != 0)
+                throw CaldelixNetDALManager.GetCaldelixNetException((CaldelixErrorEnum)openStatus, "Erreur addObservation: Open file " + CaldelixNetDALManager.FILE_AGENDAOBS_DAT);
             // 32768 is the buffer length passed for this read.
             caldelixErrorEnum = caldelixObs.Index(CaldelixOperationEnum.CaldelixOpGetLast, 0, 32768, ref dataGet, 0);
             switch (caldelixErrorEnum)
@@ -992,9 +992,9 @@ namespace CaldelixNetDAL.Repository
             CaldelixErrorEnum caldelixErrorEnum = CaldelixErrorEnum.Success;
             caldelixAgendaObs dataGet = default(caldelixAgendaObs);
             CaldelixFileBase<caldelixAgendaObs> caldelixObs = new CaldelixFileBase<caldelixAgendaObs>(CaldelixNetDALManager.FILE_AGENDAOBS_DAT, _logger);
-            short num = (short)caldelixObs.Open();
-            if (num != 0)
-                throw CaldelixNetDALManager.GetCaldelixNetException((CaldelixErrorEnum)num, "Erreur removeObservation: Open file " + CaldelixNetDALManager.FILE_AGENDAOBS_DAT);
+            short openStatus = (short)caldelixObs.Open();
+            if (openStatus != 0)
+                throw CaldelixNetDALManager.GetCaldelixNetException((CaldelixErrorEnum)openStatus, "Erreur removeObservation: Open file " + CaldelixNetDALManager.FILE_AGENDAOBS_DAT);
             caldelixErrorEnum = caldelixObs.Index(CaldelixOperationEnum.CaldelixOpGetEqual, 0, ref dataGet, numObs);
             if (caldelixErrorEnum != 0)
             {
@@ -1025,9 +1025,9 @@ namespace CaldelixNetDAL.Repository
             CaldelixErrorEnum caldelixErrorEnum = CaldelixErrorEnum.Success;
             caldelixAgendaObs dataGet = default(caldelixAgendaObs);
             CaldelixFileBase<caldelixAgendaObs> caldelixObs = new CaldelixFileBase<caldelixAgendaObs>(CaldelixNetDALManager.FILE_AGENDAOBS_DAT, _logger);
-            short num = (short)caldelixObs.Open();
-            if (num != 0)
-                throw CaldelixNetDALManager.GetCaldelixNetException((CaldelixErrorEnum)num, "Erreur updateObservation: Open file " + CaldelixNetDALManager.FILE_AGENDAOBS_DAT);
+            short openStatus = (short)caldelixObs.Open();
+            if (openStatus != 0)
+                throw CaldelixNetDALManager.GetCaldelixNetException((CaldelixErrorEnum)openStatus, "Erreur updateObservation: Open file " + CaldelixNetDALManager.FILE_AGENDAOBS_DAT);
             // KeyNotFound falls through to addObservation, so an appointment whose observation was
             // lost gets a new one with a new number.
             caldelixErrorEnum = caldelixObs.Index(CaldelixOperationEnum.CaldelixOpGetEqual, 0, ref dataGet, numObs);

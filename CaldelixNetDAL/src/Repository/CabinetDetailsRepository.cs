@@ -102,34 +102,34 @@ namespace CaldelixNetDAL.Repository
             if(File.Exists(file) == false)
                 return null;     
 
-            using (var tmp = new CaldelixFileBase<InteropBtrieve.caldelixCabinetDetails>(CaldelixNetDALManager.FILE_CABDETAI_DAT, _logger))
+            using (var caldelixFile = new CaldelixFileBase<InteropBtrieve.caldelixCabinetDetails>(CaldelixNetDALManager.FILE_CABDETAI_DAT, _logger))
             {
                 //Ouverture du fichier
-                var resOpen = tmp.Open();
+                var resOpen = caldelixFile.Open();
                 if (resOpen != (short)CaldelixErrorEnum.NoError)
                 {
                     throw CaldelixNetDALManager.GetCaldelixNetException((CaldelixErrorEnum)resOpen, "Erreur getCabinetDetails: Open file " + CaldelixNetDALManager.FILE_CABDETAI_DAT);
                 }
 
                 //recherche
-                errorCode = tmp.Index(CaldelixOperationEnum.GetEqual, 0, ref caldelixCabDetails, id);
+                errorCode = caldelixFile.Index(CaldelixOperationEnum.GetEqual, 0, ref caldelixCabDetails, id);
 
                 // KeyNotFoundForExtended is the only status read as an absent record; any other
                 // failure throws, so callers see null only for a missing file or missing key.
                 if (errorCode == CaldelixErrorEnum.KeyNotFoundForExtended)
                 {
-                    tmp.Close();
+                    caldelixFile.Close();
                     return null;
                 }
 
                 if (errorCode != CaldelixErrorEnum.NoError)
                 {
-                    tmp.Close();
+                    caldelixFile.Close();
                     _logger?.Error("Erreur getCabinetDetails: get failed. " + errorCode.ToString());
                     throw CaldelixNetDALManager.GetCaldelixNetException(errorCode, "Erreur getCabinetDetails: get failed. " + errorCode.ToString());
                 }
 
-                tmp.Close();
+                caldelixFile.Close();
                 // Conversion happens after Close; the struct is already filled and no longer needs
                 // the file.
                 return CaldelixHelper.ConversionCaldelixToNet<InteropBtrieve.caldelixCabinetDetails, PeltaTro.EntitiesV3.CabinetDetails>(caldelixCabDetails);
@@ -160,8 +160,8 @@ namespace CaldelixNetDAL.Repository
             }
             // This file handle is not in a using block, so every exit path below calls Close
             // explicitly; a new early return must do the same.
-            var tmp = new CaldelixFileBase<InteropBtrieve.caldelixCabinetDetails>(CaldelixNetDALManager.FILE_CABDETAI_DAT, _logger);
-            var resOpen = tmp.Open();
+            var caldelixFile = new CaldelixFileBase<InteropBtrieve.caldelixCabinetDetails>(CaldelixNetDALManager.FILE_CABDETAI_DAT, _logger);
+            var resOpen = caldelixFile.Open();
             if (resOpen != (short)CaldelixErrorEnum.NoError)
             {
                 _logger?.Error("Erreur addCabinetDetails: Open file " + CaldelixNetDALManager.FILE_CABDETAI_DAT);
@@ -169,16 +169,16 @@ namespace CaldelixNetDAL.Repository
             }
 
             //insert
-            errorCode = tmp.Index(CaldelixOperationEnum.Insert, ref caldelixDetails);
+            errorCode = caldelixFile.Index(CaldelixOperationEnum.Insert, ref caldelixDetails);
 
             if (errorCode != CaldelixErrorEnum.NoError)
             {
                 _logger?.Error("Erreur addCabinetDetails: insertion failed. " + errorCode.ToString());
-                tmp.Close();
+                caldelixFile.Close();
                 throw CaldelixNetDALManager.GetCaldelixNetException(errorCode,"Erreur addCabinetDetails: insertion failed. " + errorCode.ToString());
             }
 
-            tmp.Close();
+            caldelixFile.Close();
             return true;
         }
 
@@ -202,8 +202,8 @@ namespace CaldelixNetDAL.Repository
                 throw new ConversionNetToCaldelixException("Erreur sur updateCabinetDetails: echec ConversionNetToCaldelix");
             }
 
-            var tmp = new CaldelixFileBase<InteropBtrieve.caldelixCabinetDetails>(CaldelixNetDALManager.FILE_CABDETAI_DAT, _logger);
-            var resOpen = tmp.Open();
+            var caldelixFile = new CaldelixFileBase<InteropBtrieve.caldelixCabinetDetails>(CaldelixNetDALManager.FILE_CABDETAI_DAT, _logger);
+            var resOpen = caldelixFile.Open();
             if (resOpen != (short)CaldelixErrorEnum.NoError)
             {
                 _logger?.Error("Erreur updateCabinetDetails: Open file " + CaldelixNetDALManager.FILE_CABDETAI_DAT);
@@ -212,28 +212,28 @@ namespace CaldelixNetDAL.Repository
 
             //on recherche les détails de cabinet blindé via la clé 0
             var caldelixDetailsPourRecherche = new InteropBtrieve.caldelixCabinetDetails();//on crée un détail de cabinet vide pour la recherche
-            errorCode = tmp.Index(CaldelixOperationEnum.GetEqual, 0, ref caldelixDetailsPourRecherche,cabDetails.CabinetDetailsId);
+            errorCode = caldelixFile.Index(CaldelixOperationEnum.GetEqual, 0, ref caldelixDetailsPourRecherche,cabDetails.CabinetDetailsId);
 
             // Any status here, including a missing key, throws, so updating an identifier that is
             // not yet stored fails rather than inserting.
             if (errorCode != CaldelixErrorEnum.NoError)
             {
                 _logger?.Error("Erreur updateCabinetDetails: cabinet details non trouvé. " + errorCode.ToString());
-                tmp.Close();
+                caldelixFile.Close();
                 throw CaldelixNetDALManager.GetCaldelixNetException(errorCode, "Erreur updateCabinetDetails: cabinet details non trouvé. " + errorCode.ToString());
             }
 
             //update
-            errorCode = tmp.Index(CaldelixOperationEnum.Update, 0, ref caldelixDetails, cabDetails.CabinetDetailsId);
+            errorCode = caldelixFile.Index(CaldelixOperationEnum.Update, 0, ref caldelixDetails, cabDetails.CabinetDetailsId);
 
             if (errorCode != CaldelixErrorEnum.NoError)
             {
                 _logger?.Error("Erreur updateCabinetDetails: update failed. " + errorCode.ToString());
-                tmp.Close();
+                caldelixFile.Close();
                 throw CaldelixNetDALManager.GetCaldelixNetException(errorCode, "Erreur updateCabinetDetails: update failed. " + errorCode.ToString());
             }
 
-            tmp.Close();
+            caldelixFile.Close();
             return true;
         }
 
@@ -252,8 +252,8 @@ namespace CaldelixNetDAL.Repository
                 throw new ConversionNetToCaldelixException("Erreur sur deleteCabinetDetails: echec ConversionNetToCaldelix");
             }
 
-            var tmp = new CaldelixFileBase<InteropBtrieve.caldelixCabinetDetails>(CaldelixNetDALManager.FILE_CABDETAI_DAT, _logger);
-            var resOpen = tmp.Open();
+            var caldelixFile = new CaldelixFileBase<InteropBtrieve.caldelixCabinetDetails>(CaldelixNetDALManager.FILE_CABDETAI_DAT, _logger);
+            var resOpen = caldelixFile.Open();
             if (resOpen != (short)CaldelixErrorEnum.NoError)
             {
                 _logger?.Error("Erreur deleteCabinetDetails: Open file " + CaldelixNetDALManager.FILE_CABDETAI_DAT);
@@ -264,18 +264,18 @@ namespace CaldelixNetDAL.Repository
             var caldelixDetailsPourRecherche = new InteropBtrieve.caldelixCabinetDetails();//on crée un détail de cabinet vide pour la recherche
             // Positioning on the record is required before a Delete; a missing record throws here,
             // so a double delete fails on the second call.
-            errorCode = tmp.Index(CaldelixOperationEnum.GetEqual, 0, ref caldelixDetailsPourRecherche, cabDetails.CabinetDetailsId);
+            errorCode = caldelixFile.Index(CaldelixOperationEnum.GetEqual, 0, ref caldelixDetailsPourRecherche, cabDetails.CabinetDetailsId);
 
             if (errorCode != CaldelixErrorEnum.NoError)
             {
                 _logger?.Error("Erreur deleteCabinetDetails: cabinet details non trouvé. " + errorCode.ToString());
-                tmp.Close();
+                caldelixFile.Close();
                 throw CaldelixNetDALManager.GetCaldelixNetException(errorCode, "Erreur deleteCabinetDetails: cabinet details non trouvé. " + errorCode.ToString());
             }
 
             //delete
             if(errorCode == CaldelixErrorEnum.NoError)
-                errorCode = tmp.Index(CaldelixOperationEnum.Delete, 0, ref caldelixDetails, cabDetails.CabinetDetailsId);
+                errorCode = caldelixFile.Index(CaldelixOperationEnum.Delete, 0, ref caldelixDetails, cabDetails.CabinetDetailsId);
 
             // KeyNotFoundForExtended after a successful positioning is still counted as success,
             // so a record vanishing between the two calls does not raise.
@@ -283,12 +283,12 @@ namespace CaldelixNetDAL.Repository
             {
                 case CaldelixErrorEnum.NoError:
                 case CaldelixErrorEnum.KeyNotFoundForExtended:
-                    tmp.Close();
+                    caldelixFile.Close();
                     return true;
                     
                 default:
                     _logger?.Error("Erreur deleteCabinetDetails: cabinet details failed. " + errorCode.ToString());
-                    tmp.Close();
+                    caldelixFile.Close();
                     throw CaldelixNetDALManager.GetCaldelixNetException(errorCode, "Erreur deleteCabinetDetails: cabinet details à supprimer failed. " + errorCode.ToString());
             }
         }

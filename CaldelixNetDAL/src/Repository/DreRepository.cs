@@ -77,8 +77,8 @@ namespace CaldelixNetDAL.Repository
 
             // The file is chosen from dre.Cabinet, so a record whose Cabinet points to another
             // practice is looked up in that practice's file.
-            var tmp = new CaldelixNetLib.Btrieve.CaldelixFileBase<CaldelixNetLib.Interop.InteropBtrieve.caldelixDRE>(string.Format(CaldelixNetDALManager.FILE_FICHIER_DRE_DAT, dre.Cabinet), _logger);
-            var resOpen = tmp.Open();
+            var caldelixFile = new CaldelixNetLib.Btrieve.CaldelixFileBase<CaldelixNetLib.Interop.InteropBtrieve.caldelixDRE>(string.Format(CaldelixNetDALManager.FILE_FICHIER_DRE_DAT, dre.Cabinet), _logger);
+            var resOpen = caldelixFile.Open();
             if (resOpen != (short)CaldelixNetLib.Btrieve.CaldelixErrorEnum.NoError)
             {
                 _logger?.Error("Erreur updateDre: Open file " + string.Format(CaldelixNetDALManager.FILE_FICHIER_DRE_DAT, dre.Cabinet));
@@ -87,26 +87,26 @@ namespace CaldelixNetDAL.Repository
 
             //on recherche le dre blindé via la clé 0
             var caldelixDrePourRecherche = new CaldelixNetLib.Interop.InteropBtrieve.caldelixDRE();//on crée un dre vide pour la recherche
-            errorCode = tmp.Index(CaldelixNetLib.Btrieve.CaldelixOperationEnum.GetEqual, 0, ref caldelixDrePourRecherche, dre.NumeroFSE,dre.Cabinet,dre.NombreEmission);
+            errorCode = caldelixFile.Index(CaldelixNetLib.Btrieve.CaldelixOperationEnum.GetEqual, 0, ref caldelixDrePourRecherche, dre.NumeroFSE,dre.Cabinet,dre.NombreEmission);
 
             if (errorCode != CaldelixNetLib.Btrieve.CaldelixErrorEnum.NoError)
             {
                 _logger?.Error("Erreur updateDre: DRE non trouvé. " + errorCode.ToString());
-                tmp.Close();
+                caldelixFile.Close();
                 throw CaldelixNetDALManager.GetCaldelixNetException(errorCode, "Erreur updateDre: DRE non trouvé. " + errorCode.ToString());
             }
 
             // The record length is passed explicitly as the marshalled struct size; the key fields
             // must equal those used in the GetEqual above or Btrieve rejects the update.
-            errorCode = tmp.Index(CaldelixNetLib.Btrieve.CaldelixOperationEnum.Update, 0, System.Runtime.InteropServices.Marshal.SizeOf(caldelixDre), ref caldelixDre, dre.NumeroFSE, dre.Cabinet, dre.NombreEmission);
+            errorCode = caldelixFile.Index(CaldelixNetLib.Btrieve.CaldelixOperationEnum.Update, 0, System.Runtime.InteropServices.Marshal.SizeOf(caldelixDre), ref caldelixDre, dre.NumeroFSE, dre.Cabinet, dre.NombreEmission);
 
             if (errorCode != CaldelixNetLib.Btrieve.CaldelixErrorEnum.NoError)
             {
                 _logger?.Error("Erreur updateDre: update failed. " + errorCode.ToString());
-                tmp.Close();
+                caldelixFile.Close();
                 throw CaldelixNetDALManager.GetCaldelixNetException(errorCode, "Erreur updateDre: update failed. " + errorCode.ToString());
             }
-            tmp.Close();
+            caldelixFile.Close();
             return true;
         }
 

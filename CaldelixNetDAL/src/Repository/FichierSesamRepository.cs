@@ -421,11 +421,11 @@ namespace CaldelixNetDAL.Repository
                 this._logger?.Error($"Erreur " + nameof(GetFacture) + ": get failed. " + caldelixError.ToString());
                 return null;
             }
-            var f = CaldelixHelper.ConversionCaldelixToNet<caldelixHeaderFactureRsp, HeaderFactureRspV3>(key);
+            var facture = CaldelixHelper.ConversionCaldelixToNet<caldelixHeaderFactureRsp, HeaderFactureRspV3>(key);
             // Lines are always loaded, so the result carries the full invoice. If none are found,
             // the list is empty.
-            f.Lignes = this.GetLignesFacture(numFichier, cabinet, indexFacture);
-            return f;
+            facture.Lignes = this.GetLignesFacture(numFichier, cabinet, indexFacture);
+            return facture;
         }
 
         /// <summary>

@@ -121,7 +121,7 @@ namespace CaldelixNetDAL.Repository
             var caldelix2 = new CaldelixFileBase<caldelixClients2Data>(CaldelixNetDALManager.FILE_CLIENTS2_DAT, this._logger);
             var caldelix3 = new CaldelixFileBase<caldelixClients3Data>(CaldelixNetDALManager.FILE_CLIENTS3_DAT, this._logger);
             var caldelix4 = new CaldelixFileBase<caldelixClients4Data>(CaldelixNetDALManager.FILE_CLIENTS4_DAT, this._logger);
-            var caldelix5 = new CaldelixFileBase<caldelixClientMutuelle>(CaldelixNetDALManager.FILE_CLIEMUT_DAT, this._logger);
+            var caldelixMutuelle = new CaldelixFileBase<caldelixClientMutuelle>(CaldelixNetDALManager.FILE_CLIEMUT_DAT, this._logger);
 
             // The five file objects are created before the transaction and shared with the add
             // methods. Passing isTransactionStart tells those methods not to close the files. Each
@@ -189,7 +189,7 @@ namespace CaldelixNetDAL.Repository
                     // patient without a mutual contract therefore adds four rows.
                     if (item.ClientMut != null && item.ClientMut.IdContratCyvelix != 0)
                     {
-                        this.addPatientMutuelle(item, caldelix5, isTransactionStart);
+                        this.addPatientMutuelle(item, caldelixMutuelle, isTransactionStart);
                     }
                 }
                 catch (CaldelixNetException.CaldelixNetException e)
@@ -218,7 +218,7 @@ namespace CaldelixNetDAL.Repository
                     caldelix3.Close();
                     caldelix2.Close();
                     caldelix4.Close();
-                    caldelix5.Close();
+                    caldelixMutuelle.Close();
                 }
             }
 
@@ -239,7 +239,7 @@ namespace CaldelixNetDAL.Repository
             var caldelix2 = new CaldelixFileBase<caldelixClients2Data>(CaldelixNetDALManager.FILE_CLIENTS2_DAT, this._logger);
             var caldelix3 = new CaldelixFileBase<caldelixClients3Data>(CaldelixNetDALManager.FILE_CLIENTS3_DAT, this._logger);
             var caldelix4 = new CaldelixFileBase<caldelixClients4Data>(CaldelixNetDALManager.FILE_CLIENTS4_DAT, this._logger);
-            var caldelix5 = new CaldelixFileBase<caldelixClientMutuelle>(CaldelixNetDALManager.FILE_CLIEMUT_DAT, this._logger);
+            var caldelixMutuelle = new CaldelixFileBase<caldelixClientMutuelle>(CaldelixNetDALManager.FILE_CLIEMUT_DAT, this._logger);
 
             try
             {
@@ -309,7 +309,7 @@ namespace CaldelixNetDAL.Repository
 
                 try
                 {
-                    this.deletePatientMutuelle(numPatient, caldelix5, isTransactionStart);
+                    this.deletePatientMutuelle(numPatient, caldelixMutuelle, isTransactionStart);
                 }
                 catch (CaldelixNetException.BtrieveKeyNotFoundException e)
                 {
@@ -334,7 +334,7 @@ namespace CaldelixNetDAL.Repository
                     caldelix3.Close();
                     caldelix2.Close();
                     caldelix4.Close();
-                    caldelix5.Close();
+                    caldelixMutuelle.Close();
                 }
             }
 
@@ -354,7 +354,7 @@ namespace CaldelixNetDAL.Repository
             var caldelix2 = new CaldelixFileBase<caldelixClients2Data>(CaldelixNetDALManager.FILE_CLIENTS2_DAT, this._logger);
             var caldelix3 = new CaldelixFileBase<caldelixClients3Data>(CaldelixNetDALManager.FILE_CLIENTS3_DAT, this._logger);
             var caldelix4 = new CaldelixFileBase<caldelixClients4Data>(CaldelixNetDALManager.FILE_CLIENTS4_DAT, this._logger);
-            var caldelix5 = new CaldelixFileBase<caldelixClientMutuelle>(CaldelixNetDALManager.FILE_CLIEMUT_DAT, this._logger);
+            var caldelixMutuelle = new CaldelixFileBase<caldelixClientMutuelle>(CaldelixNetDALManager.FILE_CLIEMUT_DAT, this._logger);
 
             try
             {
@@ -425,7 +425,7 @@ namespace CaldelixNetDAL.Repository
                 {
                     if (item.ClientMut != null)
                     {
-                        this.updatePatientMutuelle(item, caldelix5, isTransactionStart);
+                        this.updatePatientMutuelle(item, caldelixMutuelle, isTransactionStart);
                     }
                 }
                 catch (CaldelixNetException.BtrieveKeyNotFoundException e)
@@ -451,7 +451,7 @@ namespace CaldelixNetDAL.Repository
                     caldelix3.Close();
                     caldelix2.Close();
                     caldelix4.Close();
-                    caldelix5.Close();
+                    caldelixMutuelle.Close();
                 }
             }
 
@@ -505,7 +505,7 @@ namespace CaldelixNetDAL.Repository
                 var fin = (i + 1) == NUMBER_OF_THREADS ? len : (i + 1) * range;
                 arTask[i] = await Task.Factory.StartNew(() =>
                         {
-                            var lp = new List<PatientV3>(fin - deb);
+                            var slicePatients = new List<PatientV3>(fin - deb);
                             for (var j = deb; j < fin; j++)
                             {
                                 var patient = new PatientV3();
@@ -519,10 +519,10 @@ namespace CaldelixNetDAL.Repository
                                     )
                                 {
                                     patient.Client = CaldelixHelper.ConversionCaldelixToNet<caldelixClientsData, ClientV3>(clientV3);
-                                    lp.Add(patient);
+                                    slicePatients.Add(patient);
                                 }
                             }
-                            return Task.FromResult(lp);
+                            return Task.FromResult(slicePatients);
                         });
             }
 

@@ -82,9 +82,9 @@ namespace CaldelixNetDAL.Services
             // This blocks the caller until the asynchronous read finishes. Task.Run moves the work
             // off the caller's context, so awaiting inside it does not deadlock on a UI or request
             // context.
-            Task<List<AgendaRdvV3>> t = Task.Run(async () => await this.GetAllRdvAsync(cabinet));
-            t.Wait();
-            return t.Result;
+            Task<List<AgendaRdvV3>> task = Task.Run(async () => await this.GetAllRdvAsync(cabinet));
+            task.Wait();
+            return task.Result;
         }
 
         #endregion
@@ -201,8 +201,8 @@ namespace CaldelixNetDAL.Services
                 caldelixAgendaDay day = new caldelixAgendaDay();
                 // Dates are short day numbers truncated to ushort. With no lower bound the search
                 // starts at 0, and with no upper bound it stops at ushort.MaxValue.
-                ushort d1 = startingFrom.HasValue ? (ushort)CaldelixHelper.GetDateCourteV3(startingFrom.Value) : (ushort)0;
-                ushort d2 = endingAt.HasValue ? (ushort)CaldelixHelper.GetDateCourteV3(endingAt.Value) : ushort.MaxValue;
+                ushort startDay = startingFrom.HasValue ? (ushort)CaldelixHelper.GetDateCourteV3(startingFrom.Value) : (ushort)0;
+                ushort endDay = endingAt.HasValue ? (ushort)CaldelixHelper.GetDateCourteV3(endingAt.Value) : ushort.MaxValue;
 
                 // Parcourt des rdv de l'agenda du cabinet passé en paramètre
                 do
@@ -213,10 +213,10 @@ namespace CaldelixNetDAL.Services
                         : CaldelixOperationEnum.OpGetGreaterOrEqual;
 
                     // Récupération de l'enregistrement
-                    day = this.CaldelixOperation(file, direction, 0, day, d1);
+                    day = this.CaldelixOperation(file, direction, 0, day, startDay);
 
                     // Contrôle du bon parcours du fichier avec les dates bormes (passées en paramètres)
-                    if (day.Jour <= d2)
+                    if (day.Jour <= endDay)
                     {
                         // Parcours des rdvs
                         for (int i = 0; i < day.NbRDV; i++)
@@ -237,9 +237,9 @@ namespace CaldelixNetDAL.Services
                     }
 
                     // On se positionne sur l'enregistrement suivant
-                    d1 = (ushort)(day.Jour + 1);
+                    startDay = (ushort)(day.Jour + 1);
                 }
-                while ((day.Jour > 0) && (d1 <= d2));
+                while ((day.Jour > 0) && (startDay <= endDay));
             }
             catch (Exception ex)
             {
@@ -296,9 +296,9 @@ namespace CaldelixNetDAL.Services
             DateTime? startingFrom = null,
             DateTime? endingAt = null)
         {
-            Task<List<AgendaRdvV3>> t = Task.Run(async () => await this.GetRdvPatientCabinetAsync(idPatient, cabinet, startingFrom, endingAt));
-            t.Wait();
-            return t.Result;
+            Task<List<AgendaRdvV3>> task = Task.Run(async () => await this.GetRdvPatientCabinetAsync(idPatient, cabinet, startingFrom, endingAt));
+            task.Wait();
+            return task.Result;
         }
 
         /// <summary>
@@ -325,17 +325,17 @@ namespace CaldelixNetDAL.Services
                 // OpGetGreater is strict, so the start is moved back one day. That way the first
                 // day read is startingFrom itself. For a start on day number 500, the search key
                 // is 499 and the first match is 500.
-                ushort d1 = startingFrom.HasValue ? (ushort)(CaldelixHelper.GetDateCourteV3(startingFrom.Value.AddDays(-1))) : (ushort)0;
-                ushort d2 = endingAt.HasValue ? (ushort)CaldelixHelper.GetDateCourteV3(endingAt.Value) : ushort.MaxValue;
+                ushort startDay = startingFrom.HasValue ? (ushort)(CaldelixHelper.GetDateCourteV3(startingFrom.Value.AddDays(-1))) : (ushort)0;
+                ushort endDay = endingAt.HasValue ? (ushort)CaldelixHelper.GetDateCourteV3(endingAt.Value) : ushort.MaxValue;
 
                 // Parcourt des rdv de l'agenda du cabinet passé en paramètre
                 do
                 {
                     // Récupération de l'enregistrement
-                    day = this.CaldelixOperation(file, CaldelixOperationEnum.OpGetGreater, 0, day, d1);
+                    day = this.CaldelixOperation(file, CaldelixOperationEnum.OpGetGreater, 0, day, startDay);
 
                     // Contrôle du bon parcours du fichier avec les dates bormes (passées en paramètres)
-                    if ((day.Jour > 0) && (day.Jour <= d2))
+                    if ((day.Jour > 0) && (day.Jour <= endDay))
                     {
                         // Only days with a non-zero Jour and within the upper bound are kept. A
                         // Jour of 0 means no further record was found, and it also ends the loop.
@@ -343,9 +343,9 @@ namespace CaldelixNetDAL.Services
                     }
 
                     // On se positionne sur l'enregistrement suivant
-                    d1 = day.Jour;
+                    startDay = day.Jour;
                 }
-                while ((day.Jour > 0) && (day.Jour <= d2));
+                while ((day.Jour > 0) && (day.Jour <= endDay));
             }
             catch (Exception ex)
             {
@@ -393,9 +393,9 @@ namespace CaldelixNetDAL.Services
         /// <returns></returns>
         public List<AgendaRdvV3> GetRdvCabinetBetweenDate(int cabinet, DateTime? startingFrom = null, DateTime? endingAt = null)
         {
-            Task<List<AgendaRdvV3>> t = Task.Run(async () => await this.GetRdvCabinetBetweenDateAsync(cabinet, startingFrom, endingAt));
-            t.Wait();
-            return t.Result;
+            Task<List<AgendaRdvV3>> task = Task.Run(async () => await this.GetRdvCabinetBetweenDateAsync(cabinet, startingFrom, endingAt));
+            task.Wait();
+            return task.Result;
         }
 
         #endregion

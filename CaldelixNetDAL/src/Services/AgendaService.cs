@@ -174,10 +174,10 @@ namespace CaldelixNetDAL.Services
 
             // An appointment is identified by its exact start time and chair, so Update cannot
             // move an appointment to another time or chair.
-            var tmp = rdvs.Find(r => r.DateRdv == item.DateRdv
+            var existingRdv = rdvs.Find(r => r.DateRdv == item.DateRdv
                                      && r.NumeroFauteuil == item.NumeroFauteuil);
 
-            if (tmp == null)
+            if (existingRdv == null)
             {
                 _logger?.Error("AgendaService: Update: le rdv à modifier n'existe pas dans la journée.");
                 return false;
@@ -222,21 +222,21 @@ namespace CaldelixNetDAL.Services
                     #endregion
                 });
            
-            // tmp belongs to the rdvs list, so editing it here changes what is written back when
+            // existingRdv belongs to the rdvs list, so editing it here changes what is written back when
             // the day is rebuilt from rdvs below.
-            tmp.Duree = item.Duree;
-            tmp.NumeroFauteuil = item.NumeroFauteuil;
-            tmp.NumeroCabinet = item.NumeroCabinet;
-            tmp.NumeroClient = item.NumeroClient;
-            tmp.NomClient = item.NomClient;
-            tmp.PrenomClient = item.PrenomClient;
-            tmp.RdvV3.NumeroRemarque = item.NumeroRemarque;
+            existingRdv.Duree = item.Duree;
+            existingRdv.NumeroFauteuil = item.NumeroFauteuil;
+            existingRdv.NumeroCabinet = item.NumeroCabinet;
+            existingRdv.NumeroClient = item.NumeroClient;
+            existingRdv.NomClient = item.NomClient;
+            existingRdv.PrenomClient = item.PrenomClient;
+            existingRdv.RdvV3.NumeroRemarque = item.NumeroRemarque;
             // The remark bytes are copied into a fresh list so the stored appointment does not
             // share its list with the caller's item.
-            tmp.RdvV3.DataRemarqueRdv = new List<byte>();
-            tmp.RdvV3.DataRemarqueRdv.AddRange(item.RdvV3.DataRemarqueRdv);
-            tmp.RdvV3.FlagsRdv = item.RdvV3.FlagsRdv;
-            tmp.RdvV3.Colors = item.RdvV3.Colors;
+            existingRdv.RdvV3.DataRemarqueRdv = new List<byte>();
+            existingRdv.RdvV3.DataRemarqueRdv.AddRange(item.RdvV3.DataRemarqueRdv);
+            existingRdv.RdvV3.FlagsRdv = item.RdvV3.FlagsRdv;
+            existingRdv.RdvV3.Colors = item.RdvV3.Colors;
 
             // The day's slot list is replaced by the list of used appointments only, so its length
             // equals NombreRdv after this.
@@ -263,16 +263,16 @@ namespace CaldelixNetDAL.Services
 
             var rdvs = this.GetRdv((int)item.NumeroCabinet, day);
 
-            var tmp = rdvs.Find(r => r.DateRdv == item.DateRdv
+            var existingRdv = rdvs.Find(r => r.DateRdv == item.DateRdv
                                      && r.NumeroFauteuil == item.NumeroFauteuil);
 
-            if (rdvs.Count == 0 || tmp == null)
+            if (rdvs.Count == 0 || existingRdv == null)
             {
                 _logger?.Error("AgendaService: Remove :  le rdv à supprimer n'existe pas dans la journée.");
                 return false;
             }
 
-            rdvs.Remove(tmp);
+            rdvs.Remove(existingRdv);
 
             // The count is lowered to match the shortened list. When it reaches zero, the whole
             // day record is deleted rather than stored empty.
@@ -371,11 +371,11 @@ namespace CaldelixNetDAL.Services
                 }
             } else
             {
-                var r = await _ageDayService.GetRdvPatientCabinetAsync(idPatient, (int)cabinet, startingFrom, endingAt);
+                var patientRdvs = await _ageDayService.GetRdvPatientCabinetAsync(idPatient, (int)cabinet, startingFrom, endingAt);
 
-                if (r != null)
+                if (patientRdvs != null)
                 {
-                    rdvs.AddRange(r.Select(x => GetRdvFromRdvV3((int)cabinet, x)));
+                    rdvs.AddRange(patientRdvs.Select(x => GetRdvFromRdvV3((int)cabinet, x)));
                 }
             }
 
@@ -439,13 +439,13 @@ namespace CaldelixNetDAL.Services
             DateTime currentDay = day.DateRdv;
             for (int i = 0; i < day.NombreRdv; i++)
             {
-                var r = GetRdvFromRdvV3(numCab, day.Rdvs[i]);
+                var rdv = GetRdvFromRdvV3(numCab, day.Rdvs[i]);
                 // The stored date of a slot is trusted only for its hour and minute. The calendar
                 // date comes from the day record, and seconds are dropped.
-                r.DateRdv = currentDay.AddHours(day.Rdvs[i].DateRdv.Hour)
+                rdv.DateRdv = currentDay.AddHours(day.Rdvs[i].DateRdv.Hour)
                                       .AddMinutes(day.Rdvs[i].DateRdv.Minute);
 
-                rdvs.Add(r);
+                rdvs.Add(rdv);
             }
 
             return rdvs;

@@ -263,8 +263,8 @@ namespace CaldelixNetDAL.Services
 
         public virtual bool Add(ICaldelixFileBase fileCaldelix, T item)
         {
-            var item2 = typeof(CaldelixHelper).GetMethod("ConversionNetToCaldelix").MakeGenericMethod(typeof(T), BtrieveStructType).Invoke(null, new object[] { item });
-            CaldelixErrorEnum retour = (CaldelixErrorEnum)typeof(CaldelixFileBase<>).MakeGenericType(BtrieveStructType).GetMethod("Index", new[] { typeof(CaldelixOperationEnum), BtrieveStructType.MakeByRefType() }).Invoke(fileCaldelix, new[] { CaldelixOperationEnum.Insert, item2 });
+            var record = typeof(CaldelixHelper).GetMethod("ConversionNetToCaldelix").MakeGenericMethod(typeof(T), BtrieveStructType).Invoke(null, new object[] { item });
+            CaldelixErrorEnum retour = (CaldelixErrorEnum)typeof(CaldelixFileBase<>).MakeGenericType(BtrieveStructType).GetMethod("Index", new[] { typeof(CaldelixOperationEnum), BtrieveStructType.MakeByRefType() }).Invoke(fileCaldelix, new[] { CaldelixOperationEnum.Insert, record });
             if (retour != CaldelixErrorEnum.Success)
             {
                 _logger?.Error($"CaldelixGenericService: Erreur sur Add: {retour}, fichier: {BtrieveFileName}");
@@ -293,29 +293,29 @@ namespace CaldelixNetDAL.Services
 
         /// <summary>
         /// Delete acts on the current position, so the record is first located with GetEqual on the
-        /// key built from item. item2 receives the record found and is then passed to Delete.
+        /// key built from item. The converted record receives the one found and is then passed to Delete.
         /// </summary>
         public virtual bool Remove(ICaldelixFileBase fileCaldelix, T item, int cle = 0)
         {
-            var item2 = typeof(CaldelixHelper).GetMethod("ConversionNetToCaldelix").MakeGenericMethod(typeof(T), BtrieveStructType).Invoke(null, new object[] { item });
+            var record = typeof(CaldelixHelper).GetMethod("ConversionNetToCaldelix").MakeGenericMethod(typeof(T), BtrieveStructType).Invoke(null, new object[] { item });
             #region Param by key
-            var paramkeys = GetParamkeys(item2, cle);
+            var paramkeys = GetParamkeys(record, cle);
             var methodIndex = typeof(CaldelixFileBase<>).MakeGenericType(BtrieveStructType).GetMethod("Index", new[] { typeof(CaldelixOperationEnum), typeof(int), BtrieveStructType.MakeByRefType(), typeof(object[]) });
-            CaldelixErrorEnum retour = (CaldelixErrorEnum)methodIndex.Invoke(fileCaldelix, new[] { CaldelixOperationEnum.GetEqual, cle, item2, new object[] { paramkeys } });
+            CaldelixErrorEnum retour = (CaldelixErrorEnum)methodIndex.Invoke(fileCaldelix, new[] { CaldelixOperationEnum.GetEqual, cle, record, new object[] { paramkeys } });
 
             #region Param by key number
             // If the space-padded key is not found, the search is retried with the zero bytes kept
             // as they are.
             if (retour == CaldelixErrorEnum.AbsentKeyNumber)
             {
-                paramkeys = GetParamkeys(item2, cle, false);
-                retour = (CaldelixErrorEnum)methodIndex.Invoke(fileCaldelix, new[] { CaldelixOperationEnum.GetEqual, cle, item2, new object[] { paramkeys } });
+                paramkeys = GetParamkeys(record, cle, false);
+                retour = (CaldelixErrorEnum)methodIndex.Invoke(fileCaldelix, new[] { CaldelixOperationEnum.GetEqual, cle, record, new object[] { paramkeys } });
             }
             #endregion
 
             if (retour == CaldelixErrorEnum.Success)
             {
-                retour = (CaldelixErrorEnum)methodIndex.Invoke(fileCaldelix, new[] { CaldelixOperationEnum.Delete, cle, item2, new object[] { paramkeys } });
+                retour = (CaldelixErrorEnum)methodIndex.Invoke(fileCaldelix, new[] { CaldelixOperationEnum.Delete, cle, record, new object[] { paramkeys } });
                 if (retour != CaldelixErrorEnum.Success)
                 {
                     _logger?.Error($"CaldelixGenericService: Erreur sur Remove (GETEQ): {retour}, fichier: {BtrieveFileName}, clé: {cle}");
@@ -348,14 +348,14 @@ namespace CaldelixNetDAL.Services
 
 
         /// <summary>
-        /// The lookup reads into a fresh structure so that item2 keeps the new values. Update then
-        /// writes item2 over the record positioned by GetEqual.
+        /// The lookup reads into a fresh structure so that record keeps the new values. Update then
+        /// writes record over the record positioned by GetEqual.
         /// </summary>
         public virtual bool Update(ICaldelixFileBase fileCaldelix, T item, int cle = 0)
         {
-            var item2 = typeof(CaldelixHelper).GetMethod("ConversionNetToCaldelix").MakeGenericMethod(typeof(T), BtrieveStructType).Invoke(null, new object[] { item });
+            var record = typeof(CaldelixHelper).GetMethod("ConversionNetToCaldelix").MakeGenericMethod(typeof(T), BtrieveStructType).Invoke(null, new object[] { item });
 
-            var paramkeys = GetParamkeys(item2, cle);
+            var paramkeys = GetParamkeys(record, cle);
             var methodIndex = typeof(CaldelixFileBase<>).MakeGenericType(BtrieveStructType).GetMethod("Index", new[] { typeof(CaldelixOperationEnum), typeof(int), BtrieveStructType.MakeByRefType(), typeof(object[]) });
             CaldelixErrorEnum retour = (CaldelixErrorEnum)methodIndex.Invoke(fileCaldelix, new[] { CaldelixOperationEnum.GetEqual, cle, Activator.CreateInstance(BtrieveStructType), new object[] { paramkeys } });
 
@@ -363,14 +363,14 @@ namespace CaldelixNetDAL.Services
             // Same fallback as Remove: the key is retried without replacing zero bytes by spaces.
             if (retour == CaldelixErrorEnum.AbsentKeyNumber)
             {
-                paramkeys = GetParamkeys(item2, cle, false);
+                paramkeys = GetParamkeys(record, cle, false);
                 retour = (CaldelixErrorEnum)methodIndex.Invoke(fileCaldelix, new[] { CaldelixOperationEnum.GetEqual, cle, Activator.CreateInstance(BtrieveStructType), new object[] { paramkeys } });
             }
             #endregion
 
             if (retour == CaldelixErrorEnum.Success)
             {
-                retour = (CaldelixErrorEnum)methodIndex.Invoke(fileCaldelix, new[] { CaldelixOperationEnum.Update, cle, item2, new object[] { paramkeys } });
+                retour = (CaldelixErrorEnum)methodIndex.Invoke(fileCaldelix, new[] { CaldelixOperationEnum.Update, cle, record, new object[] { paramkeys } });
                 if (retour != CaldelixErrorEnum.Success)
                 {
                     _logger?.Error($"CaldelixGenericService: Erreur sur Update (GETEQ): {retour}, fichier: {BtrieveFileName}, clé: {cle}");
@@ -414,9 +414,9 @@ namespace CaldelixNetDAL.Services
             {
                 item = new T();
             }
-            var item2 = typeof(CaldelixHelper).GetMethod("ConversionNetToCaldelix").MakeGenericMethod(typeof(T), BtrieveStructType).Invoke(null, new object[] { item });
+            var record = typeof(CaldelixHelper).GetMethod("ConversionNetToCaldelix").MakeGenericMethod(typeof(T), BtrieveStructType).Invoke(null, new object[] { item });
             var paramType = new Type[] { typeof(CaldelixOperationEnum), typeof(int), BtrieveStructType.MakeByRefType(), typeof(object[]) };
-            var param = new object[] { ope, cle, item2, keyValues };
+            var param = new object[] { ope, cle, record, keyValues };
             CaldelixErrorEnum retour = (CaldelixErrorEnum)typeof(CaldelixFileBase<>).MakeGenericType(BtrieveStructType).GetMethod("Index", paramType).Invoke(fileCaldelix, param);
             if (retour == CaldelixErrorEnum.Success)
             {

@@ -300,12 +300,12 @@ namespace CaldelixNetDAL.Services
 
                 // Upper case and padded to 20 characters to match key 1; the prefix test below
                 // uses the unpadded text.
-                var name2 = name.ToUpper().PadRight(20, ' ');
-                patient = CaldelixOperation(file, CaldelixOperationEnum.GetGreaterOrEqual, 1, patient, name2);
+                var paddedName = name.ToUpper().PadRight(20, ' ');
+                patient = CaldelixOperation(file, CaldelixOperationEnum.GetGreaterOrEqual, 1, patient, paddedName);
                 while (patient != null && patient.EtatCivil.Nom.StartsWith(name.ToUpper()))
                 {
                     lstPatients.Add(patient);
-                    patient = CaldelixOperation(file, CaldelixOperationEnum.GetNext, 1, patient, name2);
+                    patient = CaldelixOperation(file, CaldelixOperationEnum.GetNext, 1, patient, paddedName);
                 }
                 return lstPatients;
             }

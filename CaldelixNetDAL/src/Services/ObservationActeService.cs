@@ -70,8 +70,8 @@ namespace CaldelixNetDAL.Services
             {
                 // Codes are stored blank-padded to six characters, so "D12" is searched as "D12
                 // "; a shorter key would not match. A null code stays null.
-                string c = code?.PadRight(6, ' ');
-                return GetSingleKey(fileCaldelix, 0, cabinet, c);
+                string paddedCode = code?.PadRight(6, ' ');
+                return GetSingleKey(fileCaldelix, 0, cabinet, paddedCode);
 
             }
             catch (Exception exp)
