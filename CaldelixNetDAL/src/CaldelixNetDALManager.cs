@@ -656,9 +656,6 @@ namespace CaldelixNetDAL
                         status = (short)file.Index(CaldelixOperationEnum.GetFileSpec, -1, ref fileSpec);
                         if (status == (int)CaldelixErrorEnum.NO_ERROR)
                         {
-                            // This instance is replaced at once by the converted result on the
-                            // next line.
-                            result = new BtrieveFileInfo();
                             result = CaldelixHelper.ConversionCaldelixToNet<InteropBtrieve.caldelixFileSpec, BtrieveFileInfo>(fileSpec);
                         }
                     }

@@ -45,9 +45,7 @@ namespace CaldelixNetDAL.Helpers
             // open handle.
             fb.Close();
 
-            var res2 = CaldelixHelper.ConversionCaldelixToNet<InteropBtrieve.caldelixAgendaObs, AgendaObs>(caldelixObservation);
-
-            return res2;
+            return CaldelixHelper.ConversionCaldelixToNet<InteropBtrieve.caldelixAgendaObs, AgendaObs>(caldelixObservation);
         }
     }
 }

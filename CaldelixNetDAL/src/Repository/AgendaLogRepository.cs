@@ -408,7 +408,7 @@ namespace CaldelixNetDAL.Repository
 				agendaLogFile = new CaldelixFileBase<InteropBtrieve.caldelixAgendaLog>(String.Format(CaldelixNetDALManager.FILE_AGENDALOG_DAT, item.NumeroCabinet), this._logger);
 
 				var openStatus = agendaLogFile.Open(0);
-				if (openStatus != 0)
+				if (openStatus != (int)CaldelixErrorEnum.SUCCESS)
 				{
 					throw CaldelixNetDALManager.GetCaldelixNetException((CaldelixErrorEnum)openStatus, "Erreur addRdv: Open file " + String.Format(CaldelixNetDALManager.FILE_AGENDALOG_DAT, item.NumeroCabinet));
 				}
@@ -421,7 +421,7 @@ namespace CaldelixNetDAL.Repository
 				// structure, so the structure layout must match the file.
 				var length = Marshal.SizeOf(typeof(InteropBtrieve.caldelixAgendaLog));
 				status = agendaLogFile.Index(CaldelixOperationEnum.INSERT, 0, length, ref repo, datauserlog);
-				if (status != 0)
+				if (status != CaldelixErrorEnum.SUCCESS)
 				{
 					this._logger?.Error("Erreur addRdv: add log failed. " + status);
 					// Insert failures are logged and thrown rather than returned as false; false

@@ -563,7 +563,7 @@ namespace CaldelixNetDAL.Repository
             caldelixAgendaDay dataGet = default(caldelixAgendaDay);
             CaldelixFileBase<caldelixAgendaDay> caldelixFileBase = new CaldelixFileBase<caldelixAgendaDay>(string.Format(CaldelixNetDALManager.FILE_AGENDA_DAT, numCab), _logger);
             short openStatus = (short)caldelixFileBase.Open();
-            if (openStatus != 0)
+            if (openStatus != BtrieveConstants.STATUS_CODE_NO_ERROR)
                 throw CaldelixNetDALManager.GetCaldelixNetException((CaldelixErrorEnum)openStatus, "Erreur getAgendaDay: Open file " + string.Format(CaldelixNetDALManager.FILE_AGENDA_DAT, numCab));
             ushort dateCourteV = date.GetDateCourteV3();
             caldelixErrorEnum = caldelixFileBase.Index(CaldelixOperationEnum.CaldelixOpGetEqual, 0, ref dataGet, dateCourteV);
@@ -622,7 +622,7 @@ namespace CaldelixNetDAL.Repository
             caldelixAgendaDay dataGet = default(caldelixAgendaDay);
             CaldelixFileBase<caldelixAgendaDay> caldelixAgenda = new CaldelixFileBase<caldelixAgendaDay>(string.Format(CaldelixNetDALManager.FILE_AGENDA_DAT, item.NumeroCabinet), _logger);
             short openStatus = (short)caldelixAgenda.Open();
-            if (openStatus != 0)
+            if (openStatus != BtrieveConstants.STATUS_CODE_NO_ERROR)
                 throw CaldelixNetDALManager.GetCaldelixNetException((CaldelixErrorEnum)openStatus, "Erreur getAgendaDay: Open file " + string.Format(CaldelixNetDALManager.FILE_AGENDA_DAT, item.NumeroCabinet));
             ushort dateCourteV = item.DateRdv.GetDateCourteV3();
             // A day not present in the file is handled as a new, empty day. Its Jour of 0 is what
@@ -753,7 +753,7 @@ namespace CaldelixNetDAL.Repository
             caldelixAgendaDay dataGet = default(caldelixAgendaDay);
             CaldelixFileBase<caldelixAgendaDay> caldelixAgenda = new CaldelixFileBase<caldelixAgendaDay>(string.Format(CaldelixNetDALManager.FILE_AGENDA_DAT, item.NumeroCabinet));
             short openStatus = (short)caldelixAgenda.Open();
-            if (openStatus != 0)
+            if (openStatus != BtrieveConstants.STATUS_CODE_NO_ERROR)
                 throw CaldelixNetDALManager.GetCaldelixNetException((CaldelixErrorEnum)openStatus, "Erreur removeRdv: Open file " + string.Format(CaldelixNetDALManager.FILE_AGENDA_DAT, item.NumeroCabinet));
             ushort dateCourteV = item.DateRdv.GetDateCourteV3();
             caldelixErrorEnum = caldelixAgenda.Index(CaldelixOperationEnum.CaldelixOpGetFirstEqual, 0, ref dataGet, dateCourteV);
@@ -835,7 +835,7 @@ namespace CaldelixNetDAL.Repository
             caldelixAgendaDay dataGet = default(caldelixAgendaDay);
             CaldelixFileBase<caldelixAgendaDay> caldelixAgenda = new CaldelixFileBase<caldelixAgendaDay>(string.Format(CaldelixNetDALManager.FILE_AGENDA_DAT, item.NumeroCabinet), _logger);
             short openStatus = (short)caldelixAgenda.Open();
-            if (openStatus != 0)
+            if (openStatus != BtrieveConstants.STATUS_CODE_NO_ERROR)
                 throw CaldelixNetDALManager.GetCaldelixNetException((CaldelixErrorEnum)openStatus, "Erreur removeRdv: Open file " + string.Format(CaldelixNetDALManager.FILE_AGENDA_DAT, item.NumeroCabinet));
             ushort dateCourteV = item.DateRdv.GetDateCourteV3();
             caldelixErrorEnum = caldelixAgenda.Index(CaldelixOperationEnum.CaldelixOpGetFirstEqual, 0, ref dataGet, dateCourteV);
@@ -953,7 +953,7 @@ namespace CaldelixNetDAL.Repository
             caldelixAgendaObs dataGet = default(caldelixAgendaObs);
             CaldelixFileBase<caldelixAgendaObs> caldelixObs = new CaldelixFileBase<caldelixAgendaObs>(CaldelixNetDALManager.FILE_AGENDAOBS_DAT, _logger);
             short openStatus = (short)caldelixObs.Open();
-            if (openStatus != 0)
+            if (openStatus != BtrieveConstants.STATUS_CODE_NO_ERROR)
                 throw CaldelixNetDALManager.GetCaldelixNetException((CaldelixErrorEnum)openStatus, "Erreur addObservation: Open file " + CaldelixNetDALManager.FILE_AGENDAOBS_DAT);
             // 32768 is the buffer length passed for this read.
             caldelixErrorEnum = caldelixObs.Index(CaldelixOperationEnum.CaldelixOpGetLast, 0, 32768, ref dataGet, 0);
@@ -970,7 +970,7 @@ namespace CaldelixNetDAL.Repository
                         // text is written as 56 bytes.
                         caldelixErrorEnum = caldelixObs.Index(CaldelixOperationEnum.CaldelixOpInsert, 0, agendaObs.Longueur + SIZE_FIXE, ref dataGet);
                         caldelixObs.Close();
-                        if (caldelixErrorEnum != 0)
+                        if (caldelixErrorEnum != CaldelixErrorEnum.Success)
                         {
                             _logger?.Error("Erreur addObservation: insert failed. " + caldelixErrorEnum.ToString());
                             throw CaldelixNetDALManager.GetCaldelixNetException(caldelixErrorEnum, "Erreur addObservation: insert failed. " + caldelixErrorEnum.ToString());
@@ -993,17 +993,17 @@ namespace CaldelixNetDAL.Repository
             caldelixAgendaObs dataGet = default(caldelixAgendaObs);
             CaldelixFileBase<caldelixAgendaObs> caldelixObs = new CaldelixFileBase<caldelixAgendaObs>(CaldelixNetDALManager.FILE_AGENDAOBS_DAT, _logger);
             short openStatus = (short)caldelixObs.Open();
-            if (openStatus != 0)
+            if (openStatus != BtrieveConstants.STATUS_CODE_NO_ERROR)
                 throw CaldelixNetDALManager.GetCaldelixNetException((CaldelixErrorEnum)openStatus, "Erreur removeObservation: Open file " + CaldelixNetDALManager.FILE_AGENDAOBS_DAT);
             caldelixErrorEnum = caldelixObs.Index(CaldelixOperationEnum.CaldelixOpGetEqual, 0, ref dataGet, numObs);
-            if (caldelixErrorEnum != 0)
+            if (caldelixErrorEnum != CaldelixErrorEnum.Success)
             {
                 _logger?.Error("Erreur removeObservation: observation à supprimer non trouvé. " + caldelixErrorEnum.ToString());
                 caldelixObs.Close();
                 throw CaldelixNetDALManager.GetCaldelixNetException(caldelixErrorEnum, "Erreur removeObservation: observation à supprimer non trouvé. " + caldelixErrorEnum.ToString());
             }
             caldelixErrorEnum = caldelixObs.Index(CaldelixOperationEnum.CaldelixOpDelete, 0, ref dataGet, numObs);
-            if (caldelixErrorEnum != 0)
+            if (caldelixErrorEnum != CaldelixErrorEnum.Success)
             {
                 _logger?.Error("Erreur removeObservation: suppression failed. " + caldelixErrorEnum.ToString());
                 caldelixObs.Close();
@@ -1026,7 +1026,7 @@ namespace CaldelixNetDAL.Repository
             caldelixAgendaObs dataGet = default(caldelixAgendaObs);
             CaldelixFileBase<caldelixAgendaObs> caldelixObs = new CaldelixFileBase<caldelixAgendaObs>(CaldelixNetDALManager.FILE_AGENDAOBS_DAT, _logger);
             short openStatus = (short)caldelixObs.Open();
-            if (openStatus != 0)
+            if (openStatus != BtrieveConstants.STATUS_CODE_NO_ERROR)
                 throw CaldelixNetDALManager.GetCaldelixNetException((CaldelixErrorEnum)openStatus, "Erreur updateObservation: Open file " + CaldelixNetDALManager.FILE_AGENDAOBS_DAT);
             // KeyNotFound falls through to addObservation, so an appointment whose observation was
             // lost gets a new one with a new number.
