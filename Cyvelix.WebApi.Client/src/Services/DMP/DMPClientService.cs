@@ -72,15 +72,15 @@ namespace Cyvelix.WebApi.Client.Services.DMP
 				};
 			}
 
-            // Only readers with slot type 3 are considered. Both selection modes below filter on
+            // Only readers with a CPS card slot are considered. Both selection modes below filter on
             // this same slot type.
-            IEnumerable<ReaderInfo> listReaders = cardReaders.Value.Readers.Where(c => c.SlotType == 3);
+            IEnumerable<ReaderInfo> listReaders = cardReaders.Value.Readers.Where(c => c.SlotType == CardReaderType.CPS);
 
 			// open cps card reader(s)
 			ReaderInfo cpsReader = null;
 			// In PC/SC mode the reader is chosen by name, looked up under the key
-			// "LecteurCPS{nCab}". With no entry for that key, the first slot-type-3 reader with
-			// access mode 1 is used.
+			// "LecteurCPS{nCab}". With no entry for that key, the first CPS reader with
+			// PC/SC access is used.
 			if (carInfo.IsPCSCMode)
 			{
 				string lectreadername = string.Format("LecteurCPS{0}", nCab);
@@ -90,13 +90,13 @@ namespace Cyvelix.WebApi.Client.Services.DMP
 					cardName = carInfo.LecteursPCSCByCab[lectreadername];
 				}
 
-				cpsReader = listReaders.FirstOrDefault(c => c.SlotType == 3 && c.AccessMode == 1 && (cardName == null || c.Name == cardName));
+				cpsReader = listReaders.FirstOrDefault(c => c.SlotType == CardReaderType.CPS && c.AccessMode == ReaderAccesType.PCSC && (cardName == null || c.Name == cardName));
 			}
 			else
 			{
-				// In the other mode the reader is chosen by position among the access-mode-2
+				// In the other mode the reader is chosen by position among the pinpad (GALSS)
 				// readers, using a 1-based index stored under "Cab{nCab}".
-				List<ReaderInfo> listReadersDirectAccess = cardReaders.Value.Readers.Where(c => c.SlotType == 3 && c.AccessMode == 2).ToList();
+				List<ReaderInfo> listReadersDirectAccess = cardReaders.Value.Readers.Where(c => c.SlotType == CardReaderType.CPS && c.AccessMode == ReaderAccesType.Pinpad).ToList();
 				// With no entry for this practice, the first reader is used.
 				int nIndexReader=1;
 				if(carInfo.LecteursIndexByCab.ContainsKey(string.Format("Cab{0}", nCab)))
