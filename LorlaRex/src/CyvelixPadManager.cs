@@ -52,7 +52,7 @@ namespace LorlaRex
             catch (Exception)
             {
                 list = "";
-                return -10;
+                return (int)CyvelixPadError.JPERR_GetDevicesList;
             }
 
             // The server reply is a bare JSON array, so it is wrapped under a "Devices" key to
@@ -133,7 +133,7 @@ namespace LorlaRex
             if (session == null)
             {
                 // -48 means no session with this guid is known to the manager.
-                return -48;
+                return (int)CyvelixPadError.JPERR_DeleteSession;
             }
 
             // The session leaves the list only when Delete returns 0, so a failed delete can be
@@ -161,7 +161,7 @@ namespace LorlaRex
             }
             catch (Exception)
             {
-                return -201;
+                return (int)CyvelixPadError.JPERR_ResetBinding;
             }
 
             dev = "{ \"Devices\": " + dev + " }";
@@ -201,7 +201,7 @@ namespace LorlaRex
             }
             catch (Exception)
             {
-                return -201;
+                return (int)CyvelixPadError.JPERR_ResetBinding;
             }
 
             return 0;

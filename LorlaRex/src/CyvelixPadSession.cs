@@ -154,10 +154,10 @@ namespace LorlaRex
             {
                 log.Fatal(ex.Message);
                 // -42 means creating the remote session threw an exception; the message is logged.
-                return -42;
+                return (int)CyvelixPadError.JPERR_FailOpenSession;
             }
 
-            if (this._sessionAldador == null) { return -43; }
+            if (this._sessionAldador == null) { return (int)CyvelixPadError.JPERR_NoOpenSession; }
 
             // Fill the patient form with received data
             return FillPatientForms(_prov);
@@ -175,20 +175,20 @@ namespace LorlaRex
         /// </returns>
         public int BindToDevice(string deviceGuid)
         {
-            if (this._sessionAldador == null) { return -71; }
+            if (this._sessionAldador == null) { return (int)CyvelixPadError.JPERR_BindNoSession; }
             try
             {
                 // new Guid throws FormatException on a malformed serial. The catch below turns
                 // that into -73.
                 if (!_sessionAldador.BindToDevice(new Guid(deviceGuid)))
                 {
-                    return -72;
+                    return (int)CyvelixPadError.JPERR_BindToDevice;
                 }
             }
             catch (Exception ex)
             {
                 log.Fatal(ex.Message);
-                return -73;
+                return (int)CyvelixPadError.JPERR_FailBindToDevice;
             }
 
             return 0;
@@ -206,18 +206,18 @@ namespace LorlaRex
         /// </returns>
         public int UnbindFromDevice(string deviceGuid)
         {
-            if (this._sessionAldador == null) { return -81; }
+            if (this._sessionAldador == null) { return (int)CyvelixPadError.JPERR_UnbindNoSession; }
             try
             {
                 if (!_sessionAldador.UnBindFromDevice(new Guid(deviceGuid)))
                 {
-                    return -82;
+                    return (int)CyvelixPadError.JPERR_UnbindFromDevice;
                 }
             }
             catch (Exception ex)
             {
                 log.Fatal(ex.Message);
-                return -83;
+                return (int)CyvelixPadError.JPERR_FailUnbindFromDevice;
             }
 
             return 0;
@@ -522,7 +522,7 @@ namespace LorlaRex
         /// </returns>
         public int GetData()
         {
-            if (this._sessionAldador == null) { return -62; }
+            if (this._sessionAldador == null) { return (int)CyvelixPadError.JPERR_GetDataNoSession; }
 
             // The fetched JSON is discarded. This call only checks that GetData succeeds,
             // returning 0 or -63.
@@ -533,7 +533,7 @@ namespace LorlaRex
             }
             catch (Exception)
             {
-                return -63;
+                return (int)CyvelixPadError.JPERR_FailGetData;
             }
             return 0;
         }
@@ -681,12 +681,12 @@ namespace LorlaRex
         /// </returns>
         public int SendPdfFile(int IdPatient, string ContentId, string FileName, int page, int x, int y, int w, int h, string title, bool bRequired)
         {
-            if (this._sessionAldador == null) { return -43; }
+            if (this._sessionAldador == null) { return (int)CyvelixPadError.JPERR_NoOpenSession; }
 
             // The patient index is the position in the creation list, which matches the order the
             // patients were passed to the session.
             int index = _listePatientData.FindIndex(p => p.Id == IdPatient);
-            if (index == -1) { return -102; }
+            if (index == -1) { return (int)CyvelixPadError.JPERR_GetPdfPatientNoFound; }
 
             CyvelixPadLinkClient.CPFilePdf cpFile = null;
             cpFile = new CyvelixPadLinkClient.CPFilePdf();
@@ -730,7 +730,7 @@ namespace LorlaRex
             _listePatientData.Clear();
 
             if ((_sessionAldador != null) && !_sessionAldador.Delete())
-                return -48;
+                return (int)CyvelixPadError.JPERR_DeleteSession;
 
             return 0;
         }
@@ -751,8 +751,8 @@ namespace LorlaRex
         {
             // _listePatientData is initialised at construction and never set to null, so -51
             // cannot occur through the shown code.
-            if (_listePatientData == null) { return -51; }
-            if (this._sessionAldador == null) { return -52; }
+            if (_listePatientData == null) { return (int)CyvelixPadError.JPERR_OpenSessionNoPatient; }
+            if (this._sessionAldador == null) { return (int)CyvelixPadError.JPERR_OpenSessionNoSession; }
 
             int index = 0;
             // Forms are created in a fixed order for each patient. The first error stops the loop,
@@ -823,10 +823,10 @@ namespace LorlaRex
         /// </returns>
         private int CopyPDfToTempPath(int IdPatient, string formId, ref string pathPdf)
         {
-            if (this._sessionAldador == null) { return -101; }
+            if (this._sessionAldador == null) { return (int)CyvelixPadError.JPERR_GetPdfNoSession; }
 
             int index = _listePatientData.FindIndex(p => p.Id == IdPatient);
-            if (index == -1) { return -102; }
+            if (index == -1) { return (int)CyvelixPadError.JPERR_GetPdfPatientNoFound; }
             try
             {
                 byte[] pdfByte = _sessionAldador.GetSignedPDF(index, formId);
@@ -862,19 +862,19 @@ namespace LorlaRex
                     return 0;
                 }
                 else
-                    return -110;
+                    return (int)CyvelixPadError.JPERR_GetPdfNoData;
             }
             catch (IOException ex)
             {
                 // On failure pathPdf holds the exception message instead of a path, so callers
                 // must check the return code before using it.
                 pathPdf = ex.Message;
-                return -103;
+                return (int)CyvelixPadError.JPERR_GetPdfWriteFile;
             }
             catch (Exception ex1)
             {
                 pathPdf = ex1.Message;
-                return -104;
+                return (int)CyvelixPadError.JPERR_FailGetPdf;
             }
         }
 
@@ -924,7 +924,7 @@ namespace LorlaRex
             catch (Exception ex)
             {
                 log.Fatal(ex.ToString());
-                return -64;
+                return (int)CyvelixPadError.JPERR_CreatePatientForm;
             }
 
             return 0;
@@ -975,7 +975,7 @@ namespace LorlaRex
             catch (Exception ex)
             {
                 log.Fatal(ex.ToString());
-                return -66;
+                return (int)CyvelixPadError.JPERR_CreateCEclaireForm;
             }
 
             return 0;
@@ -1100,7 +1100,7 @@ namespace LorlaRex
             catch (Exception ex)
             {
                 log.Fatal(ex.ToString());
-                return -65;
+                return (int)CyvelixPadError.JPERR_CreateQMedicalForm;
             }
             return 0;
         }
@@ -1210,7 +1210,7 @@ namespace LorlaRex
             catch (Exception ex)
             {
                 log.Fatal(ex.ToString());
-                return -67;
+                return (int)CyvelixPadError.JPERR_CreateQMedicalForm2;
             }
             return 0;
         }
