@@ -101,8 +101,8 @@ namespace LorlaRex
         /// <summary>The configuration devices.</summary>
         public void ConfigurationDevices()
         {
-            var d = new frmConfigDevice();
-            d.ShowDialog();
+            var dialog = new frmConfigDevice();
+            dialog.ShowDialog();
         }
 
         /// <summary>The create cyvelix pad session.</summary>
@@ -305,10 +305,9 @@ namespace LorlaRex
         /// <returns>The <see cref="string"/>.</returns>
         public string GetVersionCOM()
         {
-            var a = Assembly.GetExecutingAssembly();
+            var assembly = Assembly.GetExecutingAssembly();
             // The file version is read from the DLL on disk rather than the assembly version.
-            var v = a != null ? FileVersionInfo.GetVersionInfo(a.Location).FileVersion : "";
-            return v;
+            return assembly != null ? FileVersionInfo.GetVersionInfo(assembly.Location).FileVersion : "";
         }
 
         /// <summary>The get licence details.</summary>

@@ -117,7 +117,7 @@ namespace LorlaRex
                                                                                      DateTime.Today  // Licence Start Date du praticien
                                                                                      );
 
-            List<CyvelixPadLinkClient.PatientDetails> lp = new List<CyvelixPadLinkClient.PatientDetails>();
+            List<CyvelixPadLinkClient.PatientDetails> patientDetails = new List<CyvelixPadLinkClient.PatientDetails>();
             foreach (PatientData pat in _listePatientData)
             {
                 // TryParse always assigns its out value: on failure it sets dt to
@@ -128,7 +128,7 @@ namespace LorlaRex
                 // Patients are added in list order. That position is the index used later by
                 // AddContentForm, GetSignedPDF and AddContentFile, so the list must not be
                 // reordered after the session is opened.
-                lp.Add(new CyvelixPadLinkClient.ExactPatientDetails(
+                patientDetails.Add(new CyvelixPadLinkClient.ExactPatientDetails(
                     pat.Id.ToString(),   // Reference patient
                     dt,                  // Date de naissance
                     pat.Civilite,
@@ -148,7 +148,7 @@ namespace LorlaRex
             }
             try
             {
-                _sessionAldador = new CyvelixPadLinkClient.Session(_prov, lp);
+                _sessionAldador = new CyvelixPadLinkClient.Session(_prov, patientDetails);
             }
             catch (Exception ex)
             {
@@ -273,9 +273,9 @@ namespace LorlaRex
                             newpatient.IsPatientData = true;
                             newpatient.Civilite = aForm.Data.Civilite;
                             newpatient.NumeroSecu = aForm.Data.NumeroSS;
-                            int se = 0;
-                            Int32.TryParse(aForm.Data.Sexe, out se);
-                            newpatient.Sexe = se;
+                            int sexe = 0;
+                            Int32.TryParse(aForm.Data.Sexe, out sexe);
+                            newpatient.Sexe = sexe;
                             newpatient.Adresse1 = aForm.Data.Adresse1;
                             newpatient.Adresse2 = aForm.Data.Adresse2;
                             newpatient.CodePostal = aForm.Data.CodePostal;
