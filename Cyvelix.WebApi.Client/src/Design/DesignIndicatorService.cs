@@ -227,9 +227,9 @@ namespace Cyvelix.WebApi.Client.Design
                     Months = startDate.AddMonths(i),
                     TotalDevis = r.Next(25, 50),
                     TotalDevisPropositions = r.Next(50, 100),
-                    TotalPropositionsPrice_euros = (double)r.Next(50000, 100000),
+                    TotalPropositionsPrice_euros = r.Next(50000, 100000),
                     TotalValidatedDevis = r.Next(5, 30),
-                    TotalValidatedDevisPrice_euros = (double)r.Next(5000, 250000)
+                    TotalValidatedDevisPrice_euros = r.Next(5000, 250000)
                 };
             }
         }

@@ -37,7 +37,7 @@ namespace Cyvelix.WebApi.Client.Helper
             {
                 // an error occured while converting into a string
                 // probably because the charArray contains bad char
-                return (string)null;
+                return null;
             }
         }
     }

@@ -25,7 +25,7 @@ namespace Cyvelix.WebApi.Client.Services.DMP
         /// </summary>
         protected Task<ResultIC<T>> SendAsync<T>(BaseCommandIC command)
         {
-            return new WebSocketClientService<T>(_configuration, _logger).SendWithResult((object)command);
+            return new WebSocketClientService<T>(_configuration, _logger).SendWithResult(command);
         }
 
         public Task<ResultIC<SessionResultIC>> OpenSession()

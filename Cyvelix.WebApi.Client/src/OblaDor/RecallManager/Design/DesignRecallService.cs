@@ -646,7 +646,7 @@ namespace OblaDor.RecallManager.Design
                 Media = EMedia.Sms,
                 SendAt_locale = DateTime.Now,
                 MediaTemplateId = r.Next(1, 2000),
-                MessageId = (long)r.Next(1, 10000),
+                MessageId = r.Next(1, 10000),
                 CreatedAt = DateTime.Now.AddDays(-r.Next(10, 30)),
                 IsDeleted = false,
                 ErrorMessage = "",
