@@ -148,7 +148,7 @@ namespace Cyvelix.WebApi.Client.Services
             try
             {
                 Logger?.Info($"CarteVitaleService - GetAllCarteVitaleDossierAsync : Sauvegarde");
-               var Cv =JsonConvert.DeserializeObject<CarteVitaleDossier>(
+               return JsonConvert.DeserializeObject<CarteVitaleDossier>(
                     await RestClient.POST($"{Configuration.Uri.Combine(API_SERVICE_BASE)}",
                         JsonConvert.SerializeObject(link,
                             new JsonSerializerSettings()
@@ -156,7 +156,6 @@ namespace Cyvelix.WebApi.Client.Services
                                     NullValueHandling = NullValueHandling.Ignore
                                 }),
                             10));
-                return Cv;
 
             }
             catch (Exception e)

@@ -205,8 +205,7 @@ namespace Cyvelix.WebApi.Client.Services
 
                 // A "null" body is returned as null as it is, unlike GetAllAsync, which turns it
                 // into an empty list.
-                var myResult = JsonConvert.DeserializeObject<List<Rdv>>(json);
-                return myResult;
+                return JsonConvert.DeserializeObject<List<Rdv>>(json);
             }
             catch (Exception e)
             {
