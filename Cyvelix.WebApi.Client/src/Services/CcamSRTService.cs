@@ -28,15 +28,15 @@ namespace Cyvelix.WebApi.Client.Services
                 // A new settings object is built on every read, so each deserialization gets its
                 // own converter instance and no caller can change settings that another call then
                 // uses.
-                var a = new JsonSerializerSettings();
+                var settings = new JsonSerializerSettings();
                 // CodeLibelleConverter is passed explicitly to every DeserializeObject call here,
                 // so results typed with ICodeLibelle can be deserialized even though the interface
                 // has no public constructor.
-                a.Converters = new[]
+                settings.Converters = new[]
                 {
                   new CodeLibelleConverter()
                 };
-                return a;
+                return settings;
             }
         }
 

@@ -242,13 +242,13 @@ namespace Cyvelix.WebApi.Client.Services
                 ErrorResultIC errCatched = null;
                 try
                 {
-                    var Json = await _ws.ReceiveAsync(cts);
-                    if (!string.IsNullOrWhiteSpace(Json))
+                    var json = await _ws.ReceiveAsync(cts);
+                    if (!string.IsNullOrWhiteSpace(json))
                     {
                         JsonSerializerSettings deserializeSettings = new JsonSerializerSettings();
                         deserializeSettings.MissingMemberHandling = MissingMemberHandling.Ignore;
 
-                        var newDMP = JsonConvert.DeserializeObject<T>(Json, deserializeSettings);
+                        var newDMP = JsonConvert.DeserializeObject<T>(json, deserializeSettings);
                         // Assumes T derives from StatusResultIC; any other T makes the cast null
                         // and the Status access throws, which ends up as an "Unexpected
                         // Exception!" error.
@@ -265,7 +265,7 @@ namespace Cyvelix.WebApi.Client.Services
                             // A reply that is not OK is read again as an error shape; unknown
                             // members are ignored both times, so the same JSON can fit either
                             // type.
-                            var ex = JsonConvert.DeserializeObject<ErrorResultIC>(Json, deserializeSettings);
+                            var ex = JsonConvert.DeserializeObject<ErrorResultIC>(json, deserializeSettings);
                             if (ex != null)
                             {
                                 _log.Error("WebSocketWatcher - " + ex.Description + ":" + ex.Details);

@@ -342,13 +342,13 @@ namespace OblaDor.RecallManager.Design
                         // futureRate starts at 1 and is multiplied by 0.7 after each later month,
                         // giving 1, 0.7, 0.49 and so on. Each further month therefore reports a
                         // smaller share of its total.
-                        var valueA = nbTotalPatientsActivated * futureRate;
+                        var scaledTotal = nbTotalPatientsActivated * futureRate;
 
                         nbPatientsWithoutAppointementAndWithRecallInThePast = 0; // passé
-                        nbPatientsWithoutAppointementAndWithRecallInTheFuture = (int)Math.Round(valueA * 0.01 * r.Next(60, 70)); // futur
+                        nbPatientsWithoutAppointementAndWithRecallInTheFuture = (int)Math.Round(scaledTotal * 0.01 * r.Next(60, 70)); // futur
                         // This is the rounded remainder of the scaled total, so the two future
-                        // buckets together match valueA.
-                        nbPatientsWithAppointementCreatedFromARecall = (int)Math.Round(valueA - nbPatientsWithoutAppointementAndWithRecallInTheFuture);
+                        // buckets together match scaledTotal.
+                        nbPatientsWithAppointementCreatedFromARecall = (int)Math.Round(scaledTotal - nbPatientsWithoutAppointementAndWithRecallInTheFuture);
                         nbPatientsWhoAttentedTheirAppointementsCreatedFromARecall = 0;
 
                         futureRate *= 0.7;
@@ -630,7 +630,7 @@ namespace OblaDor.RecallManager.Design
 
             await Task.Delay(2000);
             var cabinetContactPointId = r.Next(1, 1000);
-            var c = new RecallContactPoint
+            var contactPoint = new RecallContactPoint
             {
                 RecallContactPointId = recallContactPointId,
                 CabinetId = 1,
@@ -658,12 +658,12 @@ namespace OblaDor.RecallManager.Design
             var fakeProcess = new RecallProcess()
             {
                 RecallProcessId = r.Next(1, 10000),
-                RecallContactPoints = new List<RecallContactPoint>() { c }
+                RecallContactPoints = new List<RecallContactPoint>() { contactPoint }
             };
 
             // Links the contact point back to its process, so callers can reach the process from
             // the returned point.
-            c.RecallProcess = fakeProcess;
+            contactPoint.RecallProcess = fakeProcess;
 
             var phoneNumber = new string[8];
             for (int i = 0; i < 8; i++)
@@ -673,9 +673,9 @@ namespace OblaDor.RecallManager.Design
 
             var recallDate = DateTime.Now.AddDays(r.Next(1, 50));
 
-            c.BindMedia(FakeSmsBody(Convert.ToUInt32(practitionerPosition), recallDate, c.MessageId));
+            contactPoint.BindMedia(FakeSmsBody(Convert.ToUInt32(practitionerPosition), recallDate, contactPoint.MessageId));
 
-            return c;
+            return contactPoint;
         }
 
         public async Task<List<RecallContactPoint>> GetRecallContactPointsAsync(
@@ -690,11 +690,11 @@ namespace OblaDor.RecallManager.Design
 
             // The processes are generated over ten months on each side of now, with a small delay
             // per day, so this call takes several seconds beyond its own delay.
-            var processesses = await GetProcessesAsync(practitionerPosition, DateTime.Now.AddMonths(-10), DateTime.Now.AddMonths(10), null, false);
+            var processes = await GetProcessesAsync(practitionerPosition, DateTime.Now.AddMonths(-10), DateTime.Now.AddMonths(10), null, false);
 
             // A null sendFrom or sendTo makes the lifted comparison false, so no contact point
             // matches and the list is empty.
-            return processesses
+            return processes
                 .Where(x => x.RecallContactPoints != null && x.RecallContactPoints.Any(y => y.SendAt_locale >= sendFrom && y.SendAt_locale <= sendTo))
                 .Select(x => x.RecallContactPoints.Last(y => y.SendAt_locale >= sendFrom && y.SendAt_locale <= sendTo))
                 .ToList();
