@@ -589,16 +589,16 @@ namespace ShortNoticeList.Presentation
                 entry.RecallProcess.AssignedAppointementDuration = duration_min;
                 entry.RecallProcess.AssignedAppointementFauteuil = fauteuilIndex;
 
-                var b = await RecallService.UpdateProcessAsync(entry.RecallProcess);
+                var updated = await RecallService.UpdateProcessAsync(entry.RecallProcess);
 
-                if (b)
+                if (updated)
                     _logger?.Info(
                         $"Mise à jour du recallProcess à l'ID {entry.RecallProcess.RecallProcessId} réussie + assignation avec le rdv de {appointmentDate_locale.ToString("yyyy-MM-dd HH:mm")}");
                 else
                     _logger?.Error(
                         $"Echec de la mise à jour du recallProcess à l'ID {entry.RecallProcess.RecallProcessId} et de l'assignation avec le rdv de {appointmentDate_locale.ToString("yyyy-MM-dd HH:mm")}");
 
-                return b;
+                return updated;
             }
             catch (Exception e)
             {

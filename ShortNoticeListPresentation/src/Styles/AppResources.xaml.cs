@@ -55,10 +55,10 @@ namespace ShortNoticeList.Styles
         {         
             if(o is System.Windows.Controls.Button b)
             { 
-                var N =FindParent<RadDesktopAlert>(b);
+                var alert =FindParent<RadDesktopAlert>(b);
                 // FindParent returns null when no RadDesktopAlert is an ancestor, and that null
                 // goes straight to Close.
-                _notificationManager.Close(N);
+                _notificationManager.Close(alert);
             }
         }
 

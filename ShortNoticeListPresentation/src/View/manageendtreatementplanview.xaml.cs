@@ -131,8 +131,8 @@ namespace ShortNoticeList.View
             {
                 // Only rows currently in the grid's Items and marked selected are sent for
                 // removal.
-                var tobind = await ((ManageEndTreatementPlanViewModel)DataContext).RemoveAppointementsAsync(CurrentItemsInGrid.Where(x => x.IsSelected).ToList());
-                if (!tobind)
+                var removed = await ((ManageEndTreatementPlanViewModel)DataContext).RemoveAppointementsAsync(CurrentItemsInGrid.Where(x => x.IsSelected).ToList());
+                if (!removed)
                     MessageControlManager.ShowJDialog(IntPtr.Zero, "Suppression des rdv sélectionnés", "Une erreur s'est produite", MsgType.Error, new[] { MsgResponse.OK }, MsgResponse.None);
             }
             catch (Exception)

@@ -229,24 +229,24 @@ namespace ShortNoticeList.ViewModel
         private Rdv FindMatch(List<Rdv> rdv)
         {
             //les rdv du même patient qui sont a 1 h avant ou 2 h après + plus proche
-            var f = rdv.Where(x => (x.NumeroClient == PatientId)
+            var candidates = rdv.Where(x => (x.NumeroClient == PatientId)
                 && x.DateRdv > DateTime.Now.AddHours(-1)
                 && x.DateRdv < DateTime.Now.AddHours(2));
 
             // First rule: exactly one appointment for this patient between 1 h before and 2 h
             // after now. For example, at 10:00 the window is 9:00 to 12:00, with both ends
             // excluded.
-            if (f.Count() == 1)
-                return f.First();
+            if (candidates.Count() == 1)
+                return candidates.First();
 
             // Second rule: any of the patient's appointments today, closest to now in either
             // direction. This also covers the case where several fall in the window.
-            f = rdv.Where(x => (x.NumeroClient == PatientId)).OrderBy(x => Math.Abs(x.DateRdv.Ticks - DateTime.Now.Ticks));
-            if (f.Count() > 0)
-                return f.First();
+            candidates = rdv.Where(x => (x.NumeroClient == PatientId)).OrderBy(x => Math.Abs(x.DateRdv.Ticks - DateTime.Now.Ticks));
+            if (candidates.Count() > 0)
+                return candidates.First();
 
             //les rdv du même patient qui sont a 1 h avant ou 2 h après et phonétiquement identique
-            f = rdv.Where(x => ((x.NumeroClient <= 0)
+            candidates = rdv.Where(x => ((x.NumeroClient <= 0)
                     && x.DateRdv > DateTime.Now.AddHours(-1)
                     && x.DateRdv < DateTime.Now.AddHours(2)
                     && SoundEx2.HammingDistance(x.NomClient, _patient.Name) <= EHammingDiff.SMALL
@@ -255,10 +255,10 @@ namespace ShortNoticeList.ViewModel
 
             // A phonetic match among unassigned appointments is accepted only if it is unique,
             // because it links a patient without any id.
-            if (f.Count() == 1)
+            if (candidates.Count() == 1)
             {
-                _logger?.Warning($"Le patient {PatientId} a été assigné automatiquement au rdv {f.First().DateRdv.ToString("yyyy-MM-dd HH:mm")}");
-                return f.First();
+                _logger?.Warning($"Le patient {PatientId} a été assigné automatiquement au rdv {candidates.First().DateRdv.ToString("yyyy-MM-dd HH:mm")}");
+                return candidates.First();
             }
 
             return null;

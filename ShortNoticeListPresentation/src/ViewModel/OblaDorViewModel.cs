@@ -74,10 +74,10 @@ namespace ShortNoticeList.ViewModel
             set
             {
                 Set<bool>("ConnectionError", ref _connectionError, value);
-                // When ConnectionError is set through ReportConnectionError, the _l lock stops the
-                // value from spreading to the other ViewModels. This avoids ping-ponging between
-                // shared instances that report back.
-                if (!_l)
+                // When ConnectionError is set through ReportConnectionError, the _suppressErrorReport
+                // lock stops the value from spreading to the other ViewModels. This avoids
+                // ping-ponging between shared instances that report back.
+                if (!_suppressErrorReport)
                 {
                     // When lock is down then report error code to all VM
                     ShortNoticeListViewModel slvm = CommonServiceLocator.ServiceLocator.Current.GetInstance<ShortNoticeListViewModel>();
@@ -98,7 +98,7 @@ namespace ShortNoticeList.ViewModel
         /// <summary>
         /// Lock to avoid ConnectionError report to the relative VM
         /// </summary>
-        private bool _l;
+        private bool _suppressErrorReport;
 
         /// <summary>
         /// Report command error
@@ -110,9 +110,9 @@ namespace ShortNoticeList.ViewModel
             set
             {             
                 // Set error without reporting it back to the relative VM
-                _l = true;
+                _suppressErrorReport = true;
                 ConnectionError = value;
-                _l = false;
+                _suppressErrorReport = false;
             }
         }
 

@@ -258,24 +258,24 @@ namespace ShortNoticeList.ViewModel
                 }
                 else if (e.PropertyName == "Status" && syncTask.Status == TaskStatus.RanToCompletion && areaContext == _latestAreaContext)
                 {
-                    var t = syncTask.Result;
+                    var area = syncTask.Result;
 
-                    if (t != null)
+                    if (area != null)
                     {
-                        CabId = t.PractitionerId;
-                        PractitionerName = $"Cabinet {t.PractitionerId}";
-                        FauteuilName = $"Fauteuil {t.FauteuilId}";
-                        StartAt = t.StartAt;
-                        Duration = t.Duration_minute;
+                        CabId = area.PractitionerId;
+                        PractitionerName = $"Cabinet {area.PractitionerId}";
+                        FauteuilName = $"Fauteuil {area.FauteuilId}";
+                        StartAt = area.StartAt;
+                        Duration = area.Duration_minute;
 
-                        var process = t.Process;
+                        var process = area.Process;
                         if (process != null)
                         {
                             Status = process.Status;
-                            var aes = process.ProcessEntries;
-                            if (aes != null)
+                            var entries = process.ProcessEntries;
+                            if (entries != null)
                             {
-                                AreasProcessEntries = new ObservableCollection<AreaProcessEntryResource>(aes);
+                                AreasProcessEntries = new ObservableCollection<AreaProcessEntryResource>(entries);
                             }
                             else
                             {
@@ -288,7 +288,7 @@ namespace ShortNoticeList.ViewModel
                             AreasProcessEntries = new ObservableCollection<AreaProcessEntryResource>();
                         }
                         // Not awaited; StackSize updates whenever the settings arrive.
-                        UpdateSettings(t.PractitionerId);
+                        UpdateSettings(area.PractitionerId);
                     }
                     else
                     {
@@ -458,21 +458,21 @@ namespace ShortNoticeList.ViewModel
 
             // Clones carry the swap, so the bound rows stay as they are until the server pushes
             // the update back through the relay.
-            var t1 = AreaProcessEntryToViewModel.Clone(target);
-            var t2 = AreaProcessEntryToViewModel.Clone(source);
+            var targetCopy = AreaProcessEntryToViewModel.Clone(target);
+            var sourceCopy = AreaProcessEntryToViewModel.Clone(source);
 
             // Target and source swap both status and order. Example: orders 3 and 5 become 5 and
             // 3.
-            var tmpStatus = new { aes = t1.Status, order = t1.OrderCountByArea };
+            var targetState = new { status = targetCopy.Status, order = targetCopy.OrderCountByArea };
 
-            t1.Status = source.Status;
-            t1.OrderCountByArea = source.OrderCountByArea;
-            t2.Status = tmpStatus.aes;
-            t2.OrderCountByArea = tmpStatus.order;
+            targetCopy.Status = source.Status;
+            targetCopy.OrderCountByArea = source.OrderCountByArea;
+            sourceCopy.Status = targetState.status;
+            sourceCopy.OrderCountByArea = targetState.order;
             // A failed update is swallowed, so the list simply stays in its previous order.
             try
             {
-                await _processEntryService.UpdateAsync(new System.Collections.Generic.List<AreaProcessEntryResource> { t1, t2 });
+                await _processEntryService.UpdateAsync(new System.Collections.Generic.List<AreaProcessEntryResource> { targetCopy, sourceCopy });
             }
             catch
             {

@@ -249,25 +249,25 @@ namespace ShortNoticeList.ViewModel {
         private void Relay_UpdateAreaProcess(object sender, AreaProcess areaProcess){
             // Live updates only reach areas already in the loaded list. Updates for areas on other
             // pages or beyond the current size are ignored.
-            var tmp = _areas.FirstOrDefault(x => x.AreaId == areaProcess.AreaId);
-            if (tmp != null) {
-                var index = _areas.IndexOf(tmp);
+            var existingArea = _areas.FirstOrDefault(x => x.AreaId == areaProcess.AreaId);
+            if (existingArea != null) {
+                var index = _areas.IndexOf(existingArea);
                 // The row is replaced with a new object rather than edited in place, so the
                 // collection raises a replace notification and the bound row redraws. Every field
                 // except Process is copied from the old row, so any property added to AreaResource
                 // must also be copied here or it will be lost on each live update.
                 _areas[index] = new AreaResource {
-                    AreaId = tmp.AreaId,
+                    AreaId = existingArea.AreaId,
                     Process = AreaProcessToViewModel.ToResource(areaProcess),
-                    AutoCreated = tmp.AutoCreated,
-                    CabinetId = tmp.CabinetId,
-                    CreatedAt = tmp.CreatedAt,
-                    Duration_minute = tmp.Duration_minute,
-                    EntryId = tmp.EntryId,
-                    FauteuilId = tmp.FauteuilId,
-                    PractitionerId = tmp.PractitionerId,
-                    StartAt = tmp.StartAt,
-                    UpdatedAt = tmp.UpdatedAt
+                    AutoCreated = existingArea.AutoCreated,
+                    CabinetId = existingArea.CabinetId,
+                    CreatedAt = existingArea.CreatedAt,
+                    Duration_minute = existingArea.Duration_minute,
+                    EntryId = existingArea.EntryId,
+                    FauteuilId = existingArea.FauteuilId,
+                    PractitionerId = existingArea.PractitionerId,
+                    StartAt = existingArea.StartAt,
+                    UpdatedAt = existingArea.UpdatedAt
                 };
             }
         }

@@ -425,11 +425,11 @@ namespace ShortNoticeList.ViewModel
             if (resource != null)
             {
                 // Recherche territoire associé au patient
-                var m = resource.GetCurrentProcess(InProcessEntriesItems);
-                if (m != null)
+                var process = resource.GetCurrentProcess(InProcessEntriesItems);
+                if (process != null)
                 {
                     // Ouvre la fiche du processus
-                    Api.ShowAreaProcess(m.AreaProcessId);
+                    Api.ShowAreaProcess(process.AreaProcessId);
                 }
             }
         }        

@@ -13,8 +13,8 @@ namespace ShortNoticeList.Presentation.Uc
         public override DataTemplate SelectTemplate(object item, DependencyObject container)
         {
             // Anything that is not a SmsBodyResource, including null, gets the Me template.
-            var t = item as SmsBodyResource;
-            if (t != null && (item as SmsBodyResource).Side == MessageSide.You)
+            var smsBody = item as SmsBodyResource;
+            if (smsBody != null && smsBody.Side == MessageSide.You)
                 return YouDataTemplate;
             else
                 return MeDataTemplate;
