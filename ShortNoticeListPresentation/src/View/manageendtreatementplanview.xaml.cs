@@ -180,7 +180,7 @@ namespace ShortNoticeList.View
                 {
                     // All is used only to visit every row; the lambda always returns true, so no
                     // row is skipped.
-                    var t = CurrentItemsInGrid.All(x =>
+                    CurrentItemsInGrid.All(x =>
                      {
                          x.IsSelected = cbSelectAll.IsChecked.Value;
                          return true;

@@ -363,8 +363,7 @@ namespace ShortNoticeList.ViewModel
             // exception.
             try
             {
-                var list = await EntryService.GetAsync(practitionerId);
-                return list;
+                return await EntryService.GetAsync(practitionerId);
             } catch (Exception x)
             {
                 // The id is written into the message as a position, because here the practitioner
