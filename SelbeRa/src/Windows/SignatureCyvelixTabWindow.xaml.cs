@@ -248,28 +248,28 @@ namespace SelbeRa.Windows
             currentSignature.xPct = currentSignature.yPct = currentSignature.wPct = currentSignature.hPct = 0;
             if (cPIviewerUp.X > cPIviewerDown.X)
             {
-                currentSignature.xPct = cPIviewerDown.X / (double)currentPage.ActualWidth;
-                currentSignature.wPct = (cPIviewerUp.X - cPIviewerDown.X) / (double)currentPage.ActualWidth;
+                currentSignature.xPct = cPIviewerDown.X / currentPage.ActualWidth;
+                currentSignature.wPct = (cPIviewerUp.X - cPIviewerDown.X) / currentPage.ActualWidth;
             }
             else
             {
-                currentSignature.xPct = cPIviewerUp.X / (double)currentPage.ActualWidth;
-                currentSignature.wPct = (cPIviewerDown.X - cPIviewerUp.X) / (double)currentPage.ActualWidth;
+                currentSignature.xPct = cPIviewerUp.X / currentPage.ActualWidth;
+                currentSignature.wPct = (cPIviewerDown.X - cPIviewerUp.X) / currentPage.ActualWidth;
             }
 
             if (cPIviewerUp.Y > cPIviewerDown.Y)
             {
-                currentSignature.yPct = cPIviewerDown.Y / (double)currentPage.ActualHeight;
-                currentSignature.hPct = (cPIviewerUp.Y - cPIviewerDown.Y) / (double)currentPage.ActualHeight;
+                currentSignature.yPct = cPIviewerDown.Y / currentPage.ActualHeight;
+                currentSignature.hPct = (cPIviewerUp.Y - cPIviewerDown.Y) / currentPage.ActualHeight;
             }
             else
             {
-                currentSignature.yPct = cPIviewerUp.Y / (double)currentPage.ActualHeight;
-                currentSignature.hPct = (cPIviewerDown.Y - cPIviewerUp.Y) / (double)currentPage.ActualHeight;
+                currentSignature.yPct = cPIviewerUp.Y / currentPage.ActualHeight;
+                currentSignature.hPct = (cPIviewerDown.Y - cPIviewerUp.Y) / currentPage.ActualHeight;
             }
 
             // CurrentPageNumber is 1-based; signBox.page below converts it to 0-based.
-            currentSignature.numPage = (int)this.pdfViewer.CurrentPageNumber;
+            currentSignature.numPage = this.pdfViewer.CurrentPageNumber;
             Console.WriteLine(string.Format("({0:p1};{1:p1}) - ({2:p1};{3:p1})", currentSignature.xPct, currentSignature.yPct, currentSignature.wPct, currentSignature.hPct));
 
             // True when the rendered page is wider than it is tall, despite the name; that case
@@ -283,7 +283,7 @@ namespace SelbeRa.Windows
             signBox.top = (int)((isPortrait ? 210.0f : 297.0f) * currentSignature.yPct) + 3;
             signBox.width = (int)((isPortrait ? 297.0f : 210.0f) * currentSignature.wPct);
             signBox.height = (int)((isPortrait ? 210.0f : 297.0f) * currentSignature.hPct);
-            signBox.page = (int)currentSignature.numPage - 1;
+            signBox.page = currentSignature.numPage - 1;
 
             // Any release that is not on the patient box goes to the practitioner branch; the
             // patient signature is required, the practitioner one is not.
