@@ -272,17 +272,17 @@ namespace SelbeRa.Windows
             currentSignature.numPage = this.pdfViewer.CurrentPageNumber;
             Console.WriteLine(string.Format("({0:p1};{1:p1}) - ({2:p1};{3:p1})", currentSignature.xPct, currentSignature.yPct, currentSignature.wPct, currentSignature.hPct));
 
-            // True when the rendered page is wider than it is tall, despite the name; that case
-            // uses A4 landscape dimensions in millimetres.
-            bool isPortrait = currentPage.ActualHeight < currentPage.ActualWidth ? true : false;
+            // True when the rendered page is wider than it is tall; that case uses A4 landscape
+            // dimensions in millimetres.
+            bool isLandscape = currentPage.ActualHeight < currentPage.ActualWidth ? true : false;
             SelbeRa.Models.SignatureBox signBox = new SelbeRa.Models.SignatureBox();
             // Fractions become A4 millimetres and are truncated toward zero. Example in portrait
             // (210 x 297): xPct 0.5 gives left 105, yPct 0.1 gives top 29 + 3 = 32.
-            signBox.left = (int)((isPortrait ? 297.0f : 210.0f) * currentSignature.xPct);
+            signBox.left = (int)((isLandscape ? 297.0f : 210.0f) * currentSignature.xPct);
             // A constant 3 mm is added to the top only, not to left, width or height.
-            signBox.top = (int)((isPortrait ? 210.0f : 297.0f) * currentSignature.yPct) + 3;
-            signBox.width = (int)((isPortrait ? 297.0f : 210.0f) * currentSignature.wPct);
-            signBox.height = (int)((isPortrait ? 210.0f : 297.0f) * currentSignature.hPct);
+            signBox.top = (int)((isLandscape ? 210.0f : 297.0f) * currentSignature.yPct) + 3;
+            signBox.width = (int)((isLandscape ? 297.0f : 210.0f) * currentSignature.wPct);
+            signBox.height = (int)((isLandscape ? 210.0f : 297.0f) * currentSignature.hPct);
             signBox.page = currentSignature.numPage - 1;
 
             // Any release that is not on the patient box goes to the practitioner branch; the
