@@ -100,9 +100,7 @@ namespace SelbeRa.Windows
 
                 FormatProviderSettings settings = new FormatProviderSettings(ReadingMode.OnDemand);
 
-                Telerik.Windows.Documents.Fixed.Model.RadFixedDocument tmp = new PdfFormatProvider(memoryStream, settings).Import();
-
-                this.pdfViewer.Document = tmp;
+                this.pdfViewer.Document = new PdfFormatProvider(memoryStream, settings).Import();
             }
             catch (Exception exception)
             {
@@ -127,9 +125,7 @@ namespace SelbeRa.Windows
 
                     FormatProviderSettings settings = new FormatProviderSettings(ReadingMode.OnDemand);
 
-                    Telerik.Windows.Documents.Fixed.Model.RadFixedDocument tmp = new PdfFormatProvider(memoryStream, settings).Import();
-
-                    this.pdfViewer.Document = tmp;
+                    this.pdfViewer.Document = new PdfFormatProvider(memoryStream, settings).Import();
 
                 }
                 catch (Exception)
