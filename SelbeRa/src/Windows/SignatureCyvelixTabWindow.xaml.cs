@@ -48,7 +48,7 @@ namespace SelbeRa.Windows
 
             // Dialog requests tagged "SIGNATURE" are shown only while this window is loaded, so a
             // closed window ignores them.
-            Messenger.Default.Register<JCFrameworkUILib.MessageBox.JCDialogMessage>(this, "SIGNATURE", (msg) =>
+            Messenger.Default.Register<JCFrameworkUILib.MessageBox.JCDialogMessage>(this, SelbeRa.ViewModels.SignatureCyvelixTabViewModel.TOKEN, (msg) =>
             {
                 if (this.IsLoaded)
                 {
