@@ -172,9 +172,9 @@ namespace Manager_Dynamik
                 }
 
                 listeDynamikActuLocal = new List<DynamikActuLocal>();
-                using (TextReader sw = new StreamReader(PathManager.PathDirectoryLocalData + "ListDynamikActuLocal.json"))
+                using (TextReader reader = new StreamReader(PathManager.PathDirectoryLocalData + "ListDynamikActuLocal.json"))
                 {
-                    var json = sw.ReadToEnd();
+                    var json = reader.ReadToEnd();
                     // An empty file deserializes to null and AddRange throws, so a freshly created
                     // file makes this method return null until something is saved.
                     listeDynamikActuLocal.AddRange(JsonConvert.DeserializeObject<List<DynamikActuLocal>>(json));
@@ -196,10 +196,10 @@ namespace Manager_Dynamik
         {
             try
             {
-                var oParsed = JsonConvert.SerializeObject(listDynamik);
+                var json = JsonConvert.SerializeObject(listDynamik);
                 using (TextWriter sw = new StreamWriter(PathManager.PathDirectoryLocalData + "ListDynamikActuLocal.json"))
                 {
-                    sw.Write(oParsed)
+                    sw.Write(json)
                         ;
                 }
                 return true;
@@ -281,11 +281,11 @@ namespace Manager_Dynamik
                 }
 
                 listeDynamikActuLocal = new List<DynamikActuLocal>();
-                using (TextReader sw = new StreamReader(PathManager.PathDirectoryLocalData + "ListDynamikActuLocal.json"))
+                using (TextReader reader = new StreamReader(PathManager.PathDirectoryLocalData + "ListDynamikActuLocal.json"))
                 {
                     // An empty file deserializes to null, so FindAll below throws and the method
                     // returns null.
-                    listeDynamikActuLocal = JsonConvert.DeserializeObject<List<DynamikActuLocal>>(sw.ReadToEnd());
+                    listeDynamikActuLocal = JsonConvert.DeserializeObject<List<DynamikActuLocal>>(reader.ReadToEnd());
                 }                
                 return listeDynamikActuLocal.FindAll(i => i.IsFavoris==true);
             }
@@ -304,10 +304,10 @@ namespace Manager_Dynamik
         {
             try
             {
-                var oParsed = JsonConvert.SerializeObject(listDynamikFavoris);
+                var json = JsonConvert.SerializeObject(listDynamikFavoris);
                 using (TextWriter sw = new StreamWriter(PathManager.PathDirectoryLocalData + "ListDynamikActuLocal.json"))
                 {
-                    sw.Write(oParsed)
+                    sw.Write(json)
                         ;
                 }
                 return true;

@@ -219,8 +219,8 @@ namespace Manager_Dynamik
             {
                 CalbeVo.Application.Installed appInfo = InstalledUtils.IsAppInstalled(Environment.MachineName, "CyvelixExtensions");
                 bool isInstalled = false;
-                MsiManager mnsie = new MsiManager(Guid.Parse(appInfo.Guid));
-                isInstalled = mnsie.GetFeatureState("OblaDorServer") == INSTALLSTATE.INSTALLSTATE_LOCAL;
+                MsiManager msiManager = new MsiManager(Guid.Parse(appInfo.Guid));
+                isInstalled = msiManager.GetFeatureState("OblaDorServer") == INSTALLSTATE.INSTALLSTATE_LOCAL;
                 webApi = new ProcessState()
                 {
                     IsInstalled = isInstalled,
