@@ -171,13 +171,13 @@ namespace Cyvelix.WebApi.Client.Services
                 // The list only ever holds zero or one element. When codesCcam is null it stays
                 // empty, string.Join gives an empty query, and the server receives no codeCcam
                 // parameter.
-                var lstCodessCcam = new List<string>();
+                var lstCodesCcam = new List<string>();
                 if (codesCcam != null)
-                    lstCodessCcam.Add(string.Join("&", codesCcam.Select(x => "codeCcam=" + x)));
+                    lstCodesCcam.Add(string.Join("&", codesCcam.Select(x => "codeCcam=" + x)));
                 // The path is LibelleCourt/{yyyy-MM-dd}/codes, for example
                 // LibelleCourt/2024-01-15/codes, and the codes travel separately as the query
                 // string.
-                var content = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, "LibelleCourt", dateReference.Value.ToString("yyyy-MM-dd"), "codes")}", string.Join("&", lstCodessCcam), 20, await TokenService.GetWebApiFullAccessTokenAsync());
+                var content = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, "LibelleCourt", dateReference.Value.ToString("yyyy-MM-dd"), "codes")}", string.Join("&", lstCodesCcam), 20, await TokenService.GetWebApiFullAccessTokenAsync());
                 // Dictionary keys come from the response. Codes the server leaves out are absent
                 // rather than mapped to null, so callers should use TryGetValue.
                 var result = JsonConvert.DeserializeObject<Dictionary<string, string>>(content, jsonConvertSettings);
@@ -204,10 +204,10 @@ namespace Cyvelix.WebApi.Client.Services
                 {
                     dateReference = DateTime.Now.Date;
                 }
-                var lstCodessCcam = new List<string>();
+                var lstCodesCcam = new List<string>();
                 if (codesCcam != null)
-                    lstCodessCcam.Add(string.Join("&", codesCcam.Select(x => "codeCcam=" + x)));
-                var content = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, "LibelleLong", dateReference.Value.ToString("yyyy-MM-dd"), "codes")}", string.Join("&", lstCodessCcam), 20, await TokenService.GetWebApiFullAccessTokenAsync());
+                    lstCodesCcam.Add(string.Join("&", codesCcam.Select(x => "codeCcam=" + x)));
+                var content = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, "LibelleLong", dateReference.Value.ToString("yyyy-MM-dd"), "codes")}", string.Join("&", lstCodesCcam), 20, await TokenService.GetWebApiFullAccessTokenAsync());
                 var result = JsonConvert.DeserializeObject<Dictionary<string, string>>(content, jsonConvertSettings);
                 return result;
             }
@@ -230,10 +230,10 @@ namespace Cyvelix.WebApi.Client.Services
                 {
                     dateReference = DateTime.Now.Date;
                 }
-                var lstCodessCcam = new List<string>();
+                var lstCodesCcam = new List<string>();
                 if (codesCcam != null)
-                    lstCodessCcam.Add(string.Join("&", codesCcam.Select(x => "codeCcam=" + x)));
-                var content = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, "TypeActe", dateReference.Value.ToString("yyyy-MM-dd"), "codes")}", string.Join("&", lstCodessCcam), 20, await TokenService.GetWebApiFullAccessTokenAsync());
+                    lstCodesCcam.Add(string.Join("&", codesCcam.Select(x => "codeCcam=" + x)));
+                var content = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, "TypeActe", dateReference.Value.ToString("yyyy-MM-dd"), "codes")}", string.Join("&", lstCodesCcam), 20, await TokenService.GetWebApiFullAccessTokenAsync());
                 var result = JsonConvert.DeserializeObject<Dictionary<string, ICodeLibelle>>(content, jsonConvertSettings);
                 return result;
             }
@@ -258,10 +258,10 @@ namespace Cyvelix.WebApi.Client.Services
                 {
                     dateReference = DateTime.Now.Date;
                 }
-                var lstCodessCcam = new List<string>();
+                var lstCodesCcam = new List<string>();
                 if (codesCcam != null)
-                    lstCodessCcam.Add(string.Join("&", codesCcam.Select(x => "codeCcam=" + x)));
-                var content = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, "Procedure", dateReference.Value.ToString("yyyy-MM-dd"), "codes")}", string.Join("&", lstCodessCcam), 20, await TokenService.GetWebApiFullAccessTokenAsync());
+                    lstCodesCcam.Add(string.Join("&", codesCcam.Select(x => "codeCcam=" + x)));
+                var content = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, "Procedure", dateReference.Value.ToString("yyyy-MM-dd"), "codes")}", string.Join("&", lstCodesCcam), 20, await TokenService.GetWebApiFullAccessTokenAsync());
                 var result = JsonConvert.DeserializeObject<Dictionary<string, IEnumerable<string>>>(content, jsonConvertSettings);
                 return result;
             }
@@ -284,10 +284,10 @@ namespace Cyvelix.WebApi.Client.Services
                 {
                     dateReference = DateTime.Now.Date;
                 }
-                var lstCodessCcam = new List<string>();
+                var lstCodesCcam = new List<string>();
                 if (codesCcam != null)
-                    lstCodessCcam.Add(string.Join("&", codesCcam.Select(x => "codeCcam=" + x)));
-                var content = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, "ConditionsGenerales", dateReference.Value.ToString("yyyy-MM-dd"), "codes")}", string.Join("&", lstCodessCcam), 20, await TokenService.GetWebApiFullAccessTokenAsync());
+                    lstCodesCcam.Add(string.Join("&", codesCcam.Select(x => "codeCcam=" + x)));
+                var content = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, "ConditionsGenerales", dateReference.Value.ToString("yyyy-MM-dd"), "codes")}", string.Join("&", lstCodesCcam), 20, await TokenService.GetWebApiFullAccessTokenAsync());
                 var result = JsonConvert.DeserializeObject<Dictionary<string, string>>(content, jsonConvertSettings);
                 return result;
             }
@@ -310,10 +310,10 @@ namespace Cyvelix.WebApi.Client.Services
                 {
                     dateReference = DateTime.Now.Date;
                 }
-                var lstCodessCcam = new List<string>();
+                var lstCodesCcam = new List<string>();
                 if (codesCcam != null)
-                    lstCodessCcam.Add(string.Join("&", codesCcam.Select(x => "codeCcam=" + x)));
-                var content = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, "Notes", dateReference.Value.ToString("yyyy-MM-dd"), "codes")}", string.Join("&", lstCodessCcam), 20, await TokenService.GetWebApiFullAccessTokenAsync());
+                    lstCodesCcam.Add(string.Join("&", codesCcam.Select(x => "codeCcam=" + x)));
+                var content = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, "Notes", dateReference.Value.ToString("yyyy-MM-dd"), "codes")}", string.Join("&", lstCodesCcam), 20, await TokenService.GetWebApiFullAccessTokenAsync());
                 var result = JsonConvert.DeserializeObject<Dictionary<string, string>>(content, jsonConvertSettings);
                 return result;
             }
@@ -337,10 +337,10 @@ namespace Cyvelix.WebApi.Client.Services
                 {
                     dateReference = DateTime.Now.Date;
                 }
-                var lstCodessCcam = new List<string>();
+                var lstCodesCcam = new List<string>();
                 if (codesCcam != null)
-                    lstCodessCcam.Add(string.Join("&", codesCcam.Select(x => "codeCcam=" + x)));
-                var content = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, "ActeIncompatible", dateReference.Value.ToString("yyyy-MM-dd"), "codes")}", string.Join("&", lstCodessCcam), 20, await TokenService.GetWebApiFullAccessTokenAsync());
+                    lstCodesCcam.Add(string.Join("&", codesCcam.Select(x => "codeCcam=" + x)));
+                var content = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, "ActeIncompatible", dateReference.Value.ToString("yyyy-MM-dd"), "codes")}", string.Join("&", lstCodesCcam), 20, await TokenService.GetWebApiFullAccessTokenAsync());
                 var result = JsonConvert.DeserializeObject<Dictionary<string, IEnumerable<string>>>(content, jsonConvertSettings);
                 return result;
             }
@@ -364,10 +364,10 @@ namespace Cyvelix.WebApi.Client.Services
                 {
                     dateReference = DateTime.Now.Date;
                 }
-                var lstCodessCcam = new List<string>();
+                var lstCodesCcam = new List<string>();
                 if (codesCcam != null)
-                    lstCodessCcam.Add(string.Join("&", codesCcam.Select(x => "codeCcam=" + x)));
-                var content = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, "SexeCompatible", dateReference.Value.ToString("yyyy-MM-dd"), "codes")}", string.Join("&", lstCodessCcam), 20, await TokenService.GetWebApiFullAccessTokenAsync());
+                    lstCodesCcam.Add(string.Join("&", codesCcam.Select(x => "codeCcam=" + x)));
+                var content = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, "SexeCompatible", dateReference.Value.ToString("yyyy-MM-dd"), "codes")}", string.Join("&", lstCodesCcam), 20, await TokenService.GetWebApiFullAccessTokenAsync());
                 var result = JsonConvert.DeserializeObject<Dictionary<string, string>>(content, jsonConvertSettings);
                 return result;
             }
@@ -391,10 +391,10 @@ namespace Cyvelix.WebApi.Client.Services
                 {
                     dateReference = DateTime.Now.Date;
                 }
-                var lstCodessCcam = new List<string>();
+                var lstCodesCcam = new List<string>();
                 if (codesCcam != null)
-                    lstCodessCcam.Add(string.Join("&", codesCcam.Select(x => "codeCcam=" + x)));
-                var content = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, "Arborescence", dateReference.Value.ToString("yyyy-MM-dd"), "codes")}", string.Join("&", lstCodessCcam), 20, await TokenService.GetWebApiFullAccessTokenAsync());
+                    lstCodesCcam.Add(string.Join("&", codesCcam.Select(x => "codeCcam=" + x)));
+                var content = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, "Arborescence", dateReference.Value.ToString("yyyy-MM-dd"), "codes")}", string.Join("&", lstCodesCcam), 20, await TokenService.GetWebApiFullAccessTokenAsync());
                 var result = JsonConvert.DeserializeObject<Dictionary<string, IEnumerable<string>>>(content, jsonConvertSettings);
                 return result;
             }
@@ -419,10 +419,10 @@ namespace Cyvelix.WebApi.Client.Services
                 {
                     dateReference = DateTime.Now.Date;
                 }
-                var lstCodessCcam = new List<string>();
+                var lstCodesCcam = new List<string>();
                 if (codesCcam != null)
-                    lstCodessCcam.Add(string.Join("&", codesCcam.Select(x => "codeCcam=" + x)));
-                var content = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, "CreationFin", dateReference.Value.ToString("yyyy-MM-dd"), "codes")}", string.Join("&", lstCodessCcam), 20, await TokenService.GetWebApiFullAccessTokenAsync());
+                    lstCodesCcam.Add(string.Join("&", codesCcam.Select(x => "codeCcam=" + x)));
+                var content = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, "CreationFin", dateReference.Value.ToString("yyyy-MM-dd"), "codes")}", string.Join("&", lstCodesCcam), 20, await TokenService.GetWebApiFullAccessTokenAsync());
                 // Both dates are nullable, so an open-ended code can come back with Fin set to
                 // null.
                 var result = JsonConvert.DeserializeObject<Dictionary<string, (DateTime? Creation, DateTime? Fin)>>(content, jsonConvertSettings);
@@ -447,10 +447,10 @@ namespace Cyvelix.WebApi.Client.Services
                 {
                     dateReference = DateTime.Now.Date;
                 }
-                var lstCodessCcam = new List<string>();
+                var lstCodesCcam = new List<string>();
                 if (codesCcam != null)
-                    lstCodessCcam.Add(string.Join("&", codesCcam.Select(x => "codeCcam=" + x)));
-                var content = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, "CodeRemboursement", dateReference.Value.ToString("yyyy-MM-dd"), "codes")}", string.Join("&", lstCodessCcam), 20, await TokenService.GetWebApiFullAccessTokenAsync());
+                    lstCodesCcam.Add(string.Join("&", codesCcam.Select(x => "codeCcam=" + x)));
+                var content = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, "CodeRemboursement", dateReference.Value.ToString("yyyy-MM-dd"), "codes")}", string.Join("&", lstCodesCcam), 20, await TokenService.GetWebApiFullAccessTokenAsync());
                 var result = JsonConvert.DeserializeObject<Dictionary<string, ICodeLibelle>>(content, jsonConvertSettings);
                 return result;
             }
@@ -474,10 +474,10 @@ namespace Cyvelix.WebApi.Client.Services
                 {
                     dateReference = DateTime.Now.Date;
                 }
-                var lstCodessCcam = new List<string>();
+                var lstCodesCcam = new List<string>();
                 if (codesCcam != null)
-                    lstCodessCcam.Add(string.Join("&", codesCcam.Select(x => "codeCcam=" + x)));
-                var content = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, "EntentePrealable", dateReference.Value.ToString("yyyy-MM-dd"), "codes")}", string.Join("&", lstCodessCcam), 20, await TokenService.GetWebApiFullAccessTokenAsync());
+                    lstCodesCcam.Add(string.Join("&", codesCcam.Select(x => "codeCcam=" + x)));
+                var content = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, "EntentePrealable", dateReference.Value.ToString("yyyy-MM-dd"), "codes")}", string.Join("&", lstCodesCcam), 20, await TokenService.GetWebApiFullAccessTokenAsync());
                 var result = JsonConvert.DeserializeObject<Dictionary<string, bool>>(content, jsonConvertSettings);
                 return result;
             }
@@ -500,10 +500,10 @@ namespace Cyvelix.WebApi.Client.Services
                 {
                     dateReference = DateTime.Now.Date;
                 }
-                var lstCodessCcam = new List<string>();
+                var lstCodesCcam = new List<string>();
                 if (codesCcam != null)
-                    lstCodessCcam.Add(string.Join("&", codesCcam.Select(x => "codeCcam=" + x)));
-                var content = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, "CodesExoTM", dateReference.Value.ToString("yyyy-MM-dd"), "codes")}", string.Join("&", lstCodessCcam), 20, await TokenService.GetWebApiFullAccessTokenAsync());
+                    lstCodesCcam.Add(string.Join("&", codesCcam.Select(x => "codeCcam=" + x)));
+                var content = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, "CodesExoTM", dateReference.Value.ToString("yyyy-MM-dd"), "codes")}", string.Join("&", lstCodesCcam), 20, await TokenService.GetWebApiFullAccessTokenAsync());
                 var result = JsonConvert.DeserializeObject<Dictionary<string, IEnumerable<ICodeLibelle>>>(content, jsonConvertSettings);
                 return result;
             }
@@ -525,10 +525,10 @@ namespace Cyvelix.WebApi.Client.Services
                 {
                     dateReference = DateTime.Now.Date;
                 }
-                var lstCodessCcam = new List<string>();
+                var lstCodesCcam = new List<string>();
                 if (codesCcam != null)
-                    lstCodessCcam.Add(string.Join("&", codesCcam.Select(x => "codeCcam=" + x)));
-                var content = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, "NatureAssurance", dateReference.Value.ToString("yyyy-MM-dd"), "codes")}", string.Join("&", lstCodessCcam), 20, await TokenService.GetWebApiFullAccessTokenAsync());
+                    lstCodesCcam.Add(string.Join("&", codesCcam.Select(x => "codeCcam=" + x)));
+                var content = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, "NatureAssurance", dateReference.Value.ToString("yyyy-MM-dd"), "codes")}", string.Join("&", lstCodesCcam), 20, await TokenService.GetWebApiFullAccessTokenAsync());
                 var result = JsonConvert.DeserializeObject<Dictionary<string, IEnumerable<ICodeLibelle>>>(content, jsonConvertSettings);
                 return result;
             }
@@ -552,10 +552,10 @@ namespace Cyvelix.WebApi.Client.Services
                 {
                     dateReference = DateTime.Now.Date;
                 }
-                var lstCodessCcam = new List<string>();
+                var lstCodesCcam = new List<string>();
                 if (codesCcam != null)
-                    lstCodessCcam.Add(string.Join("&", codesCcam.Select(x => "codeCcam=" + x)));
-                var content = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, "FraisDeplacement", dateReference.Value.ToString("yyyy-MM-dd"), "codes")}", string.Join("&", lstCodessCcam), 20, await TokenService.GetWebApiFullAccessTokenAsync());
+                    lstCodesCcam.Add(string.Join("&", codesCcam.Select(x => "codeCcam=" + x)));
+                var content = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, "FraisDeplacement", dateReference.Value.ToString("yyyy-MM-dd"), "codes")}", string.Join("&", lstCodesCcam), 20, await TokenService.GetWebApiFullAccessTokenAsync());
                 var result = JsonConvert.DeserializeObject<Dictionary<string, ICodeLibelle>>(content, jsonConvertSettings);
                 return result;
             }
@@ -578,10 +578,10 @@ namespace Cyvelix.WebApi.Client.Services
                 {
                     dateReference = DateTime.Now.Date;
                 }
-                var lstCodessCcam = new List<string>();
+                var lstCodesCcam = new List<string>();
                 if (codesCcam != null)
-                    lstCodessCcam.Add(string.Join("&", codesCcam.Select(x => "codeCcam=" + x)));
-                var content = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, "CodesForfaitCMU", dateReference.Value.ToString("yyyy-MM-dd"), "codes")}", string.Join("&", lstCodessCcam), 20, await TokenService.GetWebApiFullAccessTokenAsync());
+                    lstCodesCcam.Add(string.Join("&", codesCcam.Select(x => "codeCcam=" + x)));
+                var content = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, "CodesForfaitCMU", dateReference.Value.ToString("yyyy-MM-dd"), "codes")}", string.Join("&", lstCodesCcam), 20, await TokenService.GetWebApiFullAccessTokenAsync());
                 var result = JsonConvert.DeserializeObject<Dictionary<string, IEnumerable<string>>>(content, jsonConvertSettings);
                 return result;
             }
@@ -604,10 +604,10 @@ namespace Cyvelix.WebApi.Client.Services
                 {
                     dateReference = DateTime.Now.Date;
                 }
-                var lstCodessCcam = new List<string>();
+                var lstCodesCcam = new List<string>();
                 if (codesCcam != null)
-                    lstCodessCcam.Add(string.Join("&", codesCcam.Select(x => "codeCcam=" + x)));
-                var content = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, "ExtensionsDocumentaires", dateReference.Value.ToString("yyyy-MM-dd"), "codes")}", string.Join("&", lstCodessCcam), 20, await TokenService.GetWebApiFullAccessTokenAsync());
+                    lstCodesCcam.Add(string.Join("&", codesCcam.Select(x => "codeCcam=" + x)));
+                var content = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, "ExtensionsDocumentaires", dateReference.Value.ToString("yyyy-MM-dd"), "codes")}", string.Join("&", lstCodesCcam), 20, await TokenService.GetWebApiFullAccessTokenAsync());
                 var result = JsonConvert.DeserializeObject<Dictionary<string, IEnumerable<ICodeLibelle>>>(content, jsonConvertSettings);
                 return result;
             }
@@ -629,10 +629,10 @@ namespace Cyvelix.WebApi.Client.Services
                 {
                     dateReference = DateTime.Now.Date;
                 }
-                var lstCodessCcam = new List<string>();
+                var lstCodesCcam = new List<string>();
                 if (codesCcam != null)
-                    lstCodessCcam.Add(string.Join("&", codesCcam.Select(x => "codeCcam=" + x)));
-                var content = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, "Modificateurs", dateReference.Value.ToString("yyyy-MM-dd"), "codes")}", string.Join("&", lstCodessCcam), 20, await TokenService.GetWebApiFullAccessTokenAsync());
+                    lstCodesCcam.Add(string.Join("&", codesCcam.Select(x => "codeCcam=" + x)));
+                var content = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, "Modificateurs", dateReference.Value.ToString("yyyy-MM-dd"), "codes")}", string.Join("&", lstCodesCcam), 20, await TokenService.GetWebApiFullAccessTokenAsync());
                 var result = JsonConvert.DeserializeObject<Dictionary<string, IEnumerable<ICodeLibelle>>>(content, jsonConvertSettings);
                 return result;
             }
@@ -655,10 +655,10 @@ namespace Cyvelix.WebApi.Client.Services
                 {
                     dateReference = DateTime.Now.Date;
                 }
-                var lstCodessCcam = new List<string>();
+                var lstCodesCcam = new List<string>();
                 if (codesCcam != null)
-                    lstCodessCcam.Add(string.Join("&", codesCcam.Select(x => "codeCcam=" + x)));
-                var content = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, "CategorieMedicale", dateReference.Value.ToString("yyyy-MM-dd"), "codes")}", string.Join("&", lstCodessCcam), 20, await TokenService.GetWebApiFullAccessTokenAsync());
+                    lstCodesCcam.Add(string.Join("&", codesCcam.Select(x => "codeCcam=" + x)));
+                var content = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, "CategorieMedicale", dateReference.Value.ToString("yyyy-MM-dd"), "codes")}", string.Join("&", lstCodesCcam), 20, await TokenService.GetWebApiFullAccessTokenAsync());
                 var result = JsonConvert.DeserializeObject<Dictionary<string, ICodeLibelle>>(content, jsonConvertSettings);
                 return result;
             }
@@ -682,10 +682,10 @@ namespace Cyvelix.WebApi.Client.Services
                 {
                     dateReference = DateTime.Now.Date;
                 }
-                var lstCodessCcam = new List<string>();
+                var lstCodesCcam = new List<string>();
                 if (codesCcam != null)
-                    lstCodessCcam.Add(string.Join("&", codesCcam.Select(x => "codeCcam=" + x)));
-                var content = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, "ActeAssocie", dateReference.Value.ToString("yyyy-MM-dd"), "codes")}", string.Join("&", lstCodessCcam), 20, await TokenService.GetWebApiFullAccessTokenAsync());
+                    lstCodesCcam.Add(string.Join("&", codesCcam.Select(x => "codeCcam=" + x)));
+                var content = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, "ActeAssocie", dateReference.Value.ToString("yyyy-MM-dd"), "codes")}", string.Join("&", lstCodesCcam), 20, await TokenService.GetWebApiFullAccessTokenAsync());
                 var result = JsonConvert.DeserializeObject<Dictionary<string, IEnumerable<string>>>(content, jsonConvertSettings);
                 return result;
             }
@@ -708,10 +708,10 @@ namespace Cyvelix.WebApi.Client.Services
                 {
                     dateReference = DateTime.Now.Date;
                 }
-                var lstCodessCcam = new List<string>();
+                var lstCodesCcam = new List<string>();
                 if (codesCcam != null)
-                    lstCodessCcam.Add(string.Join("&", codesCcam.Select(x => "codeCcam=" + x)));
-                var content = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, "Specialites", dateReference.Value.ToString("yyyy-MM-dd"), "codes")}", string.Join("&", lstCodessCcam), 20, await TokenService.GetWebApiFullAccessTokenAsync());
+                    lstCodesCcam.Add(string.Join("&", codesCcam.Select(x => "codeCcam=" + x)));
+                var content = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, "Specialites", dateReference.Value.ToString("yyyy-MM-dd"), "codes")}", string.Join("&", lstCodesCcam), 20, await TokenService.GetWebApiFullAccessTokenAsync());
                 var result = JsonConvert.DeserializeObject<Dictionary<string, IEnumerable<string>>>(content, jsonConvertSettings);
                 return result;
             }
@@ -735,10 +735,10 @@ namespace Cyvelix.WebApi.Client.Services
                 {
                     dateReference = DateTime.Now.Date;
                 }
-                var lstCodessCcam = new List<string>();
+                var lstCodesCcam = new List<string>();
                 if (codesCcam != null)
-                    lstCodessCcam.Add(string.Join("&", codesCcam.Select(x => "codeCcam=" + x)));
-                var content = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, "AgrementRadio", dateReference.Value.ToString("yyyy-MM-dd"), "codes")}", string.Join("&", lstCodessCcam), 20, await TokenService.GetWebApiFullAccessTokenAsync());
+                    lstCodesCcam.Add(string.Join("&", codesCcam.Select(x => "codeCcam=" + x)));
+                var content = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, "AgrementRadio", dateReference.Value.ToString("yyyy-MM-dd"), "codes")}", string.Join("&", lstCodesCcam), 20, await TokenService.GetWebApiFullAccessTokenAsync());
                 var result = JsonConvert.DeserializeObject<Dictionary<string, bool>>(content, jsonConvertSettings);
                 return result;
             }
@@ -761,10 +761,10 @@ namespace Cyvelix.WebApi.Client.Services
                 {
                     dateReference = DateTime.Now.Date;
                 }
-                var lstCodessCcam = new List<string>();
+                var lstCodesCcam = new List<string>();
                 if (codesCcam != null)
-                    lstCodessCcam.Add(string.Join("&", codesCcam.Select(x => "codeCcam=" + x)));
-                var content = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, "CodeRegroupement", dateReference.Value.ToString("yyyy-MM-dd"), "codes")}", string.Join("&", lstCodessCcam), 20, await TokenService.GetWebApiFullAccessTokenAsync());
+                    lstCodesCcam.Add(string.Join("&", codesCcam.Select(x => "codeCcam=" + x)));
+                var content = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, "CodeRegroupement", dateReference.Value.ToString("yyyy-MM-dd"), "codes")}", string.Join("&", lstCodesCcam), 20, await TokenService.GetWebApiFullAccessTokenAsync());
                 var result = JsonConvert.DeserializeObject<Dictionary<string, ICodeLibelle>>(content, jsonConvertSettings);
                 return result;
             }
@@ -788,12 +788,12 @@ namespace Cyvelix.WebApi.Client.Services
                 {
                     dateReference = DateTime.Now.Date;
                 }
-                var lstCodessCcam = new List<string>();
+                var lstCodesCcam = new List<string>();
                 if (codesCcam != null)
-                    lstCodessCcam.Add(string.Join("&", codesCcam.Select(x => "codeCcam=" + x)));
+                    lstCodesCcam.Add(string.Join("&", codesCcam.Select(x => "codeCcam=" + x)));
                 // The resource segment is spelled MinimunDent and has to match the server route
                 // exactly.
-                var content = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, "MinimunDent", dateReference.Value.ToString("yyyy-MM-dd"), "codes")}", string.Join("&", lstCodessCcam), 20, await TokenService.GetWebApiFullAccessTokenAsync());
+                var content = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, "MinimunDent", dateReference.Value.ToString("yyyy-MM-dd"), "codes")}", string.Join("&", lstCodesCcam), 20, await TokenService.GetWebApiFullAccessTokenAsync());
                 var result = JsonConvert.DeserializeObject<Dictionary<string, (bool EstSousProthese, int NbDentMaxDev)>>(content, jsonConvertSettings);
                 return result;
             }
@@ -816,10 +816,10 @@ namespace Cyvelix.WebApi.Client.Services
                 {
                     dateReference = DateTime.Now.Date;
                 }
-                var lstCodessCcam = new List<string>();
+                var lstCodesCcam = new List<string>();
                 if (codesCcam != null)
-                    lstCodessCcam.Add(string.Join("&", codesCcam.Select(x => "codeCcam=" + x)));
-                var content = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, "DentsIncompatibles", dateReference.Value.ToString("yyyy-MM-dd"), "codes")}", string.Join("&", lstCodessCcam), 20, await TokenService.GetWebApiFullAccessTokenAsync());
+                    lstCodesCcam.Add(string.Join("&", codesCcam.Select(x => "codeCcam=" + x)));
+                var content = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, "DentsIncompatibles", dateReference.Value.ToString("yyyy-MM-dd"), "codes")}", string.Join("&", lstCodesCcam), 20, await TokenService.GetWebApiFullAccessTokenAsync());
                 var result = JsonConvert.DeserializeObject<Dictionary<string, IEnumerable<string>>>(content, jsonConvertSettings);
                 return result;
             }
@@ -843,10 +843,10 @@ namespace Cyvelix.WebApi.Client.Services
                 {
                     dateReference = DateTime.Now.Date;
                 }
-                var lstCodessCcam = new List<string>();
+                var lstCodesCcam = new List<string>();
                 if (codesCcam != null)
-                    lstCodessCcam.Add(string.Join("&", codesCcam.Select(x => "codeCcam=" + x)));
-                var content = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, "AgeMiniMaxi", dateReference.Value.ToString("yyyy-MM-dd"), "codes")}", string.Join("&", lstCodessCcam), 20, await TokenService.GetWebApiFullAccessTokenAsync());
+                    lstCodesCcam.Add(string.Join("&", codesCcam.Select(x => "codeCcam=" + x)));
+                var content = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, "AgeMiniMaxi", dateReference.Value.ToString("yyyy-MM-dd"), "codes")}", string.Join("&", lstCodesCcam), 20, await TokenService.GetWebApiFullAccessTokenAsync());
                 var result = JsonConvert.DeserializeObject<Dictionary<string, (decimal AgeMini, decimal AgeMax)>>(content, jsonConvertSettings);
                 return result;
             }
@@ -871,12 +871,12 @@ namespace Cyvelix.WebApi.Client.Services
                 {
                     dateReference = DateTime.Now.Date;
                 }
-                var lstCodessCcam = new List<string>();
+                var lstCodesCcam = new List<string>();
                 if (codesCcam != null)
-                    lstCodessCcam.Add(string.Join("&", codesCcam.Select(x => "codeCcam=" + x)));
+                    lstCodesCcam.Add(string.Join("&", codesCcam.Select(x => "codeCcam=" + x)));
                 // This is the only bulk lookup where a caller argument other than the date goes
                 // into the path.
-                var content = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, "MajorationDOM", dateReference.Value.ToString("yyyy-MM-dd"), codeCaisse, "codes")}", string.Join("&", lstCodessCcam), 20, await TokenService.GetWebApiFullAccessTokenAsync());
+                var content = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, "MajorationDOM", dateReference.Value.ToString("yyyy-MM-dd"), codeCaisse, "codes")}", string.Join("&", lstCodesCcam), 20, await TokenService.GetWebApiFullAccessTokenAsync());
                 // Values are decimal surcharges keyed by act code.
                 var result = JsonConvert.DeserializeObject<Dictionary<string, decimal>>(content, jsonConvertSettings);
                 return result;
@@ -902,12 +902,12 @@ namespace Cyvelix.WebApi.Client.Services
                 {
                     dateReference = DateTime.Now.Date;
                 }
-                var lstCodessCcam = new List<string>();
+                var lstCodesCcam = new List<string>();
                 if (codesCcam != null)
-                    lstCodessCcam.Add(string.Join("&", codesCcam.Select(x => "codeCcam=" + x)));
+                    lstCodesCcam.Add(string.Join("&", codesCcam.Select(x => "codeCcam=" + x)));
                 // ctxPatient.ToString() sends the enum member name, so renaming an enum member
                 // changes the URL.
-                var content = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, "PrixUnitaireBase", practitionerPosition.ToString(), dateReference.Value.ToString("yyyy-MM-dd"), ctxPatient.ToString(), "codes")}", string.Join("&", lstCodessCcam), 20, await TokenService.GetWebApiFullAccessTokenAsync());
+                var content = await RestClient.GET($"{Configuration.Uri.Combine(API_SERVICE_BASE, "PrixUnitaireBase", practitionerPosition.ToString(), dateReference.Value.ToString("yyyy-MM-dd"), ctxPatient.ToString(), "codes")}", string.Join("&", lstCodesCcam), 20, await TokenService.GetWebApiFullAccessTokenAsync());
                 // Returns one base unit price as a decimal for each code.
                 var result = JsonConvert.DeserializeObject<Dictionary<string, decimal>>(content, jsonConvertSettings);
                 return result;
