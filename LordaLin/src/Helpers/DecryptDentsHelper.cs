@@ -37,7 +37,7 @@ namespace LordaLin.Helpers
                 string result = "";
                 for (int i = 0; i < 32; i++)
                 {
-                    if ((((ulong)devis1.Soin.disjointes) & (1UL << i)) != 0)
+                    if ((devis1.Soin.disjointes & (1UL << i)) != 0)
                     {
                         if (i < 8)
                             result += string.Format("{0};", i + 11);
@@ -66,29 +66,22 @@ namespace LordaLin.Helpers
             {
                 if (devis2.Soin.CodeCCAM == "HBJD001" && devis1.Soin.DentDebut[0] > 0)
                 {
-                    byte d;
-                    d = devis1.Soin.DentDebut[0];
-                    return d.ToString();
+                    return devis1.Soin.DentDebut[0].ToString();
                 }
                 return "01;02";
             }
             
             List<int> Dents = new List<int>();
-            uint? value = devis1.Soin?.disjointes;
-            uint i = 1;
-            uint? num = value;
-            uint num2 = 0u;
+            uint? disjointes = devis1.Soin?.disjointes;
+            uint bit = 1;
             // A null or zero mask skips the scan and leaves the list empty.
-            if (num.GetValueOrDefault() > num2 && num.HasValue)
-                for (int i2 = 1; i2 <= 32; i2++)
+            if (disjointes.GetValueOrDefault() > 0u && disjointes.HasValue)
+                for (int position = 1; position <= 32; position++)
                 {
-                    uint? num3 = value;
-                    uint num4 = i;
-                    num = ((!num3.HasValue) ? null : new uint?(num3.GetValueOrDefault() & num4));
-                    num2 = 0u;
-                    if (!(num.GetValueOrDefault() == num2 && num.HasValue))
-                        Dents.Add(DecryptDent(i));
-                    i <<= 1;
+                    uint? maskedBit = disjointes & bit;
+                    if (!(maskedBit.GetValueOrDefault() == 0u && maskedBit.HasValue))
+                        Dents.Add(DecryptDent(bit));
+                    bit <<= 1;
                 }
             // A single bit alone is dropped, so the list then comes only from the start and end
             // fields.
@@ -169,26 +162,26 @@ namespace LordaLin.Helpers
         }
 
         /// <summary>
-        /// Counts whole-byte shifts in n1 and bit position in n2, giving 11 + bit + 10 per byte: 1
-        /// gives 11, 4 gives 13, 256 gives 21.
+        /// Counts whole-byte shifts in byteShifts and bit position in dentNumber, giving 11 + bit +
+        /// 10 per byte: 1 gives 11, 4 gives 13, 256 gives 21.
         /// </summary>
         public static int DecryptDent(uint value)
         {
-            int n1 = 0;
-            int n2 = 1;
+            int byteShifts = 0;
+            int dentNumber = 1;
             // Uses greater than 128, so a value of exactly 128 stays in the bit loop and gives 18.
             while (value > 128)
             {
-                n1++;
+                byteShifts++;
                 value = value >> 8;
             }
             while (value > 1)
             {
-                n2++;
+                dentNumber++;
                 value = value >> 1;
             }
-            n2 += 10 + (10 * n1);
-            return n2;
+            dentNumber += 10 + (10 * byteShifts);
+            return dentNumber;
         }
     }
 }
