@@ -2430,19 +2430,19 @@ namespace LordaLin.ViewModel
         private void CompareAMC()
         {
             bool? carteIsAMC = CarteVitale?.IsAMCOpen;
-            bool? adriIsAMC = DossierPatient?.IsAMCOpen;
-            bool? dossierIsAMC = DonneesADRi?.IsAMCOpen;
+            bool? dossierIsAMC = DossierPatient?.IsAMCOpen;
+            bool? adriIsAMC = DonneesADRi?.IsAMCOpen;
 
             // The AMC section shows when the open/closed AMC state differs. If it does not, the
             // section shows when the trimmed AMC rights text differs.
-            ShowAMC = CompareBoolElements(carteIsAMC, adriIsAMC, dossierIsAMC) != 0;
+            ShowAMC = CompareBoolElements(carteIsAMC, dossierIsAMC, adriIsAMC) != 0;
 
             if (!ShowAMC)
             {
-                string C = CarteVitale?.DroitsAMC.Trim();
-                string D = DossierPatient?.DroitsAMC.Trim();
-                string A = DonneesADRi?.DroitsAMC.Trim();
-                ShowAMC = CompareStrElements(C, D, A) != 0;
+                string carteDroitsAMC = CarteVitale?.DroitsAMC.Trim();
+                string dossierDroitsAMC = DossierPatient?.DroitsAMC.Trim();
+                string adriDroitsAMC = DonneesADRi?.DroitsAMC.Trim();
+                ShowAMC = CompareStrElements(carteDroitsAMC, dossierDroitsAMC, adriDroitsAMC) != 0;
             }
             _logger?.Info($"{LogPrefix} - CompareAMC => différences : {ShowAMC}");
         }
@@ -2454,9 +2454,9 @@ namespace LordaLin.ViewModel
         private void CompareAdresse()
         {
             string carteVitaleAdresse = CarteVitale?.Adresse;
-            string adriAdresse = DossierPatient?.Adresse;
-            string dossierAdresse = DonneesADRi?.Adresse;
-            ShowAdresse = CompareStrElements(carteVitaleAdresse, adriAdresse, dossierAdresse) != 0;
+            string dossierAdresse = DossierPatient?.Adresse;
+            string adriAdresse = DonneesADRi?.Adresse;
+            ShowAdresse = CompareStrElements(carteVitaleAdresse, dossierAdresse, adriAdresse) != 0;
             _logger?.Info($"{LogPrefix} - CompareAdresse => différences : {ShowAdresse}");
         }
         #endregion Comparaison Adresse
@@ -2470,9 +2470,9 @@ namespace LordaLin.ViewModel
             // Identity is compared as lowercased, trimmed "nom prenom". Differences in case or
             // outer spaces do not show the identity section.
             string carteVitaleIdentite = CarteVitale != null ? (CarteVitale.Nom.ToLowerInvariant().Trim() + " " + CarteVitale.Prenom.ToLowerInvariant().Trim()) : null;
-            string adriIdentite = DossierPatient != null ? (DossierPatient.Nom.ToLowerInvariant().Trim() + " " + DossierPatient.Prenom.ToLowerInvariant().Trim()) : null;
-            string dossierIdentite = DonneesADRi != null ? (DonneesADRi.Nom.ToLowerInvariant().Trim() + " " + DonneesADRi.Prenom.ToLowerInvariant().Trim()) : null;
-            ShowIdentite = CompareStrElements(carteVitaleIdentite, adriIdentite, dossierIdentite) != 0;
+            string dossierIdentite = DossierPatient != null ? (DossierPatient.Nom.ToLowerInvariant().Trim() + " " + DossierPatient.Prenom.ToLowerInvariant().Trim()) : null;
+            string adriIdentite = DonneesADRi != null ? (DonneesADRi.Nom.ToLowerInvariant().Trim() + " " + DonneesADRi.Prenom.ToLowerInvariant().Trim()) : null;
+            ShowIdentite = CompareStrElements(carteVitaleIdentite, dossierIdentite, adriIdentite) != 0;
             _logger?.Info($"{LogPrefix} - CompareIdentite => différences : {ShowIdentite}");
         }
 
