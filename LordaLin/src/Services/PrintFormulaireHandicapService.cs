@@ -84,10 +84,10 @@ namespace LordaLin.Services
 					var report = (Report)reportPackager.UnpackageDocument(stream);
 					report.DataSource = formulaire;
 
-					var t = FindReportTables(report.Items.ToList());
+					var tables = FindReportTables(report.Items.ToList());
 					// Each table has its own data source, which is not inherited from the report,
 					// so each must be bound to the form.
-					t.ForEach(table => table.DataSource = formulaire);
+					tables.ForEach(table => table.DataSource = formulaire);
 
 					instanceReportSource.ReportDocument = report;
 				}

@@ -844,9 +844,9 @@ namespace LordaLin.ViewModel
                                                 Match matchDate = Regex.Match(origin, patternDate);
                                                 if (matchDate.Success)
                                                 {
-                                                    string og = origin.Substring(0, matchDate.Index);
-                                                    string f = og.Substring(0, og.Length - (index_less_than10 ? 6 : 7)) + "...";
-                                                    toReplace = origin.Replace(og, f);
+                                                    string beforeDate = origin.Substring(0, matchDate.Index);
+                                                    string shortened = beforeDate.Substring(0, beforeDate.Length - (index_less_than10 ? 6 : 7)) + "...";
+                                                    toReplace = origin.Replace(beforeDate, shortened);
                                                 }
                                             }
 
