@@ -9,7 +9,7 @@ namespace LordaLin.Services
         /// <summary>
         /// Returns a concrete List of int ids, not a read-only view.
         /// </summary>
-        System.Collections.Generic.List<int> GetFamilyIds();
+        List<int> GetFamilyIds();
 
         DataClientViewModel GetPayeurInfos();
 

@@ -14,7 +14,7 @@ namespace LordaLin.UserControls
 
         public object Data
         {
-            get { return (object)this.GetValue(DataProperty); }
+            get { return this.GetValue(DataProperty); }
             set { this.SetValue(DataProperty, value); }
         }
     }

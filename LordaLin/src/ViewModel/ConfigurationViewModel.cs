@@ -65,7 +65,7 @@ namespace LordaLin.ViewModel
         /// </summary>
         public static explicit operator ConfigurationViewModel(ConfigAlternative configuration)
         {
-            ConfigurationViewModel vm = new ConfigurationViewModel()
+            return new ConfigurationViewModel()
             {
                 Type = configuration.Type,
                 Localisation = configuration.Localisation,
@@ -75,9 +75,6 @@ namespace LordaLin.ViewModel
                 RefActeAlternative = configuration.RefActeAlternative,
                 RefActeLibelle = configuration.RefActeLibelle,
             };
-
-
-            return vm;
         }
 
         public override bool Equals(object obj)
