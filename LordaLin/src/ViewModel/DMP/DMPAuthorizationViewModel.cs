@@ -216,8 +216,7 @@ namespace LordaLin.ViewModel.DMP
             {
                 // Builds through the constructor, which resolves services from the service
                 // locator. That resolution is the step that can throw here.
-                var retVal = new DMPAuthorizationViewModel() { DMPStatus = state };
-                return retVal;
+                return new DMPAuthorizationViewModel() { DMPStatus = state };
             }
             catch (Exception ex)
             {
