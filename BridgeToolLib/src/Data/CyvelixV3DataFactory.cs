@@ -215,18 +215,18 @@ namespace BridgeToolLib.Data
             if (color.HasValue && int.TryParse(color.ToString(), out int res))
             {
                 //Codage d'une couleur.
-                System.Drawing.Color colorCast = System.Drawing.Color.FromArgb(res);
+                System.Drawing.Color storedColor = System.Drawing.Color.FromArgb(res);
                 // Red and blue are swapped to turn the stored order into a displayable colour. For
                 // example, an R of 0x10 and a B of 0x30 become #ff301000 when alpha is 0xff.
-                byte bordureByte = colorCast.R;
-                byte colorIntByte = colorCast.B;
-                byte colorByte = colorCast.G;
+                byte red = storedColor.R;
+                byte blue = storedColor.B;
+                byte green = storedColor.G;
                 // The three-argument FromArgb sets alpha to 255, so the stored alpha byte is
                 // dropped.
-                var BordColor = System.Drawing.Color.FromArgb(colorIntByte, colorByte, bordureByte);
+                var displayColor = System.Drawing.Color.FromArgb(blue, green, red);
 
                 // Name gives the lowercase hex ARGB value for a colour built from numbers.
-                return "#" + BordColor.Name;
+                return "#" + displayColor.Name;
             }
             return string.Empty;
         }
