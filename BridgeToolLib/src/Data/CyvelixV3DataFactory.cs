@@ -146,7 +146,7 @@ namespace BridgeToolLib.Data
             List<string>  codesCCAM = ActesTableBaseCCAM.GetBridgeActesCodes();
             // One request for all bridge codes, filtered per code below instead of one call per
             // code.
-            var actes = await _acteParamService.GetActesByCodesAsync((int)_context.IDUtilisateur, codesCCAM.ToArray());
+            var actes = await _acteParamService.GetActesByCodesAsync(_context.IDUtilisateur, codesCCAM.ToArray());
             foreach (var Code in codesCCAM)
             {
                 //Récupère tous les actes avec la bonne methode 
