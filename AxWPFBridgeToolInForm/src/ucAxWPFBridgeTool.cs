@@ -172,7 +172,7 @@ namespace AxWPFBridgeToolInForm
             {
                 // Any CMU value other than 1 is sent as 0; a value of 1 is sent as 10. The current
                 // local time is passed as the reference date for the load.
-                int intReturn = await (this.ucBridge.DataContext as BridgeToolViewModel).InitBridgeToolAsync(Dents, Absentes, numCabinet, (short)(CMU == 1 ? 10 : 0) , bDevisMode, bSurImplant, DateTime.Now);
+                int intReturn = await (this.ucBridge.DataContext as BridgeToolViewModel).InitBridgeToolAsync(Dents, Absentes, numCabinet, (short)(CMU == 1 ? AssistantContext.PatientStatus.CSS : AssistantContext.PatientStatus.Standard) , bDevisMode, bSurImplant, DateTime.Now);
                 // Only a result of -1 marks the screen as not alive, which turns CloseBridgeTool
                 // into a no-op. A result of 0 still counts as alive.
                 isAlive = !(intReturn == -1);
