@@ -39,7 +39,7 @@ namespace AssistantBiblioCCAMLib.Models
             // Only non-zero codes are counted, so a single coded tooth among empty ones does not
             // set HasSpecificite.
             if (CodesSpecifiques.Values.Count(val => val != 0) > 1)
-                //issue 1 if there are 2 differents procedures (non empty)
+                // two different (non-empty) procedures
                 HasSpecificite = true;
         }
         /// <summary>

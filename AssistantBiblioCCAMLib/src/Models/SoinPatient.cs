@@ -66,7 +66,7 @@ namespace AssistantBiblioCCAMLib.Models
                     // A lone tooth from the mask is dropped, so it is not kept as a separate entry
                     // next to DentDebut.
                     if (res.Dents.Count() == 1)
-                        res.Dents.Clear();//issue 1 Clear Dents if only one exist
+                        res.Dents.Clear();//Clear Dents if only one exist
 
                     // DentDebut holds either a tooth number or a zone code; zero means unused.
                     if (sV3.Soin1.DentDebut[0] != 0) //construct dents using dentdebut
