@@ -18,19 +18,19 @@ namespace AssistantBiblioCCAMLib.Converters
 				if (values.Length == 4)
 				{
 					double baseWidth = (double)values[0];
-					int dummy = (int)values[1];
+					int nbItems = (int)values[1];
 					Orientation orientation = (Orientation)values[2];
 					double pourc = (double)values[3];
 					// Vertical layouts keep the full width whatever the count.
 					if (orientation != Orientation.Vertical)
 					{
-						if (dummy == 2)
+						if (nbItems == 2)
 						{
 							// Two items: each is shrunk by pourc percent, e.g. 200 wide at 25
 							// gives 150.
 							return (baseWidth * (100 - pourc) / 100);
 						}
-						else if (dummy == 3)
+						else if (nbItems == 3)
 						{
 							// Three items: the width loses pourc percent twice, e.g. 200 wide at
 							// 25 gives 100.

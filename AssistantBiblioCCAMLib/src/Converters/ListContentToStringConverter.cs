@@ -14,21 +14,21 @@ namespace AssistantBiblioCCAMLib.Converters
 			if (value is IList)
 			{
 				StringBuilder result = new StringBuilder();
-				int dummy = 1;
+				int numero = 1;
 				// Only an int parameter equal to 1 puts all entries on one line; a string "1" does
 				// not.
 				bool replacenewline = (parameter != null && parameter is int && (int)parameter == 1);
-				foreach (object elttmp in (value as IList))
+				foreach (object element in (value as IList))
 				{
 					// Elements of other types are skipped and do not consume a number, so
 					// numbering stays consecutive.
-					if (elttmp is ElementRechercheActe)
+					if (element is ElementRechercheActe)
 					{
 						if (replacenewline)
-							result.Append(string.Format(" {0} - {1} ", dummy, (elttmp as ElementRechercheActe).Libelle));
+							result.Append(string.Format(" {0} - {1} ", numero, (element as ElementRechercheActe).Libelle));
 						else
-							result.AppendLine(string.Format(@"{0} - {1}", dummy, (elttmp as ElementRechercheActe).Libelle));
-						dummy++;
+							result.AppendLine(string.Format(@"{0} - {1}", numero, (element as ElementRechercheActe).Libelle));
+						numero++;
 					}
 				}
 				// Trim drops the trailing newline or the padding spaces around entries.

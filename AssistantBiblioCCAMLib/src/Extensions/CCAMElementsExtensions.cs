@@ -146,8 +146,8 @@ namespace AssistantBiblioCCAMLib.Extensions
             // Decisions whose code, reduced by MinimalForm, contains the search text as a
             // substring. The query is lazy, so it is re-evaluated by every Count() and ToList()
             // below.
-            var obj = act.Decisions.Where(v => v.Acte.Code.MinimalForm().Contains(recherche));
-            var testCode = byCodeCCAM ? obj != null && obj.Count() > 0 : false;
+            var codeMatches = act.Decisions.Where(v => v.Acte.Code.MinimalForm().Contains(recherche));
+            var testCode = byCodeCCAM ? codeMatches != null && codeMatches.Count() > 0 : false;
 
             // Each space-separated word becomes "\b" + escaped word + "(.*)", so the words must
             // appear in the given order, each starting at a word boundary. For example "pose
@@ -160,14 +160,14 @@ namespace AssistantBiblioCCAMLib.Extensions
             recherches.ToList().ForEach(s => reg += "\\b" + System.Text.RegularExpressions.Regex.Escape(s) + "(.*)");
 
             Boolean testLibelleCCAM = false;
-            IEnumerable<ValeurDecisionnelle> v_Obj = null;
+            IEnumerable<ValeurDecisionnelle> libelleCCAMMatches = null;
             String matchingLCCAM = String.Empty;
             if (byLibelleCCAM)
             {
                 // The predicate also writes matchingLCCAM, so the first decision that matches sets
                 // it on the first enumeration. Later enumerations leave it unchanged because it is
                 // no longer blank.
-                v_Obj = act.Decisions.Where(v =>
+                libelleCCAMMatches = act.Decisions.Where(v =>
                 {
                     var res = System.Text.RegularExpressions.Regex.Match(v.Acte.Libelle.MinimalForm().RemoveDiacritics(), reg);
                     if (res.Success && String.IsNullOrWhiteSpace(matchingLCCAM))
@@ -178,7 +178,7 @@ namespace AssistantBiblioCCAMLib.Extensions
                 }
                 );
                 // This Count() runs the predicate above, so matchingLCCAM is set from here on.
-                testLibelleCCAM = v_Obj.Count() > 0;
+                testLibelleCCAM = libelleCCAMMatches.Count() > 0;
             }
 
             var testLibelle = byLibelle ? System.Text.RegularExpressions.Regex.Match(act.Libelle.MinimalForm().RemoveDiacritics(), reg).Success : false;
@@ -187,8 +187,8 @@ namespace AssistantBiblioCCAMLib.Extensions
             var testActDirect = byActeDirect ? act.ActeDirect != null && System.Text.RegularExpressions.Regex.Match(act.ActeDirect.Code.MinimalForm().RemoveDiacritics(), reg).Success : false;
             // The procedure matches if any one of the enabled tests succeeds. A disabled test
             // counts as false.
-            var res2 = testCode || testLibelleCCAM || testLibelle || testActDirect;
-            if (res2)
+            var isMatch = testCode || testLibelleCCAM || testLibelle || testActDirect;
+            if (isMatch)
             {
                 // Store elements to display
                 if (elementRecherche == null) { elementRecherche = new ElementRechercheActe(); }
@@ -198,26 +198,26 @@ namespace AssistantBiblioCCAMLib.Extensions
                 {
                     // A code match wins only when exactly one decision carries it. The method then
                     // returns early, and the CCAM label is not stored.
-                    if (testCode && obj.Count() == 1)
+                    if (testCode && codeMatches.Count() == 1)
                     {
-                        elementRecherche.ActeDirect = obj.ToList().First().Acte.Code;
-                        return res2;
+                        elementRecherche.ActeDirect = codeMatches.ToList().First().Acte.Code;
+                        return isMatch;
                     }
                     else if (testLibelleCCAM)
                     {
                         // The first matching CCAM label is stored even when several decisions
                         // match. The code is stored only when the match is unique.
                         elementRecherche.CompLibelle = matchingLCCAM.ToString();
-                        if (v_Obj.Count() == 1)
+                        if (libelleCCAMMatches.Count() == 1)
                         {
-                            var t = v_Obj.First();
-                            elementRecherche.ActeDirect = t.Acte.Code;
+                            var decision = libelleCCAMMatches.First();
+                            elementRecherche.ActeDirect = decision.Acte.Code;
                         }
                     }
                 }
             }
 
-            return res2;
+            return isMatch;
         }
 
         public static RefActeComplementaire Deserialize(this RefActeComplementaire ActeC, XElement XActeC)

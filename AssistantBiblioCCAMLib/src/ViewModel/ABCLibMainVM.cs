@@ -64,7 +64,7 @@ namespace AssistantBiblioCCAMLib.ViewModel
         #region Messages and Events
 
         #region Messages
-        private const string WaitingControlName1 = "WaitingMsg";
+        private const string WaitingControlName = "WaitingMsg";
         private DateTime? ProcessStartTime { get; set; }
         /// <summary>
         /// This is the minimum time the waiting message stays on screen. If the end-of-validation
@@ -592,11 +592,11 @@ namespace AssistantBiblioCCAMLib.ViewModel
                             // SendActes. The reset below runs only after this delay.
                             if (ProcessStartTime != null)
                             {
-                                var t = DateTime.Now - (DateTime)ProcessStartTime;
+                                var dureeEcoulee = DateTime.Now - (DateTime)ProcessStartTime;
                                 //Temporisaion
-                                if (t.TotalMilliseconds < ProcessMinimumDuration)
+                                if (dureeEcoulee.TotalMilliseconds < ProcessMinimumDuration)
                                 {
-                                    await Task.Delay(ProcessMinimumDuration - (int)t.TotalMilliseconds);
+                                    await Task.Delay(ProcessMinimumDuration - (int)dureeEcoulee.TotalMilliseconds);
                                 }
                                 ProcessStartTime = null;
                             }
@@ -1200,7 +1200,7 @@ namespace AssistantBiblioCCAMLib.ViewModel
                 CanValidate = false;
                 Messenger.Default.Send(new ShowWaitingMessageArgs()
                 {
-                    Target = WaitingControlName1,
+                    Target = WaitingControlName,
                     Title = "Traitement en cours...",
                     Message = "Les actes sélectionnés sont en cours d'enregistrement.",
                     Show = true
@@ -1387,7 +1387,7 @@ namespace AssistantBiblioCCAMLib.ViewModel
                 // so validation can be retried.
                 Messenger.Default.Send(new ShowWaitingMessageArgs()
                 {
-                    Target = WaitingControlName1
+                    Target = WaitingControlName
                 });
                 CheckValidation();
             }
@@ -1492,8 +1492,8 @@ namespace AssistantBiblioCCAMLib.ViewModel
                             // keeps 100 and the primary colour.
                             ushort codeGraph = 100;
                             string Couleur = s.CouleurActe;
-                            var cds = s.Soin3Patient.CodesSpecifiques[d];
-                            switch(cds)
+                            var codeSpecifique = s.Soin3Patient.CodesSpecifiques[d];
+                            switch(codeSpecifique)
                             {
                                 case Soin3CODEGR.INTER_MATERIAU_1:
                                     {
@@ -2199,7 +2199,7 @@ namespace AssistantBiblioCCAMLib.ViewModel
         {
             _logger?.Info("ResetAssistant => Purge des données et remise à 0");
             // Afficher l'attente
-            Messenger.Default.Send(new ShowWaitingMessageArgs() { Target = WaitingControlName1 });
+            Messenger.Default.Send(new ShowWaitingMessageArgs() { Target = WaitingControlName });
             if (ActesChoisis != null && ActesChoisis.Count > 0)
             {
                 try
@@ -2435,9 +2435,9 @@ namespace AssistantBiblioCCAMLib.ViewModel
                             if (acteActuel != null)
                             {
                                 string refActe = acteActuel.RefActe;
-                                var znewActe = chx.ActesCyvelix.ToList().Find(a => (a.RefActe == refActe));
-                                if (znewActe != null)
-                                    chx.IndexActeCyvelixSelection = chx.ActesCyvelix.IndexOf(znewActe);
+                                var nouvelActe = chx.ActesCyvelix.ToList().Find(a => (a.RefActe == refActe));
+                                if (nouvelActe != null)
+                                    chx.IndexActeCyvelixSelection = chx.ActesCyvelix.IndexOf(nouvelActe);
                                 else
                                     chx.IndexActeCyvelixSelection = chx.ActesCyvelix.Count > 0 ? 0 : -1;
                             }
@@ -2747,17 +2747,17 @@ namespace AssistantBiblioCCAMLib.ViewModel
 
                             var hn = RActe.ActeHN;
                             _dataAccess.CompleteActeParam(hn, dateSoin);//Mise à jour du commentaire ou des codes couleurs
-                            var MyList = new ObservableCollection<ActeParamViewModel>(new List<ActeParamViewModel>() { ActeParamViewModel.ActeParamToActeParamViewModel(hn) });
+                            var actesHN = new ObservableCollection<ActeParamViewModel>(new List<ActeParamViewModel>() { ActeParamViewModel.ActeParamToActeParamViewModel(hn) });
                             // The base and amount are filled in through the messenger before the
                             // list is attached to the choice.
                             MessengerInstance.Send(new GetBaseSecuNotificationMessage(this, MvvmMessengerHelper.GET_BASE_SECU_ACTE_CCAM)
                             {
-                                ListeActe = MyList,
+                                ListeActe = actesHN,
                                 DateSoin = dateSoin,
                                 Dents = DentsToStringConverter.GetFormatedDentsStrFromList(_LDentsSelection)
                             });
 
-                            nouveauChoix.ActesCyvelix = MyList;
+                            nouveauChoix.ActesCyvelix = actesHN;
                         }
                         else
                         {

@@ -947,18 +947,18 @@ namespace AssistantBiblioCCAMLib.ViewModel
                     var UpdatedSelection = new List<int>();
                     LDentsSelection.ForEach(d =>
                     {
-                        var trueD = d;
+                        var dentAjustee = d;
                         // Teeth above 50 are moved by 40 to match the current dentition. 55
                         // becomes 15 when 55 is no longer in the dentition. 15 becomes 55 when 55
                         // is present. Teeth with no counterpart keep their number.
-                        if (trueD > 50)
+                        if (dentAjustee > 50)
                         {
-                            if (!x.DentsNumeros.Contains(trueD))
-                                trueD -= 40;
+                            if (!x.DentsNumeros.Contains(dentAjustee))
+                                dentAjustee -= 40;
                         }
-                        else if (x.DentsNumeros.Contains(trueD + 40))
-                            trueD += 40;
-                        UpdatedSelection.Add(trueD);
+                        else if (x.DentsNumeros.Contains(dentAjustee + 40))
+                            dentAjustee += 40;
+                        UpdatedSelection.Add(dentAjustee);
                     });
                     // The schema is updated only when the renumbering changed something; otherwise
                     // nothing is sent.
@@ -2474,11 +2474,11 @@ namespace AssistantBiblioCCAMLib.ViewModel
                             foreach (var c in group.Favoris)
                             {
                                 c.GroupId = null;
-                                var t = await _dataAccess.SaveFavoriAsync(c);
+                                var favoriSauve = await _dataAccess.SaveFavoriAsync(c);
                                 // Each favourite has to come back saved without a group. The loop
                                 // stops at the first failure, and the group is removed only if all
                                 // of them succeeded.
-                                res &= t != null && !t.GroupId.HasValue;
+                                res &= favoriSauve != null && !favoriSauve.GroupId.HasValue;
                                 if (!res) break;
                             }
 

@@ -1982,18 +1982,18 @@ namespace AssistantBiblioCCAMLib.ViewModel
                                                 // preferred) sort as C, A, B.
                                                 LActesCyvelixVM.Sort((x, y) =>
                                                 {
-                                                    bool PX = PrefsActesCyvelix.Contains(x.RefActe.Trim());
-                                                    bool PY = PrefsActesCyvelix.Contains(y.RefActe.Trim());
+                                                    bool xPrefere = PrefsActesCyvelix.Contains(x.RefActe.Trim());
+                                                    bool yPrefere = PrefsActesCyvelix.Contains(y.RefActe.Trim());
 
-                                                    int typeComparison = PY.CompareTo(PX);
+                                                    int typeComparison = yPrefere.CompareTo(xPrefere);
                                                     if (typeComparison != 0)
                                                         return typeComparison;
                                                     return x.Position.CompareTo(y.Position);
                                                 });
-                                                var Photoncol = new ObservableCollection<ActeParamViewModel>(LActesCyvelixVM);
+                                                var actesCyvelixTries = new ObservableCollection<ActeParamViewModel>(LActesCyvelixVM);
 
                                                 // Send MessengerMessage to get Bases Secu
-                                                MessengerInstance.Send(new GetBaseSecuNotificationMessage(this, MvvmMessengerHelper.GET_BASE_SECU_ACTE_CCAM) { ListeActe = Photoncol, DateSoin = DateSoin, Dents = DentsStr });
+                                                MessengerInstance.Send(new GetBaseSecuNotificationMessage(this, MvvmMessengerHelper.GET_BASE_SECU_ACTE_CCAM) { ListeActe = actesCyvelixTries, DateSoin = DateSoin, Dents = DentsStr });
 
                                                 UpdateNeeded = true;
 
@@ -2003,7 +2003,7 @@ namespace AssistantBiblioCCAMLib.ViewModel
                                                 // ActesCyvelix also selects its first entry.
                                                 await DispatcherHelper.RunAsync(() =>
                                                     {
-                                                        ActesCyvelix = Photoncol;
+                                                        ActesCyvelix = actesCyvelixTries;
                                                         RaisonNonValidite = string.Empty;
                                                         UpdateNeeded = false;
                                                     }
@@ -2283,8 +2283,8 @@ namespace AssistantBiblioCCAMLib.ViewModel
                             Acte a = _dataAccess.GetActeNomenclatureById(actei);
                             if (a != null)
                             {
-                                bool blah = ActeControlePreliminaire(a, out string message, true) || ActeID == a.ID;
-                                Actes.Add(new ActeViewModel(a) { EstCompatible = blah });
+                                bool estCompatible = ActeControlePreliminaire(a, out string message, true) || ActeID == a.ID;
+                                Actes.Add(new ActeViewModel(a) { EstCompatible = estCompatible });
                             }
                         }
 
@@ -2295,8 +2295,7 @@ namespace AssistantBiblioCCAMLib.ViewModel
                         }
                         else
                         {
-                            int blah = ActeID == -1 ? 0 : Actes.IndexOf(Actes.First(a => a.ID == ActeID));
-                            IndexActeSelection = blah;
+                            IndexActeSelection = ActeID == -1 ? 0 : Actes.IndexOf(Actes.First(a => a.ID == ActeID));
                         }
 
                         await LoadChoixPratContentAsync();

@@ -139,12 +139,12 @@ namespace AssistantBiblioCCAMLib.ViewModel
         {
             get
             {
-                var ovr = _showPopup;
-                if (ovr)
+                var etaitAffiche = _showPopup;
+                if (etaitAffiche)
                 {
                     ShowPopup = false;
                 }
-                return ovr;
+                return etaitAffiche;
             }
             set
             {

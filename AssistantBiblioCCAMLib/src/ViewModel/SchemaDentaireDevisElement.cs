@@ -264,12 +264,12 @@ namespace AssistantBiblioCCAMLib.ViewModel
                     return "Nouveau devis";
                 else if (DevisPatient != null)
                 {
-                    var X = DevisPatient.FirstOrDefault(x => x.NumeroDevis == NumeroDevisSelected);
-                    if (X != null)
+                    var devisCourant = DevisPatient.FirstOrDefault(x => x.NumeroDevis == NumeroDevisSelected);
+                    if (devisCourant != null)
                     {
-                        if (string.IsNullOrWhiteSpace(X.Name))
-                            return $"N°{X.NumeroDevis} du {X.DateDevis.ToShortDateString()}";
-                        return X.Name + " du " + X.DateDevis.ToShortDateString();
+                        if (string.IsNullOrWhiteSpace(devisCourant.Name))
+                            return $"N°{devisCourant.NumeroDevis} du {devisCourant.DateDevis.ToShortDateString()}";
+                        return devisCourant.Name + " du " + devisCourant.DateDevis.ToShortDateString();
                     }
                     else if (SelectedDevis != null)
                     {

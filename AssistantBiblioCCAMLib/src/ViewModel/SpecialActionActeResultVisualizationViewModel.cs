@@ -193,15 +193,15 @@ namespace AssistantBiblioCCAMLib.ViewModel
                 {
                     // Only the value-changed arguments of a nullable double control are handled;
                     // any other parameter is ignored.
-                    var argp = obj as System.Windows.RoutedPropertyChangedEventArgs<double?>;
-                    if (argp != null)
+                    var valueChangedArgs = obj as System.Windows.RoutedPropertyChangedEventArgs<double?>;
+                    if (valueChangedArgs != null)
                     {
                         try
                         {
                             // Reading Value on an empty nullable throws InvalidOperationException,
                             // which the catch below logs, so a cleared input leaves the act's
                             // price unchanged.
-                            var newval = argp.NewValue.Value;
+                            var newval = valueChangedArgs.NewValue.Value;
                             switch (this.ActionType)
                             {
                                 case SpecialActionType.ConfigurerBridge:
