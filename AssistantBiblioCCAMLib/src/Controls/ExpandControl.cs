@@ -180,7 +180,7 @@ namespace AssistantBiblioCCAMLib.Controls
         /// Recomputes the resting offset, then reapplies the current expanded state or the resting
         /// position.
         /// </summary>
-        private void UpdagePanelsPositions()
+        private void UpdatePanelsPositions()
         {
             // The main pane is pushed back so the side pane's full width shows; this applies with
             // three visible panes, or two when the right/bottom one is absent or hidden.
@@ -402,11 +402,11 @@ namespace AssistantBiblioCCAMLib.Controls
         private void OnPanelsVisibilityChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
             CheckVisibleElements();
-            UpdagePanelsPositions();
+            UpdatePanelsPositions();
         }
         private void ControlSizeChanged(object sender, SizeChangedEventArgs e)
         {
-            UpdagePanelsPositions();
+            UpdatePanelsPositions();
         }
         private void MainContentClick(object sender, MouseButtonEventArgs e)
         {

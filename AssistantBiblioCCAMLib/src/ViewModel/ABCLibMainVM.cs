@@ -636,7 +636,7 @@ namespace AssistantBiblioCCAMLib.ViewModel
                         OnDentSelectionChange?.Invoke(LDentsSelection);
                         ResetSchemaDSelectionMode();
                         CheckValidation();
-                        await TryAutomatedSenActesAsync();
+                        await TryAutomatedSendActesAsync();
                     }
                 });
 
@@ -797,7 +797,7 @@ namespace AssistantBiblioCCAMLib.ViewModel
                             OnDentSelectionChange?.Invoke(LDentsSelection);
                             CheckValidation();
                             if (x.TryValidate)
-                                await TryAutomatedSenActesAsync();
+                                await TryAutomatedSendActesAsync();
                         }
                     }
                 });
@@ -2131,7 +2131,7 @@ namespace AssistantBiblioCCAMLib.ViewModel
                     OnDentSelectionChange?.Invoke(LDentsSelection);
                     ResetSchemaDSelectionMode();
                     CheckValidation();
-                    await TryAutomatedSenActesAsync();
+                    await TryAutomatedSendActesAsync();
                 }
             }
             catch (Exception ex)
@@ -2151,7 +2151,7 @@ namespace AssistantBiblioCCAMLib.ViewModel
         /// choice has several Cyvelix procedures with zero or several preferences. In that case the
         /// practitioner still has to pick.
         /// </summary>
-        private async Task TryAutomatedSenActesAsync()
+        private async Task TryAutomatedSendActesAsync()
         {
             if (_settingsService != null && _settingsService.InsertionAutomatique && CanValidate)
             {
@@ -2877,7 +2877,7 @@ namespace AssistantBiblioCCAMLib.ViewModel
                 {
                     semaphoreActesChoisis.Release();
                     if (EnableAutoValidation)
-                        await TryAutomatedSenActesAsync();
+                        await TryAutomatedSendActesAsync();
                 }
             }
         }

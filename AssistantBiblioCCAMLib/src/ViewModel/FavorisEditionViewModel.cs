@@ -238,16 +238,16 @@ namespace AssistantBiblioCCAMLib.ViewModel
             }
         }
 
-        private string _newGroupibelle = "";
+        private string _newGroupLibelle = "";
         public string NewGroupLibelle
         {
             get
             {
-                return _newGroupibelle;
+                return _newGroupLibelle;
             }
             set
             {
-                Set<string>(() => NewGroupLibelle, ref _newGroupibelle, value);
+                Set<string>(() => NewGroupLibelle, ref _newGroupLibelle, value);
                 // A group label is accepted when it is not blank.
                 CanValidateGroup = !string.IsNullOrWhiteSpace(value);
             }
@@ -268,16 +268,16 @@ namespace AssistantBiblioCCAMLib.ViewModel
             }
         }
 
-        private string _newGroupColorNamee = "Transparent";
+        private string _newGroupColorName = "Transparent";
         public string NewGroupColorName
         {
             get
             {
-                return _newGroupColorNamee;
+                return _newGroupColorName;
             }
             set
             {
-                Set<string>(() => NewGroupColorName, ref _newGroupColorNamee, value);
+                Set<string>(() => NewGroupColorName, ref _newGroupColorName, value);
             }
         }
 
