@@ -210,16 +210,16 @@ namespace AssistantBiblioCCAMLight.ViewModel
         }
         private void FillDentsStr()
         {
-            string tmp = "";
+            string dentsStr = "";
 
             foreach (int nDent in LDentsSelection)
             {
-                tmp = $"{tmp} {nDent}";
+                dentsStr = $"{dentsStr} {nDent}";
             }
 
             // Each number is prefixed with a space, so the leading one is trimmed. Example: 11,
             // 12, 21 gives "11 12 21"; an empty list gives an empty string.
-            SelectionStr = tmp.TrimStart();
+            SelectionStr = dentsStr.TrimStart();
         }
 
         public bool FullZoneSelection { get; set; }
@@ -546,8 +546,8 @@ namespace AssistantBiblioCCAMLight.ViewModel
                             {
                                 foreach (CritereViewModel crit in chx.CriteresActeSelection)
                                 {
-                                    IEnumerable<KeyValuePair<int, List<string>>> tmp = RActe.PrefsCriteres.Where(d => d.Key == crit.ID);
-                                    List<KeyValuePair<int, List<string>>> filteredPrefsCritere = tmp?.ToList();
+                                    IEnumerable<KeyValuePair<int, List<string>>> prefsCritere = RActe.PrefsCriteres.Where(d => d.Key == crit.ID);
+                                    List<KeyValuePair<int, List<string>>> filteredPrefsCritere = prefsCritere?.ToList();
                                     // A preference is applied only when exactly one entry matches
                                     // the criterion ID; none or several leave the criterion
                                     // untouched.
@@ -839,16 +839,16 @@ namespace AssistantBiblioCCAMLight.ViewModel
             // third choice.
             if (index == this.IndexChoixActif)
             {
-                int tmp = this.IndexChoixActif;
-                if (tmp >= 0 && tmp < ActesChoisis.Count)
-                    ActesChoisis.RemoveAt(tmp);
+                int indexSupprime = this.IndexChoixActif;
+                if (indexSupprime >= 0 && indexSupprime < ActesChoisis.Count)
+                    ActesChoisis.RemoveAt(indexSupprime);
                 if (ActesChoisis.Count == 0)
                     IndexChoixActif = -1;
-                else if (tmp > ActesChoisis.Count - 1)
+                else if (indexSupprime > ActesChoisis.Count - 1)
                     IndexChoixActif = ActesChoisis.Count - 1;
                 else
                 {
-                    IndexChoixActif = tmp;
+                    IndexChoixActif = indexSupprime;
                     // The index value did not change, so Set raises nothing; the event is raised
                     // by hand because a different choice now sits at that index.
                     RaisePropertyChanged(nameof(IndexChoixActif));
@@ -1044,7 +1044,7 @@ namespace AssistantBiblioCCAMLight.ViewModel
                         foreach (ChoixPraticienViewModel chx in ActesChoisis)
                         {
                             int dateSoin = chx.DateSoin.GetDateLongueV3();
-                            string tmp = string.Empty;
+                            string dents = string.Empty;
                             bool multiDents = false;
                             // With a multiplier acte, the selected value of its criterion picks a
                             // set of teeth, and one record is sent per tooth. Example: a value
@@ -1085,12 +1085,12 @@ namespace AssistantBiblioCCAMLight.ViewModel
                                 // choice's teeth are converted with ';' as separator.
                                 if (chx.FullZoneSelection)
                                 {
-                                    tmp = chx.Zones;
+                                    dents = chx.Zones;
                                 }
                                 else
-                                    chx.Dents.ToList().ConvertToStr(";", ref tmp);
+                                    chx.Dents.ToList().ConvertToStr(";", ref dents);
 
-                                DE.Dents = tmp;
+                                DE.Dents = dents;
                                 lst.Add(DE);
                             }
                             // Ticked complementary actes are sent with the same teeth string and
@@ -1103,12 +1103,12 @@ namespace AssistantBiblioCCAMLight.ViewModel
                                     {
                                         CodeCCAM = comp.ActeDetermine.Code,
                                         RefActe = comp.ActesCyvelix[comp.IndexActeCyvelixSelection].RefActeJFormat,
-                                        Dents = tmp,
+                                        Dents = dents,
                                         DateSoin = dateSoin
                                     };
                                     if (comp.ActeSelection.RelationDents)
                                     {
-                                        DEComp.Dents = tmp;
+                                        DEComp.Dents = dents;
                                     }
                                     lst.Add(DEComp);
                                 }

@@ -46,8 +46,8 @@ namespace AssistantBiblioCCAMLight.ViewModel
             {
                 SimpleIoc.Default.Register<IProxyConfiguration> ( () =>
                 {
-                    var wbapiserv = new ServiceFinder().FindFromCyvelixData( "OBLADOR" );
-                    return new OblaDorProxyConfiguration { Uri = wbapiserv != null ? wbapiserv.Uri : new System.Uri( "http://localhost:8097" ) };
+                    var service = new ServiceFinder().FindFromCyvelixData( "OBLADOR" );
+                    return new OblaDorProxyConfiguration { Uri = service != null ? service.Uri : new System.Uri( "http://localhost:8097" ) };
                 } );
             }
 
