@@ -546,8 +546,7 @@ namespace AssistantBiblioCCAMLight.ViewModel
                             {
                                 foreach (CritereViewModel crit in chx.CriteresActeSelection)
                                 {
-                                    IEnumerable<KeyValuePair<int, List<string>>> prefsCritere = RActe.PrefsCriteres.Where(d => d.Key == crit.ID);
-                                    List<KeyValuePair<int, List<string>>> filteredPrefsCritere = prefsCritere?.ToList();
+                                    List<KeyValuePair<int, List<string>>> filteredPrefsCritere = RActe.PrefsCriteres.Where(d => d.Key == crit.ID).ToList();
                                     // A preference is applied only when exactly one entry matches
                                     // the criterion ID; none or several leave the criterion
                                     // untouched.
