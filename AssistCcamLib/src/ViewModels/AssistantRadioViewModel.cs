@@ -1467,44 +1467,44 @@ namespace AssistCcamLib.ViewModels
                 }
                 else
                 {
-                    string szNum1 = elem.Substring(0, posTirt);
-                    string szNum2 = elem.Substring(posTirt + 1);
+                    string szDebut = elem.Substring(0, posTirt);
+                    string szFin = elem.Substring(posTirt + 1);
 
-                    int num1 = -1;
-                    int num2 = -1;
+                    int debut = -1;
+                    int fin = -1;
 
-                    if (int.TryParse(szNum1, out num1) && int.TryParse(szNum2, out num2))
+                    if (int.TryParse(szDebut, out debut) && int.TryParse(szFin, out fin))
                     {
-                        //toujours num1 doit être inférieur à num2
-                        if (num2 < num1)
+                        //toujours debut doit être inférieur à fin
+                        if (fin < debut)
                         {
-                            int num = num1;
-                            num1 = num2;
-                            num2 = num;
+                            int num = debut;
+                            debut = fin;
+                            fin = num;
                         }
 
                         // A range must stay inside the sextant codes 3-5 or 6-8, inside one
                         // permanent jaw (10-28 or 30-48, not touching 19/20 or 39/40), or inside
                         // one deciduous jaw. A range across jaws is rejected and clears the
                         // result.
-                        if((num1 >= 3 && num2 <= 5) || (num1 >= 6 && num2 <= 8) || 
-                            (num1 >= 10 && num2 <= 28 && !((num1 == 19 || num1 == 20) || (num2 == 19 || num2 == 20))) ||
-                            (num1 >= 30 && num2 <= 48 && !((num1 == 39 || num1 == 40) || (num2 == 39 || num2 == 40))) ||
-                            (num1 >= 51 && num2 <= 65 && ((num1 < 56) || (num1 > 60)) && ((num2 < 56) || (num2 > 60))) ||
-                            (num1 >= 71 && num2 <= 85 && ((num1 < 76) || (num1 > 80)) && ((num2 < 76) || (num2 > 80))))
+                        if((debut >= 3 && fin <= 5) || (debut >= 6 && fin <= 8) || 
+                            (debut >= 10 && fin <= 28 && !((debut == 19 || debut == 20) || (fin == 19 || fin == 20))) ||
+                            (debut >= 30 && fin <= 48 && !((debut == 39 || debut == 40) || (fin == 39 || fin == 40))) ||
+                            (debut >= 51 && fin <= 65 && ((debut < 56) || (debut > 60)) && ((fin < 56) || (fin > 60))) ||
+                            (debut >= 71 && fin <= 85 && ((debut < 76) || (debut > 80)) && ((fin < 76) || (fin > 80))))
                         {
                             // The range is walked over sort keys, not tooth numbers, so "18-11"
                             // covers 18,17,...,11. Counting 11..18 by number would give the same
                             // set here, but "13-23" would not.
-                            int iTemp = tabDentTri[num1];
-                            int iTemp2 = tabDentTri[num2];
-                            if (iTemp > iTemp2)
+                            int cleDebut = tabDentTri[debut];
+                            int cleFin = tabDentTri[fin];
+                            if (cleDebut > cleFin)
                             {
-                                int val = iTemp;
-                                iTemp = iTemp2;
-                                iTemp2 = val;
+                                int val = cleDebut;
+                                cleDebut = cleFin;
+                                cleFin = val;
                             }
-                            for (int num = iTemp; num <= iTemp2; num++)
+                            for (int num = cleDebut; num <= cleFin; num++)
                             {
                                 int pos = -1;
                                 // Reverse lookup from key to tooth number. Keys in the range that
