@@ -1599,7 +1599,7 @@ namespace AssistCcamLib.ViewModels
                     }
                     else
                     {                        
-                        szbuf.Append(((int)lstDents[index]).ToString("D2"));
+                        szbuf.Append(lstDents[index].ToString("D2"));
                         szbuf.Append(";");
                     }
                 }
