@@ -63,16 +63,16 @@ namespace AxOngletsV3
             // relative to that root.
             sb.Replace(@"HKEY_CLASSES_ROOT\", "");
 
-            Microsoft.Win32.RegistryKey key2 = Microsoft.Win32.Registry.ClassesRoot.OpenSubKey(sb.ToString(), true);
+            Microsoft.Win32.RegistryKey classKey = Microsoft.Win32.Registry.ClassesRoot.OpenSubKey(sb.ToString(), true);
 
             // The "Control" subkey lets hosts list this class as an ActiveX control.
-            key2.CreateSubKey("Control").Close();
+            classKey.CreateSubKey("Control").Close();
 
-            Microsoft.Win32.RegistryKey inprocKey = key2.OpenSubKey("InprocServer32", true);
+            Microsoft.Win32.RegistryKey inprocKey = classKey.OpenSubKey("InprocServer32", true);
             // CodeBase tells COM where to load the assembly from.
             inprocKey.SetValue("CodeBase", System.Reflection.Assembly.GetExecutingAssembly().CodeBase);
             inprocKey.Close();
-            key2.Close();
+            classKey.Close();
         }
 
         [ComUnregisterFunction()]
@@ -81,20 +81,20 @@ namespace AxOngletsV3
             StringBuilder sb = new StringBuilder(key);
             sb.Replace(@"HKEY_CLASSES_ROOT\", "");
 
-            Microsoft.Win32.RegistryKey key2 = Microsoft.Win32.Registry.ClassesRoot.OpenSubKey(sb.ToString(), true);
+            Microsoft.Win32.RegistryKey classKey = Microsoft.Win32.Registry.ClassesRoot.OpenSubKey(sb.ToString(), true);
 
             // Nothing to remove when the class key is already gone.
-            if (key2 == null)
+            if (classKey == null)
             {
                 return;
             }
 
-            key2.DeleteSubKey("Control", false);
+            classKey.DeleteSubKey("Control", false);
 
-            Microsoft.Win32.RegistryKey inprocKey = key2.OpenSubKey("InprocServer32", true);
+            Microsoft.Win32.RegistryKey inprocKey = classKey.OpenSubKey("InprocServer32", true);
             inprocKey.DeleteValue("CodeBase", false);
             inprocKey.Close();
-            key2.Close();
+            classKey.Close();
         }
 
         #endregion Registration
