@@ -776,10 +776,10 @@ namespace AssistantBiblioCCAMLib.ViewModel
                             // applied when positive.
                             int? MontantSecu = OnGetBaseSecuActeCCAM?.Invoke(string.IsNullOrEmpty(act.CodeCCAM) ? act.RefActe : act.CodeCCAM, x.DateSoin.GetDateLongueV3());
                             if (MontantSecu.HasValue && MontantSecu > 0)
-                                act.MontantActeCCAM = (decimal)MontantSecu.Value / 100m;
+                                act.MontantActeCCAM = MontantSecu.Value / 100m;
                             MontantSecu = OnGetMontantActeCyvelix?.Invoke(act.RefActe, x.DateSoin.GetDateLongueV3(), x.Dents);
                             if (MontantSecu.HasValue && MontantSecu > 0)
-                                act.MontantAdulte = (decimal)MontantSecu.Value / 100m;
+                                act.MontantAdulte = MontantSecu.Value / 100m;
 
                             // The reimbursement flag is recomputed after both amounts are set, so
                             // it sees the new values.

@@ -368,7 +368,7 @@ namespace AssistantBiblioCCAMLib.ViewModel
                         SendDentsSelection();
                         if (string.IsNullOrWhiteSpace(DentsStr))
                         {
-                            if (FromCyvelixParamHN || (ActeSelection != null && (bool)ActeSelection.RelationDents))
+                            if (FromCyvelixParamHN || (ActeSelection != null && ActeSelection.RelationDents))
                             {
                                 SendSelectionMode(true);
                             }

@@ -96,7 +96,7 @@ namespace AssistantBiblioCCAMLib.ViewModel
 			=> new FamilleViewModel
 			{
 				Libelle1 = famille.NomFamille,
-				ID = (int)famille.NumeroFamille,
+				ID = famille.NumeroFamille,
 				Color = famille.NomFamille.ToHtmlColor(),
 				Position = famille.Position,
 				IconId = famille.NumIcon
