@@ -658,11 +658,11 @@ namespace AssistantBiblioCCAMLib.Datas
                             // ToActeParam is called without a care date here, so DateReference
                             // becomes DateTime.MinValue and no ceiling, grouping or opposable data
                             // is computed for family listings.
-                            var d = ToActeParam(a);
-                            if (actesEnCache.Exists(c => c.RefActe.MinimalForm() == d.RefActe.MinimalForm()))
+                            var acteParam = ToActeParam(a);
+                            if (actesEnCache.Exists(c => c.RefActe.MinimalForm() == acteParam.RefActe.MinimalForm()))
                                 return;
-                            actes.Add(d);
-                            DataActes.Add(d);
+                            actes.Add(acteParam);
+                            DataActes.Add(acteParam);
                         });
                         FamillesActesChargees.Add(familleKey);
                     }
