@@ -125,17 +125,17 @@ namespace AssistantBiblioCCAMLight
                 Prefs = new List<PrefUtilisateurLight>();
             // Find returns the first entry with this ID, so a duplicate ID further down the list
             // is never used.
-            var p = Prefs.Find(pr => pr.IDUtilisateur == IDUtilisateur);
-            if (p == null)
+            var pref = Prefs.Find(pr => pr.IDUtilisateur == IDUtilisateur);
+            if (pref == null)
             {
                 // A user with no saved entry gets a default one added to the list, so it is saved
                 // with the others on CLOSE.
-                p = new PrefUtilisateurLight() { IDUtilisateur = IDUtilisateur };
-                Prefs.Add(p);
+                pref = new PrefUtilisateurLight() { IDUtilisateur = IDUtilisateur };
+                Prefs.Add(pref);
             }
             // This goes through the setter, so ChangeUserPrefs is sent every time, even when the
             // entry is the same object as before.
-            CurrentUserPrefs = p;
+            CurrentUserPrefs = pref;
         }
 
     }
