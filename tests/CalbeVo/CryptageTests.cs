@@ -1,3 +1,4 @@
+using System;
 using CalbeVo.Security;
 using Xunit;
 
@@ -26,6 +27,29 @@ namespace Tests.CalbeVoTests
             string sent = zeroKey.Encrypt("Mot de passe");
 
             Assert.Equal("Mot de passe", new RijndaelCryptoManager(new byte[32], new byte[16]).Decrypt(sent));
+        }
+
+        [Fact]
+        public void An_RSA_coded_text_still_decodes_after_a_restart()
+        {
+            byte[] coded = CryptageRSA.ByteCode("Rendez-vous à 14h");
+            var restarted = AppDomain.CreateDomain("restart", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                restarted.SetData("coded", coded);
+                restarted.DoCallBack(DecodeInThisDomain);
+                Assert.Equal("Rendez-vous à 14h", restarted.GetData("clear"));
+            }
+            finally
+            {
+                AppDomain.Unload(restarted);
+            }
+        }
+
+        private static void DecodeInThisDomain()
+        {
+            var domain = AppDomain.CurrentDomain;
+            domain.SetData("clear", CryptageRSA.Décode((byte[])domain.GetData("coded")));
         }
     }
 }

@@ -11,9 +11,9 @@ namespace CalbeVo.Security
     public static class CryptageRSA
     {
         /// <summary>
-        /// Clé d'encodage
+        /// Clé d'encodage, gardée dans un conteneur nommé pour décoder après un redémarrage
         /// </summary>
-        private static RSACryptoServiceProvider rsa = new RSACryptoServiceProvider();
+        private static RSACryptoServiceProvider rsa = new RSACryptoServiceProvider(new CspParameters { KeyContainerName = "CalbeVo.CryptageRSA" });
 
         /// <summary>
         /// Encodeur unicode
