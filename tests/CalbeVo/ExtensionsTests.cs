@@ -40,5 +40,14 @@ namespace Tests.CalbeVoTests
             Assert.True(SoundEx2.HammingDistance("Philippe", "Filipe") <= EHammingDiff.SMALL);
             Assert.True(SoundEx2.HammingDistance("Martin", "Lefebvre") > EHammingDiff.SMALL);
         }
+
+        [Fact]
+        public void Phonex_codes_a_word_with_other_accents_or_a_ligature_as_its_plain_spelling()
+        {
+            Assert.Equal(new Phonex("garcon").Code, new Phonex("garçon").Code);
+            Assert.Equal(new Phonex("maitre").Code, new Phonex("maître").Code);
+            Assert.Equal(new Phonex("VOILA").Code, new Phonex("VOILÀ").Code);
+            Assert.Equal(new Phonex("soeur").Code, new Phonex("sœur").Code);
+        }
     }
 }
