@@ -42,6 +42,12 @@ namespace Tests.CalbeVoTests
         }
 
         [Fact]
+        public void ReplaceCharIfPrecededBy_leaves_the_first_character_which_nothing_precedes()
+        {
+            Assert.Equal("o-l0", "o-lo".ReplaceCharIfPrecededBy('o', '0', 'l'));
+        }
+
+        [Fact]
         public void Phonex_codes_a_word_with_other_accents_or_a_ligature_as_its_plain_spelling()
         {
             Assert.Equal(new Phonex("garcon").Code, new Phonex("garçon").Code);

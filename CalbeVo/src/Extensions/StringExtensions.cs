@@ -148,10 +148,6 @@ namespace CalbeVo.Extensions
             if (string.IsNullOrWhiteSpace(text))
                 return text;
 
-            // Faut penser au premier caractère
-            if (text[0] == oldChar)
-                text = newChar + text.Substring(1);
-
             var txtbuild = new System.Text.StringBuilder(text);
 
             for (var i = text.Length - 1; i > 0; i--)
