@@ -122,7 +122,7 @@ namespace CaldelixNetLib
         }
 
         /// <summary>
-        /// This opens the path as given, without combining it with BtrieveDataPath. It returns -1
+        /// The filename is combined with BtrieveDataPath, as in OpenFile. It returns -1
         /// when the open or the BSTAT call fails, so callers cannot tell an error from a count they
         /// can use.
         /// </summary>
@@ -130,7 +130,7 @@ namespace CaldelixNetLib
         {
             InteropBtrieve.caldelixFileSpec dataFile = new InteropBtrieve.caldelixFileSpec();
 
-            using (var caldelixFile = new CaldelixFileBase<InteropBtrieve.caldelixFileSpec>(filename, Logger))
+            using (var caldelixFile = new CaldelixFileBase<InteropBtrieve.caldelixFileSpec>(Path.Combine(BtrieveDataPath!, filename), Logger))
             {
                 var status = caldelixFile.Open();
                 if ((short)status == 0)
@@ -161,8 +161,8 @@ namespace CaldelixNetLib
             }
 
             List<T> results = new List<T>(10000);
-            // OpenFile combines the name with BtrieveDataPath, while GetNumberRecords does not, so
-            // an absolute path is needed for both to reach the same file.
+            // OpenFile combines the name with BtrieveDataPath, as GetNumberRecords does, so both
+            // reach the same file.
             CaldelixFileBase<T>? caldelixFile = OpenFile<T>(filename);
 
             try
@@ -253,7 +253,7 @@ namespace CaldelixNetLib
             if (!_cloneFile(fileSource, fileClone, ref dataFile))
                 throw new Exception("Impossible de cloner la structure du fichier " + fileSource + " vers " + fileClone);
 
-            var caldelixFileClone = new CaldelixFileBase<InteropBtrieve.caldelixGeneric8Ko>(fileClone, Logger);
+            var caldelixFileClone = new CaldelixFileBase<InteropBtrieve.caldelixGeneric8Ko>(Path.Combine(BtrieveDataPath!, fileClone), Logger);
             // Every source record is loaded into memory before any insert takes place.
             List<byte[]> records = GetAllBinaryRecords(fileSource);
             var status = caldelixFileClone.Open();
@@ -307,7 +307,7 @@ namespace CaldelixNetLib
 
             // Ouverture du fichier source et récupération 
             // des informations du fichier
-            var caldelixFile = new CaldelixFileBase<InteropBtrieve.caldelixFileSpec>(fileSource, Logger);
+            var caldelixFile = new CaldelixFileBase<InteropBtrieve.caldelixFileSpec>(Path.Combine(BtrieveDataPath!, fileSource), Logger);
             // The source is closed straight after BSTAT, before the new file is created.
             if ((short)caldelixFile.Open() == 0)
             {
@@ -322,13 +322,13 @@ namespace CaldelixNetLib
             }
 
             // Creation du nouveau fichier
-            var caldelixFileClone = new CaldelixFileBase<InteropBtrieve.caldelixFileSpec>(fileClone, Logger);
+            var caldelixFileClone = new CaldelixFileBase<InteropBtrieve.caldelixFileSpec>(Path.Combine(BtrieveDataPath!, fileClone), Logger);
 
             int nbRecord = dataFile.NumberRecords;
             // NumberRecords is set to zero for BCREATE so the new file starts empty, and is then
             // restored so the caller can compare counts.
             dataFile.NumberRecords = 0;
-            eStat = caldelixFileClone.Index(CaldelixOperationEnum.BCREATE, 0, ref dataFile, fileClone);
+            eStat = caldelixFileClone.Index(CaldelixOperationEnum.BCREATE, 0, ref dataFile, caldelixFileClone.FileName);
             if (eStat != CaldelixErrorEnum.NO_ERROR)
                 return false;
 

@@ -137,6 +137,15 @@ namespace Tests.CaldelixNetLib
         }
 
         [Fact]
+        public void A_file_named_without_its_folder_is_counted_read_and_copied_in_the_data_folder()
+        {
+            CreateActs(Act(3, 1151201, 1, 200), Act(7, 1151202, 3, 300));
+            Assert.Equal(2, global::CaldelixNetLib.CaldelixNetManager.GetAllRecords<caldelixSoinsData>("Soins.dat")?.Count);
+            Assert.True(global::CaldelixNetLib.CaldelixNetManager.CopyFile("Soins.dat", "Soins.cpy"));
+            Assert.Equal(2, global::CaldelixNetLib.CaldelixNetManager.GetAllBinaryRecords("Soins.cpy").Count);
+        }
+
+        [Fact]
         public void Missing_file_is_reported_by_open()
         {
             var file = new CaldelixFileBase<caldelixSoinsData>(Path.Combine(BtrieveFiles.NewFolder(), "Soins.dat"));
