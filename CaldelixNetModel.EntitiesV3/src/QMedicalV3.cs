@@ -126,7 +126,7 @@ namespace CaldelixNetModel.EntitiesV3
         /// Champ Txt[128]
         /// </summary>
         [MaxLength(128)]
-        [CaldelixConversion("greffRenalTxt")]
+        [CaldelixConversion("raisonMedicamentPris")]
         public string RaisonPriseMedicament { set; get; }
 
         /// <summary>
