@@ -121,6 +121,18 @@ namespace Tests.AssistantBiblioCCAMLibTests
             Assert.Equal(3, spin.ValeurSelection);
         }
 
+        /// <summary>A practice act converted for the assistant, then completed as the base
+        /// lookup completes it: its flag follows the reimbursement rules.</summary>
+        [Fact]
+        public void PracticeActFlagFollowsTheReimbursementRules()
+        {
+            // No CCAM amount and no overrun cause: non-reimbursable from the start.
+            var sansBase = (ActeParamViewModel)new ActeParam { RefActe = "CCM", CodeCCAM = "HBLD036", CauseDepassementAdulte = "", TarifOpposable = true };
+            Assert.True(sansBase.EstInitialementNR);
+            sansBase.UpdateFlagIndicateur(true);
+            Assert.Equal(FlagIndicateur.NonRemboursable, sansBase.Indicateur);
+        }
+
         /// <summary>The chosen act, which tries the decision (its view model holds WPF types).</summary>
         private class DecisionParent : IChoixPraticien
         {

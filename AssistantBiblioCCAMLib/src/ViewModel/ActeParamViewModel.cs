@@ -47,7 +47,8 @@ namespace AssistantBiblioCCAMLib.ViewModel
 		ushort _CodeGraphique = 0;
 		ushort _FlagsFaceCouronneRacine = 0;
 
-		bool _EstInitialementNR = false;
+		// The rule's result for the empty cause and zero amount above, which no setter recomputes.
+		bool _EstInitialementNR = true;
 
 		PanierDeSoinPlafond _PyxPanier = PanierDeSoinPlafond.Aucun;
 
