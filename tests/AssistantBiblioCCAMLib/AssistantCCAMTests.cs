@@ -131,6 +131,12 @@ namespace Tests.AssistantBiblioCCAMLibTests
             Assert.True(sansBase.EstInitialementNR);
             sansBase.UpdateFlagIndicateur(true);
             Assert.Equal(FlagIndicateur.NonRemboursable, sansBase.Indicateur);
+
+            // An NRD grouping: opposable while its NRD box stays checked, not once it is unchecked.
+            var bridge = (ActeParamViewModel)new ActeParam { RefActe = "BR3", CodeCCAM = "HBLD227", MontantActeCCAM = 279.5m, TarifOpposable = true, CodeRegroupement = "PF0" };
+            Assert.Equal(FlagIndicateur.Opposable, bridge.Indicateur);
+            bridge.EstNRD = false;
+            Assert.Equal(FlagIndicateur.NonRemboursable, bridge.Indicateur);
         }
 
         /// <summary>The chosen act, which tries the decision (its view model holds WPF types).</summary>

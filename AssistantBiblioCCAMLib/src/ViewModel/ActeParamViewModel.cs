@@ -557,7 +557,7 @@ namespace AssistantBiblioCCAMLib.ViewModel
 				// Soit méthode remboursable, et (pas soumis NRD, ni remboursement exceptionel, ni facturation spécifique)
 				// ou (remboursement spécifique de l'acte validée)
 				if (
-					(CodeRemboursement == CodeRemboursement.Remboursable && (!PossedeFacturationSpecifique ||
+					(CodeRemboursement == CodeRemboursement.Remboursable && (!EstSoumisRegleNRD || EstNRD) && (!PossedeFacturationSpecifique ||
 						(PossedeFacturationSpecifique && AppliqueFacturationSpecifique)))
 					||
 					(CodeRemboursement == CodeRemboursement.RemboursementExceptionel
