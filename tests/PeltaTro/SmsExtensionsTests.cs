@@ -68,5 +68,18 @@ namespace Tests.PeltaTro
             Assert.Empty(followUp.Replies);
             Assert.Equal(2, root.TotalRepliesInConversation());
         }
+
+        [Fact]
+        public void ToEntities_KeepsEveryReplyGivenAtTheSameMinute()
+        {
+            var view = new dsSMS().tbSMSStatutView;
+            var sent = new DateTime(2026, 3, 1, 10, 0, 0);
+            for (int i = 1; i <= 20; i++)
+                AddRow(view, 1, ESmsType.REMINDER, sent, i, sent.AddHours(1));
+
+            var messages = view.ToEntities();
+
+            Assert.Equal(20, Assert.Single(messages).Replies.Count);
+        }
     }
 }

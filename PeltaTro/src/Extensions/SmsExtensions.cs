@@ -357,16 +357,12 @@ namespace PeltaTro.Extensions
     public class SmsReplyTimelineComparer : IComparer<SmsReply>
     {
         /// <summary>
-        /// Never returns 0: equal times give -1 both ways. Sorts by ascending reply time, but
-        /// List.Sort gives no fixed order for ties.
+        /// Sorts by ascending reply time; equal times give 0, and List.Sort gives no fixed order
+        /// for ties.
         /// </summary>
         public int Compare(SmsReply x, SmsReply y)
         {
-            if ((y.RepliedAt_locale - x.RepliedAt_locale).Ticks >= 0)
-            {
-                return -1;
-            }
-            return 1;
+            return x.RepliedAt_locale.CompareTo(y.RepliedAt_locale);
         }
     }
 }
