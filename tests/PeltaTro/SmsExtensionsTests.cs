@@ -81,5 +81,17 @@ namespace Tests.PeltaTro
 
             Assert.Equal(20, Assert.Single(messages).Replies.Count);
         }
+
+        [Fact]
+        public void ToEntities_WithoutAFilter_ReadsEveryRow_AfterAFilteredCall()
+        {
+            var view = new dsSMS().tbSMSStatutView;
+            var sent = new DateTime(2026, 3, 1, 10, 0, 0);
+            AddRow(view, 1, ESmsType.REMINDER, sent, null, default(DateTime));
+            AddRow(view, 3, ESmsType.REMINDER, sent.AddHours(4), null, default(DateTime)).IdClient = 43;
+
+            Assert.Equal(3, Assert.Single(view.ToEntities("idSMS = 3", "idSMS DESC")).IdSms);
+            Assert.Equal(new long[] { 1, 3 }, view.ToEntities().ConvertAll(m => m.IdSms));
+        }
     }
 }

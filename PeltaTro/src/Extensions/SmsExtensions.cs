@@ -96,11 +96,11 @@ namespace PeltaTro.Extensions
         {
             List<SmsOrigin> outcoming = new List<SmsOrigin>();
 
-            // Setting Sort and RowFilter changes the table's shared DefaultView, so they stay in
-            // effect for other readers of the same table.
+            // Sort and RowFilter are set on a view of this call only, so they do not stay on the
+            // table's shared DefaultView for later calls or other readers.
             try
             {
-                DataView dataView = source.DefaultView;
+                DataView dataView = new DataView(source);
 
                 if (!String.IsNullOrWhiteSpace(orderby))
                 {
