@@ -49,28 +49,18 @@ namespace PeltaTro
             if ((object)a == null && b == null) return true;
             if ((object)a == null || b == null) return false;
 
-            if (!(a.ExternalId > 0 && a.ExternalId == b.ExternalId))
-                if (!(a.Civility == null && b.Civility == null))
-                   if (string.Compare(a.Civility, b.Civility) == 0)
-                    if (!(a.Name == null && b.Name == null))
-                       if (string.Compare(a.Name, b.Name) == 0)
-                        if (!(a.FirstName == null && b.FirstName == null))
-                           if (string.Compare(a.FirstName, b.FirstName) == 0)
-                            if (!(a.PhoneNumber == null && b.PhoneNumber == null))
-                               if (string.Compare(a.PhoneNumber, b.PhoneNumber) == 0)
-                                if (!(a.Email == null && b.Email == null))
-                                   if (string.Compare(a.Email, b.Email) == 0)
-                                    if (!(a.Adresse1 == null && b.Adresse1 == null))
-                                       if (string.Compare(a.Adresse1, b.Adresse1) == 0)
-                                        if (!(a.Adresse2 == null && b.Adresse2 == null))
-                                           if (string.Compare(a.Adresse2, b.Adresse2) == 0)
-                                            if (!(a.CodePostal == null && b.CodePostal == null))
-                                               if (string.Compare(a.CodePostal, b.CodePostal) == 0)
-                                                if (!((a.Ville == null && b.Ville == null) 
-                                                  || (string.Compare(a.Ville, b.Ville) != 0)))
-                                                    return false;
+            if (a.ExternalId > 0 && a.ExternalId == b.ExternalId)
+                return true;
 
-            return true;
+            return string.Compare(a.Civility, b.Civility) == 0
+                && string.Compare(a.Name, b.Name) == 0
+                && string.Compare(a.FirstName, b.FirstName) == 0
+                && string.Compare(a.PhoneNumber, b.PhoneNumber) == 0
+                && string.Compare(a.Email, b.Email) == 0
+                && string.Compare(a.Adresse1, b.Adresse1) == 0
+                && string.Compare(a.Adresse2, b.Adresse2) == 0
+                && string.Compare(a.CodePostal, b.CodePostal) == 0
+                && string.Compare(a.Ville, b.Ville) == 0;
         }
 
         public static bool operator ==(PersonBaseModel a, PersonBaseModel b)
