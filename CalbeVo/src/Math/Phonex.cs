@@ -126,7 +126,7 @@ namespace CalbeVo.Math
             // to uppercase here.
             var word = Word.Trim().Replace("-", "").Replace(" ", "").Replace('é', 'É').Replace('è', 'È').Replace('ê', 'Ê').RemoveNonLetters().ToUpper().Replace("Œ", "OE").Replace("Æ", "AE");
             // The other accented letters lose their accent, so that each letter has a numTable entry.
-            word = Regex.Replace(word, "[^ÉÈÊ]", m => m.Value.RemoveDiacritics());
+            word = Regex.Replace(word, "[^A-ZÉÈÊ]", m => m.Value.RemoveDiacritics());
             word = word.Replace("Y", "I").RemoveCharExceptIfPrecededBy('H', 'C', 'S', 'P').Replace("PH", "F");
             // This runs before anTable: once AN becomes a digit, GA no longer matches cTable and
             // the G is kept.
