@@ -37,8 +37,12 @@ namespace PeltaTro
 
         public override int GetHashCode()
         {
-            // Null fields format as empty text, so ExternalId 12 with Name "Doe" and everything
-            // else null hashes the string "12Doe". Address fields are not part of the hash.
+            // A positive ExternalId alone makes two persons equal, so it alone is hashed. Otherwise
+            // null fields format as empty text, so Name "Doe" and everything else null hashes the
+            // string "0Doe". Address fields are not part of the hash.
+            if (ExternalId > 0)
+                return ExternalId.GetHashCode();
+
             return string.Format("{0}{1}{2}{3}{4}{5}", 
                 ExternalId, Civility, Name, FirstName, PhoneNumber, Email).GetHashCode();
         }

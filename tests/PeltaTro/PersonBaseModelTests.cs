@@ -19,6 +19,7 @@ namespace Tests.PeltaTro
             Assert.True(Person(0, "DUPONT").Equals(Person(0, "DUPONT")));
             Assert.True(Person(12, "DUPONT") != Person(13, "MARTIN"));
             Assert.False(Person(0, "DUPONT").Equals(Person(0, "MARTIN")));
+            Assert.Single(new System.Collections.Generic.HashSet<PersonBaseModel> { Person(12, "DUPONT"), Person(12, "MARTIN") });
         }
     }
 }
