@@ -5,7 +5,7 @@ namespace PeltaTro.GroupeB2
     /// <summary>
     /// Défini une collection de meta données de regroupement (GroupeB2)
     /// </summary>
-    public interface IGroupeCollection : ICollection<IGroupeSV>
+    public partial interface IGroupeCollection : ICollection<IGroupeSV>
     {
         /// <summary>
         /// Indexed access on top of ICollection, so order is part of the contract.

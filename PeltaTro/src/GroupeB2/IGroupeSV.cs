@@ -13,12 +13,7 @@ namespace PeltaTro.GroupeB2
     /// <summary>
     /// Custom List de IGroupeSV
     /// </summary>
-    public interface IGroupeCollection : ICollection<IGroupeSV>
+    public partial interface IGroupeCollection : ICollection<IGroupeSV>
     {
-        byte[] ToByteArray();
-        /// <summary>
-        /// Adds the items of the given collection to this one and returns this instance.
-        /// </summary>
-        IGroupeCollection Merge(IGroupeCollection grpCollection);
     }
 }
