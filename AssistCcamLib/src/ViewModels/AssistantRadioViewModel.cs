@@ -1216,11 +1216,12 @@ namespace AssistCcamLib.ViewModels
                 {
                     ActeSelected = _listeActeRadio.Where(x => x.CodeActeCCAM == "HBQK061").SingleOrDefault();
                     // The sector's teeth are stored on the shared catalogue entry. The insert
-                    // copies them instead of Dents. The value stays on the catalogue entry, and
-                    // later inserts of this entry take it over Dents.
+                    // copies them instead of Dents. The value is cleared after the loop, so
+                    // later inserts of this entry take Dents.
                     ActeSelected.Dents = ConvertListeDentsToStringDents(pSecteur.Value);
                     OnInsererActePatient();
                 }
+                _listeActeRadio.Where(x => x.CodeActeCCAM == "HBQK061").SingleOrDefault().Dents = null;
             }
             else if (TypeExamen == EnumTypeExamen.Panoramique)
             {
