@@ -966,7 +966,7 @@ namespace LorlaRex
                 _sessionAldador.AddContentForm(idxPatient, formConsentementEclaire, new Dictionary<String, String>{
                 { "Praticien", prov.Provider},
                 { "PatientNomPrenom", pat.Nom + " " + pat.Prenom},
-                { "Ville", prov.PracticeAddress[3]},
+                { "Ville", prov.PracticeAddress[2]},
                 { "DateJour", DateTime.Now.ToString("yyyy-MM-dd")},
                 { "AdressePatient", adressePatient},
                 { "AdressePraticien", adressePraticien}
@@ -1075,7 +1075,7 @@ namespace LorlaRex
                 { "Luxation",  ConvertIntegerTo4StatesString(pat.QM_Luxation)},
                 { "InfoMedSupp",  pat.QM_InfoMedSupp==null?"":pat.QM_InfoMedSupp},
                 { "Laboratoire",  pat.QM_Laboratoire==null?"":pat.QM_Laboratoire},
-                { "VilleDocu",  prov.PracticeAddress[3]},
+                { "VilleDocu",  prov.PracticeAddress[2]},
                 { "DateDocu",  DateTime.Now.ToString("yyyy-MM-dd")},
 
                 { "EchelleDouleur",  pat.QM_EchelleDouleur==null?"":pat.QM_EchelleDouleur},

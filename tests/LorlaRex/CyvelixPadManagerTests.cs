@@ -119,6 +119,21 @@ namespace Tests.LorlaRexTests
         }
 
         [Fact]
+        public void Consent_and_questionnaire_carry_the_practice_town()
+        {
+            var session = manager.CreateCyvelixPadSession();
+            session.CreatePatient(17).Nom = "MARTIN";
+            session.ShowFormConsentementEclaire();
+            session.ShowFormQMedical();
+            Assert.Equal(0, session.OpenSession("Dr Durand", "Cabinet du parc", "1 rue", "des Lilas", "69000", "Lyon", "991234567"));
+
+            Assert.Equal(0, session.GetPdfPathCEclaire(17, out var path));
+            Assert.Contains("(Ville : Lyon) Tj", System.IO.File.ReadAllText(path));
+            Assert.Equal(0, session.GetPdfPathQMedical(17, out path));
+            Assert.Contains("(VilleDocu : Lyon) Tj", System.IO.File.ReadAllText(path));
+        }
+
+        [Fact]
         public void Own_document_comes_back_marked_per_signature_box()
         {
             var file = System.IO.Path.GetTempFileName();
