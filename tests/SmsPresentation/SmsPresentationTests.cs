@@ -173,5 +173,15 @@ namespace Tests.SmsPresentationTests
             name.Content = "Durand";
             Assert.True(vm.SaveCommand.CanExecute(null));
         }
+
+        [Fact]
+        public void The_reminder_templates_are_listed_in_the_order_they_came()
+        {
+            // CompileData's reminder list: types that have no rank in the group's table.
+            var templates = new[] { "CFM", "RDV", "RV7" }
+                .Select(t => new SelectableTemplate(EGroupment.REMINDERS, new ModelType { TxtType = t, Models = new List<Model>() }));
+
+            Assert.Equal(new[] { "CFM", "RDV", "RV7" }, templates.SortByGroup().Select(t => t.Template.TxtType));
+        }
     }
 }

@@ -45,8 +45,8 @@ namespace OblaDor.Sms.Presentation.ViewModel
         public static Dictionary<EGroupment, Dictionary<ESmsType, int>> sortedType = null;
         public SelectableTemplateComparer()
         {
-            // Only INSTANT, REMINDERS, RECALLS and SHORTNOTICELIST get tables. Comparing two
-            // templates of any other group, such as OTHERS, throws on the lookup.
+            // Only INSTANT, REMINDERS, RECALLS and SHORTNOTICELIST get tables. Templates of any
+            // other group, such as OTHERS, all take rank 0 in Compare.
             if (sortedType == null)
             {
                 sortedType = new Dictionary<EGroupment, Dictionary<ESmsType, int>>();
@@ -85,12 +85,18 @@ namespace OblaDor.Sms.Presentation.ViewModel
             // ordered by rank.
             if ( x.Groupment == y.Groupment )
             {
-                var curGrp = sortedType[x.Groupment];
                 // Rank within the group decides order: a lower rank sorts first. For example, in
                 // REMINDERS ConfirmationFirstReminder (0) sorts before ConfirmationSecondReminder
-                // (1), since 1-0 is positive and the result is -1. Both types must be in that
-                // group's table, or the dictionary lookup throws KeyNotFoundException.
-                int res = curGrp[yT]-curGrp[xT];
+                // (1), since 1-0 is positive and the result is -1. A type absent from the group's
+                // table, or a group with no table, takes rank 0.
+                Dictionary<ESmsType, int> curGrp;
+                int xR = 0, yR = 0;
+                if ( sortedType.TryGetValue(x.Groupment, out curGrp) )
+                {
+                    curGrp.TryGetValue(xT, out xR);
+                    curGrp.TryGetValue(yT, out yR);
+                }
+                int res = yR-xR;
                 if ( res > 0 )
                     return -1;
                 else if ( res == 0 )
