@@ -114,5 +114,18 @@ namespace Tests.BeldaZoModel
             Assert.True(s.EstSignataireFacture);
             Assert.False(s.EstSignataireLot);
         }
+
+        [Fact]
+        public void ToByteArray_ThenInitFromBuffer_KeepsTheCodesOfGroup3000()
+        {
+            var groupes = new GroupeCollection { new G3000_Liste_Code_CCAM { NombreActe = 2, ListeActeCCAM = new List<string> { "HBQK001", "HBMD002" } } };
+
+            var read = new GroupeCollection();
+            Assert.True(read.InitFromBuffer(groupes.ToByteArray()));
+
+            var ccam = read.GetGroupe<G3000_Liste_Code_CCAM>();
+            Assert.Equal(2, ccam.NombreActe);
+            Assert.Equal(new[] { "HBQK001", "HBMD002" }, ccam.ListeActeCCAM);
+        }
     }
 }

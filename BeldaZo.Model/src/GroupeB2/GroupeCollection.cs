@@ -529,6 +529,20 @@ namespace PeltaTro.GroupeB2
                         // Valeurs
                         lstBytes.Add((byte)pi.GetValue(groupe));
                     }
+                    else if (pi.PropertyType == typeof(List<string>))
+                    {
+                        // The list of group 3000: each code as one length byte and its text, as
+                        // DecodeG3000ListeActeCCAM reads it back.
+                        List<string> val = (List<string>)pi.GetValue(groupe);
+                        val?.ForEach(code =>
+                        {
+                            lstBytes.Add((byte)code.Length);
+                            code.ToCharArray().ToList().ForEach(x =>
+                            {
+                                lstBytes.Add((byte)x);
+                            });
+                        });
+                    }
                 }
 
                 // ==> On child le bloc dans la liste, avec le numéro du groupe
