@@ -612,6 +612,16 @@ namespace PeltaTro.GroupeB2
                     lstBytes.Add(1);
                     lstBytes.Add((byte)pi.GetValue(groupe));
                 }
+                else if (pi.PropertyType == typeof(List<string>))
+                {
+                    //La liste du groupe 3000 : chaque code avec sa longueur, comme DecodeG3000ListeActeCCAM la relit
+                    List<string> lstVal = (List<string>)pi.GetValue(groupe);
+                    lstVal?.ForEach(code =>
+                    {
+                        lstBytes.Add((byte)code.Length);
+                        code.ToCharArray().ToList().ForEach(x => lstBytes.Add((byte)x));
+                    });
+                }
 
             }
 
