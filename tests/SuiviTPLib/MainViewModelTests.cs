@@ -50,6 +50,22 @@ namespace Tests.SuiviTPLib
         }
 
         [Fact]
+        public void A_request_with_a_short_AMC_zone_leaves_out_only_itself()
+        {
+            using (var data = Practice())
+            {
+                data.AddDre(130, "PETIT", "ANNE", "290027512345678", Date, 15.00m, "00T");
+                data.AddDre(131, "PETIT", "ANNE", "290027512345678", Date, 15.00m, "0");
+                var vm = SuiviTPData.NewViewModel();
+
+                SuiviTPData.Load(vm);
+
+                Assert.Equal(15.00m, vm.ListeFse.Single(f => f.Numero == 130).PartAMC.MontantDemande);
+                Assert.DoesNotContain(vm.ListeFse, f => f.Numero == 131);
+            }
+        }
+
+        [Fact]
         public void A_load_that_fails_on_a_missing_setting_still_ends()
         {
             using (Practice())

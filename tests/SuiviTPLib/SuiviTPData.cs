@@ -116,7 +116,30 @@ namespace Tests.SuiviTPLib
         {
             var fse = new FseV3 { NumeroFSE = numero, Cabinet = Cabinet, IndexLot = 1, NumeroLOT = 1, Fiche = fiche, DateFSE = date, DateLot = date };
             BtrieveFiles.Insert(Path.Combine(Dir, "JNFSE01.dat"), CaldelixHelper.ConversionNetToCaldelix<FseV3, InteropBtrieve.caldelixFSE>(fse));
+            WriteClaim("fse", numero, nom, prenom, nir, date, amo, amc, cadre);
+        }
 
+        /// <summary>
+        /// A standalone AMC request (record in JNDRE) and its claim file under IRIS\cab1\dre, whose
+        /// AMC group carries the given complementary zone 2.
+        /// </summary>
+        internal void AddDre(int numero, string nom, string prenom, string nir, DateTime date, decimal amc, string zoneAMC)
+        {
+            var path = Path.Combine(Dir, "JNDRE01.dat");
+            if (!File.Exists(path))
+                BtrieveFiles.Create<InteropBtrieve.caldelixDRE>(path, new[]
+                {
+                    BtrieveFiles.Segment<InteropBtrieve.caldelixDRE>("NumFSE", 4, 1),
+                    BtrieveFiles.Segment<InteropBtrieve.caldelixDRE>("Cabinet", 2, 1),
+                    BtrieveFiles.Segment<InteropBtrieve.caldelixDRE>("NumEmission", 2, 1),
+                });
+            var dre = new DreV3 { NumeroFSE = numero, Cabinet = Cabinet, DateFSE = date, DateLot = date };
+            BtrieveFiles.Insert(path, CaldelixHelper.ConversionNetToCaldelix<DreV3, InteropBtrieve.caldelixDRE>(dre));
+            WriteClaim("dre", numero, nom, prenom, nir, date, 0m, amc, "3", Group(1321, "", "", "", "", zoneAMC));
+        }
+
+        private void WriteClaim(string kind, int numero, string nom, string prenom, string nir, DateTime date, decimal amo, decimal amc, string cadre, params byte[][] extra)
+        {
             var buffer = new List<byte>();
             buffer.AddRange(Group(1110, numero.ToString(), "O", date.ToString("yyyyMMdd") + "0000", ""));
             buffer.AddRange(Group(1120, NumeroPS, "1", "TORRES", "ANNA"));
@@ -124,10 +147,12 @@ namespace Tests.SuiviTPLib
             buffer.AddRange(Group(0104, nom, nom, prenom));
             buffer.AddRange(Group(1310, "01", "751", "0000"));
             buffer.AddRange(Group(1410, cadre));
+            foreach (var group in extra)
+                buffer.AddRange(group);
             buffer.AddRange(Group(1910, "1", Cents(amo + amc), Cents(amo), "0", Cents(amc), Cents(amc)));
-            var folder = Path.Combine(Dir, "IRIS", "cab" + Cabinet, "fse");
+            var folder = Path.Combine(Dir, "IRIS", "cab" + Cabinet, kind);
             Directory.CreateDirectory(folder);
-            File.WriteAllBytes(Path.Combine(folder, numero.ToString("000000000") + "00.fse"), buffer.ToArray());
+            File.WriteAllBytes(Path.Combine(folder, numero.ToString("000000000") + "00." + kind), buffer.ToArray());
         }
 
         /// <summary>

@@ -73,10 +73,9 @@ namespace SuiviTPLib.ViewModel
                 fseTask.Wait();
 
                 var lstDre = fseTask.Result.Where(x => x.NumeroFacturationPS == _numeroPS).ToList();
-                // A DRE is kept when the third character of the AMC complementary data is 'T'.
-                // ElementAt throws if the zone is shorter than three characters, and that
-                // exception falls to the catch, which returns an empty list for the whole set.
-                return lstDre.Where(d => d.Groupes.GetGroupe<G1321_AMC>().DonneesComplZone2.ElementAt(2) == 'T').ToList();
+                // A DRE is kept when the third character of the AMC complementary data is 'T'; a
+                // DRE without that group or with a shorter zone is left out on its own.
+                return lstDre.Where(d => d.Groupes.GetGroupe<G1321_AMC>()?.DonneesComplZone2?.ElementAtOrDefault(2) == 'T').ToList();
             }
             catch (Exception e)
             {
