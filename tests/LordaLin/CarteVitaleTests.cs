@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using CalbeVo.Diagnostic;
@@ -60,6 +61,23 @@ namespace Tests.LordaLin
             // The beneficiary gives no address: the card holder's is taken.
             Assert.Equal("1 RUE HAUTE" + Environment.NewLine + "69001 LYON", patient.Adresse);
             Assert.Equal("Droits fermés", patient.DroitsAMO);
+        }
+
+        [Fact]
+        public void Card_with_open_AMO_rights_and_no_beneficiary_group_gives_the_rights()
+        {
+            ClientCarteAdri card = Card("0", "MARTIN");
+            card.CarteVitale = new VitalePatientV3();   // the card's groups as the ADRi copy leaves them
+            card.PeriodeDroits = new PeriodeDroitsV3
+            {
+                NbAmoDroits = 1,
+                ListePeriodeDroitsAMO = new List<DatePeriodeV3> { new DatePeriodeV3 { DateDebut = DateTime.Today.AddYears(-1), DateFin = DateTime.Today.AddYears(1) } },
+            };
+
+            DataClientViewModel patient = card;
+
+            Assert.Equal("Droits ouverts", patient?.DroitsAMO);
+            Assert.Equal("Aucun", patient.ATStr);
         }
 
         [Fact]

@@ -542,7 +542,7 @@ namespace LordaLin.ViewModel
                     s.AppendLine("Droits ouverts");
                     IsAMOOpen = true;
 
-                    if (!String.IsNullOrWhiteSpace(BaseCarte.CarteVitale?.Beneficiaire.CodeServiceAMO))
+                    if (!String.IsNullOrWhiteSpace(BaseCarte.CarteVitale?.Beneficiaire?.CodeServiceAMO))
                     {
                         // A code that is missing from the parameter list adds no label, and only
                         // "Droits ouverts" is shown.
@@ -603,7 +603,7 @@ namespace LordaLin.ViewModel
 
                 // The work-accident manager from the rights check takes priority over the card's
                 // destination. "Aucun" is shown only when both are blank or the card is absent.
-                if (String.IsNullOrWhiteSpace(BaseCarte.Client2.GestionnaireAT) && (BaseCarte.CarteVitale == null || String.IsNullOrWhiteSpace(BaseCarte.CarteVitale.AT.DestAT)))
+                if (String.IsNullOrWhiteSpace(BaseCarte.Client2.GestionnaireAT) && (BaseCarte.CarteVitale == null || String.IsNullOrWhiteSpace(BaseCarte.CarteVitale.AT?.DestAT)))
                     ATStr = "Aucun";
                 else if (!String.IsNullOrWhiteSpace(BaseCarte.Client2.GestionnaireAT))
                     ATStr = BaseCarte.Client2.GestionnaireAT;
