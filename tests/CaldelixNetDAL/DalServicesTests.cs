@@ -151,5 +151,22 @@ namespace Tests.CaldelixNetDAL
             Assert.NotNull(cabinet.Praticiens[1].PratW2V3);
             Assert.Equal(global::PeltaTro.EntitiesV3.PratColorV3.GetDefault(2), cabinet.Praticiens[1].Colors.Single());
         }
+
+        [Fact]
+        public void An_appointment_remark_kept_as_plain_text_is_read_with_its_text()
+        {
+            var dir = BtrieveFiles.NewFolder();
+            var agenda = Path.Combine(dir, "agenda01.dat");
+            BtrieveFiles.Create<caldelixAgendaDay>(agenda, new[] { BtrieveFiles.Segment<caldelixAgendaDay>("Jour", 2, 14, BtrieveFiles.Unique) });
+            var at = new DateTime(2024, 3, 12, 9, 0, 0);
+            var slots = new caldelixAgendaRV[150];
+            // The old form of a remark: its 40 bytes hold the text itself.
+            slots[0] = new caldelixAgendaRV { Fauteuil = 1, Heure = at.GetHeureCourteV3(), Duree = 30, Fiche = 7, RemarqRDV = System.Text.Encoding.Default.GetBytes("APPORTER LES RADIOS DU PANORAMIQUE".PadRight(40)) };
+            BtrieveFiles.Insert(agenda, new caldelixAgendaDay { Jour = at.GetDateCourteV3(), NbRDV = 1, RDV = slots });
+
+            var rdv = new AgendaService(Dal(dir), null).LoadCabinetAgenda(1).Single();
+            Assert.Equal(at, rdv.DateRdv);
+            Assert.Equal("APPORTER LES RADIOS DU PANORAMIQUE", rdv.OldRemarques);
+        }
     }
 }

@@ -466,8 +466,6 @@ namespace CaldelixNetDAL.Services
             rdv.NomClient = rdvV3.NomPatient;
             rdv.PrenomClient = rdvV3.PrenomPatient;
 
-            rdv.RdvV3.DataRemarqueRdv = new List<byte>();
-            rdv.RdvV3.DataRemarqueRdv.AddRange(rdvV3.DataRemarqueRdv.ToList());
             rdv.RdvV3.FlagsRdv = rdvV3.FlagsRdv;
             rdv.Colors = rdvV3.Colors;
             rdv.DelaiSMS = rdvV3.DelaiSMS;
@@ -476,6 +474,10 @@ namespace CaldelixNetDAL.Services
             // The remark number is copied from the rdvV3 parameter into rdv.RdvV3, then read
             // from rdv.RdvV3.
             rdv.RdvV3.NumeroRemarque = rdvV3.NumeroRemarque;
+            // The remark bytes are copied last, so a remark kept in the old plain-text form keeps
+            // its text instead of being overwritten by the fields of the packed form set above.
+            rdv.RdvV3.DataRemarqueRdv = new List<byte>();
+            rdv.RdvV3.DataRemarqueRdv.AddRange(rdvV3.DataRemarqueRdv.ToList());
             if (rdv.RdvV3.NumeroRemarque > 0)
             {
                 rdv.RdvV3.Observation = this.GetObservation(rdv.RdvV3.NumeroRemarque);
