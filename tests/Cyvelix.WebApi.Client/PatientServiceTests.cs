@@ -69,5 +69,14 @@ namespace Tests.CyvelixWebApiClient
             Assert.Equal("+33612345678", read.TelephoneSMS);
             Assert.Equal("Bat. A & B, 2 rue Basse", read.Adresse1);
         }
+
+        [Fact]
+        public async Task Unwanted_patient_list_that_cannot_be_read_is_null_not_empty()
+        {
+            CyvelixRdvService Rdv(Uri uri) => new CyvelixRdvService(new OblaDorProxyConfiguration { Uri = uri }, new RestClient(), new ConsoleLogManager());
+
+            Assert.NotNull(await Rdv(_server.Uri).GetAllPatientNotAsync());
+            Assert.Null(await Rdv(WebApiStandIn.NobodyListening()).GetAllPatientNotAsync());
+        }
     }
 }

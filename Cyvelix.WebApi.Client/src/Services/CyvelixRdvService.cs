@@ -297,9 +297,9 @@ namespace Cyvelix.WebApi.Client.Services
             catch (Exception e)
             {
                 Logger.Error("CyvelixRDV", $"{nameof(CyvelixRdvService)}.Patients - {nameof(GetAllPatientNotAsync)} : Impossible de récupérer la liste des patients indésirables.", e);
-                // On failure the empty list is returned rather than null, so callers can iterate
-                // without a null check.
-                return ListpatientNot;
+                // On failure null is returned, while an empty list means the server sent no
+                // patient, so callers can tell a list they could not read from an empty one.
+                return null;
             }
         }
 
